@@ -8,11 +8,10 @@ using System.Security.Cryptography;
 using System.Text;
 
 using Network;
-using Network.Packets.Login;
+using static Network.Packets.Login;
 
 using UnityEngine;
 
-using UnityWebPlatformNativeFacebook;
 
 /// <summary>
 /// Handle account data and save that data into preferences

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using I2;
-using Pixelplacement;
 using UnityEngine;
 
 /// <summary>

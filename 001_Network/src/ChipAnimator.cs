@@ -1,6 +1,6 @@
 using System.Text;
 using System.Collections.Generic;
-using Action;
+using ActionNs;
 using Hashtable = System.Collections.Hashtable;
 using Mathf = UnityEngine.Mathf;
 
@@ -1599,7 +1599,7 @@ public class ChipAnimator : ChipAnimatorBase
 		public void RemoveChipsForPlayer(PlayerRoulette _Player)
 		{
 			// Chips are removed only while the spin round is taking bets.
-			if (m_Roulette.CurrRound != null && m_Roulette.CurrRound is Action.RouletteRoundSpin && (m_Roulette.CurrRound as Action.RouletteRoundSpin).IsBetsState)
+			if (m_Roulette.CurrRound != null && m_Roulette.CurrRound is ActionNs.RouletteRoundSpin && (m_Roulette.CurrRound as ActionNs.RouletteRoundSpin).IsBetsState)
 			{
 				foreach (var pair in m_Roulette.Cells)
 				{

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using com.nordalix.ReQuest;
 
-using com.telrania.spades;
 
 /// <summary>
 /// Blackjack control bar with a fold-out panel of three small buttons (invite, lock chat,

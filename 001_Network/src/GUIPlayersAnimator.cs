@@ -1068,7 +1068,7 @@ public class GUIPlayersAnimator : UINode
                                         m_Roulette.Session.Spectate = false;
                                         m_Roulette.CleanAllBetEvents();
                                         PlayerManual.StartViewMode = PlayerManual.ViewMode.Perspective;
-                                        Action.RouletteRoundSpin round = m_Roulette.CurrRound as Action.RouletteRoundSpin;
+                                        ActionNs.RouletteRoundSpin round = m_Roulette.CurrRound as ActionNs.RouletteRoundSpin;
                                         // If the round is already spinning, the camera goes
                                         // straight to the spin view so the newly seated player
                                         // joins it.

@@ -1,4 +1,3 @@
-using PokerNetwork;
 using System;
 using System.Collections;
 using System.Collections.Generic;

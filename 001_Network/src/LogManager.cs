@@ -1,10 +1,7 @@
-using Prime31;
 using System;
 using System.Timers;
-using P31RestKit;
 using UnityEngine;
 using System.IO;
-using P31RestKit.Error;
 
 /// <summary>
 /// Routes Unity log messages to a logger chosen per platform; logging starts disabled and is only

@@ -1,4 +1,3 @@
-using Facebook.MiniJSON;
 using Promises;
 using System;
 using System.Collections;

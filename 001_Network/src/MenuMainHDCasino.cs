@@ -1,4 +1,3 @@
-using Lobby;
 using UnityEngine;
 
 public class MenuMainHDCasino : MenuMainHD 

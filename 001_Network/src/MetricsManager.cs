@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using Prime31;
-using P31RestKit;
 using UnityEngine;
 using System.Xml;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Hotwire.Statistics;
 using UnityEngine;
 
 public class MiniButtonDesc

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
-using SimpleJson;
 
 #if UNITY_ANDROID || UNITY_EDITOR
-using P31RestKit.CrossPlatform;
 using Prime31;
 
 /// <summary>

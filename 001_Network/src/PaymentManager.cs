@@ -11,7 +11,6 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 
 using AltLinq;
-using PlatformSupport;
 
 public abstract class PaymentManager : MonoBehaviour
 {

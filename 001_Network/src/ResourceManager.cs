@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using System;
 using System.Collections.Generic;
-using UI;
 using System.Threading;
 
 public class ResourceManager : MonoBehaviour

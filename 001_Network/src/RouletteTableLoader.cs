@@ -1,7 +1,4 @@
-using HoldemHand;
 using Network;
-using Network.BadBeat;
-using Network.Messages;
 using Network.Packets;
 using System;
 using UnityEngine;

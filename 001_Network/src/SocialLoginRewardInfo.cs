@@ -1,4 +1,3 @@
-using FacebookMiniJSON;
 using UnityEngine;
 
 public class SocialLoginRewardInfo

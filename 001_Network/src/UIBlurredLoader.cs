@@ -1,4 +1,3 @@
-using Blur;
 using System;
 using System.Collections;
 using System.Collections.Generic;

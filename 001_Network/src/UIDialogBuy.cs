@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DataTransfer.Analytics;
 
 /// <summary>
 /// Opens a purchase dialog for a shop gift sent to one or more target players.

@@ -7,7 +7,6 @@ using UnityEngine;
 using Network;
 using Network.Packets;
 
-using Poker.Console;
 
 /// <summary>
 /// Table chat dialog, one instance per table ID, reused while it exists.

@@ -1,4 +1,3 @@
-using Poker.Transfers;
 using System;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Print = P31.Print;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

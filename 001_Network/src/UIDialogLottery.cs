@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Print = P31.Print;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

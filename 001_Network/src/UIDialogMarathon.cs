@@ -1,5 +1,4 @@
 using System;
-using Print = P31.Print;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

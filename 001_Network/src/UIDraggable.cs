@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Bulk;
 
 /// <summary>
 /// Scroll area that drags a child "movable" node, with optional momentum, spring-back to bounds,

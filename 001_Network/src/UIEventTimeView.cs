@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Bulk;
 
 /// <summary>
 /// Header row of an event list: shows today's count, "previous" with a date for yesterday, or only

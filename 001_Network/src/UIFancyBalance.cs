@@ -2,11 +2,6 @@ using System;
 
 using UnityEngine;
 
-using Twin.App;
-using Twin.Runtime;
-using Twin.Unity;
-using Twin.Unity.UI;
-using Twin.Unity.Data;
 
 /// <summary>
 /// Shows a balance that counts up toward the value returned by the target callback each frame and

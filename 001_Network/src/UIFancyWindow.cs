@@ -1,6 +1,4 @@
 using UnityEngine;
-using Twin.Unity;
-using Twin.Unity.UI;
 
 /// <summary>
 /// Base for pop-up windows whose layout scales relative to a standard size.

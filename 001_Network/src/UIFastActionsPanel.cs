@@ -1,15 +1,8 @@
 using System.Collections;
-using Prime31;
 
 using UnityEngine;
-using Extensions;
 
-using Twin.Runtime;
-using Twin.App;
-using Twin.Unity;
-using Twin.Unity.UI;
 
-using Mitalor;
 
 /// <summary>
 /// Quick-reaction panel that pops up at a touch point and hides on the next touch release.

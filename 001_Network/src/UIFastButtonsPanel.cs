@@ -1,16 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Prime31;
 
 using UnityEngine;
-using Extensions;
 
-using Twin.Runtime;
-using Twin.App;
-using Twin.Unity;
-using Twin.Unity.UI;
 
-using Mitalor;
 
 /// <summary>
 /// Half ring of emoji buttons sending a chat message when chosen, plus an optional chips button.

@@ -1,6 +1,3 @@
-using Twin.App;
-using Twin.Unity;
-using Twin.Unity.UI;
 using UnityEngine;
 
 /// <summary>

@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using Twin.Unity;
-using Twin.App;
-using Twin.Runtime;
-using Mitalor;
 
 /// <summary>
 /// Tutorial pointer that moves, taps and swipes; its coroutines are meant to be chained with yield.

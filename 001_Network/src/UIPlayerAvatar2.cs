@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Prefs = PlayerPrefs;
 
 
 public class UIPlayerAvatar2 : UIPlayerAvatarBase

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Prefs = PlayerPrefs;
 
 
 [UIPool.PoolType]

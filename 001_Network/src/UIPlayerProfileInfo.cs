@@ -1,4 +1,3 @@
-using Game.Operation.Core;
 using System;
 using System.Collections;
 using System.Collections.Generic;

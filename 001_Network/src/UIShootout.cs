@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using LobbyClientRequests;
 
 /// <summary>
 /// Shootout tournament dialog: a description, a draggable two-page area (round buttons, then a

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using MiniJSON;
 
 public abstract class UITableCollection : UINode, IUITableCollection, IUITableDisplay {
     public abstract Boolean ShowFriends { get; set; }

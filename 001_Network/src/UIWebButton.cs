@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityAbstractLayer.UI;
 
 /// <summary>
 /// A web image whose image becomes a button when an action is given.

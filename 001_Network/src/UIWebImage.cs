@@ -1,7 +1,4 @@
 using UnityEngine;
-using UnityAbstractLayer.UI;
-using PlatformTools;
-using P31RestKit;
 
 /// <summary>
 /// Image loaded from the web, with an optional background and loading spinner shown until the image

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityAbstractLayer.UI;
 
 /// <summary>
 /// Web image whose image is a masked avatar; the always-on-screen flag is not passed on.

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityAbstractLayer.Utils;
-using UnityAbstractLayer.UI;
 
 /// <summary>
 /// A star that flashes at a random point on a rect's border, fading in and out over the show time.

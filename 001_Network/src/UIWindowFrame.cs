@@ -1,7 +1,4 @@
 using UnityEngine;
-using UnityAbstractLayer.UI;
-using PlatformTools;
-using UserData;
 
 /// <summary>
 /// Dialog window: content is built first inside padding, then the frame is sized around the

@@ -4,7 +4,7 @@ using System.Linq;
 
 using UnityEngine;
 
-namespace Action
+namespace ActionNs
 {
     class AnimatedBetState : IState
     {

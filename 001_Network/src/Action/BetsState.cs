@@ -5,7 +5,7 @@ using AltLinq;
 
 using UnityEngine;
 
-namespace Action
+namespace ActionNs
 {
     /// <summary>
     /// The betting phase. It schedules dealer calls against the time left, starts the ball before

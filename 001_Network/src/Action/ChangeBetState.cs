@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-namespace Action
+namespace ActionNs
 {
     /// <summary>
     /// Pays change for a group of chips and pulses the matching control-bar chips during the last

@@ -1,4 +1,4 @@
-namespace Action
+namespace ActionNs
 {
 	internal class ChipAppearenceState : IState
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Action
+namespace ActionNs
 {
 	internal class CreateBetState : IState
 	{

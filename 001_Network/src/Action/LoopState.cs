@@ -1,6 +1,6 @@
 using System;
 
-namespace Action
+namespace ActionNs
 {
     /// <summary>
     /// The spin phase. It samples the ball and wheel and quits with an error when no

@@ -1,6 +1,6 @@
 using System;
 
-namespace Action
+namespace ActionNs
 {
     /// <summary>
     /// A timed state that does nothing; it only fills a gap in the sequence.

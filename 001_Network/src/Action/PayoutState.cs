@@ -1,12 +1,11 @@
-using Action;
-using Multiplayer.Models;
+using ActionNs;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-namespace Action
+namespace ActionNs
 {
 	internal class PayoutState : IState
 	{

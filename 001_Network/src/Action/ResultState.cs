@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Action {
+namespace ActionNs {
     class ResultState : IState {
         private bool PlayResult = true;
         public ResultState(Roulette _Roulette, float _StartTime, float _StopTime) {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-namespace Action
+namespace ActionNs
 {
     public class RouletteRoundFree : Round
     {

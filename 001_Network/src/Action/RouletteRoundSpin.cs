@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Action
+namespace ActionNs
 {
 	public class RouletteRoundSpin : Round, IControl
 	{

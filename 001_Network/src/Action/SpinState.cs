@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Action {
+namespace ActionNs {
     class SpinState : IState {
         public SpinState(Roulette _Roulette, float _StartTime, float _StopTime, CellType _Result) {
             Roulette = _Roulette;

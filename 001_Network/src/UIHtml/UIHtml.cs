@@ -1,4 +1,3 @@
-using HtmlAgilityPack;
 
 
 namespace UIHtml

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
-using P31RestKit;
 
 namespace Network.Packets {
 

@@ -1,0 +1,30 @@
+// Part of the engine stand-in (Unity is not rebuilt; placeholders draw nothing): the 4D vector, plain maths.
+using System;
+using System.Globalization;
+
+namespace UnityEngine {
+	public struct Vector4 : IEquatable<Vector4> {
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+		public static bool operator ==(Vector4 a, Vector4 b) {
+			float dx = a.x - b.x, dy = a.y - b.y, dz = a.z - b.z, dw = a.w - b.w;
+			return dx * dx + dy * dy + dz * dz + dw * dw < 1E-05f * 1E-05f;
+		}
+		public static bool operator !=(Vector4 a, Vector4 b) { return !(a == b); }
+
+		public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0f); }
+		public static implicit operator Vector3(Vector4 v) { return new Vector3(v.x, v.y, v.z); }
+		public static implicit operator Vector4(Vector2 v) { return new Vector4(v.x, v.y, 0f, 0f); }
+		public static implicit operator Vector2(Vector4 v) { return new Vector2(v.x, v.y); }
+
+		public bool Equals(Vector4 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
+		public override bool Equals(object other) { return other is Vector4 && Equals((Vector4)other); }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
+	}
+}
