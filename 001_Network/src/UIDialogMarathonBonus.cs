@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Network;
 using UnityEngine;
 
 /// <summary>

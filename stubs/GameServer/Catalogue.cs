@@ -1,0 +1,275 @@
+// The game server's plain stand-in: the small catalogue it sends at login (desk types, categories, shop, achievements, cups), shaped for the client's own parsers.
+using System.Linq;
+using System.Xml.Linq;
+
+namespace GameServer
+{
+	/// <summary>
+	/// The lists of the login reply. Element and attribute names are the ones the client's parsers
+	/// read: DeskType.cs and Buyin.cs, SitNGoTournamentDeskType.cs, ShootoutTournamentDeskType.cs,
+	/// Category.cs and RouletteCategory.cs, ShopClass.cs and ShopItem.cs, Methods_Achievements.cs,
+	/// CupInfo.cs, CupPedestal.cs. The data is public so that table handlers can use the same figures.
+	/// </summary>
+	public static class Catalogue
+	{
+		#region Data
+		public sealed class PokerDeskType
+		{
+			public int ID;
+			public long SmallBlind, BigBlind;
+			public int Places;
+			public long MinBuyin, MaxBuyin;
+			/// <summary>
+			/// The balance from which the lobby offers the category (BALANCE_MIN).
+			/// </summary>
+			public long MinBalance;
+		}
+
+		public sealed class SitNGoType
+		{
+			public int ID;
+			public long SmallBlind, BigBlind;
+			public int Places;
+			/// <summary>
+			/// The chips each player starts the tournament with.
+			/// </summary>
+			public long Stack;
+			public long BuyIn, Fee;
+			/// <summary>
+			/// Shares of BuyIn * Places for places 1..3.
+			/// </summary>
+			public float[] Awards;
+			public long[] WeeklyPoints;
+		}
+
+		public sealed class ShootoutLevel
+		{
+			public int Level;
+			/// <summary>
+			/// The poker desk type the round is played at (TN_TYPE).
+			/// </summary>
+			public int DeskType;
+			public float BuyIn, GoldBuyIn;
+			/// <summary>
+			/// Prizes for places 1..5.
+			/// </summary>
+			public float[] Awards;
+		}
+
+		/// <summary>
+		/// A roulette or blackjack category. Bets are per bet kind, keyed by how many numbers the
+		/// bet covers (1 straight, 2 split, 3 street, 4 corner, 5 top line, 6 line, 12 dozen or
+		/// column, 18 even chance); blackjack has the one kind 1, its box.
+		/// </summary>
+		public sealed class TableCategory
+		{
+			public int ID;
+			public long[] Chips;
+			public long MinBuyin, MaxBuyin;
+			/// <summary>
+			/// The most one player may have on the table in a round.
+			/// </summary>
+			public double Total;
+			public BetLimit[] Bets;
+		}
+
+		public sealed class BetLimit
+		{
+			public int Numbers;
+			public double Min, Max;
+
+			public BetLimit(int _Numbers, double _Min, double _Max)
+			{
+				Numbers = _Numbers;
+				Min = _Min;
+				Max = _Max;
+			}
+		}
+
+		public static readonly PokerDeskType[] PokerDeskTypes =
+		{
+			new PokerDeskType { ID = 1, SmallBlind = 5, BigBlind = 10, Places = 9, MinBuyin = 200, MaxBuyin = 1000, MinBalance = 200 },
+			new PokerDeskType { ID = 2, SmallBlind = 25, BigBlind = 50, Places = 9, MinBuyin = 1000, MaxBuyin = 5000, MinBalance = 1000 },
+			new PokerDeskType { ID = 3, SmallBlind = 100, BigBlind = 200, Places = 5, MinBuyin = 4000, MaxBuyin = 20000, MinBalance = 4000 },
+		};
+
+		public static readonly SitNGoType[] SitNGoTypes =
+		{
+			new SitNGoType { ID = 11, SmallBlind = 10, BigBlind = 20, Places = 5, Stack = 1500, BuyIn = 100, Fee = 10,
+				Awards = new float[] { 0.5f, 0.3f, 0.2f }, WeeklyPoints = new long[] { 30, 20, 10 } },
+			new SitNGoType { ID = 12, SmallBlind = 10, BigBlind = 20, Places = 9, Stack = 1500, BuyIn = 1000, Fee = 100,
+				Awards = new float[] { 0.5f, 0.3f, 0.2f }, WeeklyPoints = new long[] { 90, 60, 30 } },
+		};
+
+		public static readonly ShootoutLevel[] ShootoutLevels =
+		{
+			new ShootoutLevel { Level = 1, DeskType = 1, BuyIn = 500, GoldBuyIn = 5, Awards = new float[] { 1000, 0, 0, 0, 0 } },
+			new ShootoutLevel { Level = 2, DeskType = 2, BuyIn = 0, GoldBuyIn = 0, Awards = new float[] { 5000, 0, 0, 0, 0 } },
+			new ShootoutLevel { Level = 3, DeskType = 3, BuyIn = 0, GoldBuyIn = 0, Awards = new float[] { 25000, 10000, 5000, 2500, 1000 } },
+		};
+
+		public static readonly TableCategory[] RouletteCategories =
+		{
+			new TableCategory { ID = 1, Chips = new long[] { 1, 5, 10, 25, 100 }, MinBuyin = 100, MaxBuyin = 5000, Total = 5000,
+				Bets = new[] { new BetLimit(1, 1, 100), new BetLimit(2, 1, 200), new BetLimit(3, 1, 300), new BetLimit(4, 1, 400), new BetLimit(5, 1, 500),
+					new BetLimit(6, 1, 600), new BetLimit(12, 5, 2000), new BetLimit(18, 5, 3000) } },
+			new TableCategory { ID = 2, Chips = new long[] { 10, 50, 100, 500, 1000 }, MinBuyin = 1000, MaxBuyin = 50000, Total = 50000,
+				Bets = new[] { new BetLimit(1, 10, 1000), new BetLimit(2, 10, 2000), new BetLimit(3, 10, 3000), new BetLimit(4, 10, 4000), new BetLimit(5, 10, 5000),
+					new BetLimit(6, 10, 6000), new BetLimit(12, 50, 20000), new BetLimit(18, 50, 30000) } },
+		};
+
+		public static readonly TableCategory[] BlackjackCategories =
+		{
+			new TableCategory { ID = 1, Chips = new long[] { 5, 10, 25, 100, 500 }, MinBuyin = 100, MaxBuyin = 5000, Total = 500,
+				Bets = new[] { new BetLimit(1, 5, 500) } },
+		};
+		#endregion
+
+		#region Login lists
+		/// <summary>
+		/// DESKTYPES/DESKTYPE: DeskType(XElement) reads MINBET as the small blind, MAXBET as the big
+		/// blind, PLACES, BALANCE_MIN, and Buyin reads MINAMOUNT/MAXAMOUNT.
+		/// </summary>
+		public static XElement DeskTypes()
+		{
+			return new XElement("DESKTYPES", PokerDeskTypes.Select(d => new XElement("DESKTYPE",
+				new XAttribute("ID", d.ID), new XAttribute("MINBET", d.SmallBlind), new XAttribute("MAXBET", d.BigBlind),
+				new XAttribute("PLACES", d.Places), new XAttribute("MINAMOUNT", d.MinBuyin), new XAttribute("MAXAMOUNT", d.MaxBuyin),
+				new XAttribute("BALANCE_MIN", d.MinBalance))));
+		}
+
+		/// <summary>
+		/// SITNGO_DESKTYPES/DESKTYPE: the DeskType attributes (the buy-in range is the price of a
+		/// seat, buy-in plus fee) and TN_BUYIN, TN_FEE, TN_FIRST..TN_THIRD, WEEKLY_TN_FIRST..THIRD.
+		/// </summary>
+		public static XElement SitNGoDeskTypes()
+		{
+			return new XElement("SITNGO_DESKTYPES", SitNGoTypes.Select(t => new XElement("DESKTYPE",
+				new XAttribute("ID", t.ID), new XAttribute("MINBET", t.SmallBlind), new XAttribute("MAXBET", t.BigBlind),
+				new XAttribute("PLACES", t.Places), new XAttribute("MINAMOUNT", t.BuyIn + t.Fee), new XAttribute("MAXAMOUNT", t.BuyIn + t.Fee),
+				new XAttribute("BALANCE_MIN", t.BuyIn + t.Fee), new XAttribute("STACK", t.Stack),
+				new XAttribute("TN_BUYIN", t.BuyIn), new XAttribute("TN_FEE", t.Fee),
+				new XAttribute("TN_FIRST", t.Awards[0]), new XAttribute("TN_SECOND", t.Awards[1]), new XAttribute("TN_THIRD", t.Awards[2]),
+				new XAttribute("WEEKLY_TN_FIRST", t.WeeklyPoints[0]), new XAttribute("WEEKLY_TN_SECOND", t.WeeklyPoints[1]),
+				new XAttribute("WEEKLY_TN_THIRD", t.WeeklyPoints[2]))));
+		}
+
+		/// <summary>
+		/// SHOOTOUT_DESKTYPES/DESKTYPE, one per round in round order (the client indexes them by
+		/// round - 1): TN_LEVEL, TN_TYPE, TN_BUYIN, TN_GOLD_BUYIN, TN_FIRST..TN_FIFTH.
+		/// </summary>
+		public static XElement ShootoutDeskTypes()
+		{
+			return new XElement("SHOOTOUT_DESKTYPES", ShootoutLevels.Select(l => new XElement("DESKTYPE",
+				new XAttribute("TN_LEVEL", l.Level), new XAttribute("TN_TYPE", l.DeskType), new XAttribute("TN_BUYIN", l.BuyIn),
+				new XAttribute("TN_GOLD_BUYIN", l.GoldBuyIn), new XAttribute("TN_FIRST", l.Awards[0]), new XAttribute("TN_SECOND", l.Awards[1]),
+				new XAttribute("TN_THIRD", l.Awards[2]), new XAttribute("TN_FOURTH", l.Awards[3]), new XAttribute("TN_FIFTH", l.Awards[4]))));
+		}
+
+		/// <summary>
+		/// ROULETTE_CATEGORIES/CATEGORY: Category(XElement) reads ID, CHIPS/CHIP@AMOUNT and
+		/// BUYIN@MIN/@MAX (both required); RouletteCategory reads BETS@TOTAL and
+		/// BETS/BET@NUMBERS/@MIN_AMOUNT/@MAX_AMOUNT.
+		/// </summary>
+		public static XElement RouletteCategoryList()
+		{
+			return new XElement("ROULETTE_CATEGORIES", RouletteCategories.Select(c => CategoryElement(c)));
+		}
+
+		/// <summary>
+		/// BLACKJACK_CATEGORIES/CATEGORY: the same shape (BlackjackCategory derives from Category),
+		/// with the box limits also as MIN_BET/MAX_BET on the category.
+		/// </summary>
+		public static XElement BlackjackCategoryList()
+		{
+			return new XElement("BLACKJACK_CATEGORIES", BlackjackCategories.Select(c =>
+			{
+				XElement category = CategoryElement(c);
+				category.Add(new XAttribute("MIN_BET", c.Bets[0].Min), new XAttribute("MAX_BET", c.Bets[0].Max));
+				return category;
+			}));
+		}
+
+		/// <summary>
+		/// SHOP/GROUP (ShopClass: ID, NAME, PIC_ID, PROPERTY, HIDDEN, STICKY) with GIFT children
+		/// (ShopItem: TYPEID, NAME, PIC_ID, VALUE = price, EXPIRATION in hours, VIP = paid in coins,
+		/// DESCRIPTION, PROPERTY, FLIPPABLE, PLATINUM).
+		/// </summary>
+		public static XElement Shop()
+		{
+			return new XElement("SHOP",
+				new XElement("GROUP", new XAttribute("ID", "drinks"), new XAttribute("NAME", "Drinks"), new XAttribute("PIC_ID", "drinks"),
+					new XAttribute("PROPERTY", 0), new XAttribute("HIDDEN", 0), new XAttribute("STICKY", 0),
+					Gift("rose", "Rose", 100, 0, "A red rose"),
+					Gift("champagne", "Champagne", 500, 72, "A bottle of champagne")));
+		}
+
+		/// <summary>
+		/// ACHIEVEMENTS/GROUP (ID, GID, NAME, DESCRIPTION, VISIBLE) with ACHIEVEMENT children (ID,
+		/// ICONID, NAME, DESCRIPTION, RANK, REWARD, DESIREDLEVEL).
+		/// </summary>
+		public static XElement Achievements()
+		{
+			return new XElement("ACHIEVEMENTS",
+				new XElement("GROUP", new XAttribute("ID", 1), new XAttribute("GID", 1), new XAttribute("NAME", "Roulette"),
+					new XAttribute("DESCRIPTION", "Roulette achievements"), new XAttribute("VISIBLE", 1),
+					Achievement(101, "first_spin", "First spin", "Play one roulette round", 0, 100, 1),
+					Achievement(102, "high_roller", "High roller", "Bet 10,000 chips in total", 1, 1000, 10000)));
+		}
+
+		/// <summary>
+		/// CUPS/CUP: ID, PIC_ID, PEDESTAL, TITLE.
+		/// </summary>
+		public static XElement Cups()
+		{
+			return new XElement("CUPS",
+				new XElement("CUP", new XAttribute("ID", 1), new XAttribute("PIC_ID", 1), new XAttribute("PEDESTAL", 1), new XAttribute("TITLE", "Weekly champion")),
+				new XElement("CUP", new XAttribute("ID", 2), new XAttribute("PIC_ID", 2), new XAttribute("PEDESTAL", 2), new XAttribute("TITLE", "Lucky spin")));
+		}
+
+		/// <summary>
+		/// PEDESTALS/PEDESTAL: ID, PIC_ID, FONT_COLOR, SHADOW_COLOR, BADGE_COLOR, BADGE_FONT_COLOR
+		/// (#RRGGBBAA), SHADOW_DIR (up/down/none), BORDER@LEFT/RIGHT/TOP/BOTTOM.
+		/// </summary>
+		public static XElement Pedestals()
+		{
+			return new XElement("PEDESTALS",
+				Pedestal(1, "#FFE9A8FF", "#5A3A00AA", "#C8961EFF", "#FFFFFFFF", "down"),
+				Pedestal(2, "#F2F2F2FF", "#303030AA", "#9EA3A8FF", "#FFFFFFFF", "up"));
+		}
+		#endregion
+
+		#region Private methods
+		private static XElement CategoryElement(TableCategory _Category)
+		{
+			return new XElement("CATEGORY", new XAttribute("ID", _Category.ID),
+				new XElement("CHIPS", _Category.Chips.Select(c => new XElement("CHIP", new XAttribute("AMOUNT", c)))),
+				new XElement("BUYIN", new XAttribute("MIN", _Category.MinBuyin), new XAttribute("MAX", _Category.MaxBuyin)),
+				new XElement("BETS", new XAttribute("TOTAL", _Category.Total), _Category.Bets.Select(b => new XElement("BET",
+					new XAttribute("NUMBERS", b.Numbers), new XAttribute("MIN_AMOUNT", b.Min), new XAttribute("MAX_AMOUNT", b.Max)))));
+		}
+
+		private static XElement Gift(string _TypeID, string _Name, long _Price, int _ExpirationHours, string _Description)
+		{
+			return new XElement("GIFT", new XAttribute("TYPEID", _TypeID), new XAttribute("NAME", _Name), new XAttribute("PIC_ID", _TypeID),
+				new XAttribute("VALUE", _Price), new XAttribute("EXPIRATION", _ExpirationHours), new XAttribute("VIP", 0),
+				new XAttribute("DESCRIPTION", _Description), new XAttribute("PROPERTY", 0), new XAttribute("FLIPPABLE", 1), new XAttribute("PLATINUM", 0));
+		}
+
+		private static XElement Achievement(int _ID, string _Icon, string _Name, string _Description, int _Rank, double _Reward, long _Progress)
+		{
+			return new XElement("ACHIEVEMENT", new XAttribute("ID", _ID), new XAttribute("ICONID", _Icon), new XAttribute("NAME", _Name),
+				new XAttribute("DESCRIPTION", _Description), new XAttribute("RANK", _Rank), new XAttribute("REWARD", _Reward),
+				new XAttribute("DESIREDLEVEL", _Progress));
+		}
+
+		private static XElement Pedestal(int _ID, string _Font, string _Shadow, string _Badge, string _BadgeFont, string _ShadowDir)
+		{
+			return new XElement("PEDESTAL", new XAttribute("ID", _ID), new XAttribute("PIC_ID", _ID),
+				new XAttribute("FONT_COLOR", _Font), new XAttribute("SHADOW_COLOR", _Shadow), new XAttribute("BADGE_COLOR", _Badge),
+				new XAttribute("BADGE_FONT_COLOR", _BadgeFont), new XAttribute("SHADOW_DIR", _ShadowDir),
+				new XElement("BORDER", new XAttribute("LEFT", 46), new XAttribute("RIGHT", 18), new XAttribute("TOP", 32), new XAttribute("BOTTOM", 18)));
+		}
+		#endregion
+	}
+}
