@@ -263,7 +263,7 @@ public class MenuRegister : MultiviewNode
         // up and the screen stays unchanged.
         if (_Response.Value == 3)
         {
-            GameClient.instance.ChangeServer(_Response.ServerID);
+            GameClient.instance.ChangeServer(_Response.ServerID, false, true);
             return;
         }
 

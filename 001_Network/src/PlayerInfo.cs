@@ -173,7 +173,7 @@ public class PlayerInfo
 	{
 		get
 		{
-			return this.AccessLevel >= AccessLevel.AL_MODERATOR;
+			return this.AccessLevel >= AccessLevel.Moderator;
 		}
 	}
 

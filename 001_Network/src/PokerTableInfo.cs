@@ -71,7 +71,7 @@ public class PokerTableInfo : TableInfo
             dict[Language.Get("CREATE_POKER_TABLE_VIP")] = IsVip ? Language.Get("LOBBY_POKER_TABLE_VIP") : Language.Get("LOBBY_POKER_TABLE_REGULAR");
         // Any seat count other than five is shown as nine seats.
         dict[Language.Get("LOBBY_POKER_TABLE_SEATS_COUNT") + ":"] = Places == 5 ? Language.Get("LOBBY_POKER_TABLE_FIVE_SEATS") : Language.Get("LOBBY_POKER_TABLE_NINE_SEATS");
-        dict[Language.Get("LOBBY_POKER_TABLE_SPEED") + ":"] = Speed == PokerSpeedType.Normal ? Language.Get("LOBBY_POKER_TABLE_NORMAL") : Language.Get("LOBBY_POKER_TABLE_FAST");
+        dict[Language.Get("LOBBY_POKER_TABLE_SPEED") + ":"] = Speed == PokerSpeedType.NORMAL ? Language.Get("LOBBY_POKER_TABLE_NORMAL") : Language.Get("LOBBY_POKER_TABLE_FAST");
         return dict;
     }
 
@@ -83,6 +83,6 @@ public class PokerTableInfo : TableInfo
 
     public string SpeedToString()
     {
-        return Speed == PokerSpeedType.Normal ? Language.Get("LOBBY_POKER_TABLE_NORMAL") : Language.Get("LOBBY_POKER_TABLE_FAST");
+        return Speed == PokerSpeedType.NORMAL ? Language.Get("LOBBY_POKER_TABLE_NORMAL") : Language.Get("LOBBY_POKER_TABLE_FAST");
     }
 }

@@ -1,4 +1,5 @@
-// The game server's plain stand-in: the small catalogue it sends at login (desk types, categories, shop, achievements, cups), shaped for the client's own parsers.
+// The game server's plain stand-in: the small catalogue it sends at login (poker tables, desk types, categories, shop, quests, collections, achievements, cups, weekly tournament, marathon, games), shaped for the client's own parsers.
+using System;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -86,6 +87,112 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>
+		/// A player the stand-in seats at its tables (not an account: nobody logs in as it).
+		/// </summary>
+		public sealed class TablePlayer
+		{
+			public long ID;
+			public string Nick;
+			public int Level;
+			/// <summary>
+			/// The seat, counted from 0 (D_PLACE, ACTIVE_PLACES).
+			/// </summary>
+			public int Place;
+			/// <summary>
+			/// The chips in front of the player at the table (D_AMOUNT). AMOUNT is not sent: at a
+			/// poker table PokerPlayerInfo reads it as the bet of the current round.
+			/// </summary>
+			public long TableChips;
+
+			public TablePlayer(long _ID, string _Nick, int _Level, int _Place, long _TableChips)
+			{
+				ID = _ID;
+				Nick = _Nick;
+				Level = _Level;
+				Place = _Place;
+				TableChips = _TableChips;
+			}
+		}
+
+		/// <summary>
+		/// A public poker table, played at one of PokerDeskTypes.
+		/// </summary>
+		public sealed class PokerTable
+		{
+			public long ID;
+			public int DeskType;
+			public int Speed;
+			public int FlopPercent;
+			public double HandsPerHour, AveragePot;
+			public TablePlayer[] Players;
+		}
+
+		public sealed class WeeklyRank
+		{
+			public int Number, FirstPlace, LastPlace;
+			public long Chips, Gold;
+			public int Cup;
+
+			public WeeklyRank(int _Number, int _FirstPlace, int _LastPlace, long _Chips, long _Gold, int _Cup)
+			{
+				Number = _Number;
+				FirstPlace = _FirstPlace;
+				LastPlace = _LastPlace;
+				Chips = _Chips;
+				Gold = _Gold;
+				Cup = _Cup;
+			}
+		}
+
+		/// <summary>
+		/// A day of the daily-bonus marathon. Type is chips, gold, gift or property; ID the icon, or
+		/// the shop TYPEID of a gift.
+		/// </summary>
+		public sealed class MarathonDay
+		{
+			public int Level;
+			public string Type, ID;
+			public long Quantity;
+
+			public MarathonDay(int _Level, string _Type, string _ID, long _Quantity)
+			{
+				Level = _Level;
+				Type = _Type;
+				ID = _ID;
+				Quantity = _Quantity;
+			}
+		}
+
+		public sealed class Quest
+		{
+			public long ID;
+			public int Type;
+			public string Title;
+			public long Goal, Reward;
+		}
+
+		/// <summary>
+		/// A card collection kind: Type 1 Bronze, 2 Silver, 3 Gold; Value the card value collected;
+		/// BuildTime in milliseconds.
+		/// </summary>
+		public sealed class CollectionKind
+		{
+			public long ID;
+			public int Type, Value;
+			public long BuildTime, Reward;
+		}
+
+		/// <summary>
+		/// A game of the app family: GID as the client's GameID (0 poker, 1 roulette, 2 blackjack).
+		/// </summary>
+		public sealed class Game
+		{
+			public int GID;
+			public string Name, Title;
+			public int Icon, Priority;
+		}
+
 		public static readonly PokerDeskType[] PokerDeskTypes =
 		{
 			new PokerDeskType { ID = 1, SmallBlind = 5, BigBlind = 10, Places = 9, MinBuyin = 200, MaxBuyin = 1000, MinBalance = 200 },
@@ -122,6 +229,66 @@ namespace GameServer
 		{
 			new TableCategory { ID = 1, Chips = new long[] { 5, 10, 25, 100, 500 }, MinBuyin = 100, MaxBuyin = 5000, Total = 500,
 				Bets = new[] { new BetLimit(1, 5, 500) } },
+		};
+		/// <summary>
+		/// The server id every table of the stand-in runs on (the LOGIN reply's SERVER_ID).
+		/// </summary>
+		public const int SERVER_ID = 1;
+
+		public static readonly PokerTable[] PokerTables =
+		{
+			new PokerTable { ID = 101, DeskType = 1, Speed = 0, FlopPercent = 42, HandsPerHour = 60, AveragePot = 80, Players = new[] {
+				new TablePlayer(11, "Lucky Lou", 7, 0, 640), new TablePlayer(12, "Ace Annie", 12, 3, 1000),
+				new TablePlayer(13, "Bluff Bob", 3, 6, 220) } },
+			new PokerTable { ID = 102, DeskType = 1, Speed = 1, FlopPercent = 35, HandsPerHour = 95, AveragePot = 65, Players = new[] {
+				new TablePlayer(14, "River Rita", 9, 2, 800), new TablePlayer(15, "Chip Charlie", 5, 5, 410) } },
+			new PokerTable { ID = 103, DeskType = 2, Speed = 0, FlopPercent = 38, HandsPerHour = 55, AveragePot = 450, Players = new[] {
+				new TablePlayer(16, "Flush Fiona", 21, 1, 4200), new TablePlayer(17, "Nuts Ned", 15, 4, 2600),
+				new TablePlayer(18, "Turn Tess", 18, 7, 5000), new TablePlayer(19, "Fold Frank", 4, 8, 1300) } },
+			new PokerTable { ID = 104, DeskType = 3, Speed = 0, FlopPercent = 30, HandsPerHour = 50, AveragePot = 2100, Players = new[] {
+				new TablePlayer(20, "High Hank", 33, 0, 15000), new TablePlayer(21, "Queen Quinn", 27, 2, 9800) } },
+		};
+
+		/// <summary>
+		/// The weekly tournament running now: from last Monday 00:00 UTC for seven days.
+		/// </summary>
+		public const int WEEKLY_TOURNAMENT_ID = 1;
+		public const string WEEKLY_TOURNAMENT_TITLE = "Weekly tournament";
+		public const int WEEKLY_TOURNAMENT_CUP = 1;
+
+		public static readonly WeeklyRank[] WeeklyRanks =
+		{
+			new WeeklyRank(1, 1, 1, 100000, 50, 1),
+			new WeeklyRank(2, 2, 3, 50000, 20, 0),
+			new WeeklyRank(3, 4, 10, 10000, 0, 0),
+		};
+
+		public static readonly MarathonDay[] MarathonDays =
+		{
+			new MarathonDay(1, "chips", "chips_1", 500),
+			new MarathonDay(2, "chips", "chips_2", 1000),
+			new MarathonDay(3, "gold", "gold_1", 5),
+			new MarathonDay(4, "gift", "champagne", 1),
+			new MarathonDay(5, "chips", "chips_3", 5000),
+		};
+
+		public static readonly Quest[] Quests =
+		{
+			new Quest { ID = 1, Type = 1, Title = "Play 10 poker hands", Goal = 10, Reward = 500 },
+			new Quest { ID = 2, Type = 2, Title = "Win 3 roulette spins", Goal = 3, Reward = 300 },
+		};
+
+		public static readonly CollectionKind[] CollectionKinds =
+		{
+			new CollectionKind { ID = 1, Type = 1, Value = 2, BuildTime = 10 * 60 * 1000, Reward = 1000 },
+			new CollectionKind { ID = 2, Type = 2, Value = 3, BuildTime = 30 * 60 * 1000, Reward = 5000 },
+		};
+
+		public static readonly Game[] Games =
+		{
+			new Game { GID = 0, Name = "poker", Title = "Poker", Icon = 1, Priority = 30 },
+			new Game { GID = 1, Name = "roulette", Title = "Roulette", Icon = 2, Priority = 20 },
+			new Game { GID = 2, Name = "blackjack", Title = "Blackjack", Icon = 3, Priority = 10 },
 		};
 		#endregion
 
@@ -236,6 +403,108 @@ namespace GameServer
 			return new XElement("PEDESTALS",
 				Pedestal(1, "#FFE9A8FF", "#5A3A00AA", "#C8961EFF", "#FFFFFFFF", "down"),
 				Pedestal(2, "#F2F2F2FF", "#303030AA", "#9EA3A8FF", "#FFFFFFFF", "up"));
+		}
+		/// <summary>
+		/// DESKS/DESK, the public poker tables, as TableInfo.Parse and PokerTableInfo read them: ID,
+		/// SERVER_ID, GID 0, MINBET/MAXBET (blinds), MINAMOUNT/MAXAMOUNT (buy-in), PLACES, SPEED,
+		/// FLOP_PERCENT, HANDS_PER_HOUR, AVG_POT, ACTIVE_PLACES, PLAYNOWAMOUNT, DESKTYPE 0 (regular),
+		/// PRIVATE/PRO/VIP 0, RAKE, and PLAYERS/PLAYER (PokerPlayerInfo: ID, NICK, LEVEL, D_PLACE seat
+		/// from 0, D_AMOUNT chips at the table, ONLINE, GID). Besides the lobby, the client reads the
+		/// login list after a reconnect to find the table it sits at.
+		/// </summary>
+		public static XElement Desks()
+		{
+			return new XElement("DESKS", PokerTables.Select(t => PokerDesk(t)));
+		}
+
+		public static XElement PokerDesk(PokerTable _Table)
+		{
+			PokerDeskType type = PokerDeskTypes.First(d => d.ID == _Table.DeskType);
+			return new XElement("DESK",
+				new XAttribute("ID", _Table.ID), new XAttribute("SERVER_ID", SERVER_ID), new XAttribute("GID", 0),
+				new XAttribute("MINBET", type.SmallBlind), new XAttribute("MAXBET", type.BigBlind),
+				new XAttribute("MINAMOUNT", type.MinBuyin), new XAttribute("MAXAMOUNT", type.MaxBuyin),
+				new XAttribute("PLACES", type.Places), new XAttribute("SPEED", _Table.Speed), new XAttribute("FLOP_PERCENT", _Table.FlopPercent),
+				new XAttribute("HANDS_PER_HOUR", _Table.HandsPerHour), new XAttribute("AVG_POT", _Table.AveragePot),
+				new XAttribute("ACTIVE_PLACES", string.Join(",", _Table.Players.Select(p => p.Place.ToString()).ToArray())),
+				new XAttribute("PLAYNOWAMOUNT", type.MinBuyin), new XAttribute("DESKTYPE", 0),
+				new XAttribute("PRIVATE", 0), new XAttribute("PRO", 0), new XAttribute("VIP", 0), new XAttribute("RAKE", 0),
+				new XElement("PLAYERS", _Table.Players.Select(p => new XElement("PLAYER",
+					new XAttribute("ID", p.ID), new XAttribute("NICK", p.Nick), new XAttribute("LEVEL", p.Level),
+					new XAttribute("D_PLACE", p.Place), new XAttribute("D_AMOUNT", p.TableChips),
+					new XAttribute("ONLINE", 1), new XAttribute("GID", 0)))));
+		}
+
+		/// <summary>
+		/// QUESTS/QUEST (QuestInfo): ID, TYPE (icon), TITLE, PROGRESS, GOAL, REWARD in chips, CLAIMED.
+		/// </summary>
+		public static XElement QuestList()
+		{
+			return new XElement("QUESTS", Quests.Select(q => new XElement("QUEST",
+				new XAttribute("ID", q.ID), new XAttribute("TYPE", q.Type), new XAttribute("TITLE", q.Title),
+				new XAttribute("PROGRESS", 0), new XAttribute("GOAL", q.Goal), new XAttribute("REWARD", q.Reward),
+				new XAttribute("CLAIMED", 0))));
+		}
+
+		/// <summary>
+		/// COLLECTIONS/COLLECTION (CollectionInfo): ID (the type id), TYPE (1 Bronze, 2 Silver, 3
+		/// Gold), VALUE (card value 2..14), BUILD_TIME in milliseconds, REWARD in chips.
+		/// </summary>
+		public static XElement CollectionList()
+		{
+			return new XElement("COLLECTIONS", CollectionKinds.Select(c => new XElement("COLLECTION",
+				new XAttribute("ID", c.ID), new XAttribute("TYPE", c.Type), new XAttribute("VALUE", c.Value),
+				new XAttribute("BUILD_TIME", c.BuildTime), new XAttribute("REWARD", c.Reward))));
+		}
+
+		/// <summary>
+		/// WEEKLY_TNS/WEEKLY_TN (WeeklyTournamentInfo): ID, TITLE, CUP, TIME_TO_START and
+		/// TIME_TO_FINISH in seconds from now (negative: past), RANKS/RANK (WeeklyTournamentRank:
+		/// NUMBER, FIRST_PLACE, LAST_PLACE, CHIPS, GOLD, CUP, PROPERTY, ICON). One tournament, this
+		/// week's.
+		/// </summary>
+		public static XElement WeeklyTournaments(DateTime _NowUtc)
+		{
+			int sinceMonday = ((int)_NowUtc.DayOfWeek + 6) % 7;
+			DateTime start = _NowUtc.Date.AddDays(-sinceMonday);
+			DateTime finish = start.AddDays(7);
+			return new XElement("WEEKLY_TNS",
+				new XElement("WEEKLY_TN", new XAttribute("ID", WEEKLY_TOURNAMENT_ID), new XAttribute("TITLE", WEEKLY_TOURNAMENT_TITLE),
+					new XAttribute("CUP", WEEKLY_TOURNAMENT_CUP),
+					new XAttribute("TIME_TO_START", (long)(start - _NowUtc).TotalSeconds),
+					new XAttribute("TIME_TO_FINISH", (long)(finish - _NowUtc).TotalSeconds),
+					new XElement("RANKS", WeeklyRanks.Select(r => new XElement("RANK",
+						new XAttribute("NUMBER", r.Number), new XAttribute("FIRST_PLACE", r.FirstPlace), new XAttribute("LAST_PLACE", r.LastPlace),
+						new XAttribute("CHIPS", r.Chips), new XAttribute("GOLD", r.Gold), new XAttribute("CUP", r.Cup),
+						new XAttribute("PROPERTY", string.Empty), new XAttribute("ICON", r.Number))))));
+		}
+
+		/// <summary>
+		/// MARATHON (MarathonInfo; the same shape as SEEDAILYBONUS's DAILY_BONUS): LEVEL (the day
+		/// claimed next, from 1), TIME_LEFT in seconds until it can be claimed, MODIFIER and
+		/// MODIFIER_EXPIRES (Unix seconds), AUTO_SHOW (0: the lobby does not open the marathon by
+		/// itself; the mini-button does), PRIZE children (MarathonPrize: LEVEL, TYPE, ID, QUANTITY,
+		/// CAPTION).
+		/// </summary>
+		public static XElement Marathon(string _Name, int _Level, long _SecondsLeft)
+		{
+			return new XElement(_Name, new XAttribute("LEVEL", _Level), new XAttribute("TIME_LEFT", _SecondsLeft),
+				new XAttribute("MODIFIER", 1), new XAttribute("MODIFIER_EXPIRES", 0), new XAttribute("AUTO_SHOW", 0),
+				MarathonDays.Select(d => new XElement("PRIZE", new XAttribute("LEVEL", d.Level), new XAttribute("TYPE", d.Type),
+					new XAttribute("ID", d.ID), new XAttribute("QUANTITY", d.Quantity), new XAttribute("CAPTION", d.Quantity))));
+		}
+
+		/// <summary>
+		/// GAMES/GAME (GameInfo): GID, NAME, TITLE, ICON_ID, PRIORITY, NEW, ENABLED, APP_ENABLED, and
+		/// empty APP_URL and LAUNCH_URL, so that the client never offers to open a store or another app.
+		/// </summary>
+		public static XElement GameList()
+		{
+			return new XElement("GAMES", Games.Select(g => new XElement("GAME",
+				new XAttribute("GID", g.GID), new XAttribute("NAME", g.Name), new XAttribute("TITLE", g.Title),
+				new XAttribute("ICON_ID", g.Icon), new XAttribute("PRIORITY", g.Priority), new XAttribute("NEW", 0),
+				new XAttribute("ENABLED", 1), new XAttribute("APP_ENABLED", 1),
+				new XAttribute("APP_URL", string.Empty), new XAttribute("LAUNCH_URL", string.Empty))));
 		}
 		#endregion
 

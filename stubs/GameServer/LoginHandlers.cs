@@ -112,20 +112,21 @@ namespace GameServer
 
 		/// <summary>
 		/// The payload of every successful login: LOGIN (VALUE 0 = logged in here, no redirect),
-		/// PLAYER (the attributes PlayerInfo(XElement) reads), then the lists.
+		/// PLAYER (the attributes PlayerInfo(XElement) reads), then the lists. The marathon is at its
+		/// first day, claimable now.
 		/// </summary>
 		public static XNode[] LoginPayload(UserAccount _Account, string _Token, bool _Created)
 		{
 			return new XNode[]
 			{
 				new XElement("LOGIN",
-					new XAttribute("VALUE", 0), new XAttribute("SERVER_ID", 1), new XAttribute("AUTHTOKEN", _Token),
+					new XAttribute("VALUE", 0), new XAttribute("SERVER_ID", Catalogue.SERVER_ID), new XAttribute("AUTHTOKEN", _Token),
 					new XAttribute("ACCOUNT_CREATED", _Created ? 1 : 0), new XAttribute("ACCOUNT_LINKED", 0),
 					new XAttribute("SOC_AVATAR", string.Empty), new XAttribute("ESSENTIAL_UPDATE", 0), new XAttribute("UPDATE_PATH", string.Empty),
 					new XAttribute("LOTTERY", 0), new XAttribute("MAX_LOTTERY_WIN", 0), new XAttribute("FB_BONUS", 0),
 					new XAttribute("FB_REG_BONUS", 0), new XAttribute("SELL_COEFF", 1)),
 				Player(_Account),
-				new XElement("DESKS"),
+				Catalogue.Desks(),
 				Catalogue.DeskTypes(),
 				new XElement("PRODESKTYPES"),
 				Catalogue.SitNGoDeskTypes(),
@@ -133,15 +134,15 @@ namespace GameServer
 				Catalogue.RouletteCategoryList(),
 				Catalogue.BlackjackCategoryList(),
 				Catalogue.Shop(),
-				new XElement("QUESTS"),
-				new XElement("COLLECTIONS"),
+				Catalogue.QuestList(),
+				Catalogue.CollectionList(),
 				Catalogue.Achievements(),
 				Catalogue.Cups(),
 				Catalogue.Pedestals(),
-				new XElement("WEEKLY_TNS"),
-				new XElement("MARATHON"),
+				Catalogue.WeeklyTournaments(DateTime.UtcNow),
+				Catalogue.Marathon("MARATHON", 1, 0),
 				new XElement("ABTESTS"),
-				new XElement("GAMES"),
+				Catalogue.GameList(),
 			};
 		}
 

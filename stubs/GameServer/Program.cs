@@ -1,4 +1,4 @@
-// The game server's plain stand-in: its console start ("GameServer [--http-port N] [--tcp-port N]"), running until Ctrl+C or the end of standard input.
+// The game server's plain stand-in: its console start ("GameServer [--http-port N] [--tcp-port N]"), running until Ctrl+C or a stop signal.
 using System;
 using System.Globalization;
 using System.Threading;
@@ -31,24 +31,10 @@ namespace GameServer
 			using (ManualResetEvent stop = new ManualResetEvent(false))
 			{
 				server.Start();
-				Console.WriteLine("GameServer: http {0}:{1}, tcp {0}:{2}; Ctrl+C or end of input stops it", options.Host, server.HttpPort, server.TcpPort);
+				Console.WriteLine("GameServer: http {0}:{1}, tcp {0}:{2}; Ctrl+C stops it", options.Host, server.HttpPort, server.TcpPort);
 
 				Console.CancelKeyPress += (sender, e) => { e.Cancel = true; try { stop.Set(); } catch (ObjectDisposedException) { } };
-				Thread input = new Thread(() =>
-				{
-					try
-					{
-						while (Console.In.ReadLine() != null)
-						{
-						}
-						stop.Set();
-					}
-					catch (Exception)
-					{
-					}
-				});
-				input.IsBackground = true;
-				input.Start();
+				AppDomain.CurrentDomain.ProcessExit += (sender, e) => { try { stop.Set(); } catch (ObjectDisposedException) { } };
 
 				stop.WaitOne();
 				Console.WriteLine("GameServer: stopping");

@@ -71,6 +71,10 @@ namespace GameServer
 			Handle("GETTIME", GetTime);
 			Handle("QUIT", Quit);
 			LoginHandlers.Register(this);
+			EventHandlers.Register(this);
+			AchievementHandlers.Register(this);
+			CupHandlers.Register(this);
+			SocialHandlers.Register(this);
 		}
 
 		#region Public properties

@@ -25,6 +25,7 @@ namespace AltLinq
 		public static IEnumerable<T> DistinctBy<T, K>(this IEnumerable<T> _Source, Func<T, K> _Key) { return Enumerable.DistinctBy(_Source, _Key); }
 		public static IOrderedEnumerable<T> OrderBy<T, K>(this IEnumerable<T> _Source, Func<T, K> _Key) { return Enumerable.OrderBy(_Source, _Key); }
 		public static IOrderedEnumerable<T> OrderByDescending<T, K>(this IEnumerable<T> _Source, Func<T, K> _Key) { return Enumerable.OrderByDescending(_Source, _Key); }
+		public static T Last<T>(this IEnumerable<T> _Source) { return Enumerable.Last(_Source); }
 		public static T[] ToArray<T>(this IEnumerable<T> _Source) { return Enumerable.ToArray(_Source); }
 		public static List<T> ToList<T>(this IEnumerable<T> _Source) { return Enumerable.ToList(_Source); }
 	}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Helpers called as extensions of rects.
+/// </summary>
+public static class ExtensionRect
+{
+	/// <summary>The top left corner (x, y).</summary>
+	public static Vector2 GetMin(this Rect _Rect) { return new Vector2(_Rect.xMin, _Rect.yMin); }
+
+	/// <summary>The bottom right corner (xMax, yMax).</summary>
+	public static Vector2 GetMax(this Rect _Rect) { return new Vector2(_Rect.xMax, _Rect.yMax); }
+
+	/// <summary>The size (width, height).</summary>
+	public static Vector2 GetSize(this Rect _Rect) { return new Vector2(_Rect.width, _Rect.height); }
+
+	/// <summary>1 / size on each axis, 0 where the size is 0.</summary>
+	public static Vector2 GetSafeInvSize(this Rect _Rect)
+	{
+		return new Vector2(_Rect.width == 0f ? 0f : 1f / _Rect.width, _Rect.height == 0f ? 0f : 1f / _Rect.height);
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+/// <summary>
+/// The args of FriendshipRequestEventHandler, about a friendship request.
+/// Only that delegate names the type: no code raises or reads it yet, so it has no members,
+/// and the server stand-in sends no such event.
+/// </summary>
+public class FriendshipRequestEventArgs : EventArgs
+{
+}

@@ -1,0 +1,10 @@
+using System;
+
+/// <summary>
+/// The args of WeeklyTournamentStartedEventHandler, about a weekly tournament starting.
+/// Only that delegate names the type: no code raises or reads it yet, so it has no members,
+/// and the server stand-in sends no such event.
+/// </summary>
+public class WeeklyTournamentStartedEventArgs : EventArgs
+{
+}

@@ -1,0 +1,82 @@
+// The start: plays the host's part. It builds what the scenes hold (the engine scenes themselves are
+// not written), loads the first scene, runs frames in real time and carries out the commands read on
+// standard input, one a line:
+//   wait <seconds>     run frames for that long before the next command
+//   key <KeyCode>      press a key for one frame (e.g. key Escape)
+//   quit               leave (also at the end of the input)
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+	private const float FRAME = 1f / 60f;
+
+	public static int Main(string[] _Args)
+	{
+		EngineHost.Paced = true;
+		Scenes.Register();
+		SceneManager.LoadScene(Scenes.FIRST);
+
+		BlockingCollection<string> commands = new BlockingCollection<string>();
+		Thread reader = new Thread(() => {
+			string line;
+			while ((line = Console.In.ReadLine()) != null)
+				commands.Add(line);
+			commands.CompleteAdding();
+		});
+		reader.IsBackground = true;
+		reader.Start();
+
+		float waitUntil = 0f;
+		while (!EngineHost.QuitRequested) {
+			string command;
+			if (Time.realtimeSinceStartup >= waitUntil && commands.TryTake(out command)) {
+				waitUntil = Run(command.Trim());
+				continue;
+			}
+			if (commands.IsCompleted && Time.realtimeSinceStartup >= waitUntil)
+				EngineHost.Quit();
+			else
+				EngineHost.Frame(FRAME);
+		}
+		return 0;
+	}
+
+	/// <summary>
+	/// Carries out one command; returns the time until which the next one waits.
+	/// </summary>
+	private static float Run(string _Command)
+	{
+		string[] parts = _Command.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+		string verb = parts.Length > 0 ? parts[0].ToLowerInvariant() : string.Empty;
+		string arg = parts.Length > 1 ? parts[1] : string.Empty;
+		switch (verb) {
+		case "":
+			break;
+		case "wait":
+			float seconds;
+			if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+				return Time.realtimeSinceStartup + seconds;
+			Console.WriteLine("wait takes seconds");
+			break;
+		case "key":
+			KeyCode key;
+			if (Enum.TryParse(arg, true, out key))
+				Input.PressKey(key);
+			else
+				Console.WriteLine("no such key: " + arg);
+			break;
+		case "quit":
+			EngineHost.Quit();
+			break;
+		default:
+			Console.WriteLine("unknown command: " + _Command);
+			break;
+		}
+		return 0f;
+	}
+}

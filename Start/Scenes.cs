@@ -1,0 +1,25 @@
+// The scenes' contents, as the start gives them: each scene is the objects holding the scene's own
+// scripts, since engine scenes are not written.
+using UnityEngine;
+
+public static class Scenes
+{
+	/// <summary>
+	/// The first scene: the splash, whose ViberLogo then loads "Casino".
+	/// </summary>
+	public const string FIRST = "Splash";
+
+	public static void Register()
+	{
+		EngineHost.RegisterScene(FIRST, () => new GameObject("ViberLogo", typeof(ViberLogo)));
+		EngineHost.RegisterScene("Casino", BuildCasino);
+	}
+
+	/// <summary>
+	/// Scene "Casino" holds the main managers and the start class.
+	/// </summary>
+	private static void BuildCasino()
+	{
+		new GameObject("Main", typeof(ThreadDispatcher), typeof(GameManager));
+	}
+}

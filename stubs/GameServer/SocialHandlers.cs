@@ -1,0 +1,91 @@
+// The game server's plain stand-in: the buddies family (GETBUDDYLIST), answered from the buddy lists it keeps per player in memory.
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace GameServer
+{
+	/// <summary>
+	/// Each player's buddies (both ways: a friendship is kept for both players). Other handlers
+	/// make friendships with Befriend and end them with Unfriend.
+	/// </summary>
+	public static class SocialHandlers
+	{
+		private static readonly Dictionary<long, HashSet<long>> m_Buddies = new Dictionary<long, HashSet<long>>();
+
+		public static void Register(Server _Server)
+		{
+			_Server.Handle("GETBUDDYLIST", GetBuddyList);
+		}
+
+		#region Friendships
+		/// <summary>
+		/// Makes two players buddies (call under Accounts.Sync).
+		/// </summary>
+		public static void Befriend(long _A, long _B)
+		{
+			if (_A == _B)
+				return;
+			Buddies(_A).Add(_B);
+			Buddies(_B).Add(_A);
+		}
+
+		/// <summary>
+		/// Ends a friendship (call under Accounts.Sync).
+		/// </summary>
+		public static void Unfriend(long _A, long _B)
+		{
+			Buddies(_A).Remove(_B);
+			Buddies(_B).Remove(_A);
+		}
+
+		private static HashSet<long> Buddies(long _AccountID)
+		{
+			HashSet<long> buddies;
+			if (!m_Buddies.TryGetValue(_AccountID, out buddies))
+			{
+				buddies = new HashSet<long>();
+				m_Buddies[_AccountID] = buddies;
+			}
+			return buddies;
+		}
+		#endregion
+
+		#region Handlers
+		/// <summary>
+		/// "GETBUDDYLIST": /R/P/BLST/BDY, one per buddy with the attributes PlayerInfo(XElement)
+		/// reads (as the login's PLAYER), ONLINE 1 while the buddy has an open connection.
+		/// </summary>
+		private static void GetBuddyList(Connection _Connection, Command _Command)
+		{
+			UserAccount account = _Connection.Account;
+			if (account == null)
+			{
+				_Connection.Fail(_Command, "NOT_LOGGED_IN");
+				return;
+			}
+			Server server = _Connection.Server;
+			HashSet<long> online = new HashSet<long>(server.Connections
+				.Where(_Other => _Other.IsOpen && _Other.Account != null)
+				.Select(_Other => _Other.Account.ID));
+			XElement list = new XElement("BLST");
+			List<long> buddies;
+			lock (server.Accounts.Sync)
+				buddies = Buddies(account.ID).OrderBy(_ID => _ID).ToList();
+			foreach (long id in buddies)
+			{
+				UserAccount buddy = server.Accounts.Find(id);
+				if (buddy == null)
+					continue;
+				XElement node;
+				lock (server.Accounts.Sync)
+					node = LoginHandlers.Player(buddy);
+				node.Name = "BDY";
+				node.SetAttributeValue("ONLINE", online.Contains(id) ? 1 : 0);
+				list.Add(node);
+			}
+			_Connection.Reply(_Command, list);
+		}
+		#endregion
+	}
+}
