@@ -56,7 +56,7 @@ public class Account {
 	private bool m_EnableBlockChat;
 	private bool m_BlackjackTutorialPassed;
 
-	private UILobbyController.GameMode m_MultiPlayToggle = UILobbyController.GameMode.SINGLE_PLAY;
+	private UILobbyController.GameMode m_MultiPlayToggle = UILobbyController.GameMode.SinglePlay;
 	
 	private int m_PokerDeskCategory;
 	

@@ -352,5 +352,6 @@ public enum MultiviewSlot
     TopLeft,
     TopRight,
     BottomLeft,
-    BottomRight
+    BottomRight,
+    Nothing
 }

@@ -26,7 +26,7 @@ public class GUIDraggedChip : UINode
     private Func<UIDialog.BehaviourType, bool> m_PrevStartResolver = null;
     private Func<UIDialog.BehaviourType, bool> m_PrevHideResolver = null;
         
-	private ChipType m_DraggedChipType = ChipType.None;
+	private ChipType m_DraggedChipType = ChipType.Unknown;
 	public  ChipType ChipType { get { return m_DraggedChipType; } }
     private Roulette m_Roulette  = null;
     private BetInfo  m_Bet       = null;

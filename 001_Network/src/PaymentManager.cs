@@ -250,7 +250,7 @@ public abstract class PaymentManager : MonoBehaviour
                             // never receives an empty list from this path.
                             throw new Exception(Language.Get("ERROR_ITEMS_NOT_FOUND"));
                         }
-                        MetricsManager.instance.Send(MetricsEventType.TIERS_RECV_SUCCESS, new Dictionary<string, string> { { "count", itemsList.Count.ToString() } });
+                        MetricsManager.instance.Send(MetricsEventType.TIERS_RECEIVED, new Dictionary<string, string> { { "count", itemsList.Count.ToString() } });
                         // The browser fallback has no platform store to check against, so server
                         // tiers are passed through unvalidated.
                         if (!_WithoutStoreValidation)

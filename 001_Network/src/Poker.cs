@@ -243,7 +243,7 @@ public class Poker : PokerEventBased
                     }
                     else
                     {
-                        PokerTutorial.Instantiate(addToBackStack: false, slot: _Slot);
+                        PokerTutorial.Instantiate(_Switch: false, _Slot: _Slot);
                     }
                 }
             }
@@ -257,7 +257,7 @@ public class Poker : PokerEventBased
                 }
                 else
                 {
-                    PokerTutorial.Instantiate(addToBackStack: false, slot: _Slot);
+                    PokerTutorial.Instantiate(_Switch: false, _Slot: _Slot);
                     MenuMain.Instantiate(true);
                 }
 

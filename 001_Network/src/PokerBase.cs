@@ -460,7 +460,7 @@ public abstract class PokerBase : Table
             // Pro tables fall back to the normal skin suffix unless the account has the VIP skin
             // enabled.
             if (Session != null && Session.Table.IsPro && !Account.instance.EnableVipSkin)
-                EnableAttribute(new UIAttributeForceSuffix(this, UISuffix.Normal));
+                EnableAttribute(new UIAttributeForceSuffix(this, UISuffix.None));
 
             // m_RootForMenu must already exist at this point. DoAwake creates it on both HD and
             // non-HD builds.

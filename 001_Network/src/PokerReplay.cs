@@ -269,7 +269,7 @@ public class PokerReplay : PokerEventBased
             return;
 
         if (ManualPlayer != null)
-            if (Account.instance.EnableCardHints && _Args.CardCombination != CardCombination.Unknown
+            if (Account.instance.EnableCardHints && _Args.CardCombination != CardCombination.None
                 && _Args.CardCombination != CardCombination.HighCard)
             {
                 HighlightCards(_Args.CardCombination, _Args.Cards.ToList(), ManualPlayer.PlaceIndex, false);

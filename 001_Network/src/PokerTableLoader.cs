@@ -705,7 +705,7 @@ public class PokerTableLoader : TableLoader
                 Action onJoinFailed = () =>
                 {
                     UIBlurredLoader.DestroyInstance();
-                    GameClient.instance.Send(new LeavePokerDesk(_Join.ID));
+                    GameClient.instance.Send(new LeavePokerDesk(_Join.ID, null));
                     EventBuffer.FinishListenTable(_Join.ID);
                 };
 

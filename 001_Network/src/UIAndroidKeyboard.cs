@@ -81,7 +81,7 @@ public class UIAndroidKeyboard : UIKeyboard
 
         private UIEventType UIEventTypeFromTouchType(TouchEventType _Type)
         {
-            return _Type == TouchEventType.TouchDown ? UIEventType.TouchBegin : ((_Type == TouchEventType.TouchUp) ? UIEventType.TouchEnd :  UIEventType.TouchMove);
+            return _Type == TouchEventType.TouchDown ? UIEventType.TouchDown : ((_Type == TouchEventType.TouchUp) ? UIEventType.TouchUp :  UIEventType.TouchMove);
         }
     }
 

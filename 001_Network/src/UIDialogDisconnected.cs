@@ -48,7 +48,7 @@ public class UIDialogDisconnected : UINode {
 
 				return content.Rect;
 			});
-		}, false, null, UIPriority.Infinity + 1, UIDialog.BehaviourType.Nothing);
+		}, false, null, UIPriority.Infinity, UIDialog.BehaviourType.Nothing);
 	}
 
 	public override UIEventType SupportEvents

@@ -240,7 +240,7 @@ public class UIImage : UINode, IImage
             // switches the material.
             bool opaque = Sprite.Format == TextureFormat.RGB24 && Mathf.Approximately(color.a, 1.0f);
             if (material.ShaderType == UIShaderType.Opaque && !opaque) UpdateMaterial();
-            else if (material.ShaderType == UIShaderType.Transparent && opaque) UpdateMaterial();
+            else if (material.ShaderType == UIShaderType.Blend && opaque) UpdateMaterial();
         }
         // A fully transparent image disables its renderer instead of drawing invisible geometry.
         if(m_MeshRenderer != null) m_MeshRenderer.enabled = !Mathf.Approximately(color.a, 0.0f);
@@ -961,6 +961,6 @@ public class UIImage : UINode, IImage
     {
         Color color = GetObjectColor();
         bool opaque = Sprite.Format == TextureFormat.RGB24 && Mathf.Approximately(color.a, 1.0f);
-		return new UISimpleMaterial(opaque ? UIShaderType.Opaque : UIShaderType.Transparent, Texture, GetAttributes());		
+		return new UISimpleMaterial(opaque ? UIShaderType.Opaque : UIShaderType.Blend, Texture, GetAttributes());		
 	}
 }

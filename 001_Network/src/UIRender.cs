@@ -120,6 +120,12 @@ public class UIRender : MonoBehaviour
 		return Skin.GetStyle(_Name);
 	}
 
+	/// <summary>The UI animation clip of that name (read once from Resources/Animations; an empty clip that ends at once when there is none).</summary>
+	public static UIAnimationClip GetAnimation(string _Name)
+	{
+		return UIAnimationClip.Get(_Name);
+	}
+
 	/// <summary>Makes sure the skin gives a style for each name the UI asks it.</summary>
 	public static void ValidateSkin(UISkin _Skin)
 	{

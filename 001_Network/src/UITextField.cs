@@ -73,6 +73,7 @@ public class UITextField : UINode
 			m_ClearButton.Condition = false;
 			m_ClearButton.Disable();
 		}
+		UpdateLabel();
 	}
 
 	#endregion
@@ -122,14 +123,8 @@ public class UITextField : UINode
 	/// <summary>The text as shown (a password field hides it).</summary>
 	protected virtual string ShownText { get { return m_Text; } }
 
-	public override string DisplayText
-	{
-		get
-		{
-			string shown = string.IsNullOrEmpty(m_Text) ? m_Placeholder : ShownText;
-			return m_Editing ? shown + "|" : shown;
-		}
-	}
+	/// <summary>The text label shows the text (or the placeholder); the field itself shows the editing mark.</summary>
+	public override string DisplayText { get { return m_Editing ? "[editing]" : string.Empty; } }
 
 	#endregion
 	// -------------------------------------------------------------------------

@@ -75,6 +75,10 @@ namespace GameServer
 			AchievementHandlers.Register(this);
 			CupHandlers.Register(this);
 			SocialHandlers.Register(this);
+			ProgressHandlers.Register(this);
+			BlackjackHandlers.Register(this);
+			PokerHandlers.Register(this);
+			LobbyHandlers.Register(this);
 		}
 
 		#region Public properties

@@ -4,6 +4,14 @@
 // here: billing is supported, the store knows the products a test lists in Products, and a
 // purchase is answered unpaid (purchaseFailedEvent, user cancelled) unless a test sets
 // NextPurchasePaid.
+//
+// It also stands in for Prime31's Facebook plugin for Android (Facebook, FacebookAndroid,
+// FacebookManager, FacebookGameRequestContent, HTTPVerb). There is no Facebook here: the session is
+// not valid and there is no access token, a login answers through FacebookManager.loginFailedEvent,
+// the share and game request dialogs through their failed events, a server check of the session
+// answers false, and graph requests and posts call their completion handler with an error and no
+// result. A test may open a session with FacebookManager.instance.sessionOpened(token); requests
+// still fail then, since nothing answers them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -240,4 +248,224 @@ namespace Prime31
 				consumeProduct(sku);
 		}
 	}
+
+	#region Facebook
+
+	/// <summary>
+	/// The HTTP method of a graph request.
+	/// </summary>
+	public enum HTTPVerb
+	{
+		GET,
+		POST,
+		PUT,
+		DELETE
+	}
+
+	/// <summary>
+	/// An error the plugin reports (login, dialogs).
+	/// </summary>
+	public class P31Error
+	{
+		public string message = string.Empty;
+		public string domain = string.Empty;
+		public int code;
+		public Dictionary<string, object> userInfo = new Dictionary<string, object>();
+
+		public P31Error(string _Message)
+		{
+			message = _Message ?? string.Empty;
+		}
+
+		public override string ToString()
+		{
+			return string.Format("<P31Error> {0}", message);
+		}
+	}
+
+	/// <summary>
+	/// The contents of a game request dialog.
+	/// </summary>
+	public class FacebookGameRequestContent
+	{
+		public string message;
+		public string title;
+		public string data;
+		public List<string> recipients;
+	}
+
+	/// <summary>
+	/// The Graph API client. Nothing answers it here: every request fails.
+	/// </summary>
+	public class Facebook
+	{
+		private const string NO_CONNECTION = "Facebook is not available";
+		private const string NO_SESSION = "No valid Facebook session";
+
+		private static Facebook m_Instance;
+
+		public static Facebook instance
+		{
+			get
+			{
+				if (m_Instance == null)
+					m_Instance = new Facebook();
+				return m_Instance;
+			}
+		}
+
+		/// <summary>
+		/// Logs each request when set.
+		/// </summary>
+		public bool debugRequests;
+
+		/// <summary>
+		/// The session's access token; empty while not signed in.
+		/// </summary>
+		public string accessToken = string.Empty;
+
+		/// <summary>
+		/// Calls _CompletionHandler(error, null): there is no Graph API to answer.
+		/// </summary>
+		public void graphRequest(string _Path, HTTPVerb _Verb, Dictionary<string, object> _Parameters, Action<string, object> _CompletionHandler)
+		{
+			if (debugRequests)
+				Debug.Log(string.Format("Facebook graph request: {0} {1}", _Verb, _Path));
+			Fail(_CompletionHandler);
+		}
+
+		/// <summary>
+		/// Calls _CompletionHandler(error, null), as graphRequest.
+		/// </summary>
+		public void post(string _Path, Dictionary<string, object> _Parameters, Action<string, object> _CompletionHandler)
+		{
+			graphRequest(_Path, HTTPVerb.POST, _Parameters, _CompletionHandler);
+		}
+
+		/// <summary>
+		/// The server cannot be asked, so the session is not valid there.
+		/// </summary>
+		public void checkSessionValidityOnServer(Action<bool> _CompletionHandler)
+		{
+			if (_CompletionHandler != null)
+				_CompletionHandler(false);
+		}
+
+		private void Fail(Action<string, object> _CompletionHandler)
+		{
+			if (_CompletionHandler != null)
+				_CompletionHandler(string.IsNullOrEmpty(accessToken) ? NO_SESSION : NO_CONNECTION, null);
+		}
+	}
+
+	/// <summary>
+	/// What the Facebook plugin answers, as events (the plugin raises them from the Java side).
+	/// </summary>
+	public class FacebookManager
+	{
+		private static FacebookManager m_Instance;
+
+		public static FacebookManager instance
+		{
+			get
+			{
+				if (m_Instance == null)
+					m_Instance = new FacebookManager();
+				return m_Instance;
+			}
+		}
+
+		public static event Action sessionOpenedEvent;
+		public static event Action<P31Error> loginFailedEvent;
+		public static event Action<P31Error> shareDialogFailedEvent;
+		public static event Action<P31Error> gameDialogFailedEvent;
+
+		/// <summary>
+		/// A session opened with this access token: Facebook.instance keeps it and
+		/// sessionOpenedEvent is raised.
+		/// </summary>
+		public void sessionOpened(string _AccessToken)
+		{
+			Facebook.instance.accessToken = _AccessToken ?? string.Empty;
+			if (sessionOpenedEvent != null)
+				sessionOpenedEvent();
+		}
+
+		internal void loginFailed(P31Error _Error)
+		{
+			if (loginFailedEvent != null)
+				loginFailedEvent(_Error);
+		}
+
+		internal void shareDialogFailed(P31Error _Error)
+		{
+			if (shareDialogFailedEvent != null)
+				shareDialogFailedEvent(_Error);
+		}
+
+		internal void gameDialogFailed(P31Error _Error)
+		{
+			if (gameDialogFailedEvent != null)
+				gameDialogFailedEvent(_Error);
+		}
+	}
+
+	/// <summary>
+	/// The Android side of the Facebook plugin. Not signed in: logins and dialogs fail.
+	/// </summary>
+	public static class FacebookAndroid
+	{
+		public static void init(bool _PrintKeyHash = true)
+		{
+		}
+
+		public static bool isSessionValid()
+		{
+			return !string.IsNullOrEmpty(Facebook.instance.accessToken);
+		}
+
+		public static string getAccessToken()
+		{
+			return Facebook.instance.accessToken;
+		}
+
+		/// <summary>
+		/// The granted permissions: none while not signed in.
+		/// </summary>
+		public static List<object> getSessionPermissions()
+		{
+			return new List<object>();
+		}
+
+		/// <summary>
+		/// There is no Facebook to sign in to: FacebookManager.loginFailedEvent is raised.
+		/// </summary>
+		public static void loginWithReadPermissions(string[] _Permissions)
+		{
+			FacebookManager.instance.loginFailed(new P31Error("Facebook login is not available"));
+		}
+
+		public static void logout()
+		{
+			Facebook.instance.accessToken = string.Empty;
+		}
+
+		/// <summary>
+		/// Raises FacebookManager.shareDialogFailedEvent.
+		/// </summary>
+		public static void showFacebookShareDialog(Dictionary<string, object> _Parameters)
+		{
+			FacebookManager.instance.shareDialogFailed(new P31Error("Facebook share dialog is not available"));
+		}
+
+		/// <summary>
+		/// Raises FacebookManager.gameDialogFailedEvent.
+		/// </summary>
+		public static void showGameRequestDialog(FacebookGameRequestContent _Content)
+		{
+			FacebookManager.instance.gameDialogFailed(new P31Error("Facebook game request dialog is not available"));
+		}
+	}
+
+	#endregion
 }

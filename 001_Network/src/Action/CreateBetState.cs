@@ -218,7 +218,7 @@ namespace ActionNs
 
 			foreach (var type in chipTypes)
 			{
-				if (type == ChipType.None)
+				if (type == ChipType.Unknown)
 				{
 					Print.LogWarning("Can't create chip for " + _Money.ToString() + " money");
 					// A None type stops the whole push, so the rest of the amount is not placed.

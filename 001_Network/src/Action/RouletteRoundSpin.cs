@@ -326,7 +326,7 @@ namespace ActionNs
 									// Amounts that match no single chip denomination are collected
 									// into the tail and placed as change afterwards.
 									ChipType chipType = m_Roulette.GetChipTypeByCost((long)bet2.Amount);
-									if (chipType != ChipType.None)
+									if (chipType != ChipType.Unknown)
 										cells.Add(chipType);
 									else
 										tail += bet2.Amount;
@@ -391,7 +391,7 @@ namespace ActionNs
 			
 			foreach (var type in chipTypes)
 			{
-				if (type == ChipType.None)
+				if (type == ChipType.Unknown)
 				{
 					Print.LogError("Unknown chipType for change, _Money: " + _Money);
 					continue;

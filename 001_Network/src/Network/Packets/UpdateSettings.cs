@@ -10,6 +10,12 @@ namespace Network.Packets
 	{
 		private PushSettings m_PushSettings;
 
+		public UpdateSettings(PushType _Type, bool _Value, Action<PushSettings> _Success)
+			: base("UPDATESETTINGS -t{0} -v{1}".F((int)_Type, _Value ? 1 : 0), true, true)
+		{
+			Success = () => { if (_Success != null) _Success(m_PushSettings); };
+		}
+
 		/// <summary>
 		/// m_PushSettings is set only on OK, before IsOK is raised.
 		/// </summary>

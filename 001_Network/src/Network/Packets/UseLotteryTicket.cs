@@ -15,7 +15,7 @@ namespace Network.Packets
         /// </summary>
         /// <param name="_Success">An action to invoke after success response</param>
         /// <param name="_Failed">An action to invoke after failed response</param>
-        public UseLotteryTicket(System.Action<int> _Success, System.Action _Failed) : base("USELOTTERYTICKET", null, _Failed, _Failed, needPlayerInfo: true)
+        public UseLotteryTicket(System.Action<int> _Success, System.Action _Failed) : base("USELOTTERYTICKET", null, _Failed, _Failed)
         {
             // The base constructor gets null for success; this wrapper reports the ticket count
             // that ResponseParser stores, so the parse has to run before Success is invoked.
