@@ -2,7 +2,10 @@
 // not written), loads the first scene, runs frames in real time and carries out the commands read on
 // standard input, one a line:
 //   wait <seconds>     run frames for that long before the next command
-//   key <KeyCode>      press a key for one frame (e.g. key Escape)
+//   print              print the screen: the active UI node tree with names, rects and texts
+//   tap <path>         tap a UI node by its name path (or the end of it), e.g. tap button_ok
+//   type <text>        type text into the focused text field
+//   key <KeyCode>      press a key (e.g. key Escape)
 //   quit               leave (also at the end of the input)
 using System;
 using System.Collections.Concurrent;
@@ -63,10 +66,21 @@ public static class Program
 				return Time.realtimeSinceStartup + seconds;
 			Console.WriteLine("wait takes seconds");
 			break;
+		case "print":
+			Console.Write(UIRender.HostPrintTree());
+			break;
+		case "tap":
+			if (!UIRender.HostTap(arg))
+				Console.WriteLine("no such node: " + arg);
+			break;
+		case "type":
+			if (!UIRender.HostType(arg))
+				Console.WriteLine("no text field has the focus");
+			break;
 		case "key":
 			KeyCode key;
 			if (Enum.TryParse(arg, true, out key))
-				Input.PressKey(key);
+				UIRender.HostKey(key);
 			else
 				Console.WriteLine("no such key: " + arg);
 			break;

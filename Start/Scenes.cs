@@ -20,6 +20,7 @@ public static class Scenes
 	/// </summary>
 	private static void BuildCasino()
 	{
-		new GameObject("Main", typeof(ThreadDispatcher), typeof(GameManager));
+		new GameObject("Main", typeof(ThreadDispatcher), typeof(GameClient), typeof(StatisticManager), typeof(AssetBundleManager), typeof(GameManager));
+		new GameObject("Screenshot", typeof(ScreenshotManager));
 	}
 }

@@ -85,9 +85,9 @@ public class AbstractAtlasManager : UIRuntimeAtlas, IUIRepackagingAtlas
         UISuffix suffix = _DefaultSuffix;
         if (AppConfig.IS_HD)
             suffix |= UISuffix.HD;
-        // QD is always added; HD is added only on HD builds, and VIP only when the account enables
-        // the VIP skin.
-        suffix |= UISuffix.QD;
+        // Retina (the QD suffix) is always added; HD is added only on HD builds, and VIP only
+        // when the account enables the VIP skin.
+        suffix |= UISuffix.Retina;
         if (Account.instance.EnableVipSkin)
             suffix |= UISuffix.VIP;
 
@@ -434,7 +434,7 @@ public class AbstractAtlasManager : UIRuntimeAtlas, IUIRepackagingAtlas
         return UIStyle.none;
     }
 
-    public UIStyle PrefetchNotificationIcon(string _Icon, bool _Small)
+    public UIStyle PrefetchNotificationIcon(string _Icon, bool _Small = false)
     {
         WebImageScale scale = GetTargetWebImageScale();
         // Small icons go one step below the screen scale, with HALF as the floor.

@@ -130,8 +130,8 @@ public class BlackjackRealDealerAnimator : BlackjackBaseDealerAnimator
     {
         WaitForDecision();
 
-        BlackjackDealerWait dealerWait = new BlackjackDealerWait(m_BJ);
-        BlackjackCardDelay cardDelay = new BlackjackCardDelay(0.5f);
+        BlackjackDealerWait dealerWait = new BlackjackDealerWait(m_BJ, null, null, false);
+        BlackjackCardDelay cardDelay = new BlackjackCardDelay(0.5f, false);
 
         BlackjackHumanDealerCollectCardsAction cardCollector = new BlackjackHumanDealerCollectCardsAction(m_BJ, GetAllCards,
         () =>
@@ -227,7 +227,7 @@ public class BlackjackRealDealerAnimator : BlackjackBaseDealerAnimator
             if (_OnFinish != null)
                 _OnFinish();
         },
-        _Instant, GetHand(_PlaceIndex, _Hand, _Hands));
+        _Instant, GetHand(_PlaceIndex, _Hand, _Hands), false);
         DealerCardsActionPool.Add(action);
     }
 
@@ -260,7 +260,7 @@ public class BlackjackRealDealerAnimator : BlackjackBaseDealerAnimator
                 DealerCardsActionPool.Add(dealAction0);
                 DealerCardsActionPool.Add(dealAction1);
             }
-        });
+        }, false);
 
         DealerCardsActionPool.Add(dealerWait);
     }
@@ -273,7 +273,7 @@ public class BlackjackRealDealerAnimator : BlackjackBaseDealerAnimator
 
     public override void GrabBustedCard(int _PlaceIndex, int _Hand, int[] _Hands, bool _Instant, Action _OnFinish = null)
     {
-        BlackjackDealerWait dealerWait = new BlackjackDealerWait(m_BJ);
+        BlackjackDealerWait dealerWait = new BlackjackDealerWait(m_BJ, null, null, false);
         Hand hand = GetHand(_PlaceIndex, _Hand, _Hands);
         BlackjackHumanDealerCollectCardsAction cardCollector = new BlackjackHumanDealerCollectCardsAction(m_BJ, () =>
         {

@@ -103,7 +103,7 @@ public class BlackjackRoundCheckInsurance : Round
             {
                 foreach (BlackjackHandInfo hand in player.Hands)
                 {
-                    p.CheckPayout(hand);
+                    p.CheckPayout(hand, false);
                 }
             }
         }

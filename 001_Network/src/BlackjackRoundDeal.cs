@@ -144,7 +144,7 @@ public class BlackjackRoundDeal : Round
                 p.Info.DAmount = playerInfo.DAmount;
                 foreach (var hand in playerInfo.Hands)
                 {
-                    p.CheckPayout(hand);
+                    p.CheckPayout(hand, false);
                 }
             }
         }

@@ -289,7 +289,7 @@ public class BlackjackTableLoader : SceneTableLoader
         {
             if ((_Players[i] != null) && (_Players[i].IsAccount))
             {
-                return _Players[i].Place;
+                return (_Players[i] as BlackjackPlayerInfo).Place;
             }
         }
 
@@ -299,7 +299,7 @@ public class BlackjackTableLoader : SceneTableLoader
 
             for (int j = 0; j < Length; j++)
             {
-                if ((_Players[j] != null) && (_Players[j].Place == i))
+                if ((_Players[j] != null) && ((_Players[j] as BlackjackPlayerInfo).Place == i))
                 {
                     // Despite its name, isEmpty is true when the seat is taken.
                     isEmpty = true;

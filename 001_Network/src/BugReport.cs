@@ -363,7 +363,8 @@ public enum UIStyleStateType
 	Normal,
 	Hover,
 	Active,
-	Focused
+	Focused,
+	Disabled
 }
 /// <summary>
 /// Backed by byte, so at most eight flags fit; HD, Retina and VIP use three of them.

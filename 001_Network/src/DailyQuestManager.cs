@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 
 /// <summary>
 /// The daily quests of the login reply (QUESTS/QUEST, parsed into QuestInfo). Each login and
@@ -73,6 +75,50 @@ public static class DailyQuestManager
 	public static int GetIncompleteQuests()
 	{
 		return m_Quests.Count(_Quest => !_Quest.Done);
+	}
+	#endregion
+
+	#region Blink
+	/// <summary>
+	/// Seconds the icon takes to fade fully in or out in BlinkButton.
+	/// </summary>
+	private const float BLINK_FADE_TIME = 0.25f;
+
+	/// <summary>
+	/// The quest buttons' blink, run as a coroutine: the icon fades in, stays lit _OnSec, fades out
+	/// and stays dark _OffSec, again and again (0.25/0.25 a fast blink for a quest to claim, 0/3.5
+	/// a short flash every few seconds). With both 0 (the quest claimed) it fades out once and
+	/// stops. It ends when the icon is destroyed.
+	/// </summary>
+	public static IEnumerator BlinkButton(UINode _Icon, float _OnSec, float _OffSec)
+	{
+		if (_Icon == null)
+			yield break;
+		bool once = _OnSec <= 0f && _OffSec <= 0f;
+		if (!once)
+			_Icon.gameObject.SetActive(true);
+		while (_Icon != null)
+		{
+			if (!once)
+			{
+				while (_Icon != null && _Icon.Alpha < 1f)
+				{
+					_Icon.Alpha = Mathf.Min(1f, _Icon.Alpha + Time.deltaTime / BLINK_FADE_TIME);
+					yield return null;
+				}
+				if (_OnSec > 0f)
+					yield return new WaitForSeconds(_OnSec);
+			}
+			while (_Icon != null && _Icon.Alpha > 0f)
+			{
+				_Icon.Alpha = Mathf.Max(0f, _Icon.Alpha - Time.deltaTime / BLINK_FADE_TIME);
+				yield return null;
+			}
+			if (once)
+				yield break;
+			if (_OffSec > 0f)
+				yield return new WaitForSeconds(_OffSec);
+		}
 	}
 	#endregion
 

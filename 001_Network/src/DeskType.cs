@@ -113,7 +113,7 @@ public class DeskType
     /// </summary>
     public static int FindDefaultCategory( IEnumerable< DeskType > _Categories )
     {
-        long balance = Account.instance.Info != null ? Account.instance.Info.RealAmount : 0;
+        long balance = Account.instance.Info != null ? (long)Account.instance.Info.RealAmount : 0;
 
         int first_available_desk = 0;
         int index = 0;

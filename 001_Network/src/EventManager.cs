@@ -59,9 +59,10 @@ public class EventManager : MonoBehaviour
 	public static EventManager instance { get; private set; }
 
 	/// <summary>
-	/// Raised when the log or its unread counts change.
+	/// Raised when the log or its unread counts change, with the type of the events that changed
+	/// (once for each type when the whole log is reloaded).
 	/// </summary>
-	public static event Action OnUpdateEvents;
+	public static event Action<ServerEventType> OnUpdateEvents;
 
 	public Dictionary<ServerEventType, EventGroup> History
 	{
@@ -116,7 +117,8 @@ public class EventManager : MonoBehaviour
 		m_Queue.Clear();
 		m_Delays.Clear();
 		RequestUserEvents(_Offline);
-		RaiseUpdate();
+		foreach (ServerEventType type in Enum.GetValues(typeof(ServerEventType)))
+			RaiseUpdate(type);
 	}
 
 	/// <summary>
@@ -146,7 +148,7 @@ public class EventManager : MonoBehaviour
 			return;
 		AddToHistory(_Args);
 		m_Queue.Add(_Args);
-		RaiseUpdate();
+		RaiseUpdate(_Args.Type);
 	}
 
 	/// <summary>
@@ -232,7 +234,7 @@ public class EventManager : MonoBehaviour
 				((ServerEventArgs)(object)args).DeleteEvent();
 		}
 		SaveHistory();
-		RaiseUpdate();
+		RaiseUpdate(_Type);
 	}
 
 	#endregion
@@ -274,7 +276,7 @@ public class EventManager : MonoBehaviour
 		if (_Args.Type != ServerEventType.NotLoggable && _Args.Type != ServerEventType.None)
 			m_Queue.Add(_Args);
 		SaveHistory();
-		RaiseUpdate();
+		RaiseUpdate(_Args.Type);
 	}
 
 	private bool Contains(ulong _EventID)
@@ -304,10 +306,10 @@ public class EventManager : MonoBehaviour
 		group.Unread = Math.Min(group.Unread, group.List.Count);
 	}
 
-	private static void RaiseUpdate()
+	private static void RaiseUpdate(ServerEventType _Type)
 	{
 		if (OnUpdateEvents != null)
-			OnUpdateEvents();
+			OnUpdateEvents(_Type);
 	}
 	#endregion
 

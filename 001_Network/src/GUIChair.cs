@@ -88,7 +88,7 @@ public class GUIChair : MonoBehaviour
 				}
 				else
 				{
-					if (m_Roulette.GUICamera.Mode == GUICameraRoulette.ViewModeRoulette.Orthogonal)
+					if ((GUICameraRoulette.ViewModeRoulette)m_Roulette.GUICamera.Mode == GUICameraRoulette.ViewModeRoulette.Orthogonal)
 					{
 						return m_PlayerTopPlace;
 					}
@@ -120,7 +120,7 @@ public class GUIChair : MonoBehaviour
 				}
 				else
 				{
-					if (m_Roulette.GUICamera.Mode == GUICameraRoulette.ViewModeRoulette.Orthogonal)
+					if ((GUICameraRoulette.ViewModeRoulette)m_Roulette.GUICamera.Mode == GUICameraRoulette.ViewModeRoulette.Orthogonal)
 					{
 						return m_ButtonsTopPlace.position + m_LastMoveOffset;
 					}
@@ -175,7 +175,7 @@ public class GUIChair : MonoBehaviour
 			}
 			// In HD top view the seat shifts -0.808954 on z. Update queues a move whenever this
 			// value changes.
-			return m_Roulette.GUICamera.Mode == GUICameraRoulette.ViewModeRoulette.Orthogonal ? -0.808954f : 0f;
+			return (GUICameraRoulette.ViewModeRoulette)m_Roulette.GUICamera.Mode == GUICameraRoulette.ViewModeRoulette.Orthogonal ? -0.808954f : 0f;
 		}
 	}
 	private float AppearOffset

@@ -306,7 +306,7 @@ public abstract class GUIControlBar : UINode
 			// Shift runs 0 to 1 over 0.5 s and moves the button up to 10 units right. It is
 			// inverted while the table is CENTERED.
 			float helpButtonShift = Mathf.Min(1f, (Time.time - m_HelpPhaseEnlarge) / 0.5f);
-			if (m_Roulette.CurrAnimation == TableAnimationManager.TableAnimationState.CENTERED)
+			if (m_Roulette.CurrAnimation == TableAnimationManager.TableAnimationState.ENLARGED)
 			{
 				helpButtonShift = 1f - helpButtonShift;
 			}

@@ -123,7 +123,7 @@ public class GUIControlBarBlackjackSD : GUIControlBarBlackjack
     #region Public Methods
     public override void OpenChat(string _Text)
     {
-        UIDialogChat.Instantiate(m_Bj, UICamera.viewPort, _Text, isSD: false);
+        UIDialogChat.Instantiate(m_Bj, UICamera.viewPort, _Text, false, false, false);
     }
     #endregion
 
@@ -206,7 +206,7 @@ public class GUIControlBarBlackjackSD : GUIControlBarBlackjack
                                       new Rect(lRect.x - 0.5f * gw,
                                                lRect.y + (lUISize.height - gh) - rh,
                                                lRect.width + 8f, rh + 10f));
-        m_MiscButtons.EnableAttribute(UIAttributeClipping.ID, enable: true);
+        m_MiscButtons.EnableAttribute(UIAttributeClipping.ID, true);
 
         // All three fold-out buttons share this rest rect. Their offsets, saved below, are the
         // base that the animation adds to.

@@ -29,7 +29,7 @@ public class GUIDraggedChip : UINode
 	private ChipType m_DraggedChipType = ChipType.Unknown;
 	public  ChipType ChipType { get { return m_DraggedChipType; } }
     private Roulette m_Roulette  = null;
-    private BetInfo  m_Bet       = null;
+    private BetInfo  m_Bet       = new BetInfo();
     private int      m_BetIndex  = -1;
     
 	public  BetInfo Bet       { get { return m_Bet;      } }

@@ -109,21 +109,21 @@ public class GUIGameMenuSD : GUIGameMenu
             // Invite is disabled only for a single-player session; Session is read without a null
             // check here.
             bool condition = m_Roulette.Session.IsSingle;
-            m_InviteButton.State = !condition ? UIStyleStateType.Active : UIStyleStateType.Disable;
+            m_InviteButton.State = !condition ? UIStyleStateType.Active : UIStyleStateType.Disabled;
             m_InviteButton.Condition = !condition;
         }
         
         if (ExtensionUINode.IsNotNULL(m_StandupButton))
         {
             bool condition = CanStandUp();
-            m_StandupButton.State = condition ? UIStyleStateType.Active : UIStyleStateType.Disable;
+            m_StandupButton.State = condition ? UIStyleStateType.Active : UIStyleStateType.Disabled;
             m_StandupButton.Condition = condition;
         }
         
         if (ExtensionUINode.IsNotNULL(m_QuitButton))
         {
             bool condition = CanQuit();
-            m_QuitButton.State = condition ? UIStyleStateType.Active : UIStyleStateType.Disable;
+            m_QuitButton.State = condition ? UIStyleStateType.Active : UIStyleStateType.Disabled;
             m_QuitButton.Condition = condition;
         }
     }

@@ -417,7 +417,7 @@ public class GUIInfoBarHD : GUIInfoBar
         m_CurrentLabelStyle  = new UIStyle(m_DefaultLabelStyle);
         // All four labels share the smallest size that fits any of them, so the bar reads evenly.
         // Any long amount shrinks every label.
-        m_CurrentLabelStyle.FontSize = Mathf.Min(new[] {
+        m_CurrentLabelStyle.FontSize = (int)Mathf.Min(new float[] {
             m_DefaultLabelStyle.GetFitStyle(GetTotalBetString(),     totalbet_rect.width, totalbet_rect.height).FontSize,
             m_DefaultLabelStyle.GetFitStyle(GetTotalWinString(),     win_rect.width,      win_rect.height).FontSize,
             m_DefaultLabelStyle.GetFitStyle(GetBalanceString(),      balance_rect.width,  balance_rect.height).FontSize,

@@ -346,7 +346,7 @@ public class GUIInfoBarSD : GUIInfoBar
                 // Disabling forces every button off. Enabling restores only those whose stored
                 // flag allows it.
                 item.Key.Condition=_Enable && item.Value;
-                item.Key.State=(_Enable && item.Value)?UIStyleStateType.Default:UIStyleStateType.Disabled;
+                item.Key.State=(_Enable && item.Value)?UIStyleStateType.Normal:UIStyleStateType.Disabled;
             }
         }
     }

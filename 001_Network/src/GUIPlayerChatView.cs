@@ -121,6 +121,12 @@ public class GUIPlayerChatView : GUIChatView
 			y = style.Orientation == PlayerChatViewOrientation.ArrowOnTop ? playerRect.yMax + BALOON_GAP : playerRect.yMin - size.y - BALOON_GAP;
 		}
 
+		// The player's rect is in world coordinates; the bubble is placed under its parent.
+		if (hasRect && Parent.IsNotNULL())
+		{
+			x -= Parent.RectInWCS.x;
+			y -= Parent.RectInWCS.y;
+		}
 		Rect = new Rect(x, y, size.x, size.y);
 		WindowRect = new Rect(0f, 0f, size.x, size.y);
 		ArrowOffset = style.Align == BaloonAlign.LEFT ? size.x - 20f : (style.Align == BaloonAlign.RIGHT ? 20f : size.x / 2f);

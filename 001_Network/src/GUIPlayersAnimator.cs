@@ -568,7 +568,7 @@ public class GUIPlayersAnimator : UINode
         
         bool isFade = false;
 
-        if(m_PrevMode != m_Roulette.GUICamera.Mode)
+        if(m_PrevMode != (GUICameraRoulette.ViewModeRoulette)m_Roulette.GUICamera.Mode)
         {
             // Only leaving a non-perspective mode starts the resize animation. Entering a mode
             // from Perspective just snaps the rects.
@@ -576,7 +576,7 @@ public class GUIPlayersAnimator : UINode
             {
                 isFade = true;
             }
-            m_PrevMode = m_Roulette.GUICamera.Mode;
+            m_PrevMode = (GUICameraRoulette.ViewModeRoulette)m_Roulette.GUICamera.Mode;
             m_ViewPointChanged = true;
         }
 
@@ -769,7 +769,7 @@ public class GUIPlayersAnimator : UINode
 
             // A chair that moves while the camera mode stays the same still shifts the button
             // places, so the cached places are marked stale. This is done at most once per pass.
-            if (!modeChanged && m_PrevMode == m_Roulette.GUICamera.Mode && m_Chairs[i].IsMoving)
+            if (!modeChanged && m_PrevMode == (GUICameraRoulette.ViewModeRoulette)m_Roulette.GUICamera.Mode && m_Chairs[i].IsMoving)
             {
                 modeChanged = true;
                 OnViewModeChanged();

@@ -33,7 +33,7 @@ public class GUIPlayersAnimatorPoker : UINode
 	private void Create(PokerEventBased _Poker, UnityEngine.Rect _Rect)
 	{
 		base.Create(_Rect);
-		OptimizeStrategy = UINode.UIOptimizeStrategy.Parallel;
+		OptimizeStrategy = UIOptimizeStrategy.Parallel;
 		m_Poker = _Poker;
 	}
 

@@ -168,23 +168,23 @@ public class GUIPokerControlBarSD : GUIPokerControlBar
         // state.
         if (ButtonFold.CurrentType == GUIPokerScreenButton.ButtonType.Text)
         {
-            ButtonFold.CurrentType = GUIPokerScreenButton.ButtonType.Disable;
+            ButtonFold.CurrentType = GUIPokerScreenButton.ButtonType.Disabled;
         }
         if (ButtonCall.CurrentType == GUIPokerScreenButton.ButtonType.Text)
         {
-            ButtonCall.CurrentType = GUIPokerScreenButton.ButtonType.Disable;
+            ButtonCall.CurrentType = GUIPokerScreenButton.ButtonType.Disabled;
         }
         if ((ButtonRaise as GUIPokerScreenButton).CurrentType == GUIPokerScreenButton.ButtonType.Text)
         {
-            (ButtonRaise as GUIPokerScreenButton).CurrentType = GUIPokerScreenButton.ButtonType.Disable;
+            (ButtonRaise as GUIPokerScreenButton).CurrentType = GUIPokerScreenButton.ButtonType.Disabled;
         }
         if (ButtonCheck.CurrentType == GUIPokerScreenButton.ButtonType.Text)
         {
-            ButtonCheck.CurrentType = GUIPokerScreenButton.ButtonType.Disable;
+            ButtonCheck.CurrentType = GUIPokerScreenButton.ButtonType.Disabled;
         }
         if (ButtonCheckFold.CurrentType == GUIPokerScreenButton.ButtonType.Text)
         {
-            ButtonCheckFold.CurrentType = GUIPokerScreenButton.ButtonType.Disable;
+            ButtonCheckFold.CurrentType = GUIPokerScreenButton.ButtonType.Disabled;
         }
 
         m_InstantActionButtonsActive = false;
@@ -209,27 +209,27 @@ public class GUIPokerControlBarSD : GUIPokerControlBar
 
         ButtonCheck.CurrentType = _StakeConfig.Check
             ? GUIPokerScreenButton.ButtonType.Text
-            : GUIPokerScreenButton.ButtonType.Disable;
+            : GUIPokerScreenButton.ButtonType.Disabled;
 
         // Call is enabled only for a positive call amount; zero disables it.
-        ButtonCall.CurrentType = _StakeConfig.Call > 0 ? GUIPokerScreenButton.ButtonType.Text : GUIPokerScreenButton.ButtonType.Disable;
+        ButtonCall.CurrentType = _StakeConfig.Call > 0 ? GUIPokerScreenButton.ButtonType.Text : GUIPokerScreenButton.ButtonType.Disabled;
 
         (ButtonRaise as GUIPokerScreenButton).CurrentType = _StakeConfig.Raise > 0 || _StakeConfig.Bet > 0
             ? GUIPokerScreenButton.ButtonType.Text
-            : GUIPokerScreenButton.ButtonType.Disable;
+            : GUIPokerScreenButton.ButtonType.Disabled;
 
         // Check-fold is a deferred choice, so it stays disabled while an action can be taken right
         // away.
-        ButtonCheckFold.CurrentType = GUIPokerScreenButton.ButtonType.Disable;
+        ButtonCheckFold.CurrentType = GUIPokerScreenButton.ButtonType.Disabled;
     }
 
     protected override void HideDeferredActionsButtons()
     {
-        ButtonFold.CurrentType = GUIPokerScreenButton.ButtonType.Disable;
-        ButtonCall.CurrentType = GUIPokerScreenButton.ButtonType.Disable;
-        (ButtonRaise as GUIPokerScreenButton).CurrentType = GUIPokerScreenButton.ButtonType.Disable;
-        ButtonCheck.CurrentType = GUIPokerScreenButton.ButtonType.Disable;
-        ButtonCheckFold.CurrentType = GUIPokerScreenButton.ButtonType.Disable;
+        ButtonFold.CurrentType = GUIPokerScreenButton.ButtonType.Disabled;
+        ButtonCall.CurrentType = GUIPokerScreenButton.ButtonType.Disabled;
+        (ButtonRaise as GUIPokerScreenButton).CurrentType = GUIPokerScreenButton.ButtonType.Disabled;
+        ButtonCheck.CurrentType = GUIPokerScreenButton.ButtonType.Disabled;
+        ButtonCheckFold.CurrentType = GUIPokerScreenButton.ButtonType.Disabled;
 
         // Call and CallAny share one slot; this swap keeps exactly one of the two visible.
         ButtonCallAny.gameObject.SetActive(false);
@@ -247,7 +247,7 @@ public class GUIPokerControlBarSD : GUIPokerControlBar
 
         m_DeferredActionButtonsActive = true;
 
-        (ButtonRaise as GUIPokerScreenButton).CurrentType = GUIPokerScreenButton.ButtonType.Disable;
+        (ButtonRaise as GUIPokerScreenButton).CurrentType = GUIPokerScreenButton.ButtonType.Disabled;
     }
 
     /// <summary>

@@ -241,7 +241,7 @@ public abstract class MenuBase : MultiviewNode
                                 UINode gameContent = _CreateContent(_FrameRect, false);
                                 _Frame.LinkChild(gameContent);
                                 return gameContent.Rect;
-                            }, null, new UnityEngine.RectOffset(0, 0, 9, 0));
+                            }, null, new UnityEngine.RectOffset(0, 0, 9, 0), false);
 
                         // The arrow is centred on the button and sits directly above the dialog's
                         // top edge.

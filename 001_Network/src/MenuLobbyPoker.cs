@@ -119,7 +119,7 @@ public class MenuLobbyPoker : MenuLobby, IUIPokerTableFilter
 
         // The fourth button slot holds either the VIP filter or the empty-tables filter depending
         // on AppConfig.SUPPORT_VIP; the key and the value source must match.
-        button = m_Buttons [AppConfig.SUPPORT_VIP ? UILobbyControllerPokerist.FilterButtonType.IsVip : UILobbyControllerPokerist.FilterButtonType.EmptyTables] as UISelectButton;
+        button = m_Buttons [AppConfig.SUPPORT_VIP ? UILobbyControllerPokerist.FilterButtonType.VIPTables : UILobbyControllerPokerist.FilterButtonType.EmptyTables] as UISelectButton;
         if (button.IsNotNULL ())
         {
             button.CurrentState = AppConfig.SUPPORT_VIP ? (int)Account.instance.PokerTableVIP : (Account.instance.ShowEmptyTables ? 1 : 0);
@@ -231,7 +231,7 @@ public class MenuLobbyPoker : MenuLobby, IUIPokerTableFilter
                         m_LobbyController.UpdateEmptyFlag(_State == 1);
                     }
                 });
-                m_Buttons [AppConfig.SUPPORT_VIP ? UILobbyControllerPokerist.FilterButtonType.IsVip : UILobbyControllerPokerist.FilterButtonType.EmptyTables] = firstAndLast;
+                m_Buttons [AppConfig.SUPPORT_VIP ? UILobbyControllerPokerist.FilterButtonType.VIPTables : UILobbyControllerPokerist.FilterButtonType.EmptyTables] = firstAndLast;
 
                 xOffset += buttonWidth + SEPARATOR_WIDTH;
             }

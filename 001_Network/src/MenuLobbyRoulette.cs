@@ -40,7 +40,7 @@ public class MenuLobbyRoulette : MenuLobby, IUIRouletteTableFilter
 
             UIUtils.SetActiveColor(m_Buttons[(Enum) type], !m_LobbyController.ShowFriends);
             m_Buttons[(Enum) type].State = type.Equals(_RouletteType)
-                ? UIStyleStateType.Selected
+                ? UIStyleStateType.Active
                 : UIStyleStateType.Normal;
             m_Buttons[(Enum) type].Condition = !type.Equals(_RouletteType) && !m_LobbyController.ShowFriends;
         }
@@ -58,7 +58,7 @@ public class MenuLobbyRoulette : MenuLobby, IUIRouletteTableFilter
             UIUtils.SetActiveColor(m_Buttons[(Enum)type], !m_LobbyController.ShowFriends);
             // Unlike UpdateType, friends mode leaves no game mode button Selected.
             m_Buttons[(Enum)type].State = type.Equals(_GameType) && !m_LobbyController.ShowFriends
-                ? UIStyleStateType.Selected
+                ? UIStyleStateType.Active
                 : UIStyleStateType.Normal;
             m_Buttons[(Enum)type].Condition = !type.Equals(_GameType) && !m_LobbyController.ShowFriends;
         }

@@ -98,7 +98,7 @@ public class MenuMainHDPokerist : MenuMainHD
             return;
         }
         else if(_IsProCategory)
-            EnableAttribute(new UIAttributeForceSuffix(this, UISuffix.Pro));
+            EnableAttribute(new UIAttributeForceSuffix(this, UISuffix.VIP));
         else
             DisableAttribute(UIAttributeForceSuffix.ID);
     }

@@ -80,6 +80,6 @@ public class MenuQuests : MenuBase
 
 
 		// Closing the standalone view returns to the main menu.
-		UIDailyQuests.Create(m_BeforeAdNode, "quests", MenuUtils.STANDART_PAGES_VIEW, MenuMain.Instantiate);
+		UIDailyQuests.Create(m_BeforeAdNode, "quests", new Rect(0f, 0f, m_BeforeAdNode.RectInLCS.width, m_BeforeAdNode.RectInLCS.height), MenuMain.Instantiate);
 	}
 }

@@ -292,7 +292,7 @@ public abstract class UIMiniButtons : UINode
 							Action = delegate(UIButton a) {
 								AddButtonPrefsWeight(MiniButtonType.Lottery, 2);
 								LogButtonClick(MiniButtonType.Lottery);
-								UIDialogLottery.Instantiate();
+								UIDialogLottery.Instantiate(true);
 							},
 							GetUnread = delegate() {
 								// Shows zero unread until the account info has loaded.
@@ -307,7 +307,7 @@ public abstract class UIMiniButtons : UINode
 							Style = AppConfig.IS_HD ? UIRender.GetStyle("scroll_button_daily_bonus_hd") : UIRender.GetStyle("scroll_button_daily_bonus"),
 							Icon = AppConfig.IS_HD ? UIRender.GetStyle("scroll_button_daily_bonus_icon_hd") : UIRender.GetStyle("scroll_button_daily_bonus_icon"),
 							Text = Language.Get("DAILY_BONUS_MINI_BUTTON"),
-							Action = delegate(UIButton _Button) {
+							Action = delegate(UIButton _PressedButton) {
 								AddButtonPrefsWeight(MiniButtonType.DailyBonus, 2);
 								LogButtonClick(MiniButtonType.DailyBonus);
 								UIDialogMarathon.Instantiate();
@@ -321,7 +321,7 @@ public abstract class UIMiniButtons : UINode
 							Style = AppConfig.IS_HD ? UIRender.GetStyle("scroll_button_dailyquests_hd") : UIRender.GetStyle("scroll_button_dailyquests"),
 				            Text = Language.Get("DAILY_QUESTS_MENU_TITLE"),
 				            Icon = AppConfig.IS_HD ? UIRender.GetStyle("scroll_button_dailyquests_icon_hd") : UIRender.GetStyle("scroll_button_dailyquests_icon"),
-				            Action = delegate(UIButton _Button) {
+				            Action = delegate(UIButton _PressedButton) {
 							AddButtonPrefsWeight(MiniButtonType.Quests, 2);
 							LogButtonClick(MiniButtonType.Quests);
 				                UIDialogDailyQuests.Instantiate();
@@ -362,10 +362,10 @@ public abstract class UIMiniButtons : UINode
 	
 	#region Bonus
 	private static UIStore.PageType GetTabToOpenOffers() {
-		if (UIStore.GetUnreadCount(UIStore.PageType.Chips) > 0) {
+		if (UIStoreBase.GetUnreadCount(UIStore.PageType.Chips) > 0) {
 			return UIStore.PageType.Chips;
 		}
-		if (UIStore.GetUnreadCount(UIStore.PageType.Coins) > 0) {
+		if (UIStoreBase.GetUnreadCount(UIStore.PageType.Coins) > 0) {
 			return UIStore.PageType.Coins;
 		}
 		if (OffersManager.HasOffers(StoreItem.ItemType.Chips)) {
@@ -385,7 +385,7 @@ public abstract class UIMiniButtons : UINode
 		UIDialogModal _dialog = null;
 		_dialog = UIDialogModal.Instantiate("bonus_hint", new Rect(0, 0, 400, 130), 
 		                                    (UnityEngine.Rect _DialogRect) => {
-			UIWindowFrame.Create(null, "window", _DialogRect, (UINode _Frame, UnityEngine.Rect _FrameRect) => {
+			UINode window = UIWindowFrame.Create(null, "window", _DialogRect, (UINode _Frame, UnityEngine.Rect _FrameRect) => {
 				Rect _RectTitle = new UnityEngine.Rect(_FrameRect);
 				_RectTitle.height = 20;
 				UIText.Create(_Frame, "title", _RectTitle, Language.Get("BONUS_HINT_TITLE"),
@@ -396,7 +396,7 @@ public abstract class UIMiniButtons : UINode
 				      AppConfig.LOCALIZED_TITLE_NAME), UIRender.GetStyle("dialog_message"));
 				return _DialogRect;
 			}, null);
-		    return _DialogRect;
+		    return window;
 		}, UIDialogModal.PropertyFlag.UnlockBackButton | UIDialogModal.PropertyFlag.NoFadeIn | UIDialogModal.PropertyFlag.NoFadeOut, UIDialog.BehaviourType.HideIfHidden, 
 		                                    UIPriority.Dialog, null, 3);
 			yield return new WaitForSeconds(3);

@@ -69,8 +69,12 @@ public class MultiviewManager : MonoBehaviour
 	/// <summary>The view of the slot shown (null when none).</summary>
 	public MultiviewNode CurrentView { get { return GetViewInSlot(m_CurrentSlot); } }
 
-	/// <summary>The slot that last asked for attention.</summary>
-	public MultiviewSlot WarningViewSlot { get { return m_WarningViewSlot ?? MultiviewSlot.All; } }
+	/// <summary>The view asks for the player's attention (e.g. its turn came): Warn on its slot.</summary>
+	public void WarningViewSlot(MultiviewNode _View)
+	{
+		if (_View.IsNotNULL())
+			Warn(_View.Slot);
+	}
 
 	/// <summary>The attached views.</summary>
 	public List<MultiviewNode> Views

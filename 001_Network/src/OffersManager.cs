@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -29,6 +31,12 @@ public class OffersManager : MonoBehaviour
 	private static double m_UserGold;
 	private static int m_UserLevel;
 	private static bool m_UserVip;
+
+	/// <summary>The free offers of the last answer for each store page (chips, coins).</summary>
+	private static Dictionary<StoreItem.ItemType, List<FreeItem>> m_FreeOffers = new Dictionary<StoreItem.ItemType, List<FreeItem>>();
+
+	/// <summary>The network of the video last requested (and shown next).</summary>
+	private static VideoProvider m_VideoProvider;
 	#endregion
 
 	static OffersManager()
@@ -39,6 +47,13 @@ public class OffersManager : MonoBehaviour
 	private void Awake()
 	{
 		instance = this;
+	}
+
+	/// <summary>The video network's answers (queued off the main thread) are passed on every frame.</summary>
+	private void Update()
+	{
+		if (m_VideoProvider != null)
+			m_VideoProvider.Update();
 	}
 
 	#region Public methods
@@ -72,6 +87,100 @@ public class OffersManager : MonoBehaviour
 		m_UserGold = 0;
 		m_UserLevel = 0;
 		m_UserVip = false;
+		m_FreeOffers.Clear();
+		if (m_VideoProvider != null)
+		{
+			m_VideoProvider.Uninitialize();
+			m_VideoProvider = null;
+		}
+	}
+
+	/// <summary>
+	/// Whether the last answer for that store page held free offers (the page then shows an unread mark).
+	/// </summary>
+	public static bool HasOffers(StoreItem.ItemType _Type)
+	{
+		List<FreeItem> offers;
+		return m_FreeOffers.TryGetValue(_Type, out offers) && offers.Count > 0;
+	}
+
+	/// <summary>
+	/// Asks for the free offers of a store page (_Type: chips or coins). _Success gets the offers, which
+	/// the store puts before its paid tiers; _Fail gets the reason when the app offers neither videos nor
+	/// an offer wall. The offer networks here are stand-ins that announce no offer, so the answer is the
+	/// empty list, kept for HasOffers.
+	/// </summary>
+	public void RequestFreeOffers(Action<List<FreeItem>> _Success, Action<string> _Fail, StoreItem.ItemType _Type)
+	{
+		if (!IsSupportVideoOffers && !IsSupportOfferwall)
+		{
+			if (_Fail != null)
+				_Fail("Free offers are not supported");
+			return;
+		}
+		List<FreeItem> offers = new List<FreeItem>();
+		m_FreeOffers[_Type] = offers;
+		Print.Log(string.Format("[OffersManager] free offers for {0}: {1}", _Type, offers.Count));
+		if (_Success != null)
+			_Success(offers);
+	}
+
+	/// <summary>
+	/// Asks a video network for a rewarded video of _Item: Appodeal when the app has its key, else Fyber;
+	/// the network's settings come from _Item.VideoProviders under its id. _Success runs when a video is
+	/// ready to show, _Fail when there is none (or no network).
+	/// </summary>
+	public static void RequestVideoOffers(FreeItem _Item, Action _Success, Action _Fail)
+	{
+		if (m_VideoProvider == null)
+		{
+			if (AppodealVideoProvider.IsSupport)
+			{
+				AppodealVideoProvider appodeal = new AppodealVideoProvider();
+				appodeal.Init(AppConfig.APPODEAL_APP_KEY, m_UserID.ToString());
+				m_VideoProvider = appodeal;
+			}
+			else if (FyberVideoProvider.IsSupport)
+			{
+				m_VideoProvider = new FyberVideoProvider(new SponsorPay.SponsorPayPlugin());
+			}
+		}
+		if (m_VideoProvider == null || _Item == null)
+		{
+			if (_Fail != null)
+				_Fail();
+			return;
+		}
+		Dictionary<string, string> parameters = null;
+		if (_Item.VideoProviders != null)
+			_Item.VideoProviders.TryGetValue(m_VideoProvider.ProviderId, out parameters);
+		m_VideoProvider.RequestVideo(parameters ?? new Dictionary<string, string>(), _Success, _Fail);
+	}
+
+	/// <summary>
+	/// Plays the video that RequestVideoOffers got ready for _Item; _OnComplete runs when it was watched to
+	/// the end (the store then refreshes its page). Without a ready video nothing plays.
+	/// </summary>
+	public static void ShowVideoOffer(FreeItem _Item, Action _OnComplete)
+	{
+		if (m_VideoProvider == null || !m_VideoProvider.VideoAvailable)
+		{
+			Print.Log("[OffersManager] no video is ready for " + (_Item != null ? _Item.TierID : "-"));
+			return;
+		}
+		m_VideoProvider.ShowVideo(_OnComplete);
+	}
+
+	/// <summary>
+	/// Opens the offer wall for _Item (counted as a click in the statistics). The offer wall network here
+	/// is a stand-in with no wall, so nothing more opens.
+	/// </summary>
+	public static void ShowOfferwall(FreeItem _Item)
+	{
+		if (!IsSupportOfferwall || _Item == null)
+			return;
+		StatisticManager.LogStoreOfferwallClicked(_Item.TierID);
+		Print.Log("[OffersManager] offer wall for " + _Item.TierID + ": no offer wall network");
 	}
 	#endregion
 }

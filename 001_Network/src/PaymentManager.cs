@@ -530,7 +530,7 @@ public abstract class PaymentManager : MonoBehaviour
                         UIDialogModal.DEFAULT_ID,
                         Language.Get("ERROR"),
                         Language.Get("ERROR_PACKET_BUY_ITEM"),
-                        isModal: false);
+                        _CanClose: true);
 
                     StatisticManager.LogErrorMessage("ERROR_PACKET_BUY_ITEM");
                 },

@@ -82,7 +82,7 @@ public class PhysicsBall : MonoBehaviour
 	{
 		// Each ball type registers itself in its own static slot; a second ball of the same type
 		// replaces the first.
-		if( m_BallType == BallType.OLD )
+		if( m_BallType == BallType.B18 )
 		{
 			B18 = this;
 		}

@@ -165,7 +165,7 @@ public class PlayerAI : PlayerRoulette
 			        	if (info.Amount >= 0)
 			        	{
 							m_Roulette.ChipAnimator.PlayBetAnimation(this, info.Amount, info.Cell, 
-	                                                                m_Roulette.ChipAnimator.GetOpponentsSpawnChipPlace(this));
+	                                                                m_Roulette.ChipAnimator.GetOpponentsSpawnChipPlace(this), ChipType.Unknown, 0f, false, 0.4f, true, 0d);
 	                                                                
 	                    }
 	                    else

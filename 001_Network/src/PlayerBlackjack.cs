@@ -185,7 +185,7 @@ public abstract class PlayerBlackjack : PlayerBase
               // example, a stake of 10 with a payout of 10 gives PUSH.
               state = 
                 Mathf.Approximately(0f, (float)(_Hand.Amount - _Hand.Payout)) ? 
-                  BlackjackHandState.PUSH : BlackjackHandState.WIN;                         
+                  BlackjackHandState.DRAW : BlackjackHandState.WIN;                         
               m_Table.DealerAnimator.SetPoints(this, _Hand.Number, state, true, _Hand.Payout);
             }
           }
@@ -480,7 +480,7 @@ public abstract class PlayerBlackjack : PlayerBase
     m_Table.DealerAnimator.UnregisterPlayer(this);
     
     // Stack value.
-    m_Table.Miscellaneous.RemoveStackValue(this);
+    m_Table.Miscellaneous.RemoveStackValue(this, false);
     
     m_Table.DealerAnimator.SetPoints(this, m_HandID, BlackjackHandState.NONE, true);
 
@@ -517,7 +517,7 @@ public abstract class PlayerBlackjack : PlayerBase
     PayoutRequested = 0;
     
     m_Table.DealerAnimator.ResetPlace(this);
-    m_Table.Miscellaneous.RemoveStackValue(this);
+    m_Table.Miscellaneous.RemoveStackValue(this, false);
     m_Table.DealerAnimator.ResetHandStatus(PlaceIndex);
     
     SetConfirm(false);

@@ -173,7 +173,7 @@ public class PlayerHost : PlayerRoulette
 			        	if (info.Amount >= 0)
 			        	{
 							m_Roulette.ChipAnimator.PlayBetAnimation(this, info.Amount, 
-											info.Cell, m_Roulette.ChipAnimator.GetOpponentsSpawnChipPlace(this));
+											info.Cell, m_Roulette.ChipAnimator.GetOpponentsSpawnChipPlace(this), ChipType.Unknown, 0f, false, 0.4f, true, 0d);
 			            }
 			            else
 			            {

@@ -202,7 +202,7 @@ public class PlayerManual : PlayerRoulette, IControl
                     // as change; for example a 100 chip on a cell with 30 left bets 30 and
                     // animates 70 back.
                     if (ChipCost - Available > 0)
-                        m_Roulette.ChipAnimator.PlayChangeAnimation(this, ChipCost - Available, CellTarget);
+                        m_Roulette.ChipAnimator.PlayChangeAnimation(this, ChipCost - Available, CellTarget, true, Vector3.zero);
 
                     StatisticManager.LogMakeBetWithChip(Cell.GetHashForCellTypes(CellTarget.Types).ToString(), m_Roulette.GetChipCostByType(type), type);
                 }
@@ -211,7 +211,7 @@ public class PlayerManual : PlayerRoulette, IControl
                     m_Roulette.SoundStore.PlaySfx2D("BetUnavaible", -1f, false);
                     if (Error == Roulette.BetErrorCode.PLAYER_MONEY_LIMIT)
                     {
-						UIDialogChipsBuyInGame.Instantiate<UIDialogChipsBuyInGame>(m_Roulette, m_Roulette.Session.Table, m_Roulette, (_Amount, _AutoRebuyEnabled) =>
+						UIDialogChipsBuyInGame.Instantiate(m_Roulette, m_Roulette.Session.Table, m_Roulette, (_Amount, _AutoRebuyEnabled) =>
 						{
 							m_Roulette.Session.AutoRebuyEnabled = _AutoRebuyEnabled;
 							GameClient.instance.Send(new Network.Packets.RoulettePayInTable(m_Roulette.Session.Table.ID, _Amount, _AutoRebuyEnabled));
@@ -225,7 +225,7 @@ public class PlayerManual : PlayerRoulette, IControl
                     // No change animation for an unknown chip or missing money, since no chip was
                     // placed in those cases.
                     if (Error != Roulette.BetErrorCode.UNKNOWN_CHIP && Error != Roulette.BetErrorCode.PLAYER_MONEY_LIMIT)
-                        m_Roulette.ChipAnimator.PlayChangeAnimation(this, m_Roulette.GetChipCostByType(type), CellTarget);
+                        m_Roulette.ChipAnimator.PlayChangeAnimation(this, m_Roulette.GetChipCostByType(type), CellTarget, true, Vector3.zero);
                 }
             }
             else if (ExtensionUINode.IsNotNULL(GUIDraggedChip.instance))
@@ -355,7 +355,7 @@ public class PlayerManual : PlayerRoulette, IControl
                         GUIDraggedChip.Instantiate(m_Roulette, m_Roulette.GetChipTypeByCost((long)_Bet.Amount), _Bet.Amount, new BetInfo(-_Bet.Amount, m_DragChipRequest.Cell), _BetIndex, _Event.Position);
                         // Removes the lifted chip from the table view at once, without sending
                         // anything to the server.
-                        m_Roulette.ChipAnimator.AddChipsWithoutAnimation(this, _Bet.Cell, -_Bet.Amount, false);
+                        m_Roulette.ChipAnimator.AddChipsWithoutAnimation(this, _Bet.Cell, -_Bet.Amount, false, 0);
                         break;
                     }
                 }
@@ -785,7 +785,7 @@ public class PlayerManual : PlayerRoulette, IControl
             m_Roulette.SoundStore.PlaySfx2D("BetUnavaible", -1f, false);
             if (Error == Roulette.BetErrorCode.PLAYER_MONEY_LIMIT)
             {
-                UIDialogChipsBuyInGame.Instantiate<UIDialogChipsBuyInGame>(m_Roulette, m_Roulette.Session.Table, m_Roulette, (_Amount, _AutoRebuyEnabled) =>
+                UIDialogChipsBuyInGame.Instantiate(m_Roulette, m_Roulette.Session.Table, m_Roulette, (_Amount, _AutoRebuyEnabled) =>
                 {
                     m_Roulette.Session.AutoRebuyEnabled = _AutoRebuyEnabled;
                     GameClient.instance.Send(new Network.Packets.RoulettePayInTable(m_Roulette.Session.Table.ID, _Amount, _AutoRebuyEnabled));

@@ -145,7 +145,7 @@ public class Poker : PokerEventBased
             // Private cards are applied only when exactly two are present.
             if(State.PrivateCards != null && State.PrivateCards.Length == 2)
             {
-                ManualPlayer.SetCards(State.PrivateCards);
+                ManualPlayer.SetCards(State.PrivateCards, false);
             }
         }
 
@@ -170,12 +170,12 @@ public class Poker : PokerEventBased
         // From these layouts the keyboard opening switches to a chat layout and remembers the
         // previous one; FullScreen maps to Chat, Right to ChatRight and both Down modes to
         // ChatDown.
-        if (m_ScreenMode == PokerBase.ScreenModeType.FullScreen || m_ScreenMode == PokerBase.ScreenModeType.Right || m_ScreenMode == PokerBase.ScreenModeType.DownCenter || m_ScreenMode == PokerBase.ScreenModeType.DownRight)
+        if (m_ScreenMode == PokerBase.ScreenModeType.Left || m_ScreenMode == PokerBase.ScreenModeType.Right || m_ScreenMode == PokerBase.ScreenModeType.DownCenter || m_ScreenMode == PokerBase.ScreenModeType.DownRight)
         {
             if (!_IsEditingEnds)
             {
                 m_PreviousScreenMode = m_ScreenMode;
-                m_ScreenMode = (m_ScreenMode == PokerBase.ScreenModeType.FullScreen ? PokerBase.ScreenModeType.Chat : (m_ScreenMode == PokerBase.ScreenModeType.Right ? PokerBase.ScreenModeType.ChatRight : PokerBase.ScreenModeType.ChatDown));
+                m_ScreenMode = (m_ScreenMode == PokerBase.ScreenModeType.Left ? PokerBase.ScreenModeType.LeftChat : (m_ScreenMode == PokerBase.ScreenModeType.Right ? PokerBase.ScreenModeType.RightChat : PokerBase.ScreenModeType.DownChat));
                 InvokeScreenModeChanged();
             }
         }
@@ -230,8 +230,8 @@ public class Poker : PokerEventBased
             MultiviewSlot _Slot = this.Slot;
             if (Session.Tournament)
             {
-                MenuTournaments.Instantiate(addToBackQueue: false, 
-                    newSlot: (AppConfig.MULTIVIEW_MODE == Project.MultiviewMode.Mode2) ? Slot : MultiviewSlot.All);
+                MenuTournaments.Instantiate(_Switch: false, 
+                    _Slot: (AppConfig.MULTIVIEW_MODE == Project.MultiviewMode.Mode2) ? Slot : MultiviewSlot.All);
 
                 // In Mode2, if leaving the table leaves this slot empty, a lobby or tutorial is
                 // put in it.
@@ -264,7 +264,7 @@ public class Poker : PokerEventBased
                 // In Mode2 an empty slot after leaving is filled with the tournament menu.
                 if (AppConfig.MULTIVIEW_MODE == Project.MultiviewMode.Mode2 && MultiviewManager.instance.GetViewInSlot(_Slot) == null)
                 {
-                    MenuTournaments.Instantiate(addToBackQueue: false, newSlot: _Slot);
+                    MenuTournaments.Instantiate(_Switch: false, _Slot: _Slot);
                 }
 
             }
@@ -286,7 +286,7 @@ public class Poker : PokerEventBased
         {
             if (AppConfig.MULTIVIEW_MODE == Project.MultiviewMode.Mode1 && Session.Tournament)
             {
-                MenuTournaments.Instantiate(replaceCurrent: true);
+                MenuTournaments.Instantiate(_Switch: true);
             }
         }
         else
@@ -942,7 +942,7 @@ public class Poker : PokerEventBased
         if (LeaveRequest)
         {
             // Leaving the table is sent only when a leave was requested.
-            TableManager.instance.Leave(Session.Table);
+            TableManager.instance.Leave(Session.Table, null);
         }
         if (ManualPlayer != null && ShouldShowRateMeWindow(ManualPlayer))
         {

@@ -548,7 +548,7 @@ public abstract class PokerEventBased : PokerBase
 
 		// The player is read from the view before removal because the view is the only lookup here
 		// by place.
-		State.Players.Remove(player.Info);
+		State.Players.Remove(player.Info as PokerPlayerInfo);
 		UnitializeAndRemovePlayer(player);
 	}
 
@@ -1241,7 +1241,7 @@ public abstract class PokerEventBased : PokerBase
 		{
 			player.IsDealer = false;
 			player.Stake = 0;
-			PlayersAnimator.HidePocketCards(player.PlaceIndex);
+			PlayersAnimator.HidePocketCards(player.PlaceIndex, false);
 
 			// A sitting-out account player keeps its timer; everyone else's is ended.
 			if (!(player.Type == PlayerType.Manual && ManualPlayer.Phase == PokerPlayerPhase.Sitout))

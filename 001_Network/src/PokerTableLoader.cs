@@ -621,7 +621,7 @@ public class PokerTableLoader : TableLoader
         FreeResources();
         view.Initialize(_Session, _State);
 
-        UIDialogGiftsShop.Instantiate();
+        UIDialogGiftsShop.Instantiate(view, null, null, null, true);
 
         if (_Success != null)
             _Success();

@@ -158,7 +158,7 @@ public class PokerTutorial : PokerBase
         rect.y -= 34;
         m_TutorialGirl = UIImage.Create(this, "TutorialGirl", rect, tutorialGirlStyle);
 
-        m_Balloon = GUIPokerTutorialBalloon.Instantiate(this, OnBackButtonClick, OnNextButtonClick);
+        m_Balloon = GUIPokerTutorialBalloon.Instantiate(this, OnBackButtonClick, OnNextButtonClick, false, !AppConfig.IS_HD);
 
 		ScreenMode = PokerBase.ScreenModeType.DownRight;
 
@@ -331,7 +331,7 @@ public class PokerTutorial : PokerBase
 				Nick = Account.instance.Info.Nick
 			};
 
-			playerSelf.Initialize(this, playerSelfInfo);
+			playerSelf.Initialize(this, playerSelfInfo, true);
 			m_PlayerViewSelf = GUIPlayerViewPortraitPoker.Instantiate(m_RootForBoard, this, m_PlaceSelf, playerSelf);
 		}
 	}
@@ -351,7 +351,7 @@ public class PokerTutorial : PokerBase
 				Nick = "John"
 			};
 
-			playerJohn.Initialize(this, playerJohnInfo);
+			playerJohn.Initialize(this, playerJohnInfo, true);
 			m_PlayerViewJohn = GUIPlayerViewPortraitPoker.Instantiate(m_RootForBoard, this, m_PlaceJohn, playerJohn);
 		}
 	}
@@ -369,7 +369,7 @@ public class PokerTutorial : PokerBase
 				Nick = "Smith"
 			};
 
-			playerSmith.Initialize(this, playerSmithInfo);
+			playerSmith.Initialize(this, playerSmithInfo, true);
 			m_PlayerViewSmith = GUIPlayerViewPortraitPoker.Instantiate(m_RootForBoard, this, m_PlaceSmith, playerSmith);
 		}
 	}
@@ -479,7 +479,7 @@ public class PokerTutorial : PokerBase
             case GameAction.Fold:
                 player.State = "POKER_PLAYER_FOLD";
                 _PlayerView.ShowDim();
-                _PlayerView.HidePocketCards();
+                _PlayerView.HidePocketCards(true);
                 SoundStore.PlaySfx2D("PostFold");
                 break;
 
@@ -623,7 +623,7 @@ public class PokerTutorial : PokerBase
                 {
                     m_CardCombinations = UICardCombinations.Create(_Frame, _FrameRect);
                     return m_CardCombinations.Rect;
-                }
+                }, null
             );
         }
 
@@ -1788,7 +1788,7 @@ public class PokerTutorial : PokerBase
 		m_BoardCards.DeleteAllCards(true);
 		
 		m_PlayerViewSelf.DeletePlayerCards();
-		m_PlayerViewJohn.HidePocketCards();
+		m_PlayerViewJohn.HidePocketCards(false);
 		m_PlayerViewSmith.HideCardsAboveAvatar();
 		
 		PlayerPoker playerSelf = (PlayerPoker) m_PlayerViewSelf.Player;
@@ -1797,7 +1797,7 @@ public class PokerTutorial : PokerBase
 		
         playeJohn.State = playerSmith.State = playerSelf.State = string.Empty;
 		
-		m_PlayerViewJohn.HidePocketCards();
+		m_PlayerViewJohn.HidePocketCards(false);
 		m_PlayerViewSelf.HideDim();
 		
 		EnableNavButtons();

@@ -271,6 +271,8 @@ public class Roulette : SceneTable, IChipInfoProvider
 		if (m_TabloNum.GetComponent<TextMesh>() == null)
 			m_TabloNum.gameObject.AddComponent<TextMesh>();
 		m_TabloVoice = CreatePart<TabloVoice>(root, "TabloVoice");
+		// The dealer's messages play their voice lines through the table's store (GUIDealerMessage).
+		SoundStore = CreatePart<RouletteSoundStore>(root, "SoundStore");
 		m_GUIResult = CreatePart<GUIResult>(root, "GUIResult");
 		m_History = CreatePart<GUIHistory>(root, "History");
 		m_GUICamera = CreatePart<GUICameraRoulette>(root, "Camera");
@@ -719,7 +721,7 @@ public class Roulette : SceneTable, IChipInfoProvider
 	{
 		if (_Player == null || _Player.Info == null)
 			return;
-		UIDialogGiftsShop.Instantiate();
+		UIDialogGiftsShop.Instantiate(this, new PlayerInfo[] { _Player.Info });
 	}
 	#endregion
 
@@ -731,6 +733,13 @@ public class Roulette : SceneTable, IChipInfoProvider
 			return null;
 		Cell cell;
 		return m_Cells.TryGetValue(Cell.GetHashForCellTypes(_Types), out cell) ? cell : null;
+	}
+
+	/// <summary>The cell whose hash (its cell types as a bit mask, Cell.Hash) is _Hash, null when the layout has none.</summary>
+	public Cell FindCellByTypes(ulong _Hash)
+	{
+		Cell cell;
+		return m_Cells.TryGetValue(_Hash, out cell) ? cell : null;
 	}
 
 	/// <summary>Every cell whose numbers include all of _Types.</summary>

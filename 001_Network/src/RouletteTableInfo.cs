@@ -19,6 +19,10 @@ public class RouletteTableInfo : TableInfo
 	/// Seconds.
 	/// </summary>
 	public float ConfirmTimeout;
+	/// <summary>
+	/// The table's state as joined: its spin statistics (the STATE node, else the table node itself).
+	/// </summary>
+	public RouletteTableState State = new RouletteTableState();
 
 	public RouletteTableInfo()
 		: base(GameID.ROULETTE)
@@ -37,6 +41,7 @@ public class RouletteTableInfo : TableInfo
 		// Server times are milliseconds; 3000 becomes 3 seconds.
 		this.ConfirmTimeout = _Node.GetIntAttr("CONFIRM_TIMEOUT", 0) / 1000.0f;
 		this.Buyin = this.Category.Buyin;
+		this.State = new RouletteTableState(_Node.Element("STATE") ?? _Node);
 	}
 
 	/// <summary>

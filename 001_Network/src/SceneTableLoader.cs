@@ -60,7 +60,7 @@ public abstract class SceneTableLoader : TableLoader
 		yield return StartCoroutine(__Scene.Init(_Info, SceneFileName, delegate(float _Progress){
 			UpdateProgress(LOAD_TABLE_PROGRESS_LIMIT + (1-LOAD_TABLE_PROGRESS_LIMIT)*_Progress);	}));
 		
-		UIDialogGiftsShop.Instantiate();
+		UIDialogGiftsShop.Instantiate(__Scene, null, null, null, true);
 		
 		StatisticManager.LogTableJoined(_Info.Spectate);
 		

@@ -16,7 +16,7 @@ public class ShopClass
 	public ShopItem PlatinumItem;
 	public ShopItem TopItem;
 
-	public ShopClassType ClassType { get { return IsProperty ? ShopClassType.PROPERTY : ShopClassType.NORMAL; } }
+	public ShopClassType ClassType { get { return IsProperty ? ShopClassType.Property : ShopClassType.Gift; } }
 
 	public int ItemsCount
 	{

@@ -52,6 +52,7 @@ public abstract class Table : MultiviewNode
 	private readonly List<ChatText> m_ChatQueue = new List<ChatText>();
 	private float m_NextLoadMessageTime;
 	private bool m_Quitting;
+	private bool m_Detached;
 	private SoundStore m_SoundStore;
 
 	#endregion
@@ -442,13 +443,13 @@ public abstract class Table : MultiviewNode
 	{
 		Session session = Session;
 
-		if (MultiviewManager.instance != null && IsAttached)
+		// A menu put in the slot by a game's override may have detached the table already.
+		if (!m_Detached)
 		{
-			MultiviewManager.instance.DetachViewFromSlot(Slot);
-		}
-		else
-		{
-			OnDetachView();
+			if (MultiviewManager.instance != null && IsAttached)
+				MultiviewManager.instance.DetachViewFromSlot(Slot);
+			else
+				OnDetachView();
 		}
 
 		if (session != null && session.Return != null)
@@ -456,7 +457,22 @@ public abstract class Table : MultiviewNode
 		else
 			DefaultReturn();
 
-		Remove();
+		if (!Destroying)
+			Remove();
+	}
+
+	/// <summary>Remembers that the view left its slot (the games send LEAVEDESK then).</summary>
+	public override void OnDetachView()
+	{
+		m_Detached = true;
+		base.OnDetachView();
+	}
+
+	/// <summary>The view is in a slot again.</summary>
+	public override void OnAttachView(MultiviewSlot _Slot, UINode _Group)
+	{
+		m_Detached = false;
+		base.OnAttachView(_Slot, _Group);
 	}
 
 	/// <summary>Where a table goes back to when its session names no way back: the main menu.</summary>

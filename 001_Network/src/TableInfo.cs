@@ -42,6 +42,11 @@ public class TableInfo
 	/// Never null: a table without a PLAYERS list has no players.
 	/// </summary>
 	public PlayerInfo[] Players = new PlayerInfo[0];
+	/// <summary>
+	/// Whether the player's stack is topped up to the buy-in by itself when it runs low: the
+	/// AUTOREBUY_ENABLED attribute, as for PlayerInfo; the buy-in dialog starts from it.
+	/// </summary>
+	public bool AutoRebuyEnabled;
 
 	#endregion
 
@@ -75,6 +80,7 @@ public class TableInfo
 		IsPro = _Node.GetBoolAttr("PRO", false);
 		IsVip = _Node.GetBoolAttr("VIP", false);
 		YourBuyIn = _Node.GetDoubleAttr("YOUR_BUYIN", 0);
+		AutoRebuyEnabled = _Node.GetBoolAttr("AUTOREBUY_ENABLED", false);
 		Buyin = new Buyin(_Node);
 		Players = PlayerInfo.ParseAll(_Node.SelectElements("PLAYERS/PLAYER"), _GameID);
 	}
@@ -87,6 +93,19 @@ public class TableInfo
 	public bool Available
 	{
 		get { return Buyin != null && Buyin.Available; }
+	}
+
+	/// <summary>
+	/// Whether the player with that ID is seated at the table (one of Players).
+	/// </summary>
+	public bool HasPlayer(ulong _PlayerID)
+	{
+		foreach (PlayerInfo player in Players)
+		{
+			if (player != null && player.ID == _PlayerID)
+				return true;
+		}
+		return false;
 	}
 
 	/// <summary>

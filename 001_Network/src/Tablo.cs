@@ -35,6 +35,12 @@ public class Tablo : MonoBehaviour
 		SetActiveCells(_Cells, false, 1.0f);
 	}
 
+	/// <summary>Lights _Cells at full intensity, blinking if asked.</summary>
+	public void SetActiveCells(Cell[] _Cells, bool _Blink)
+	{
+		SetActiveCells(_Cells, _Blink, 1.0f);
+	}
+
 	/// <summary>Lights _Cells, blinking if asked, at _Intensity.</summary>
 	public void SetActiveCells(Cell[] _Cells, bool _Blink, float _Intensity)
 	{
@@ -90,10 +96,35 @@ public class Tablo : MonoBehaviour
 		SetActiveCells(lit.ToArray(), true, 1.0f);
 	}
 
+	/// <summary>
+	/// Lights the number _Result and every chance it wins (colour, parity, low/high, dozen,
+	/// column ...) at _Intensity, 0..1: the payout's highlight as it fades in and out.
+	/// </summary>
+	public void SpellChancesAndSingleCellWithType(CellType _Result, float _Intensity)
+	{
+		Roulette roulette = FindObjectOfType<Roulette>();
+		if (roulette == null)
+			return;
+		List<Cell> winners = new List<Cell>();
+		foreach (Cell cell in roulette.CellObjectsList)
+			if (cell != null && Array.IndexOf(cell.Types, _Result) >= 0)
+				winners.Add(cell);
+		SetActiveCells(winners.ToArray(), false, _Intensity);
+	}
+
 	/// <summary>Samples the board's show animation at _Phase.</summary>
 	public void SampleAnimation(float _Phase)
 	{
 		m_AnimationPhase = Mathf.Clamp01(_Phase);
+	}
+
+	/// <summary>
+	/// The table animation's sampler: follows the clip's time in _Arg as a phase of its length
+	/// (0 at the start, 1 at the end), e.g. 0.5 s of a 2 s clip gives 0.25.
+	/// </summary>
+	public void SampleAnimation(TableAnimationManager.AnimationArg _Arg)
+	{
+		SampleAnimation(_Arg.FinishTime > 0f ? _Arg.CurTime / _Arg.FinishTime : 0f);
 	}
 	#endregion
 }

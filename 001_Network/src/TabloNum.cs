@@ -34,5 +34,14 @@ public class TabloNum : MonoBehaviour
 	{
 		m_AnimationPhase = Mathf.Clamp01(_Phase);
 	}
+
+	/// <summary>
+	/// The table animation's sampler: follows the clip's time in _Arg as a phase of its length
+	/// (0 at the start, 1 at the end), e.g. 0.5 s of a 2 s clip gives 0.25.
+	/// </summary>
+	public void SampleAnimation(TableAnimationManager.AnimationArg _Arg)
+	{
+		SampleAnimation(_Arg.FinishTime > 0f ? _Arg.CurTime / _Arg.FinishTime : 0f);
+	}
 	#endregion
 }

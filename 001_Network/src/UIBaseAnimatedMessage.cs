@@ -101,6 +101,14 @@ public abstract class UIBaseAnimatedMessage : UINode
 			m_Label.RectInLCS = RectInLCS;
 	}
 
+	/// <summary>The label keeps the message's rect when it moves or grows.</summary>
+	protected override void UpdateSizes(Rect _Prev, Rect _New)
+	{
+		base.UpdateSizes(_Prev, _New);
+		if (m_Label.IsNotNULL())
+			m_Label.RectInLCS = _New;
+	}
+
 	/// <summary>Sets where the slide starts (moved back by AnimationDistance) and ends (the target place), then AlignPosition.</summary>
 	protected void UpdatePosition()
 	{
@@ -156,12 +164,13 @@ public abstract class UIBaseAnimatedMessage : UINode
 
 	protected override void DoDestroy()
 	{
-		// A message destroyed with its holder frees the queue too.
+		// A message destroyed from outside (e.g. with its holder) only frees its place in the
+		// queue: the next message waits for the next Message call, so none is made in a dying holder.
 		if (!m_Finished)
 		{
 			m_Finished = true;
 			if (m_Queue != null)
-				m_Queue.OnMessageFinished(this);
+				m_Queue.OnMessageDestroyed(this);
 		}
 		base.DoDestroy();
 	}

@@ -65,6 +65,13 @@ public abstract class UIBaseMessageQueue
 			ShowNext();
 	}
 
+	/// <summary>Called by a message destroyed before it finished: it is no longer the current one.</summary>
+	public void OnMessageDestroyed(UIBaseAnimatedMessage _Message)
+	{
+		if (ReferenceEquals(_Message, m_Current))
+			m_Current = null;
+	}
+
 	#endregion
 
 	#region Protected

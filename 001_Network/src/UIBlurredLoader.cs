@@ -34,7 +34,7 @@ public class UIBlurredLoader : UINode {
     /// at once. In Request or FadeIn it runs when the fade-in completes.
     /// </summary>
     public static void Instantiate(Action _Process, string _Text) {
-        if (UINode.IsNULL(UIBlurredLoader.instance)) {
+        if (ExtensionUINode.IsNULL(UIBlurredLoader.instance)) {
             UIBlurredLoader.instance = Utility.CreateObject<UIBlurredLoader>(null, "Loader");
         }
         UIBlurredLoader.instance.m_Process = _Process;
@@ -54,7 +54,7 @@ public class UIBlurredLoader : UINode {
     /// </summary>
     public static void DestroyInstance(Action _Finished = null) {
 
-        if (UINode.IsNotNULL(UIBlurredLoader.instance)) {
+        if (ExtensionUINode.IsNotNULL(UIBlurredLoader.instance)) {
             if (_Finished != null) {
                 UIBlurredLoader.instance.m_Finished.Push(_Finished);
             }
@@ -77,13 +77,13 @@ public class UIBlurredLoader : UINode {
     /// </summary>
     public static string Text {
         get {
-            return UINode.IsNotNULL(UIBlurredLoader.instance) ? UIBlurredLoader.instance.m_Text : null;
+            return ExtensionUINode.IsNotNULL(UIBlurredLoader.instance) ? UIBlurredLoader.instance.m_Text : null;
         }
         set {
-            if (UINode.IsNotNULL(UIBlurredLoader.instance)) {
+            if (ExtensionUINode.IsNotNULL(UIBlurredLoader.instance)) {
                 UIBlurredLoader.instance.m_Text = value;
 
-                if (UINode.IsNotNULL(UIBlurredLoader.instance.m_Label)) {
+                if (ExtensionUINode.IsNotNULL(UIBlurredLoader.instance.m_Label)) {
                     UIBlurredLoader.instance.m_Label.Text = UIBlurredLoader.instance.m_Text;
                 }
             }
@@ -100,11 +100,11 @@ public class UIBlurredLoader : UINode {
                     float deltaTime = Time.time - this.m_BornTime;
                     float t = Mathf.Clamp01(deltaTime / FADE_IN_TIME);
 
-                    if (UINode.IsNotNULL(this.m_Back)) {
+                    if (ExtensionUINode.IsNotNULL(this.m_Back)) {
                         this.m_Back.SetAlpha(Mathf.SmoothStep(0f, 1f, t * 2f));
                     }
 
-                    if (UINode.IsNotNULL(this.m_Data)) {
+                    if (ExtensionUINode.IsNotNULL(this.m_Data)) {
                         this.m_Data.SetAlpha(Mathf.SmoothStep(0f, 1f, t * 2f - 1f));
                     }
 
@@ -120,11 +120,11 @@ public class UIBlurredLoader : UINode {
                     float deltaTime = Time.time - this.m_BornTime;
                     float t = Mathf.Clamp01(deltaTime / FADE_OUT_TIME);
 
-                    if (UINode.IsNotNULL(this.m_Back)) {
+                    if (ExtensionUINode.IsNotNULL(this.m_Back)) {
                         this.m_Back.SetAlpha(Mathf.SmoothStep(1f, 0f, t * 2f - 1f));
                     }
 
-                    if (UINode.IsNotNULL(this.m_Data)) {
+                    if (ExtensionUINode.IsNotNULL(this.m_Data)) {
                         this.m_Data.SetAlpha(Mathf.SmoothStep(1f, 0f, t * 2f));
                     }
 
@@ -244,7 +244,7 @@ public class UIBlurredLoader : UINode {
         yield return null;
 
         // check if instance is still valid
-        if (UINode.IsNULL(this)) {
+        if (ExtensionUINode.IsNULL(this)) {
             yield break;
         }
 

@@ -6,7 +6,7 @@ using UnityEngine;
 /// touch up inside it), or when its hot key is pressed. While Condition is false it takes no taps.
 /// </summary>
 [AddComponentMenu("UI/Button")]
-public class UIButton : UINode
+public class UIButton : UINode, IImage
 {
 	// -------------------------------------------------------------------------
 	#region Fields
@@ -47,10 +47,37 @@ public class UIButton : UINode
 	// -------------------------------------------------------------------------
 
 	/// <summary>A button with a caption and a style.</summary>
-	public static UIButton Create(UINode parent, string id, Rect box, string title, UIStyle style, Action click = null, UIButtonHoverModificator hover = null)
+	public static UIButton Create(UINode parent, string id, Rect box, string title, UIStyle style, Action click = null, UIButtonHoverModificator hoverModificator = null)
 	{
 		UIButton button = UITools.CreateObject<UIButton>(parent, id);
-		button.Create(box, null, title, null, UIStyleStateType.Normal, true, style, click, KeyCode.None, hover);
+		button.Create(box, null, title, null, UIStyleStateType.Normal, true, style, click, KeyCode.None, hoverModificator);
+		return button;
+	}
+
+	/// <summary>A button with a caption and a style, shown first in the given state.</summary>
+	public static UIButton Create(UINode _Group, string _ID, Rect _Rect, string _Text, UIStyle _Style, UIStyleStateType _State, Action _Action = null, UIButtonHoverModificator _Hover = null)
+	{
+		UIButton button = UITools.CreateObject<UIButton>(_Group, _ID);
+		button.Create(_Rect, null, _Text, null, _State, true, _Style, _Action, KeyCode.None, _Hover);
+		return button;
+	}
+
+	/// <summary>A button with a caption and a style, taking taps only while _Condition holds.</summary>
+	public static UIButton Create(UINode _Group, string _ID, Rect _Rect, string _Text, bool _Condition, UIStyle _Style, Action _Action = null, UIButtonHoverModificator _Hover = null)
+	{
+		UIButton button = UITools.CreateObject<UIButton>(_Group, _ID);
+		button.Create(_Rect, null, _Text, null, UIStyleStateType.Normal, _Condition, _Style, _Action, KeyCode.None, _Hover);
+		return button;
+	}
+
+	/// <summary>
+	/// A button whose content is made by the callbacks, _PreContent before the caption and
+	/// _PostContent after it (either may be null), taking taps only while _Condition holds.
+	/// </summary>
+	public static UIButton Create(UINode _Group, string _ID, Rect _Rect, Action<UINode> _PreContent, string _Text, Action<UINode> _PostContent, bool _Condition, UIStyle _Style, Action _Action = null, UIButtonHoverModificator _Hover = null)
+	{
+		UIButton button = UITools.CreateObject<UIButton>(_Group, _ID);
+		button.Create(_Rect, _PreContent, _Text, _PostContent, UIStyleStateType.Normal, _Condition, _Style, _Action, KeyCode.None, _Hover);
 		return button;
 	}
 
@@ -67,6 +94,28 @@ public class UIButton : UINode
 	{
 		UIButton button = UITools.CreateObject<UIButton>(_Group, _ID);
 		button.Create(_Rect, null, _Text, _Content, UIStyleStateType.Normal, _Condition, _Style, _Action, KeyCode.None, _Hover);
+		return button;
+	}
+
+	/// <summary>
+	/// A button whose content is made by the callback, with a frame of _FrameStyle around it (none when
+	/// null). The parameter names are those its named callers use (UITournamentButton).
+	/// </summary>
+	public static UIButton Create(UINode _Group, string _ID, Rect _Rect, bool interactable, bool worldPosition, bool visibility, string content, Action<UINode> atlasElement, UIStyle elementStyle, Action eventHandler, UIButtonHoverModificator hoverModificator, UIStyle _FrameStyle = null)
+	{
+		return Create(_Group, _ID, _Rect, interactable, worldPosition, visibility, content, atlasElement, elementStyle, eventHandler, KeyCode.None, hoverModificator, _FrameStyle, null);
+	}
+
+	/// <summary>
+	/// A button whose content is made by the callback, pressed also by _HotKey, with a frame of
+	/// _FrameStyle (none when null) and an action run after each tap's action (_Deferred).
+	/// </summary>
+	public static UIButton Create(UINode _Group, string _ID, Rect _Rect, bool _Condition, bool _WithShine, bool _Large, string _Text, Action<UINode> _Content, UIStyle _Style, Action _Action, KeyCode _HotKey, UIButtonHoverModificator _Hover, UIStyle _FrameStyle, Action _Deferred)
+	{
+		UIButton button = UITools.CreateObject<UIButton>(_Group, _ID);
+		button.Create(_Rect, null, _Text, _Content, UIStyleStateType.Normal, _Condition, _Style, _Action, _HotKey, _Hover);
+		if (_FrameStyle != null) button.CreateFrame(_FrameStyle);
+		button.Deferred = _Deferred;
 		return button;
 	}
 
@@ -162,6 +211,27 @@ public class UIButton : UINode
 		{
 			m_State = value;
 			if (m_Label.IsNotNULL()) m_Label.State = value;
+		}
+	}
+
+	/// <summary>Raised when the image the button shows changes (IImage; UIWebButton shows a web image as a button).</summary>
+	public event Action OnSpriteStateChanged;
+
+	/// <summary>The button's style is its image (IImage): it has no sprite of its own to wait for.</summary>
+	public bool ImageIsValid { get { return true; } }
+
+	/// <summary>Whether the button is on screen (IImage; set by the web image that holds it).</summary>
+	public bool SpriteOnScreen { get; set; }
+
+	/// <summary>The style the button is drawn with, seen as its image (IImage).</summary>
+	public UIStyle ImageStyle
+	{
+		get { return Style; }
+		set
+		{
+			if (Style == value) return;
+			Style = value;
+			if (OnSpriteStateChanged != null) OnSpriteStateChanged();
 		}
 	}
 

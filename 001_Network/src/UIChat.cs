@@ -92,7 +92,7 @@ public class UIChat : UINode
         m_Messages = UIDraggable.Create(this,
             "messages",
             new Rect(RectInLCS.x, RectInLCS.y + m_Margin, RectInLCS.width, (RectInLCS.height - m_TextField.RectInLCS.height - m_Margin * 2)),
-            new Vector2(0f, 1f));
+            new Vector2(0f, 1f), false);
         m_Messages.OnUpdate += DisplayChatEntity;
         m_Messages.EnableAttribute(UIAttributeClipping.ID, true);
         // The content starts as a zero-height rect at the bottom edge of the view and grows upward

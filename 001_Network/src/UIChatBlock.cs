@@ -147,7 +147,7 @@ public class UIChatBlock : UINode
         UIText.Create(innerFrameNode, "ObserversLabel", observerslabelRect, Language.Get("CHAT_BLOCK_FROM_LOBBY"), captionStyle);
 
         UIStyle observersBackgroundStyle = null;
-        if (_Table.Session.Table.GameID == GameID.NONE)
+        if (_Table.Session.Table.GameID == GameID.POKER)
         {
             observersBackgroundStyle = UIRender.GetStyle(AppConfig.IS_ODNOKLASSNIKI ? "chat_block_observers_poker_ok" : "chat_block_observers_poker");
         }

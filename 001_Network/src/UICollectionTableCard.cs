@@ -46,7 +46,7 @@ public class UICollectionTableCard : UINode {
 		m_Shadow = UIImage.Create(m_Root, "anim_shadow", RectInLCS, UIRender.GetStyle("collection_card_shadow"));
 		m_Shadow.RectInLCS = new Rect(-width / 2, -height / 2, width, height);
 
-		m_Card = UIImage.Create(m_Root, "anim_card", this.RectInLCS);
+		m_Card = UIImage.Create(m_Root, "anim_card", this.RectInLCS, UIStyle.none);
 		m_Card.RectInLCS = new Rect(-width / 2, -height / 2, width, height);
 
 		m_Particles = UIParticleAnimator.Create(m_Root, "particles", RectInLCS, "card_col_fx");

@@ -228,7 +228,7 @@ public class UICreatePrivateProTable : UIDialogNotificationContent
         //******************************************************
         //***                  WHEEL PRO                     ***
         //******************************************************
-        UIBuyInWheelProCategories.Create(lParent, "tournament_wheel", new Rect(lParent.RectInLCS.center.x - 275, 256, 550, 50), OnUpdateCategory);
+        UIBuyInWheelProCategories.Create(lParent, "tournament_wheel", new Rect(lParent.RectInLCS.center.x - 275, 256, 550, 50), OnUpdateCategory, AppConfig.IS_HD);
 
 
         return _Rect;

@@ -45,7 +45,7 @@ public class UIDialogBuddyRemove
                     {
                       UIProcessing.DestroyInstance();
                       // The friend list reloads only on success; on failure it stays as it was.
-                      FriendManager.instance.RefreshFriends();
+                      FriendManager.instance.RefreshFriends(false);
                     },
                     (_Error) =>
                     {

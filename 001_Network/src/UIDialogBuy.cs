@@ -119,7 +119,7 @@ public class UIDialogBuy
         UIDialogNotificationContent.CreateInnerFrame(AtlasManager.instance.PrefetchStoreItemIcon(_Gift.Icon), false, new UISize(128f, 128f)),
         UIDialogNotificationContent.CreateTexts(_Gift.Name, description, false),
         _Close => buttons.ToArray(),
-        UIDialog.BehaviourType.HideIfHidden, Lobby: _Holder);
+        UIDialog.BehaviourType.HideIfHidden, _Holder: _Holder);
     }
 
     return dialog;

@@ -41,7 +41,7 @@ public class UIDialogChipsBuyInGame
           {
             return UIChipsBuyInGame.Create(_Group, _ID, _Rect, _Close, _Success, _Fail, _Info, balance, _AutoRebuyEnabled);
           },
-          UIDialog.BehaviourType.HideIfHidden, Lobby: _Holder);
+          UIDialog.BehaviourType.HideIfHidden, _Holder: _Holder);
     }
     else if (maxBuy == mindBuy)
     {

@@ -47,7 +47,7 @@ public class UIDialogDisconnected : UINode {
 					});
 
 				return content.Rect;
-			});
+			}, null);
 		}, false, null, UIPriority.Infinity, UIDialog.BehaviourType.Nothing);
 	}
 

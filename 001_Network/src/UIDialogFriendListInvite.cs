@@ -48,7 +48,7 @@ public class UIDialogFriendListInvite {
 
                         var p = _FriendProvider.InviteFriends(_Redeem, _SelectedFriends);
                         p.OnResolved(UIProcessing.DestroyInstance);
-                        p.OnFail(delegate {
+                        p.OnFail(delegate() {
                             UIDialogText.Instantiate(UIDialogModal.DEFAULT_ID, Language.Get("ERROR"), Language.Get("FRIENDS_INVITE_FAILED"));
                             StatisticManager.LogErrorMessage("FRIENDS_INVITE_FAILED");
                         });

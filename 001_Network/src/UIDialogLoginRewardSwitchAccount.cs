@@ -23,7 +23,7 @@ public class UIDialogLoginRewardSwitchAccount {
             return UIWindowFrame.Create(null, "window_frame", _DialogRect, delegate(UINode _Frame, Rect _FrameRect) {
                 UILoginRewardSwitchAccount _SocialLoginReward = UILoginRewardSwitchAccount.Create(_Frame, "login_reward_switch_account_content", _FrameRect, _SwithAccount, closeAction, _OnSwitchAction);
                 return _SocialLoginReward.Rect;
-            }, null, UIRender.GetStyle("dialog_login_reward_bg"), addFacebookPattern: false, showControlElements: false);
+            }, null, UIRender.GetStyle("dialog_login_reward_bg"));
         }, false);
         return dialog;
     }

@@ -40,7 +40,7 @@ public class UIDialogLottery {
                 UIWindowFrame.Create(pivot, "window", pivot.RectInLCS, delegate(UINode _Frame, Rect _FrameRect) {
                     var _Content = UILottery.Instantiate(_Frame, "Lottery", _FrameRect, _Lottery, _Settings, close, pivot);
                     return _Content.Rect;
-                }, close, new RectOffset(), UIRender.GetStyle("fancy_dialog_bg"), addFacebookPattern: true, _FacebookPatternStyle: UIRender.GetStyle("fancy_dialog_bg_pattern"));
+                }, close, new RectOffset(), UIRender.GetStyle("fancy_dialog_bg"), _Rays: false, _MiniTileStyle: UIRender.GetStyle("fancy_dialog_bg_pattern"));
 
                 return pivot;
             });

@@ -56,6 +56,7 @@ public class UIDialogModal : UIDialog
 	private bool m_Overlay = false;
 	private UINodeObserver m_Holder = null;
 	private bool m_Removing = false;
+	private Action m_Return = null;
 
 	#endregion
 	// -------------------------------------------------------------------------
@@ -220,6 +221,36 @@ public class UIDialogModal : UIDialog
 	{
 		gameObject.SetActive(true);
 		if (m_ShowAction != null) m_ShowAction();
+	}
+
+	/// <summary>Raised each time the dialog is hidden (set inactive: Hide, Disable, or on its way out).</summary>
+	public event Action OnHide;
+
+	protected override void DoDisable()
+	{
+		base.DoDisable();
+		if (OnHide != null) OnHide();
+	}
+
+	/// <summary>
+	/// Run once when the dialog goes, whichever way it is closed (one of its buttons, the close
+	/// button, Escape), after the button's own action.
+	/// </summary>
+	public Action Return
+	{
+		get { return m_Return; }
+		set
+		{
+			if (m_Return == null && value != null) OnRemove += RunReturn;
+			m_Return = value;
+		}
+	}
+
+	private void RunReturn(UINode _Node)
+	{
+		Action ret = m_Return;
+		m_Return = null;
+		if (ret != null) ret();
 	}
 
 	/// <summary>Hides the dialog (immediate or not: there is no fade).</summary>

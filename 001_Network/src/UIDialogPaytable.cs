@@ -21,7 +21,7 @@ public class UIDialogPaytable
 
         dialog = UIDialogModal.Instantiate(
             "dialog_paytable",
-            (_Table.IsNotNULL() ? _Table : null) as UINodeObserver,
+            (UINodeObserver)(_Table.IsNotNULL() ? _Table : null),
             new UISize(900, 520),
             (Rect _DialogRect) => {
                 // Removes any processing overlay before the paytable is built.

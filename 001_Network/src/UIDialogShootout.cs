@@ -12,6 +12,6 @@ public class UIDialogShootout
         // Fixed dialog size in UI units.
         UISize size = new UISize(896, 530);
 
-        return UIDialogNotification.Instantiate<UIShootout>(size: size);
+        return UIDialogNotification.Instantiate<UIShootout>(_DefaultSize: size);
     }
 }

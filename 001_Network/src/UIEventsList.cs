@@ -81,7 +81,7 @@ internal class UIEventsList : UINode
     }
 
     void FindEvents(string _Query, int _QueryID, bool _Reset, UIObjectsList.ResponseDelegate _Response) {
-        if(IsNULL)
+        if(this.IsNULL())
             return;
 
         var itemsList = new System.Collections.ArrayList();

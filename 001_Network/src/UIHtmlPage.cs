@@ -113,7 +113,7 @@ public class UIHtmlPage : UINode
                     this.m_Draggable.EnableAttribute(UIAttributeClipping.ID, true);
                     // The list is the movable child, so dragging scrolls the content while the
                     // clipped draggable stays fixed.
-                    this.m_Draggable.Movable = (UIMovable)this.m_Content;
+                    this.m_Draggable.Movable = this.m_Content;
                 }
                 else
                 {

@@ -138,14 +138,14 @@ public class UIItemShop : UINode
 
         // The group strip sits directly under the title, so UpdateTitle must run first to create
         // m_Title and give it its height.
-        m_GroupsView = UIDraggable.Create(this, "group_view", new Rect(0, m_Title.RectInLCS.height, RectInLCS.width, UIItemShop.SHOP_GROUP_VIEW_HEIGHT), new Vector2(1f, 0f));
+        m_GroupsView = UIDraggable.Create(this, "group_view", new Rect(0, m_Title.RectInLCS.height, RectInLCS.width, UIItemShop.SHOP_GROUP_VIEW_HEIGHT), new Vector2(1f, 0f), false);
         m_GroupsView.EnableAttribute(UIAttributeClipping.ID, true);
 
         // The items view is created inside the frame callback, so m_ItemsView is assigned only
         // once the frame has supplied its inner area.
         UIUtils.CreateInnerFrame(this, new Rect(0, m_Title.RectInLCS.height + UIItemShop.SHOP_GROUP_VIEW_HEIGHT, RectInLCS.width, 260), delegate(Rect _Area)
         {
-            m_ItemsView = UIDraggable.Create(this, "group_item", _Area, new Vector2(1f, 0f));
+            m_ItemsView = UIDraggable.Create(this, "group_item", _Area, new Vector2(1f, 0f), false);
             m_ItemsView.EnableAttribute(UIAttributeClipping.ID, true);
         });
 
@@ -401,7 +401,7 @@ public class UIItemShop : UINode
     {
         // Sticky groups always buy for the player's own account, whatever targets the panel was
         // given.
-        UIDialogBuy.Instantiate(_Item, this.m_ActiveItem.ShopClass.IsSticky ? new PlayerInfo[] { Account.instance.Info } : m_Targets, m_Success, m_Failed);
+        UIDialogBuy.Instantiate(null, _Item, this.m_ActiveItem.ShopClass.IsSticky ? new PlayerInfo[] { Account.instance.Info } : m_Targets, m_Success != null ? (Action<Gift>)(_Gift => m_Success(new Property(_Gift.TypeID))) : null, m_Failed);
     }
 
     private void CreateGroupView(ShopClass _Group, Int32 _Index)

@@ -100,7 +100,7 @@ public class UILanguageList : UINode
             // Copied into a local so each button's lambda keeps its own language.
             string LanguageCode = _Language.Name;
             m_Checkboxes[_Language.Name] = UIImage.Create(group, "toggle", new Rect(startOffset + fullRow * 195, row * 70, 40, 70),
-                m_Selected == LanguageCode ? UIStyleStateType.White : UIStyleStateType.Normal, UIRender.GetStyle("settings_language_toggle"));
+                m_Selected == LanguageCode ? UIStyleStateType.Active : UIStyleStateType.Normal, UIRender.GetStyle("settings_language_toggle"));
             UIText.Create(group, "name", new Rect(startOffset + fullRow * 195 + 40, row * 70, 145, 70), Language.GetLocalizedName(_Language.Name),
                 UIRender.GetStyle("settings_language_name"));
             UIButton.Create(group, "button", new Rect(startOffset + fullRow * 195, row * 70, 195, 70), String.Empty, UIStyle.none,
@@ -111,7 +111,7 @@ public class UILanguageList : UINode
         // area; otherwise it is placed directly.
         if (group.RectInLCS.height > _Rect.height)
         {
-            UIDraggable draggableArea = UIDraggable.Create(this, "draggable", new Rect(_Rect.x + 30f, _Rect.y, _Rect.width - 60, _Rect.height), new Vector2(0f, 1f));
+            UIDraggable draggableArea = UIDraggable.Create(this, "draggable", new Rect(_Rect.x + 30f, _Rect.y, _Rect.width - 60, _Rect.height), new Vector2(0f, 1f), false);
             draggableArea.LinkChild(group);
             draggableArea.EnableAttribute(UIAttributeClipping.ID);
             draggableArea.Movable = group;
@@ -133,7 +133,7 @@ public class UILanguageList : UINode
         m_Selected = _Language;
         foreach (KeyValuePair<string, UIImage> item in m_Checkboxes)
         {
-            item.Value.State = (_Language == item.Key ? UIStyleStateType.White : UIStyleStateType.Normal);
+            item.Value.State = (_Language == item.Key ? UIStyleStateType.Active : UIStyleStateType.Normal);
         }
     }
 

@@ -208,10 +208,10 @@ public class UILobbyControllerBlackjack : UILobbyController
 				{
 					if (tableCollection.IsNotNULL())
 					{
-						tableCollection.UpdateTableView(null);
+						tableCollection.UpdateTableView(null, true);
 					}
 				}
-				UIDialogText.Instantiate(UIDialogModal.DEFAULT_ID, Language.Get("ERROR"), Language.Get("ERROR_PACKET_SHOWTABLES"), _IsModal: true, UIDialog.BehaviourType.HideIfHidden);
+				UIDialogText.Instantiate(UIDialogModal.DEFAULT_ID, Language.Get("ERROR"), Language.Get("ERROR_PACKET_SHOWTABLES"), true, UIDialog.BehaviourType.HideIfHidden);
 				StatisticManager.LogErrorMessage("ERROR_PACKET_SHOWTABLES");
 			}
 		}));

@@ -129,7 +129,7 @@ public class UILobbyControllerPokerist : UILobbyController
             {
                 UIDialogText.Instantiate(
                 UIDialogModal.DEFAULT_ID, Language.Get("VIP_ERROR_TITLE"), Language.Get("VIP_ERROR_MESSAGE"),
-                    new UIContentButton
+                    new UIContentButton[] { new UIContentButton
                     {
                         Type = UIContentButton.ButtonType.PositiveRadial,
                         Text = Language.Get("VIP_ERROR_BUTTON"),
@@ -138,7 +138,7 @@ public class UILobbyControllerPokerist : UILobbyController
                             StatisticManager.LogUIButtonClick("vip_error_store_button");
                             MenuStore.Instantiate(UIStore.PageType.Vip);
                         }
-                    }
+                    } }
                 );
 
                 StatisticManager.LogErrorMessage("VIP_ERROR_MESSAGE");
@@ -288,8 +288,8 @@ public class UILobbyControllerPokerist : UILobbyController
         if (IsPro == true)
         {
             GameClient.instance.Send(new Network.Packets.ShowPokerTables(
-                callbackOK: (_Tables, _StartTableID) => { TableResponseOK(_Tables, _StartTableID, _InternalTimeStamp); },
-                callbackFail: (_Error) => { TableResponseError(_Error, _InternalTimeStamp); }
+                _Success: (_Tables, _StartTableID) => { TableResponseOK(_Tables, _StartTableID, _InternalTimeStamp); },
+                _Failed: (_Error) => { TableResponseError(_Error, _InternalTimeStamp); }
             ));
 
             return;
@@ -303,37 +303,37 @@ public class UILobbyControllerPokerist : UILobbyController
         {
             case PokerDeskSelectionType.Inserts:
                 GameClient.instance.Send(new Network.Packets.ShowPokerTables(
-                    _SmallBlind: Account.instance.CurrentPokerDeskCategory.SmallBlind,
+                    _MinBet: Account.instance.CurrentPokerDeskCategory.SmallBlind,
                     _Seats: Account.instance.PokerTableSeats,
                     _Speed: Account.instance.PokerTableSpeed,
-                    _ShowFull: Account.instance.GetShowFullTables(GameID.POKER),
-                    _ShowEmpty: Account.instance.ShowEmptyTables,
-                    _VIP: Account.instance.PokerTableVIP,
-                    callbackOK: (_Tables, _StartTableID) => { TableResponseOK(_Tables, _StartTableID, _InternalTimeStamp); },
-                    callbackFail: (_Error) => { TableResponseError(_Error, _InternalTimeStamp); }
+                    _ShowFullTables: Account.instance.GetShowFullTables(GameID.POKER),
+                    _ShowEmptyTables: Account.instance.ShowEmptyTables,
+                    _Vip: Account.instance.PokerTableVIP,
+                    _Success: (_Tables, _StartTableID) => { TableResponseOK(_Tables, _StartTableID, _InternalTimeStamp); },
+                    _Failed: (_Error) => { TableResponseError(_Error, _InternalTimeStamp); }
                 ));
                 break;
             case PokerDeskSelectionType.Simple:
                 GameClient.instance.Send(new Network.Packets.ShowPokerTables(
                     _Seats: Account.instance.PokerTableSeats,
                     _Speed: Account.instance.PokerTableSpeed,
-                    _ShowFull: Account.instance.GetShowFullTables(GameID.POKER),
-                    _ShowEmpty: Account.instance.ShowEmptyTables,
-                    _VIP: Account.instance.PokerTableVIP,
-                    callbackOK: (_Tables, _StartTableID) => { TableResponseOK(_Tables, _StartTableID, _InternalTimeStamp); },
-                    callbackFail: (_Error) => { TableResponseError(_Error, _InternalTimeStamp); }
+                    _ShowFullTables: Account.instance.GetShowFullTables(GameID.POKER),
+                    _ShowEmptyTables: Account.instance.ShowEmptyTables,
+                    _Vip: Account.instance.PokerTableVIP,
+                    _Success: (_Tables, _StartTableID) => { TableResponseOK(_Tables, _StartTableID, _InternalTimeStamp); },
+                    _Failed: (_Error) => { TableResponseError(_Error, _InternalTimeStamp); }
                 ));
                 break;
             case PokerDeskSelectionType.Difficulty:
                 GameClient.instance.Send(new Network.Packets.ShowPokerTables(
-                    _PokerdeskDifficulty: Account.instance.PokerTableDifficulty,
+                    _Difficulty: Account.instance.PokerTableDifficulty,
                     _Seats: Account.instance.PokerTableSeats,
                     _Speed: Account.instance.PokerTableSpeed,
-                    _ShowFull: Account.instance.GetShowFullTables(GameID.POKER),
-                    _ShowEmpty: Account.instance.ShowEmptyTables,
-                    _VIP: Account.instance.PokerTableVIP,
-                    callbackOK: (_Tables, _StartTableID) => { TableResponseOK(_Tables, _StartTableID, _InternalTimeStamp); },
-                    callbackFail: (_Error) => { TableResponseError(_Error, _InternalTimeStamp); }
+                    _ShowFullTables: Account.instance.GetShowFullTables(GameID.POKER),
+                    _ShowEmptyTables: Account.instance.ShowEmptyTables,
+                    _Vip: Account.instance.PokerTableVIP,
+                    _Success: (_Tables, _StartTableID) => { TableResponseOK(_Tables, _StartTableID, _InternalTimeStamp); },
+                    _Failed: (_Error) => { TableResponseError(_Error, _InternalTimeStamp); }
                 ));
                 break;
             default:

@@ -237,7 +237,7 @@ public class UILobbyControllerRoulettist : UILobbyController
         {
             // delete all tables
 
-            foreach (var collection in TableCollections)
+            foreach (UITableCollection collection in TableCollections)
             {
                 if (collection.IsNotNULL())
                 {
@@ -324,7 +324,7 @@ public class UILobbyControllerRoulettist : UILobbyController
                                 
                                 MetricsManager.instance.Send(MetricsEventType.DESKS_LIST_ERROR);
 
-                                foreach (var collection in TableCollections)
+                                foreach (UITableCollection collection in TableCollections)
                                 {
                                     if (collection.IsNotNULL())
                                     {
@@ -344,7 +344,7 @@ public class UILobbyControllerRoulettist : UILobbyController
                     {
                         // Single play needs no server; one local one-seat table built from the
                         // category is shown.
-                        ShowTables(new RouletteTableInfo()
+                        ShowTables(new TableInfo[] { new RouletteTableInfo()
                         {
                             ID = ulong.MaxValue,
                             Type = Account.instance.RouletteTypeChoose,
@@ -352,7 +352,7 @@ public class UILobbyControllerRoulettist : UILobbyController
                             Buyin = category.Buyin,
                             GameID = GameID.ROULETTE,
                             Places = 1
-                        });
+                        } });
                     }
                     break;
 

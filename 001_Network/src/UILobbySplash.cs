@@ -49,7 +49,7 @@ public class UILobbySplash : UINode
 			(Texture2D _Screenshot1) =>
 			{
 				// The splash may have been removed while the screenshot was pending.
-				if (IsNULL())
+				if (this.IsNULL())
 					return;
 
 				if (_Screenshot1 != null)
@@ -157,7 +157,7 @@ public class UILobbySplash : UINode
 		ScreenshotManager.instance.TakeScreenshot(
 			(Texture2D _Screenshot2) =>
 			{
-				if (IsNULL())
+				if (this.IsNULL())
 					return;
 
 				if (_Screenshot2 != null)

@@ -23,6 +23,12 @@ public abstract class UIMaterial
 	/// <summary>Makes the engine material.</summary>
 	protected abstract Material CreateMaterial();
 
+	/// <summary>Whether the material must draw blended whatever its style says.</summary>
+	public virtual bool ForceBlendMode { get { return false; } }
+
+	/// <summary>Whether clipping is done in the texture (no stencil buffer, or forced).</summary>
+	public bool UseTexClip { get; set; }
+
 	/// <summary>Sets the per-frame values on the material before drawing.</summary>
 	public virtual void Apply() { }
 

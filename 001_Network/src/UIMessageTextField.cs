@@ -341,7 +341,7 @@ public class UIMessageTextField : UINode
             m_AddPictureButton.SetAlpha(0.0f);
             m_TextField.SetAlpha(0.0f);
 
-            m_AttachNode = UISupportAttach.Create(this, "attached_screenshot", TextFieldRect, Path.GetFileNameWithoutExtension(_Path), (name) => { DeleteScreenshotAttach(); });
+            m_AttachNode = UISupportAttach.Create(this, "attached_screenshot", TextFieldRect, System.IO.Path.GetFileNameWithoutExtension(_Path), (name) => { DeleteScreenshotAttach(); });
             m_AttachFilename = _Path;
         }
     }
@@ -361,7 +361,7 @@ public class UIMessageTextField : UINode
     void Update()
     {
         if (m_SpeechIcon.IsNotNULL())
-            m_SpeechIcon.State = ((m_Recognizer != null) && (m_Recognizer.Status == Recognizer.State.Recording)) ? UIStyleStateType.Pressed : UIStyleStateType.Normal;
+            m_SpeechIcon.State = ((m_Recognizer != null) && (m_Recognizer.Status == Recognizer.State.Recording)) ? UIStyleStateType.Active : UIStyleStateType.Normal;
 
         if (m_SpeechProgress.IsNotNULL())
         {

@@ -132,6 +132,9 @@ public class UINode : MonoBehaviour
 	/// <summary>Removes the node (and its subtree) at once.</summary>
 	public void Remove() { Remove(-1f); }
 
+	/// <summary>Removes the node: animated, it first fades out over 0.25 s; otherwise at once.</summary>
+	public void Remove(bool _Animated) { Remove(_Animated ? 0.25f : -1f); }
+
 	/// <summary>Removes the node; a positive time first fades it out over that many seconds.</summary>
 	public void Remove(float _FadeTime)
 	{
@@ -276,7 +279,7 @@ public class UINode : MonoBehaviour
 		set { Vector2 o = Offset; RectInLCS = new Rect(value.x - o.x, value.y - o.y, value.width, value.height); }
 	}
 
-	/// <summary>The rect in world (screen points) coordinates.</summary>
+	/// <summary>The rect in world (screen points) coordinates; setting it sets RectInLCS to the same place.</summary>
 	public Rect RectInWCS
 	{
 		get
@@ -284,6 +287,12 @@ public class UINode : MonoBehaviour
 			Vector3 min = transform.TransformPoint(new Vector3(m_Rect.xMin, m_Rect.yMin, 0f));
 			Vector3 max = transform.TransformPoint(new Vector3(m_Rect.xMax, m_Rect.yMax, 0f));
 			return Rect.MinMaxRect(Mathf.Min(min.x, max.x), Mathf.Min(min.y, max.y), Mathf.Max(min.x, max.x), Mathf.Max(min.y, max.y));
+		}
+		set
+		{
+			Vector3 min = transform.InverseTransformPoint(new Vector3(value.xMin, value.yMin, 0f));
+			Vector3 max = transform.InverseTransformPoint(new Vector3(value.xMax, value.yMax, 0f));
+			RectInLCS = Rect.MinMaxRect(Mathf.Min(min.x, max.x), Mathf.Min(min.y, max.y), Mathf.Max(min.x, max.x), Mathf.Max(min.y, max.y));
 		}
 	}
 
@@ -503,6 +512,13 @@ public class UINode : MonoBehaviour
 	public virtual void DetachAttribute(int _TypeID, UIAttribute _Attribute)
 	{
 		if (m_Attributes != null && _TypeID >= 0 && _TypeID < m_Attributes.Length) m_Attributes[_TypeID] = null;
+	}
+
+	/// <summary>Whether this node itself enabled an attribute of that type (not one it inherited).</summary>
+	public bool IsEnabledAttribute(int _TypeID)
+	{
+		UIAttribute attribute = GetAttribute(_TypeID);
+		return attribute != null && attribute.Root == this;
 	}
 
 	/// <summary>The attribute of that type on this node, or null.</summary>

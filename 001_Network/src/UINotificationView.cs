@@ -19,7 +19,7 @@ public class UINotificationView : UINode
         public static UICircleWebImage Create(UINode _Group, string _ID, Rect _Rect, UIStyle _Prefetch, bool _Background = true, bool _Loader = true, UIScaleMode _ScaleMode = UIScaleMode.ScaleToFit)
         {
             UICircleWebImage cInstance = UITools.CreateObject<UICircleWebImage>(_Group, _ID);
-            cInstance.Create(_Rect, _Prefetch, _Background ? UIRender.GetStyle("background_web") : UIStyle.none, _Loader, _ScaleMode);
+            cInstance.Create(_Rect, _Prefetch, _Background ? UIRender.GetStyle("background_web") : UIStyle.none, _Loader, _ScaleMode, UIReflectType.None);
             return cInstance;
         }
 
@@ -36,7 +36,7 @@ public class UINotificationView : UINode
     }
     public class UIButtonConfig
     {
-        public UIContentButton ButtonContent = null;
+        public UIContentButton ButtonContent = new UIContentButton();
         public UIStyle Icon = null;
         public UIStyle Style = null;
         /// <summary>

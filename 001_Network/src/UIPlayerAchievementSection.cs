@@ -87,7 +87,7 @@ public class UIPlayerAchievementSection : UIPlayerSection
                     ApplyBoundChildRectToSelf();
                     MoveParentIterator(_Instant);
 
-                });
+                }, false);
             }
 
             // While loading, a 40-high loader with 10 above and 7 below takes 57 units until the

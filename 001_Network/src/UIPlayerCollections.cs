@@ -225,7 +225,7 @@ public class UIPlayerCollections : UINode
             m_InnerGroup = UINode.Create(this, "root", _FrameRect);
 
             // Loader
-            m_Loader = UILoader.Create(this, "loader", _FrameRect);
+            m_Loader = UILoader.Create(this, "loader", _FrameRect, string.Empty);
         });
 
         // State and event processor
@@ -404,7 +404,7 @@ public class UIPlayerCollections : UINode
 
             int compare = value.CompareTo(m_CollectionInfo.Value);
 
-            UICollectionTopCard.TopCardState state = compare > 0 ? UICollectionTopCard.TopCardState.Next : (compare < 0 ? UICollectionTopCard.TopCardState.Previous : UICollectionTopCard.TopCardState.Active);
+            UICollectionTopCard.TopCardState state = compare > 0 ? UICollectionTopCard.TopCardState.Inactive : (compare < 0 ? UICollectionTopCard.TopCardState.Collected : UICollectionTopCard.TopCardState.Active);
             // The card after the active one is "next". After an Ace, the Two is next, because
             // collecting wraps to a new set.
             bool isNext = foundActive || (m_CollectionInfo.Value == CardValue.Ace && value == CardValue.Two);
@@ -808,7 +808,7 @@ public class UIPlayerCollections : UINode
         foreach (var topCard in m_TopCards)
         {
             int compare = topCard.Value.CompareTo(_Value);
-            UICollectionTopCard.TopCardState state = compare > 0 ? UICollectionTopCard.TopCardState.Next : (compare < 0 ? UICollectionTopCard.TopCardState.Previous : UICollectionTopCard.TopCardState.Active);
+            UICollectionTopCard.TopCardState state = compare > 0 ? UICollectionTopCard.TopCardState.Inactive : (compare < 0 ? UICollectionTopCard.TopCardState.Collected : UICollectionTopCard.TopCardState.Active);
             topCard.SetState(_Type, state);
         }
     }

@@ -58,7 +58,7 @@ public class UIPlayerGift : UINode {
 			if (m_CurGift.IsNotNULL()) {
 				showCurrent = storeItem != null;
 				if (storeItem != null) {
-					ChangeReflectType(applyFlip  && m_Flip ? UIReflectType.Horizontal : UIReflectType.Original);
+					ChangeReflectType(applyFlip  && m_Flip ? UIReflectType.Horizontal : UIReflectType.None);
 				}
 			}
 			
@@ -137,7 +137,7 @@ public class UIPlayerGift : UINode {
 		// Built after the default button so the current gift and its invisible buy button draw
 		// over it.
 		m_CurGift 			 = UINode.Create(this, "current_gift_container", RectInLCS, false);		
-		m_CurGiftImage 		 = UIWebImage.Create(m_CurGift, "curgift", RectInLCS, GetImageRequst(), false, true, UIScaleMode.ScaleToFit, m_Flip ? UIReflectType.Horizontal : UIReflectType.Original);
+		m_CurGiftImage 		 = UIWebImage.Create(m_CurGift, "curgift", RectInLCS, GetImageRequst(), false, true, UIScaleMode.ScaleToFit, m_Flip ? UIReflectType.Horizontal : UIReflectType.None);
 			
 		Gift current = m_GetProperty();
 		if (current != null && current.IsDailyBonus) {

@@ -25,7 +25,7 @@ public class UIPlayerProfileStatistics : UINode
    private PlayerInfo m_Player;
    private Table m_Table;
 
-   private UILabel m_LocationNode;
+   private UIButton m_LocationNode;
    private string m_Location;
 
    private UIText m_GamesNode;
@@ -146,7 +146,7 @@ public class UIPlayerProfileStatistics : UINode
          Action action = () => 
          {
             StatisticManager.LogUIProfileEvent(m_Player, m_Table, "goto_" + info.ID.ToString().ToLower());
-            ExternalApp.Open(info.ID, ExtensionUINode.IsNotNULL(m_Table) ? ExternalApp.Location.PromotionInProfileInGame : ExternalApp.Location.PromotionInProfile);
+            ExternalApp.Open(info.ID, ExtensionUINode.IsNotNULL(m_Table) ? ExternalApp.Location.TABLE_PROFILE_OUR_GAMES : ExternalApp.Location.PROFILE_OUR_GAMES);
          };
 
          // The current app's icon gets no click action; only sister games open an external app.

@@ -29,7 +29,7 @@ public class UIPlayerProfileTopIcons : UINode
 
    private ulong m_TopCollection;
    private UIText m_CollectionText;
-   private UILabel m_CollectionIcon;
+   private UIButton m_CollectionIcon;
 
    private int m_TopCup;
    private UIText m_CupText;
@@ -429,7 +429,7 @@ public class UIPlayerProfileTopIcons : UINode
 
       UIStyle frameStyle  = PropertyFrameStyle;
 
-      m_PropertyFrame = UIFrame.Create(m_Root, "frame", frameStyle.AddPaddingToRect(iconRect), frameStyle);
+      m_PropertyFrame = UIImage.Create(m_Root, "frame", frameStyle.AddPaddingToRect(iconRect), UIStyleStateType.Normal, true, frameStyle);
 
       m_PropertyFrame.gameObject.SetActive(iconStyle != UIStyle.none);
 

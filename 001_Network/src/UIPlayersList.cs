@@ -79,9 +79,9 @@ public class UIPlayersList : UIObjectsList
 					PlayerInfo.State s1 = p1.GetState();
 					PlayerInfo.State s2 = p2.GetState();
 
-					if (s1 == PlayerInfo.State.Online)
+					if (s1 == PlayerInfo.State.InGame)
 					{
-						if (s2 == PlayerInfo.State.Online)
+						if (s2 == PlayerInfo.State.InGame)
 						{
 							return p1.Nick.CompareTo(p2.Nick);
 						}
@@ -89,7 +89,7 @@ public class UIPlayersList : UIObjectsList
 					}
 					else if (s1 == PlayerInfo.State.Lobby)
 					{
-						if     (s2 == PlayerInfo.State.Online)	{ return  1; }
+						if     (s2 == PlayerInfo.State.InGame)	{ return  1; }
 						else if(s2 == PlayerInfo.State.Lobby  )	{ return p1.Nick.CompareTo(p2.Nick); }
 						else														{ return -1; }
 					}

@@ -244,7 +244,7 @@ public class UIPokerPlace : UINode
 			int shootoutRound = (int)((PokerTournamentTableInfo)_Join).TournamentDeskType - 2;
 			PokerTableLoader.PlayShootoutTournament(shootoutRound, () =>
 			{
-				jointableAction(TournamentManager.instance.ShootoutTournamentDeskTypes[shootoutRound - 1].TournamentBuyIn, false);
+				jointableAction((long)TournamentManager.instance.ShootoutTournamentDeskTypes[shootoutRound - 1].TournamentBuyIn, false);
 			}, null);
 		}
 		else if (_Join is PokerTableInfo && ((PokerTableInfo)_Join).IsTournament)

@@ -720,7 +720,7 @@ internal class UIPokerTableView : UIBaseTableView
                 {
                     TableManager.instance.Play(this.TableInfo, this.Controller.Return, 
                         new ExternalApp.Location?(ExternalApp.Location.TABLES), false);
-                });
+                }, null);
                 return;
             }
         }

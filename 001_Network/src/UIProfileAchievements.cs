@@ -67,7 +67,7 @@ public class UIProfileAchievements : UINode
         // One loader covers the draggable until the achievements report their size.
         if (m_Loader.IsNULL())
         {
-            m_Loader = UILoader.Create(m_Draggable, "loader", m_Draggable.RectInLCS);
+            m_Loader = UILoader.Create(m_Draggable, "loader", m_Draggable.RectInLCS, string.Empty);
         }
 
         UITopAchievements.Create(m_Content, "achievements", m_Content.RectInLCS, Account.instance.Info, (_InnerRect) =>
@@ -86,7 +86,7 @@ public class UIProfileAchievements : UINode
             // Content height follows the achievements' real height so dragging is bounded by it.
             m_Content.RectInLCS = new Rect(m_Content.RectInLCS.x, m_Content.RectInLCS.y, m_Content.RectInLCS.width, _InnerRect.height);
             m_Draggable.Movable.ApplyBoundChildRectToSelf();
-        });
+        }, false);
     }
 
     private void OnAchievementsUpdate()

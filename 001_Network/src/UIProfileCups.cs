@@ -168,7 +168,7 @@ public class UIProfileCups : UINode
 
             var _UICup = UICup.Create(_Draggable.Movable, "cup",
                                      new Rect(_Position, 0f, _CupWidth, _Size.height - 20f),
-                                     _Cup, _CupData.Value, _TrueCupWidth, cupDescription: new UICup.CupDescription { CupBottomOffset = 20f, PedestalHeight = 80f, PedestalShadowHeight = 55f, MinPedestalWidth = 140f, BadgeHeight = 40f, BadgeOffset = new Vector2(8f, SEPARATOR_WIDTH) });
+                                     _Cup, _CupData.Value, _TrueCupWidth, _Description: new UICup.CupDescription { CupBottomOffset = 20f, PedestalHeight = 80f, PedestalShadowHeight = 55f, MinPedestalWidth = 140f, BadgeHeight = 40f, BadgeOffset = new Vector2(8f, SEPARATOR_WIDTH) });
 
             if (CupManager.instance.IsNewCup(_CupData.Key, _CupData.Value))
             {

@@ -216,11 +216,11 @@ public abstract class UIRaiseBet : UINode
 
 	protected UINode TransferAllIn { get; set; }
 
-	protected UILabel TransferAllInLabel { get; set; }
+	protected UIButton TransferAllInLabel { get; set; }
 
 	protected UINode TransferUnpressed { get; set; }
 
-	protected UILabel TransferUnpressedLabel { get; set; }
+	protected UIButton TransferUnpressedLabel { get; set; }
 
 	protected UINode SliderEmptyClip { get; set; }
 
@@ -784,7 +784,7 @@ public abstract class UIRaiseBet : UINode
 		while (Time.time < startTime + 1f)
 		{
 			Rect opprect = new RectOffset(6, 10, 4, 25).Remove(TransferAllIn.RectInLCS);
-			UIWinStar.Create(m_AllinStars, "star", opprect, UIRender.GetStyle("game_opponent_start").SpriteSize).StartAnimation();
+			UIWinStar.Create(m_AllinStars, "star", opprect, UIRender.GetStyle("game_opponent_start").SpriteSize).StartAnimation(0f);
 			yield return new WaitForSeconds(0.05f);
 		}
 	}

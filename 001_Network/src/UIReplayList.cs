@@ -51,7 +51,7 @@ public class UIReplayList : UINode
         UIStyle style = UIRender.GetStyle("menu_inner_frame");
         Rect innerBox = style.Padding.Remove(box);
 
-        UIImage.Create(this, "column_title_background", new Rect(innerBox.x, innerBox.y, innerBox.width, COLUMN_TITLE_HEIGHT), UIRender.GetStyle("blank_image"), storeRectUpdater: false).Color = new Color(1.0f, 1.0f, 1.0f, 0.5f);
+        UIImage.Create(this, "column_title_background", new Rect(innerBox.x, innerBox.y, innerBox.width, COLUMN_TITLE_HEIGHT), UIRender.GetStyle("blank_image")).Color = new Color(1.0f, 1.0f, 1.0f, 0.5f);
 
         string[] columns = new string[] { Language.Get("REPLAY_LIST_COLUMN_HAND"), Language.Get("REPLAY_LIST_COLUMN_CARDS"), Language.Get("REPLAY_LIST_COLUMN_WINNER"), Language.Get("REPLAY_LIST_COLUMN_BANK") };
         float currentWidth = 0.0f;
@@ -65,7 +65,7 @@ public class UIReplayList : UINode
 
         // The list sits under the column header strip and drags on the vertical axis only;
         // clipping hides rows scrolled past its edges.
-        m_List = UIDraggable.Create(this, "list", Rect.MinMaxRect(innerBox.xMin, innerBox.yMin + COLUMN_TITLE_HEIGHT, innerBox.xMax, innerBox.yMax), new Vector2(0, 1), storeRectUpdater: false);
+        m_List = UIDraggable.Create(this, "list", Rect.MinMaxRect(innerBox.xMin, innerBox.yMin + COLUMN_TITLE_HEIGHT, innerBox.xMax, innerBox.yMax), new Vector2(0, 1), false);
         m_List.EnableAttribute(UIAttributeClipping.ID, true);
 
         UIFrame.Create(parent: this, id: "frame", box: box, style: style);
@@ -114,7 +114,7 @@ public class UIReplayList : UINode
 
             if (odd)
             {
-                UIImage imageBackground = UIImage.Create(parent: item, id: "odd_background", box: item.RectInLCS, style: UIRender.GetStyle("blank_image"));
+                UIImage imageBackground = UIImage.Create(item, "odd_background", item.RectInLCS, UIRender.GetStyle("blank_image"));
                 imageBackground.Color = new Color(1.0f, 1.0f, 1.0f, 0.25f);
             }
 
@@ -151,7 +151,7 @@ public class UIReplayList : UINode
                 UIButton.Create(parent: item, id: "button_" + replayIndex, box: item.RectInLCS, title: string.Empty, style: UIStyle.none, click: delegate {
                     // The list closes before the replay starts.
                     m_Close();
-                    PokerReplay.Instantiate(closureReplay, m_Recorder, active: true);
+                    PokerReplay.Instantiate(closureReplay, m_Recorder, _PlayOnStart: true);
                 }, hoverModificator: null);
 
                 odd = !odd;

@@ -277,7 +277,7 @@ internal class UIRouletteTableView : UIBaseTableView
             m_PlayerNicks.Add(UIPlayerNick.Create(tempNode, "opponent_name", new Rect(-curRect.width * 0.5f, -curRect.height * 0.5f, 64f * Scale, 28f * Scale), null, AppConfig.IS_HD ? UIRender.GetStyle("lobby_opponent_label_hd") : UIRender.GetStyle("lobby_opponent_label")));
             // The avatar sits 30 units below the nick, which is 28 units high, leaving a 2-unit
             // gap.
-            var avatar   = UIPlayerAvatar.Create(tempNode, "opponent_avatar", new Rect(-curRect.width * 0.5f, -curRect.height * 0.5f + 30f * Scale, 64f * Scale, 64f * Scale));
+            var avatar   = UIPlayerAvatar.Create(tempNode, "opponent_avatar", new Rect(-curRect.width * 0.5f, -curRect.height * 0.5f + 30f * Scale, 64f * Scale, 64f * Scale), null);
             m_ScaleList.Add(tempNode);
             m_PlayerAvatars.Add(avatar);
         }

@@ -82,6 +82,8 @@ public abstract class UIRuntimeAtlas : MonoBehaviour
 	protected const int INITIAL_PAGE_SIZE = 256;
 	/// <summary>Pages kept before a (throttled) defragmentation is asked for.</summary>
 	protected const int MAX_PAGES = 8;
+	/// <summary>Seconds between two defragmentations asked for because of too many pages.</summary>
+	protected const float OVERFLOW_CHECK_PERIOD = 10f;
 
 	private static readonly List<UIRuntimeAtlas> s_Atlases = new List<UIRuntimeAtlas>();
 
@@ -90,6 +92,7 @@ public abstract class UIRuntimeAtlas : MonoBehaviour
 
 	private readonly List<Page> m_Pages = new List<Page>();
 	private int m_ClearFrame = -1;
+	private float m_LastOverflowCheck = float.MinValue;
 
 	#endregion
 
@@ -154,8 +157,11 @@ public abstract class UIRuntimeAtlas : MonoBehaviour
 	protected virtual void LateUpdate()
 	{
 		UpdateQueue();
-		if (m_Pages.Count > MAX_PAGES)
+		if (m_Pages.Count > MAX_PAGES && Time.realtimeSinceStartup - m_LastOverflowCheck >= OVERFLOW_CHECK_PERIOD)
+		{
+			m_LastOverflowCheck = Time.realtimeSinceStartup;
 			Defragmentation(false);
+		}
 	}
 
 	/// <summary>Packs the images waiting (the subclass hands them to PackQueue first).</summary>

@@ -249,7 +249,7 @@ public class UISettingsGeneral : UINode {
 			// cause scrolling.
 			if (settings_list.RectInLCS.height - 60f > _Area.height) {
 				//Scrolling will be allowed
-				m_ScrollView = UIDraggable.Create(this, "settings_draggable", new Rect(0f, 4f, _Area.width, _Area.height), new Vector2(0f, 1f));
+				m_ScrollView = UIDraggable.Create(this, "settings_draggable", new Rect(0f, 4f, _Area.width, _Area.height), new Vector2(0f, 1f), false);
 				m_ScrollView.LinkChild(settings_list);
 				m_ScrollView.EnableAttribute(UIAttributeClipping.ID, true);
 				m_ScrollView.Movable = settings_list;

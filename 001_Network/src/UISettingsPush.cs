@@ -21,12 +21,12 @@ public class UISettingsPush : UINode {
 
         // Create frame.
         UIUtils.CreateInnerFrame(this, area, delegate(Rect _Area) {
-            UILoader loader = UILoader.Create(this, "loader", _Area);
+            UILoader loader = UILoader.Create(this, "loader", _Area, string.Empty);
             GameClient.instance.Send(
                 new Network.Packets.GetSettings((_Response) => {
                 // The node can be removed while the request is in flight, so the reply is ignored
                 // once it is gone.
-                if(IsNULL) return;
+                if(this.IsNULL()) return;
                 loader.Remove();
 
                 // The list is built only here, because every switch takes its starting state from
@@ -34,7 +34,7 @@ public class UISettingsPush : UINode {
                 m_PushSettings = _Response;
                 CreateView(_Area);
             }, (_Error) => {
-                if(IsNULL) return;
+                if(this.IsNULL()) return;
                 Print.LogError(_Error);
                 loader.Remove();
                 // On failure no settings exist, so only the message is shown, across the whole

@@ -378,7 +378,7 @@ public class UIShootout : UIDialogNotificationContent
                 var x = m_Root.RectInLCS.center.x + BG_WIDTH / 2 - w - 5f;
                 var y = 83;
 
-                icon = UIImage.Create(parent: m_HelpButton, id: "help_button", box: new Rect(x, y, w, w), style: UIRender.GetStyle("help_icon2"));
+                icon = UIImage.Create(m_HelpButton, "help_button", new Rect(x, y, w, w), UIRender.GetStyle("help_icon2"));
             }
             else if (m_Drag.Target == m_Page2)
             {
@@ -387,7 +387,7 @@ public class UIShootout : UIDialogNotificationContent
                 var x = m_Root.RectInLCS.center.x + BG_WIDTH / 2 - w - 8.0f;
                 var y = 85;
 
-                icon = UIImage.Create(parent: m_HelpButton, id: "help_button", box: new Rect(x, y, w, w), style: UIRender.GetStyle("shootout_close_button"));
+                icon = UIImage.Create(m_HelpButton, "help_button", new Rect(x, y, w, w), UIRender.GetStyle("shootout_close_button"));
             }
 
             if (icon.IsNotNULL())

@@ -234,7 +234,7 @@ public class UISitnGo : UIDialogNotificationContent
 		CreateContentBottom(uINode, rect3);
 		Rect rect5 = new Rect(uINode.RectInLCS.center.x - 275f, 288f, 550f, 50f);
 		// The wheel is created last, after the labels it updates through OnUpdateCategory exist.
-		UIBuyInWheelTournaments.Create(uINode, rect5, OnUpdateCategory);
+		UIBuyInWheelTournaments.Create(uINode, rect5, OnUpdateCategory, AppConfig.IS_HD);
 		return _Rect;
 	}
 	private void CreateContentTop(UINode _Parent, Rect _Rect)

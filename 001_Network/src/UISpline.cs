@@ -67,14 +67,16 @@ public class UISpline : UINode
 	/// each segment (a closed spline also walks the last node back to the first, without repeating
 	/// the first node), with the nodes' colours blended.
 	/// </summary>
-	public IEnumerable<UISplinePoint> SplineLocal
+	public List<UISplinePoint> SplineLocal
 	{
 		get
 		{
+			List<UISplinePoint> points = new List<UISplinePoint>();
 			if (Nodes == null || Nodes.Length == 0)
-				yield break;
+				return points;
 			int steps = Mathf.Max(1, Subdivisions);
-			int segments = Nodes.Length - 1 + (Closed && Nodes.Length > 2 ? 1 : 0);
+			bool closed = Closed && Nodes.Length > 2;
+			int segments = Nodes.Length - 1 + (closed ? 1 : 0);
 			for (int i = 0; i < segments; i++)
 			{
 				UISplineNode from = Nodes[i];
@@ -82,14 +84,15 @@ public class UISpline : UINode
 				for (int s = 0; s < steps; s++)
 				{
 					float t = (float)s / steps;
-					yield return new UISplinePoint(Division(from, to, t), Color.Lerp(from.Color, to.Color, t));
+					points.Add(new UISplinePoint(Division(from, to, t), Color.Lerp(from.Color, to.Color, t)));
 				}
 			}
-			if (!(Closed && Nodes.Length > 2))
+			if (!closed)
 			{
 				UISplineNode last = Nodes[Nodes.Length - 1];
-				yield return new UISplinePoint(last.Position, last.Color);
+				points.Add(new UISplinePoint(last.Position, last.Color));
 			}
+			return points;
 		}
 	}
 

@@ -611,7 +611,7 @@ class UIStoreBase : UINode
                 Language.Get("OFFER_OR"), UIRender.GetStyle("offer_banner_total_text"));
 
             UIOfferBanner.Create(m_Content, "offers", new Rect((tContentArea.width + tCenterSpace) / 2, tVertSpace, (tContentArea.width - tCenterSpace - tMargin * 2) / 2,
-                tContentArea.height - 2 * tVertSpace), tItem);
+                tContentArea.height - 2 * tVertSpace), tItem, false);
         }
         else if (tVideoSupported)
         {
@@ -621,7 +621,7 @@ class UIStoreBase : UINode
         else if(tOffersSupported)
         {
             UIOfferBanner.Create(m_Content, "offers", new Rect(tMargin, tVertSpace,
-                tContentArea.width - 2 * tMargin, tContentArea.height - 2 * tVertSpace), tItem);
+                tContentArea.width - 2 * tMargin, tContentArea.height - 2 * tVertSpace), tItem, false);
         }
     }
 }

@@ -97,7 +97,7 @@ public class UIStoreTierView : UINode
             UIWebImage background = UIWebImage.Create(this, "base_image",
                 RectInLCS,
                 AtlasManager.instance.PrefetchGenericImage(_Item.Image, int.MaxValue),
-                _IsAsync: true, _IsRounded: false, _ScaleMode: UIScaleMode.ScaleToFill
+                _Loader: true, _ScaleMode: UIScaleMode.ScaleToFill
                 );
             background.EnableAttribute(UIAttributeClipping.ID);
             background.ChangeBackgroundColor(_Item.BackgroundColor);
@@ -134,7 +134,7 @@ public class UIStoreTierView : UINode
             textNode = UIWebImage.Create(this, "single_image",
                 ImageGroupRect,
                 AtlasManager.instance.PrefetchGenericImage(_Item.Icon, int.MaxValue),
-                _IsAsync: false, _IsRounded: true, _ScaleMode: UIScaleMode.ScaleToFit
+                _Loader: false, _ScaleMode: UIScaleMode.ScaleToFit
                 );
 
             descrNode = UINode.Create(this, "descr_group", DescrGroupRect);

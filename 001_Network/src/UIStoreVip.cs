@@ -173,6 +173,17 @@ public partial class UIStoreVip : UINode
         m_ScreensView.EnableAttribute(UIAttributeClipping.ID, true);
     }
     //--------------------------------------------------------------------
+    /// <summary>
+    /// The style of the _Index-th screenshot (a style of the store's skin) and its rect in the
+    /// gallery: its sprite's size, starting at _XOffset and centred on the gallery's height.
+    /// </summary>
+    private void GetRectAndStyle(string[] _Styles, int _Index, float _XOffset, out UIStyle _Style, out Rect _Rect)
+    {
+        _Style = m_Skin.GetStyle(_Styles[_Index]);
+        Rect view = m_ScreensView.RectInLCS;
+        _Rect = new Rect(_XOffset, view.y + (view.height - _Style.SpriteSize.height) * 0.5f, _Style.SpriteSize.width, _Style.SpriteSize.height);
+    }
+    //--------------------------------------------------------------------
     private void CreateBuyButtons(List<PaymentManager.StoreTier> _Products)
     {
         if (_Products == null)

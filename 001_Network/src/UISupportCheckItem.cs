@@ -285,7 +285,7 @@ public class UISupportCheckItem : UINode
 
     bool HasDescription()
     {
-        return m_SupportItem.QuestionType == SupportQuestionType.Default || m_SupportItem.QuestionType == SupportQuestionType.WithDescription;
+        return m_SupportItem.QuestionType == SupportQuestionType.Frequently || m_SupportItem.QuestionType == SupportQuestionType.WithDescription;
     }
 
     bool HasSendButton()
@@ -535,7 +535,7 @@ public class UISupportCheckItem : UINode
         // Overlay is closed first so it goes even if the attach is refused.
         UIProcessing.DestroyInstance();
 
-        string name = Path.GetFileNameWithoutExtension(_Path);
+        string name = System.IO.Path.GetFileNameWithoutExtension(_Path);
         if (m_Attaches.Count < MAX_IMAGES)
         {
             // Dictionary.Add throws if a photo with the same file name is already attached.

@@ -37,7 +37,7 @@ public class UISupportComplainPage : UINode
 	{
 		base.Create(_Rect);
 
-		m_PageScroll = UIDraggable.Create(this, "draggable", _Rect, new Vector2(0f, 1f));
+		m_PageScroll = UIDraggable.Create(this, "draggable", _Rect, new Vector2(0f, 1f), false);
 
 		UIText.Create(m_PageScroll.Movable, "text", new Rect(50f, 50f, RectInLCS.width - 100f, 48f),
 		   _Text,

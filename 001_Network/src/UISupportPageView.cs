@@ -86,7 +86,7 @@ public class UISupportPageView : UINode
 		rect.height = Mathf.Min(_Rect.y - RectInWCS.y, RectInLCS.height);
 		m_PageScroll.Rect = rect;
 
-		m_PageScroll.MoveTo(m_SelectedItem.TextField);
+		m_PageScroll.MoveTo(m_SelectedItem.TextField, false);
 	}
 
 	public void Create(Rect _Rect, string _SupportName, List<SupportItem> _Questions )
@@ -96,7 +96,7 @@ public class UISupportPageView : UINode
 		m_Questions = _Questions;
 		m_SupportName = _SupportName;
 
-		m_PageScroll = UIDraggable.Create(this, "draggable", RectInLCS, new Vector2(0f, 1f)); 
+		m_PageScroll = UIDraggable.Create(this, "draggable", RectInLCS, new Vector2(0f, 1f), false); 
 		m_PageScroll.CanMoveWithRect = false;
 		UIScrollView.Create(this, "scroll_view", RectInLCS, m_PageScroll, UIScrollView.Oreintation.Vertical);
 
@@ -104,14 +104,14 @@ public class UISupportPageView : UINode
 		for (int i = 0; i < m_Questions.Count; i++)
 		{
 			UISupportCheckItem item = UISupportCheckItem.Create(
-			      parent : m_PageScroll.Movable,
-			      id : "item",
-			      rect : new Rect(50f, 0f, RectInLCS.width - 100f, STANDARD_MARGIN),
-			      question : m_Questions[i],
-			      toggled : i == 0,
-			      itemSelected : OnQuestionSelected,
-			      sendButtonClicked : SendData,
-			      inputFieldSelected: KeyboardRectChanged
+			      _Parent : m_PageScroll.Movable,
+			      _ID : "item",
+			      _Rect : new Rect(50f, 0f, RectInLCS.width - 100f, STANDARD_MARGIN),
+			      _Item : m_Questions[i],
+			      _Selected : i == 0,
+			      _OnSelected : OnQuestionSelected,
+			      _SendAction : SendData,
+			      _KeyboardRectChanged: KeyboardRectChanged
 			 );
 			// Items can grow when toggled, so every size change restacks all items.
 			item.OnChangeSize += UpdatePageViewRects;
@@ -263,8 +263,8 @@ public class UISupportPageView : UINode
 		if (m_PageScroll.IsNotNULL())
 		{
 			// Toggling can move the item; scrolling by its shift keeps it in place on screen.
-			m_PageScroll.MoveBy(offset - _Item.Offset);
-			m_PageScroll.RestrictWithinBounds();
+			m_PageScroll.MoveBy(offset - _Item.Offset, true);
+			m_PageScroll.RestrictWithinBounds(false);
 			if (!selectNewValue)
 			{
 				m_PageScroll.MoveTo(_Item, false);
@@ -277,7 +277,7 @@ public class UISupportPageView : UINode
 
 	void Item_OnSizeChanged()
 	{
-		m_PageScroll.MoveTo(m_SelectedItem.TextField);
+		m_PageScroll.MoveTo(m_SelectedItem.TextField, false);
 	}
 
 	void CleanAll()

@@ -22,11 +22,18 @@ public class UIText : UINode
 	#region Create
 	// -------------------------------------------------------------------------
 
-	public static UIText Create(UINode _Group, string _ID, Rect _Rect, string _Text, UIStyle _Style, bool _PixelPerfect = true, int? _MaxLines = null)
+	/// <summary>A text node; the first five parameter names are those its named callers use (UIShootout, UIStoreTierView).</summary>
+	public static UIText Create(UINode parent, string id, Rect box, string title, UIStyle style, bool _PixelPerfect = true, int? _MaxLines = null)
 	{
-		UIText text = UITools.CreateObject<UIText>(_Group, _ID);
-		text.Create(_Rect, _Text, UIStyleStateType.Normal, _Style, _PixelPerfect, _MaxLines);
+		UIText text = UITools.CreateObject<UIText>(parent, id);
+		text.Create(box, title, UIStyleStateType.Normal, style, _PixelPerfect, _MaxLines);
 		return text;
+	}
+
+	/// <summary>A text node without a style yet (UIStyle.none); the caller sets TextStyle afterwards.</summary>
+	public static UIText Create(UINode _Group, string _ID, Rect _Rect, string _Text)
+	{
+		return Create(_Group, _ID, _Rect, _Text, null);
 	}
 
 	/// <summary>Sets the rect, the text and the style.</summary>

@@ -16,7 +16,8 @@ public class UITextPage : UINode
 	private UIText m_Title = null;
 	private UIText m_Message = null;
 
-	public static UITextPage Create(UINode _Group, string _ID, Rect _Rect, UIContentStyle _Style, string _Title, string _Message, UIContentButton[] _Buttons, Action _Close)
+	/// <summary>A text page; without _Close the buttons only run their delegates (the caller closes the dialog).</summary>
+	public static UITextPage Create(UINode _Group, string _ID, Rect _Rect, UIContentStyle _Style, string _Title, string _Message, UIContentButton[] _Buttons, Action _Close = null)
 	{
 		UITextPage page = UITools.CreateObject<UITextPage>(_Group, _ID);
 		page.Create(_Rect, _Style, _Title, _Message, _Buttons, _Close);

@@ -177,13 +177,10 @@ public static class UITools
 		}
 	}
 
-	/// <summary>Logs the vertices of a mesh built by that type.</summary>
-	public static void LogMeshVertices(Type _Type, Vector3[] _Vertices)
+	/// <summary>Logs how many vertices a mesh built by that type has.</summary>
+	public static void LogMeshVertices(Type _Type, int _Vertices)
 	{
-		System.Text.StringBuilder sb = new System.Text.StringBuilder();
-		sb.Append(_Type == null ? "?" : _Type.Name).Append(" vertices:");
-		if (_Vertices != null) foreach (Vector3 v in _Vertices) sb.Append(' ').Append(v.ToString());
-		Debug.Log(sb.ToString());
+		Print.Log(string.Format("{0} vertices: {1}", _Type == null ? "?" : _Type.Name, _Vertices));
 	}
 
 	#endregion

@@ -95,7 +95,7 @@ public class UITournamentButtonSmall : UINode
 
 	private void CreateButton(UINode _Root, WeeklyTournamentInfo _Current)
 	{
-		_Root.EnableAttribute(UIAttributeClipping.ID, enabled: true);
+		_Root.EnableAttribute(UIAttributeClipping.ID, true);
 		// An upcoming tournament uses the grey background, the current one the normal one.
 		UIStyle style = ((_Current != m_Current) ? UIRender.GetStyle("tournaments_background_weekly_bw_hd") : UIRender.GetStyle("tournaments_background_weekly_hd"));
 		UIImage.Create(_Root, "bg", _Root.RectInLCS, style);

@@ -107,6 +107,17 @@ public static class UIUtils
 		return toggle;
 	}
 
+	/// <summary>
+	/// The same switch; _TurnOnButton gets the button that turns it on (the switch itself), for
+	/// the callers that point at it later (the multiview guide).
+	/// </summary>
+	public static UIToggle CreateToggle(UINode _Group, Rect _Rect, bool _Value, Func<bool, bool> _OnChanged, out UIButton _TurnOnButton)
+	{
+		UIToggle toggle = CreateToggle(_Group, _Rect, _Value, _OnChanged);
+		_TurnOnButton = toggle;
+		return toggle;
+	}
+
 	/// <summary>A vertical separator line in the rect.</summary>
 	public static UINode CreateVertBorderSeparator(UINode _Group, Rect _Rect)
 	{
@@ -166,6 +177,44 @@ public static class UIUtils
 		System.Collections.Generic.List<string> parts = new System.Collections.Generic.List<string>();
 		if (_Strings != null) foreach (string s in _Strings) if (!string.IsNullOrEmpty(s)) parts.Add(s);
 		return string.Join(_Separator ?? string.Empty, parts.ToArray());
+	}
+
+	#endregion
+	// -------------------------------------------------------------------------
+	#region Chips
+	// -------------------------------------------------------------------------
+
+	/// <summary>The poker chip values, largest first; each has its style "poker_chip_" + value.</summary>
+	private static readonly long[] POKER_CHIP_VALUES = { 1000000000L, 100000000L, 10000000L, 1000000L, 100000L, 25000L, 5000L, 1000L, 500L, 100L, 25L, 5L, 1L };
+
+	/// <summary>
+	/// The style of a roulette chip of that colour, as on the control bar's chips
+	/// ("game_control_chip_red" ...), with the "_hd" suffix for the HD skin. Unknown gives UIStyle.none.
+	/// </summary>
+	public static UIStyle GetChipStyle(ChipType _Type, bool _HD)
+	{
+		if (_Type == ChipType.Unknown)
+			return UIStyle.none;
+		return UIRender.GetStyle("game_control_chip_" + _Type.ToString().ToLowerInvariant() + (_HD ? "_hd" : string.Empty));
+	}
+
+	/// <summary>
+	/// The poker chips that make up _Value, one style name a chip, largest first (the bottom of a
+	/// pile): 1130 gives poker_chip_1000, poker_chip_100, poker_chip_25, poker_chip_5. Zero or less gives none.
+	/// </summary>
+	public static System.Collections.Generic.List<string> GetChipStyleFromValue(this long _Value)
+	{
+		System.Collections.Generic.List<string> styles = new System.Collections.Generic.List<string>();
+		long rest = _Value;
+		foreach (long chip in POKER_CHIP_VALUES)
+		{
+			while (rest >= chip)
+			{
+				styles.Add("poker_chip_" + chip);
+				rest -= chip;
+			}
+		}
+		return styles;
 	}
 
 	#endregion

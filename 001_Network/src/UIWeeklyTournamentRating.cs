@@ -85,7 +85,7 @@ public class UIWeeklyTournamentRating : UINode
 			string arg = (cupInfo != null) ? cupInfo.Title : "Default Cup Name";
 			UIText.Create(this, "hint", new Rect(195f, innerFrame.Rect.yMax + 13f, Rect.width - 495f, 60f), Utility.StringFormat(Language.Get("TOURNAMENTS_WEEKLY_RATING_HINT"), arg).ToUpperInvariant(), UIRender.GetStyle("tournaments_rating_hint"));
 			// Play closes this window before opening the sit-and-go dialog.
-			UIButton.Create(this, "button_play", new Rect(innerFrame.Rect.xMax - 250f, innerFrame.Rect.yMax + 18f, 240f, 50f), _Invert: true, _Spritened: false, _Embossed: false, Language.Get("NOTIFICATION_MESSAGE_PLAY").ToUpperInvariant(), null, UIRender.GetStyle("tournaments_window_button_play"), delegate
+			UIButton.Create(this, "button_play", new Rect(innerFrame.Rect.xMax - 250f, innerFrame.Rect.yMax + 18f, 240f, 50f), true, false, false, Language.Get("NOTIFICATION_MESSAGE_PLAY").ToUpperInvariant(), null, UIRender.GetStyle("tournaments_window_button_play"), delegate
 			{
 				_Close?.Invoke();
 				StatisticManager.LogTournamentBuyinOpen("weekly_tournament_rating");

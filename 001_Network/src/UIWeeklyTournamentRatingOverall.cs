@@ -81,7 +81,7 @@ public class UIWeeklyTournamentRatingOverall : UINode
 
         (m_Background = UIImage.Create(this, "background", RectInLCS, UIRender.GetStyle("white_pattern"))).Color = BackgroundColor;
 
-        UILoader loader = UILoader.Create(this, "loader", RectInLCS);
+        UILoader loader = UILoader.Create(this, "loader", RectInLCS, string.Empty);
 
         m_TnInfo.GetRatingAsync(false, (WeeklyTournamentPlace[] top) =>
         {
@@ -232,7 +232,7 @@ public class UIWeeklyTournamentRatingOverall : UINode
                                 (i == 0 && rankInfo.LeftPosStart + leftMovableOffsetY > 0 ? leftMovableOffsetY : (rankInfo.LeftPosStart + leftMovableOffsetY) * rankInfo.HeightDiffer - rankInfo.RightPosStart);
                 // The spring target is moved too, so the right list does not spring back from the
                 // position it was synced to.
-                m_Right.UpdateOffsetWithSpringTarget(new Vector2(0.0f, off) - m_Right.Movable.Offset);
+                m_Right.UpdateOffsetWithSpringTarget(new Vector2(0.0f, off) - m_Right.Movable.Offset, false);
                 break;
             }
         }
@@ -392,7 +392,7 @@ public class UIWeeklyTournamentRatingOverall : UINode
     
     private void CreateRightList()
     {
-        m_Right = UIDraggable.Create(this, "right_draggable", new Rect(Rect.width - m_RightBlockWidth, 0, m_RightBlockWidth, Rect.height), new Vector2(0, 1));
+        m_Right = UIDraggable.Create(this, "right_draggable", new Rect(Rect.width - m_RightBlockWidth, 0, m_RightBlockWidth, Rect.height), new Vector2(0, 1), false);
         
         for (int i = 0; i < m_Ranks.Count; ++i)
         {
@@ -462,7 +462,7 @@ public class UIWeeklyTournamentRatingOverall : UINode
         
         UIImage.Create(result, "separator_hor", new Rect(0, 50, 20, result.RectInLCS.height - 50), UIRender.GetStyle("tournaments_rating_separator_hor"));
 
-        UIWebImage.Create(result, "icon", new Rect(m_RightBlockWidth - 218, 55, 218, 218), _Rank.GetIcon(), false, scaleMode:UIScaleMode.ScaleToFit);
+        UIWebImage.Create(result, "icon", new Rect(m_RightBlockWidth - 218, 55, 218, 218), _Rank.GetIcon(), false, _ScaleMode:UIScaleMode.ScaleToFit);
         
         float labelsWidth = m_RightBlockWidth - 218 - LABEL_RIGHT_PLACES_HEIGHT;
         

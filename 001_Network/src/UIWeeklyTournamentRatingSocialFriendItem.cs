@@ -68,7 +68,7 @@ public class UIWeeklyTournamentRatingSocialFriendItem : UIObjectsListItem
             {
                 UIProcessing.DestroyInstance ();
             });
-            r.OnFail (delegate
+            r.OnFail (delegate()
             {
                 UIDialogText.Instantiate (UIDialogModal.DEFAULT_ID, Language.Get ("ERROR"), Language.Get ("ERROR_CANT_LOGIN_TO_FACEBOOK"), true, UIDialog.BehaviourType.HideIfHidden);
                 StatisticManager.LogErrorMessage ("ERROR_CANT_LOGIN_TO_FACEBOOK");

@@ -499,6 +499,28 @@ public static class Utility
 		return id;
 	}
 
+	/// <summary>
+	/// The players' ids joined with commas, as the -u argument of GIFT and SEARCHUSER takes them,
+	/// e.g. "12,34"; null players are skipped and no players give an empty string.
+	/// </summary>
+	public static string GenerateUsersList(PlayerInfo[] _Players)
+	{
+		if (_Players == null)
+		{
+			return string.Empty;
+		}
+
+		List<string> ids = new List<string>();
+		foreach (PlayerInfo player in _Players)
+		{
+			if (player != null)
+			{
+				ids.Add(player.ID.ToString(CultureInfo.InvariantCulture));
+			}
+		}
+
+		return string.Join(",", ids.ToArray());
+	}
 	#endregion
 
 	#region Requests

@@ -27,6 +27,11 @@ public class WeeklyTournamentInfo
 	public string Title = string.Empty;
 	public int CupID;
 	public WeeklyTournamentRank[] Ranks = new WeeklyTournamentRank[0];
+	/// <summary>
+	/// How long before its start (in milliseconds) an upcoming tournament is announced by the lobby's
+	/// banner: the START_SHOW_BANNER_TIME attribute, 0 (only once started) when absent.
+	/// </summary>
+	public long StartShowBannerTimeMs;
 
 	private DateTime m_StartTime;
 	private DateTime m_FinishTime;
@@ -57,6 +62,16 @@ public class WeeklyTournamentInfo
 		m_StartTime = now.AddSeconds(_Tournament.GetDoubleAttr("TIME_TO_START", 0));
 		m_FinishTime = now.AddSeconds(_Tournament.GetDoubleAttr("TIME_TO_FINISH", 0));
 		Ranks = ParseRanks(_Tournament.SelectElements("RANKS/RANK"));
+		StartShowBannerTimeMs = _Tournament.GetLongAttr("START_SHOW_BANNER_TIME", 0L);
+	}
+
+	/// <summary>
+	/// The picture of the tournament's cup (the login CUPS entry CupID), none when it has no cup.
+	/// </summary>
+	public UIStyle GetCupIcon()
+	{
+		CupInfo cup = CupManager.instance != null ? CupManager.instance.GetCupInfo(CupID) : null;
+		return cup != null ? AtlasManager.instance.PrefetchCupIcon(cup) : UIStyle.none;
 	}
 
 	#region Time

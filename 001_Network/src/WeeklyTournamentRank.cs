@@ -79,4 +79,12 @@ public class WeeklyTournamentRank
 	{
 		return _Place >= FirstPlace && _Place <= LastPlace;
 	}
+
+	/// <summary>
+	/// The picture of the rank's reward (the web image of IconID).
+	/// </summary>
+	public UIStyle GetIcon()
+	{
+		return AtlasManager.instance.PrefetchWeeklyTnRewardIcon(IconID);
+	}
 }

@@ -430,6 +430,7 @@ namespace GameServer
 		#region Rounds
 		private void StartBets()
 		{
+			StandUpGone();
 			if (SeatedCount == 0)
 			{
 				GoIdle();
@@ -461,6 +462,27 @@ namespace GameServer
 			Send("bets", new XAttribute("DEAL_ID", DealID), new XAttribute("RESHUFFLE", m_Reshuffled ? 1 : 0),
 				new XAttribute("TIMEOUT", m_RoundTimeoutMs), new XAttribute("COUNTDOWN", CountdownMs()),
 				PlayersXml(m_Seats.Where(s => s != null), false));
+		}
+
+		/// <summary>
+		/// Seats whose account has no open connection watching the table any more (the client went
+		/// away) stand up between deals; their chips go back to the balance.
+		/// </summary>
+		private void StandUpGone()
+		{
+			m_Watchers.RemoveAll(c => !c.IsOpen);
+			for (int i = 0; i < PLACES; i++)
+			{
+				Seat seat = m_Seats[i];
+				if (seat == null || m_Watchers.Any(c => c.Account != null && c.Account.ID == seat.AccountID))
+					continue;
+				UserAccount account = m_Server.Accounts.Find(seat.AccountID);
+				if (account != null)
+					lock (m_Server.Accounts.Sync)
+						account.Chips += (long)seat.TableChips;
+				m_Seats[i] = null;
+				Send("standup", new XElement("PLAYER", PlayerContent(seat, false)));
+			}
 		}
 
 		private void CheckAllConfirmed()

@@ -9,7 +9,7 @@ namespace GameServer
 {
 	/// <summary>
 	/// A no-limit Texas hold'em table at one of Catalogue.PokerDeskTypes. The hands follow each
-	/// other by themselves while two seats can play: the dealer button moves, the blinds are
+	/// other by themselves while two seats can play and someone watches (OBSERVE or a seat): the dealer button moves, the blinds are
 	/// posted (a player's seat is asked with SBLIND_PRIVATE / BBLIND_PRIVATE and posts with SBLIND
 	/// / BBLIND, or is posted for after a short wait), two cards are dealt from a shuffled deck,
 	/// then the betting rounds (preflop, flop, turn, river) ask each seat in turn (STAKE, and
@@ -481,6 +481,16 @@ namespace GameServer
 			get { return m_Seats.Where(s => s != null); }
 		}
 
+		/// <summary>Someone sits or watches: the table plays only then.</summary>
+		private bool Watched
+		{
+			get
+			{
+				m_Watchers.RemoveAll(c => !c.IsOpen);
+				return m_Watchers.Count > 0;
+			}
+		}
+
 		private bool CanPlay(Seat _Seat)
 		{
 			return _Seat != null && !_Seat.SittingOut && _Seat.Chips > 0;
@@ -491,7 +501,7 @@ namespace GameServer
 		{
 			if (InHand || m_Timer != null)
 				return;
-			if (Seated.Count(CanPlay) < 2 || !Seated.Any(s => !s.Bot))
+			if (Seated.Count(CanPlay) < 2 || !Watched)
 				return;
 			SetTimer(BetweenHandsMs / 2, StartHand);
 		}
@@ -501,7 +511,7 @@ namespace GameServer
 			CancelTimer();
 			ExpireSitOuts();
 			RebuyBots();
-			if (Seated.Count(CanPlay) < 2 || !Seated.Any(s => !s.Bot))
+			if (Seated.Count(CanPlay) < 2 || !Watched)
 			{
 				Street = HandStreet.None;
 				return;

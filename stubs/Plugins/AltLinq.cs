@@ -20,6 +20,7 @@ namespace AltLinq
 		public static int Count<T>(this IEnumerable<T> _Source, Func<T, bool> _Predicate) { return Enumerable.Count(_Source, _Predicate); }
 		public static bool Contains<T>(this IEnumerable<T> _Source, T _Value) { return Enumerable.Contains(_Source, _Value); }
 		public static IEnumerable<T> Cast<T>(this IEnumerable _Source) { return Enumerable.Cast<T>(_Source); }
+		public static IEnumerable<T> OfType<T>(this IEnumerable _Source) { return Enumerable.OfType<T>(_Source); }
 		public static IEnumerable<T> Except<T>(this IEnumerable<T> _Source, IEnumerable<T> _Other) { return Enumerable.Except(_Source, _Other); }
 		public static IEnumerable<T> Take<T>(this IEnumerable<T> _Source, int _Count) { return Enumerable.Take(_Source, _Count); }
 		public static IEnumerable<T> DistinctBy<T, K>(this IEnumerable<T> _Source, Func<T, K> _Key) { return Enumerable.DistinctBy(_Source, _Key); }

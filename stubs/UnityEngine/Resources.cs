@@ -39,12 +39,32 @@ namespace UnityEngine {
 			if (type.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(File.ReadAllBytes(file));
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || type.IsAbstract || !typeof(Object).IsAssignableFrom(type)) return null;
 			if (type.IsAssignableFrom(typeof(Texture2D))) return BlankTexture(File.ReadAllBytes(file));
-			if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
+			if (typeof(ScriptableObject).IsAssignableFrom(type)) return LoadScriptableObject(file, type);
 			try {
 				return (Object)Activator.CreateInstance(type, true);
 			} catch (MissingMethodException) {
 				return null;
 			}
+		}
+
+		/// <summary>
+		/// A settings asset: a new instance whose public fields are set from the file's JSON object,
+		/// as Unity's JsonUtility does (fields the file does not name keep their defaults).
+		/// </summary>
+		static Object LoadScriptableObject(string file, Type type) {
+			ScriptableObject asset = ScriptableObject.CreateInstance(type);
+			try {
+				using (System.Text.Json.JsonDocument doc = System.Text.Json.JsonDocument.Parse(File.ReadAllText(file))) {
+					foreach (System.Text.Json.JsonProperty prop in doc.RootElement.EnumerateObject()) {
+						System.Reflection.FieldInfo field = type.GetField(prop.Name);
+						if (field != null)
+							field.SetValue(asset, System.Text.Json.JsonSerializer.Deserialize(prop.Value.GetRawText(), field.FieldType));
+					}
+				}
+			} catch (System.Text.Json.JsonException e) {
+				Debug.LogException(e);
+			}
+			return asset;
 		}
 
 		/// <summary>A blank texture of the image's size (read from a PNG header), else 2x2.</summary>

@@ -63,7 +63,7 @@ namespace ActionNs
             if (Bet.Owner != null && !Bet.Owner.Leave && Bet.Owner.Info.ID != Account.instance.ID && Roulette.ShowOpponentsChips)
             {
                 GUIChipTray chipTray = null;
-                if (Roulette.GUIPlayersAnim.GetChipTray(Bet.Owner, out chipTray) && chipTray != null)
+                if (Roulette.GUIPlayersAnim.GetChipTray(Bet.Owner, ref chipTray) && chipTray != null)
                 {
                     chipTray.RemoveChip(Bet.Owner, type);
                 }
@@ -120,7 +120,7 @@ namespace ActionNs
                 else
                 {
                     GUIChipTray chipTray = null;
-                    if (Roulette.GUIPlayersAnim.GetChipTray(Bet.Owner, out chipTray) && chipTray != null)
+                    if (Roulette.GUIPlayersAnim.GetChipTray(Bet.Owner, ref chipTray) && chipTray != null)
                     {
                         source = chipTray.GetInputPos(Bet.Owner);
                     }

@@ -76,7 +76,7 @@ namespace ActionNs
             if (phase >= 0.9f)
             {
                 GUIChipTray chipTray = null;
-                if (Group.Owner != null && !Group.Owner.Leave && Roulette.GUIPlayersAnim.GetChipTray(Group.Owner, out chipTray) && chipTray != null)
+                if (Group.Owner != null && !Group.Owner.Leave && Roulette.GUIPlayersAnim.GetChipTray(Group.Owner, ref chipTray) && chipTray != null)
                 {       
                     foreach (ChipAnimator.Stack stack in Group.Stacks.Values)
                     {

@@ -136,7 +136,7 @@ namespace ActionNs
 					double remaining = removed + Amount;
 
 					if (remaining > 0)
-						Roulette.ChipAnimator.AddChipsWithoutAnimation(Owner, TargetCell, remaining);
+						Roulette.ChipAnimator.AddChipsWithoutAnimation(Owner, TargetCell, remaining, false, 0d);
 				}
 				
 				animChips = TargetCell.GetChipsByOwner(Owner);

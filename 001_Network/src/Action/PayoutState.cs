@@ -1116,7 +1116,7 @@ namespace ActionNs
 			{
 				// Wins includes the returned stake. A chip with no payout gets 0, so Link below
 				// sends it to the bank group, the one with a null owner.
-				current.Wins = ((current.Payout <= 0L) ? 0L : (current.Cell.CountWin(current.Cost, this.Roulette.Result) + current.Cost));
+				current.Wins = ((current.Payout <= 0L) ? 0L : (long)(current.Cell.CountWin(current.Cost, this.Roulette.Result) + current.Cost));
 				PlayerRoulette playerRoulette = (current.Wins != 0L && current.Owner != null && !current.Owner.Leave) ? (current.Owner as PlayerRoulette) : null;
 				this.Roulette.ChipAnimator.Link(playerRoulette, current, playerRoulette == null);
 				if (current.Wins > 0L && current.Cell.Types.Length == 1 && this.Roulette.Result == current.Cell.Types[0])

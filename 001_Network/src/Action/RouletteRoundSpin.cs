@@ -331,7 +331,7 @@ namespace ActionNs
 									else
 										tail += bet2.Amount;
 									
-									cells = m_Roulette.ChipAnimator.ClampChipsStack(cells); 
+									cells = m_Roulette.ChipAnimator.ClampChipsStack(cells, 1); 
 								}
 								
 								foreach(var type in cells)
@@ -423,17 +423,17 @@ namespace ActionNs
 		/// Делегаты IControl //////////////////////////////////////
 		/// 1) Они идут всем игрокам, поддерживающим IControl
 		/// 2) Если состояние, в котором клик, не игровое (IsBetsState), то клик просто не обрабатывается
-		public void Select(UIEvent _Event) 			{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) ((Player as IControl).Select(_Event)); }
-		public void Swipe(Vector2 _StartPoint, Vector2 _EndPoint)	{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) ((Player as IControl).Swipe(_StartPoint, _EndPoint)); }
-		public void Drag(UIEvent _Event) 			{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) ((Player as IControl).Drag(_Event)); }
-		public void Process() 						{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) ((Player as IControl).Process()); }
-		public void SelectChip(ChipType _Type, bool _RepeatSelection = true)			{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) ((Player as IControl).SelectChip(_Type, _RepeatSelection)); }
-		public void ClearAllBets() 					{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) ((Player as IControl).ClearAllBets()); }
-		public void ClearLastBet() 					{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) ((Player as IControl).ClearLastBet()); }
-		public void RepeatAllBets() 				{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) ((Player as IControl).RepeatAllBets()); }
-		public void RepeatCells(List<CellType> _Cells)	{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) ((Player as IControl).RepeatCells(_Cells)); }
-		public void EnlargeTable() 					{ foreach(var Player in m_Roulette.Players) if (Player is IControl) ((Player as IControl).EnlargeTable()); }
-		public void DoSpin() 						{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) ((Player as IControl).DoSpin()); }
+		public void Select(UIEvent _Event) 			{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) (Player as IControl).Select(_Event); }
+		public void Swipe(Vector2 _StartPoint, Vector2 _EndPoint)	{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) (Player as IControl).Swipe(_StartPoint, _EndPoint); }
+		public void Drag(UIEvent _Event) 			{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) (Player as IControl).Drag(_Event); }
+		public void Process() 						{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) (Player as IControl).Process(); }
+		public void SelectChip(ChipType _Type, bool _RepeatSelection = true)			{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) (Player as IControl).SelectChip(_Type, _RepeatSelection); }
+		public void ClearAllBets() 					{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) (Player as IControl).ClearAllBets(); }
+		public void ClearLastBet() 					{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) (Player as IControl).ClearLastBet(); }
+		public void RepeatAllBets() 				{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) (Player as IControl).RepeatAllBets(); }
+		public void RepeatCells(List<CellType> _Cells)	{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) (Player as IControl).RepeatCells(_Cells); }
+		public void EnlargeTable() 					{ foreach(var Player in m_Roulette.Players) if (Player is IControl) (Player as IControl).EnlargeTable(); }
+		public void DoSpin() 						{ if (IsBetsState) 	foreach(var Player in m_Roulette.Players) if (Player is IControl) (Player as IControl).DoSpin(); }
 #endregion
 
 		private CellType m_Cell;

@@ -625,6 +625,11 @@ namespace Network.Packets {
   public class JoinBlackjackTable : Packet {
     private BlackjackTableInfo m_Table;
 
+    public JoinBlackjackTable(ulong _TableID, int _Place, long _Amount, bool _AutoRebuy, Action<BlackjackTableInfo> _Success, Action<string> _Failed, Action _Cancel)
+      : base(string.Format("BLACKJACK_JOIN -d{0} -p{1} -m{2} -r{3}", _TableID, _Place, _Amount, _AutoRebuy ? 1 : 0), null, _Failed, _Cancel, true) {
+      this.Success = () => { if (_Success != null) _Success(this.m_Table); };
+    }
+
     public override void ResponseParser(XContainer _Packet) {
       try {
         XElement result = ExtensionXElement.SelectSingleElement(_Packet, "/R/R", null);
@@ -654,6 +659,11 @@ namespace Network.Packets {
   public class JoinPokerTable : Packet {
     private int m_Place;
 
+    public JoinPokerTable(ulong _DeskID, int _Place, double _Amount, bool _AutoRebuy, Action<int> _Success, Action<string> _Failed, Action _Cancel)
+      : base(string.Format("JOIN -d{0} -p{1} -m{2} -r{3}", _DeskID, _Place, (long)_Amount, _AutoRebuy ? 1 : 0), null, _Failed, _Cancel, true) {
+      this.Success = () => { if (_Success != null) _Success(this.m_Place); };
+    }
+
     public override void ResponseParser(XContainer _Packet) {
       try {
         XElement result = ExtensionXElement.SelectSingleElement(_Packet, "/R/R", null);
@@ -681,6 +691,11 @@ namespace Network.Packets {
   // JOINROULETTETABLE
   public class JoinRouletteTable : Packet {
     private RouletteTableInfo m_Table;
+
+    public JoinRouletteTable(ulong _TableID, long _Amount, bool _AutoRebuy, Action<RouletteTableInfo> _Success, Action<string> _Failed, Action _Cancel)
+      : base(string.Format("ROULETTE_JOIN -d{0} -m{1} -r{2}", _TableID, _Amount, _AutoRebuy ? 1 : 0), null, _Failed, _Cancel, true) {
+      this.Success = () => { if (_Success != null) _Success(this.m_Table); };
+    }
 
     public override void ResponseParser(XContainer _Packet) {
       try {
@@ -713,7 +728,7 @@ namespace Network.Packets {
     /// Only a success callback is given, so a failed leave reports nothing to the caller.
     /// </summary>
     public LeaveBlackjackDesk(ulong _DeskId, Action _Success)
-      : base(string.Format("BLACKJACK_LEAVE -d{0}", _DeskId), _Success, null, null, true) {
+      : base(string.Format("BLACKJACK_LEAVE -d{0}", _DeskId), _Success, (Action)null, null, true) {
     }
   }
   // LEAVEBLACKJACKDESK
@@ -724,7 +739,7 @@ namespace Network.Packets {
     /// The poker leave command is LEAVEDESK, not a game-prefixed name like the others.
     /// </summary>
     public LeavePokerDesk(ulong _DeskId, Action _Success)
-      : base(string.Format("LEAVEDESK -d{0}", _DeskId), _Success, null, null, true) {
+      : base(string.Format("LEAVEDESK -d{0}", _DeskId), _Success, (Action)null, null, true) {
     }
   }
   // LEAVEDESK
@@ -735,7 +750,7 @@ namespace Network.Packets {
     /// Passes the table ID as -d, the same flag the desk commands use.
     /// </summary>
     public LeaveRouletteTable(ulong _tableID, Action _Success)
-      : base(string.Format("ROULETTE_LEAVE -d{0}", _tableID), _Success, null, null, true) {
+      : base(string.Format("ROULETTE_LEAVE -d{0}", _tableID), _Success, (Action)null, null, true) {
     }
   }
   // LEAVETABLE

@@ -6,6 +6,12 @@ namespace Network.Packets
 	public class CreateBlackjackTable : Packet
 	{
 		BlackjackTableInfo m_Table;
+
+		public CreateBlackjackTable(int _CategoryID, bool _Private, Action<BlackjackTableInfo> _Success, Action<string> _Failed, Action _Cancel)
+			: base("BLACKJACK_CREATETABLE -c{0} -P{1}".F(_CategoryID, _Private ? 1 : 0), null, _Failed, _Cancel, true)
+		{
+			Success = () => { if (_Success != null) _Success(m_Table); };
+		}
 		
 		/// <summary>
 		/// Success needs a DESK node parsed as a blackjack table. Any other table type fails.

@@ -41,7 +41,7 @@ namespace Network.Packets
 			String cmd = "CREATEPRIVATEDESK ";
 
 			// By bet
-			if (_DeskSelectionType == PokerDeskSelectionType.Bet) {
+			if (_DeskSelectionType == PokerDeskSelectionType.Inserts) {
 				cmd += "-b{0} ".F(_MinBet); // min bet
 			}
 

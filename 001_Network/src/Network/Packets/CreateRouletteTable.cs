@@ -6,6 +6,13 @@ namespace Network.Packets
 	public class CreateRouletteTable : Packet
 	{
 		RouletteTableInfo m_Table;
+
+
+		public CreateRouletteTable(RouletteType _Type, int _CategoryID, bool _Private, Action<RouletteTableInfo> _Success, Action<string> _Failed, Action _Cancel)
+			: base("ROULETTE_CREATETABLE -t{0} -c{1} -P{2}".F((int)_Type, _CategoryID, _Private ? 1 : 0), null, _Failed, _Cancel, true)
+		{
+			Success = () => { if (_Success != null) _Success(m_Table); };
+		}
 		
 		/// <summary>
 		/// Success needs a TABLE node parsed as a roulette table.

@@ -6,6 +6,13 @@ namespace Network.Packets
 	public class Desk : Packet
 	{
 		TableInfo m_Table;
+
+
+		public Desk(ulong _DeskID, bool _Resend, Action<TableInfo> _Success, Action<string> _Failed)
+			: base("DESK -d{0}".F(_DeskID), null, _Failed, null, _Resend)
+		{
+			Success = () => { if (_Success != null) _Success(m_Table); };
+		}
 		
 		/// <summary>
 		/// Accepts any table type.
