@@ -21,15 +21,14 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the splash and logs in with the stored token, else as a guest; the lobby follows.
+	/// Shows the splash, then the login screen; with auto login on (after a first login) the
+	/// screen logs in at once with the stored token. The lobby follows a login.
 	/// </summary>
 	private void Start()
 	{
 		UISplash.Instantiate(Language.Get("GENERAL_CONNECT_TO_SERVER"));
-		LoginManager.Instance.AutoLogin().OnSuccess(() => {
-			UISplash.DestroyInstance(true);
-			MenuMain.Instantiate();
-		});
+		MenuLogin.Instantiate(false, LoginManager.Instance.Workflow == LoginManager.LoginWorkflow.Auto);
+		UISplash.DestroyInstance(true);
 	}
 	#endregion
 

@@ -586,9 +586,6 @@ public class UINode : MonoBehaviour
 		}
 	}
 
-	/// <summary>Same live object (for the callers written as this.IsEqual(x)).</summary>
-	public bool IsEqual(UnityEngine.Object _Other) { return ExtensionUINode.IsEqual(this, _Other); }
-
 	/// <summary>The object is null, destroyed or a node being removed.</summary>
 	public bool IsNULL(UnityEngine.Object _Object) { return ExtensionUINode.IsNULL(_Object); }
 

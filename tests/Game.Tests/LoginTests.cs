@@ -6,8 +6,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// J1: the start logs in against the game server's stand-in, through GameManager, LoginManager,
-/// GameClient and Account as the program joins them.
+/// J1: from the start's login screen a guest logs in against the game server's stand-in, through
+/// GameManager, MenuLogin, LoginManager, GameClient and Account as the program joins them.
 /// </summary>
 public class LoginTests : IDisposable
 {
@@ -35,6 +35,8 @@ public class LoginTests : IDisposable
 	{
 		Scenes.Register();
 		SceneManager.LoadScene("Casino");
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("button_guest") != null, 5f));
+		Assert.True(UIRender.HostTap("button_guest"));
 
 		Assert.True(EngineHost.RunUntil(() => Account.instance.Info != null && Account.instance.Info.ID != 0, 20f));
 		UserAccount guest = m_Server.Accounts.Find((long)Account.instance.Info.ID);
