@@ -341,7 +341,7 @@ public class UIMessageTextField : UINode
             m_AddPictureButton.SetAlpha(0.0f);
             m_TextField.SetAlpha(0.0f);
 
-            m_AttachNode = UISupportAttach.Create(this, "attached_screenshot", TextFieldRect, System.IO.Path.GetFileNameWithoutExtension(_Path), (name) => { DeleteScreenshotAttach(); });
+            m_AttachNode = UISupportAttach.Create(this, "attached_screenshot", TextFieldRect, Path.GetFileNameWithoutExtension(_Path), (name) => { DeleteScreenshotAttach(); });
             m_AttachFilename = _Path;
         }
     }

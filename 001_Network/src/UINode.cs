@@ -29,6 +29,7 @@ public class UINode : MonoBehaviour
 	private bool m_Awoken = false;
 	private int m_UniqueID = 0;
 	private bool m_LayerVisible = true;
+	private bool m_Enabled = true;
 	private UIAttribute[] m_Attributes = null;
 	private UIOptimizeStrategy m_OptimizeStrategy = UIOptimizeStrategy.Follow;
 	private RectOffs m_TouchOffset = new RectOffs(0f, 0f, 0f, 0f);
@@ -417,11 +418,14 @@ public class UINode : MonoBehaviour
 	/// <summary>Whether the node itself is active.</summary>
 	public bool IsActiveSelf { get { return gameObject.activeSelf; } }
 
-	/// <summary>Whether the node is active; setting it enables or disables the node.</summary>
+	/// <summary>
+	/// The node's enabled look (e.g. the picked chip, the lit row); it does not hide the node,
+	/// which Enable/Disable do.
+	/// </summary>
 	public bool Enabled
 	{
-		get { return gameObject.activeSelf; }
-		set { gameObject.SetActive(value); }
+		get { return m_Enabled; }
+		set { m_Enabled = value; }
 	}
 
 	/// <summary>Shows or hides the node's drawing without changing its activity.</summary>
@@ -627,12 +631,12 @@ public class UINode : MonoBehaviour
 	// -------------------------------------------------------------------------
 
 	/// <summary>HOST: the node path from the root ("root/child/grandchild").</summary>
-	public string Path
+	public string NodePath
 	{
 		get
 		{
 			UINode parent = Parent;
-			return parent == null ? name : parent.Path + "/" + name;
+			return parent == null ? name : parent.NodePath + "/" + name;
 		}
 	}
 

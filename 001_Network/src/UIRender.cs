@@ -395,8 +395,8 @@ public class UIRender : MonoBehaviour
 		if (string.IsNullOrEmpty(_Path)) return null;
 		string path = _Path.Trim().Trim('/');
 		List<UINode> nodes = GetNodesFrontToBack();
-		foreach (UINode node in nodes) if (node.Path == path) return node;
-		foreach (UINode node in nodes) if (node.Path.EndsWith("/" + path)) return node;
+		foreach (UINode node in nodes) if (node.NodePath == path) return node;
+		foreach (UINode node in nodes) if (node.NodePath.EndsWith("/" + path)) return node;
 		return null;
 	}
 

@@ -535,7 +535,7 @@ public class UISupportCheckItem : UINode
         // Overlay is closed first so it goes even if the attach is refused.
         UIProcessing.DestroyInstance();
 
-        string name = System.IO.Path.GetFileNameWithoutExtension(_Path);
+        string name = Path.GetFileNameWithoutExtension(_Path);
         if (m_Attaches.Count < MAX_IMAGES)
         {
             // Dictionary.Add throws if a photo with the same file name is already attached.

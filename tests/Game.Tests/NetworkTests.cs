@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Xml.Linq;
+using GameServer;
+using Network;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// One guest session from the start for the class (J1): the login screen, a tap on the guest button, the login
+/// against the game server's stand-in. The program's managers are made once per process by static constructors
+/// (PluginUtility.CreateSinglton), so after an EngineHost.Reset they are gone: one login a test process.
+/// </summary>
+public sealed class NetworkSession : IDisposable
+{
+	public readonly Server Server = new Server(new ServerOptions { Log = null });
+	public readonly List<string> Seen = new List<string>();
+
+	public NetworkSession()
+	{
+		// The default lookup walks up from the output folder, which --artifacts-path puts outside the tree.
+		EngineHost.ResourcesPath = Path.GetFullPath(Path.Combine(SourceFolder(), "..", "..", "001_Network", "Resources"));
+		EngineHost.PrefsPath = Path.Combine(Path.GetTempPath(), "casino-test-" + Guid.NewGuid().ToString("N"), "prefs.txt");
+		EngineHost.Reset();
+		EngineHost.Paced = true;
+		Server.Start();
+		Scenes.Register();
+		SceneManager.LoadScene("Casino");
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("button_guest") != null, 5f));
+		Assert.True(UIRender.HostTap("button_guest"));
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info != null && Account.instance.Info.ID != 0, 20f));
+	}
+
+	private static string SourceFolder([CallerFilePath] string _File = null)
+	{
+		return Path.GetDirectoryName(_File);
+	}
+
+	public void Dispose()
+	{
+		EngineHost.Quit();
+		EngineHost.Reset();
+		Server.Dispose();
+	}
+}
+
+/// <summary>
+/// The network layer as the program uses it: GameClient and NetState against the game server's stand-in. Covers the
+/// frames and AES of NetState, the request timeout, and the resend of unanswered requests after a reconnect
+/// (Connector → GameClient.ResendRequests).
+/// </summary>
+public class NetworkTests : IClassFixture<NetworkSession>
+{
+	private readonly NetworkSession m_Session;
+
+	public NetworkTests(NetworkSession _Session)
+	{
+		m_Session = _Session;
+		Assert.True(EngineHost.RunUntil(() => GameClient.instance.IsConnected, 10f));
+	}
+
+	/// <summary>J1: the guest the start logged in is the player the server made for it.</summary>
+	[Fact]
+	public void GuestLoginFromTheStart()
+	{
+		UserAccount guest = m_Session.Server.Accounts.Find((long)Account.instance.Info.ID);
+		Assert.Equal(guest.Nick, Account.instance.Info.Nick);
+		Assert.Equal(guest.Chips, Account.instance.Info.Amount);
+		Assert.Equal(guest.Token, Account.instance.AuthToken);
+	}
+
+	/// <summary>A request whose reply payload /R/P/ECHO@V is read by its parser, as the program's packets do.</summary>
+	private sealed class Echo : Packet
+	{
+		public string Reply;
+
+		public Echo(string _Text, Action _Success) : base("ECHO -m" + _Text, _Success, (Action)null) { }
+
+		public override void ResponseParser(XContainer _Packet)
+		{
+			base.ResponseParser(_Packet);
+			XElement echo = _Packet.SelectSingleElement("/R/P/ECHO");
+			Reply = echo != null ? echo.GetStrAttr("V") : null;
+		}
+	}
+
+	/// <summary>Records each command text of a verb; answers it (OK, echoing -m) only when _Answer says so.</summary>
+	private void Record(string _Verb, Func<Command, bool> _Answer)
+	{
+		m_Session.Server.Handle(_Verb, (_Connection, _Command) =>
+		{
+			lock (m_Session.Seen)
+				m_Session.Seen.Add(_Command.Text);
+			if (_Answer(_Command))
+				_Connection.Reply(_Command, new XElement("ECHO", new XAttribute("V", _Command.Get('m', string.Empty))));
+		});
+	}
+
+	private int SeenCount(string _Text)
+	{
+		lock (m_Session.Seen)
+			return m_Session.Seen.FindAll(_Seen => _Seen == _Text).Count;
+	}
+
+	[Fact]
+	public void CommandsGoOutFramedAndEncryptedAndRepliesComeBackToSuccess()
+	{
+		Record("ECHO", _Command => true);
+		string longText = new string('a', 600);
+		Assert.True(new Wire(m_Session.Server.Options.Secret).Encrypt("ECHO -m" + longText).Length > Wire.SHORT_FRAME_MAX);
+
+		int succeeded = 0;
+		Echo shortEcho = new Echo("short", () => succeeded++);
+		Echo longEcho = new Echo(longText, () => succeeded++);
+		GameClient.instance.Send(shortEcho);
+		GameClient.instance.Send(longEcho);
+
+		Assert.True(EngineHost.RunUntil(() => succeeded == 2, 5f));
+		Assert.Equal(1, SeenCount("ECHO -mshort -x" + shortEcho.ID));
+		Assert.Equal(1, SeenCount("ECHO -m" + longText + " -x" + longEcho.ID));
+		Assert.Equal("short", shortEcho.Reply);
+		Assert.Equal(longText, longEcho.Reply);
+		Assert.True(GameClient.instance.IsConnected);
+	}
+
+	[Fact]
+	public void UnansweredRequestIsCancelledAfterThirtySeconds()
+	{
+		Record("SILENT", _Command => false);
+		bool answered = false, cancelled = false;
+		Packet silent = new Packet("SILENT", () => answered = true, (Action)null, () => cancelled = true);
+		GameClient.instance.Send(silent);
+		Assert.True(EngineHost.RunUntil(() => SeenCount(silent.Data) == 1, 5f));
+
+		// NetState.Time is the wall clock (Utility.GetUnixTimeStamp, whole seconds), so the frames are paced.
+		Assert.False(EngineHost.RunUntil(() => cancelled, 27f));
+		Assert.True(EngineHost.RunUntil(() => cancelled, 6f));
+		Assert.False(answered);
+		Assert.True(GameClient.instance.IsConnected);
+	}
+
+	[Fact]
+	public void UnansweredRequestIsSentAgainWithItsIdAfterReconnect()
+	{
+		Record("HOLD", _Command => SeenCount(_Command.Text) > 1);
+		bool answered = false;
+		Packet hold = new Packet("HOLD", () => answered = true, (Action)null);
+		GameClient.instance.Send(hold);
+		Assert.True(EngineHost.RunUntil(() => SeenCount(hold.Data) == 1, 5f));
+
+		foreach (Connection connection in m_Session.Server.Connections)
+			connection.Close();
+		Assert.True(EngineHost.RunUntil(() => !GameClient.instance.IsConnected, 5f));
+
+		// Connector reconnects after 2 s, logs in with the token and resends: same text, same "-x<ID>".
+		Assert.True(EngineHost.RunUntil(() => answered, 15f));
+		Assert.Equal(2, SeenCount("HOLD -x" + hold.ID));
+		Assert.True(GameClient.instance.IsConnected);
+	}
+}
