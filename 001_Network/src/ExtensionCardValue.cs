@@ -4,7 +4,8 @@
 public static class ExtensionCardValue
 {
 	/// <summary>
-	/// The value as printed in a card's corner: "2" to "10", "J", "Q", "K", "A" (One is "1").
+	/// The value as printed in a card's corner: "2" to "10", "J", "Q", "K", "A" (One, the low ace,
+	/// is "A" too).
 	/// </summary>
 	public static string GetShortName(this CardValue _Value)
 	{
@@ -16,6 +17,7 @@ public static class ExtensionCardValue
 				return "Q";
 			case CardValue.King:
 				return "K";
+			case CardValue.One:
 			case CardValue.Ace:
 				return "A";
 		}

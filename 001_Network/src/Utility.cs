@@ -388,7 +388,7 @@ public static class Utility
 			return string.Empty;
 		}
 
-		return GetCardValueSign(_Card.Value) + Language.Get("POKER_CARD_SUITE_" + _Card.Suite.ToString().ToUpperInvariant());
+		return _Card.Value.GetShortName() + Language.Get("POKER_CARD_SUITE_" + _Card.Suite.ToString().ToUpperInvariant());
 	}
 
 	/// <summary>
@@ -926,24 +926,6 @@ public static class Utility
 
 		decimal scaled = decimal.Truncate(_Amount / scale * 100m) / 100m;
 		return scaled.ToString("0.##", CultureInfo.InvariantCulture) + COMPACT_PREFIXES[power - 1];
-	}
-
-	private static string GetCardValueSign(CardValue _Value)
-	{
-		switch (_Value)
-		{
-		case CardValue.One:
-		case CardValue.Ace:
-			return "A";
-		case CardValue.Jack:
-			return "J";
-		case CardValue.Queen:
-			return "Q";
-		case CardValue.King:
-			return "K";
-		default:
-			return ((int)_Value).ToString(CultureInfo.InvariantCulture);
-		}
 	}
 
 	/// <summary>

@@ -6,8 +6,8 @@ namespace GameServer
 {
 	/// <summary>
 	/// The client appends its login params (-V -A -Z -v -q -U -m -l -L -e) to these commands; they
-	/// are accepted and ignored. A failed login is ERROR with MSG = "LOGIN_ERROR_" + ERROR_ID, the
-	/// language key that CreateProfile.cs builds from ERROR_ID.
+	/// are accepted and ignored. A failed login is ERROR with ERROR_ID (CreateProfile.cs builds the
+	/// language key "LOGIN_ERROR_" + ERROR_ID from it) and MSG, the text the other logins show.
 	/// </summary>
 	public static class LoginHandlers
 	{
@@ -95,9 +95,18 @@ namespace GameServer
 		#endregion
 
 		#region Login reply
+		private static readonly System.Collections.Generic.Dictionary<string, string> MESSAGES = new System.Collections.Generic.Dictionary<string, string> {
+			{ "BAD_NICK", "Enter a nick" },
+			{ "WRONG_PASSWORD", "Wrong e-mail or password" },
+			{ "BAD_TOKEN", "Please log in again" },
+			{ "BAD_LOGIN", "Enter a valid e-mail" },
+			{ "BAD_PASSWORD", "Enter a password" },
+			{ "LOGIN_EXISTS", "This e-mail is already registered" },
+		};
+
 		private static void Refuse(Connection _Connection, Command _Command, string _ErrorID)
 		{
-			_Connection.Fail(_Command, "LOGIN_ERROR_" + _ErrorID, _ErrorID);
+			_Connection.Fail(_Command, MESSAGES[_ErrorID], _ErrorID);
 		}
 
 		private static void SignIn(Connection _Connection, Command _Command, UserAccount _Account, bool _Created)
