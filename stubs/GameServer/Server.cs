@@ -261,6 +261,27 @@ namespace GameServer
 			}
 		}
 
+		private readonly HashSet<string> m_ResetSent = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+		/// <summary>
+		/// The reset-password page: "0" when a mail goes to that account's e-mail, "-1" when no
+		/// account has it, "-2" when one was already sent.
+		/// </summary>
+		private string ResetPassword(string _Target)
+		{
+			string mail = string.Empty;
+			int query = _Target.IndexOf('?');
+			foreach (string pair in (query < 0 ? string.Empty : _Target.Substring(query + 1)).Split('&'))
+			{
+				if (pair.StartsWith("mail=", StringComparison.Ordinal))
+					mail = Uri.UnescapeDataString(pair.Substring(5).Replace('+', ' '));
+			}
+			if (Accounts.FindByLogin(mail) == null)
+				return "-1";
+			lock (m_ResetSent)
+				return m_ResetSent.Add(mail) ? "0" : "-2";
+		}
+
 		/// <summary>
 		/// Reads one HTTP/1.x request (GameClient's HttpClient sends "GET /Casino?server=..&amp;.. HTTP/1.0"
 		/// and a blank line) and answers it in one send, then closes. The client reads a single
@@ -295,7 +316,13 @@ namespace GameServer
 					bool found = request[0] == "GET" && Array.Exists(GAMES, g => string.Equals(g, path, StringComparison.OrdinalIgnoreCase));
 
 					string reply;
-					if (found)
+					if (request[0] == "GET" && path == "poker/automation/forgot.php")
+					{
+						string body = "{\"code\":\"" + ResetPassword(target) + "\"}";
+						reply = "HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + Encoding.UTF8.GetByteCount(body) + "\r\nConnection: close\r\n\r\n" + body;
+						found = true;
+					}
+					else if (found)
 					{
 						string body = "{\"host\":\"" + m_Options.Host + "\",\"port\":" + TcpPort + ",\"config\":{}}";
 						reply = "HTTP/1.1 200 OK\r\n"

@@ -12,7 +12,27 @@ namespace UnityEngine {
 	/// resumes once isDone. error is null on success, else e.g. "404 Not Found" or the exception's message.
 	/// </summary>
 	public class WWW : IDisposable {
-		static readonly HttpClient s_Client = new HttpClient();
+		static readonly HttpClient s_Client = new HttpClient(new SocketsHttpHandler { ConnectCallback = Connect });
+
+		/// <summary>
+		/// Opens the connection of a request. Names under "localhost" are this machine (RFC 6761), as a
+		/// device's resolver answers them; other names go to the system's resolver.
+		/// </summary>
+		static async ValueTask<Stream> Connect(SocketsHttpConnectionContext context, CancellationToken token) {
+			string host = context.DnsEndPoint.Host;
+			bool local = host == "localhost" || host.EndsWith(".localhost", StringComparison.OrdinalIgnoreCase);
+			System.Net.Sockets.Socket socket = new System.Net.Sockets.Socket(System.Net.Sockets.SocketType.Stream, System.Net.Sockets.ProtocolType.Tcp) { NoDelay = true };
+			try {
+				if (local)
+					await socket.ConnectAsync(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, context.DnsEndPoint.Port), token).ConfigureAwait(false);
+				else
+					await socket.ConnectAsync(context.DnsEndPoint, token).ConfigureAwait(false);
+				return new System.Net.Sockets.NetworkStream(socket, true);
+			} catch {
+				socket.Dispose();
+				throw;
+			}
+		}
 
 		readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
 		volatile bool m_Done;
