@@ -13,7 +13,7 @@ using UnityEngine;
 /// kept for the next bets round (which pays them out), joins and leaves seat and remove players,
 /// and bet events move the seats' stakes.
 /// </summary>
-public class Blackjack : SceneTable, IChipInfoProvider
+public class Blackjack : ChipSceneTable
 {
 	#region Constants
 
@@ -21,7 +21,6 @@ public class Blackjack : SceneTable, IChipInfoProvider
 	public const int PLACES = 3;
 
 	/// <summary>Chip denominations in units of the table's minimum bet.</summary>
-	private static readonly long[] DEFAULT_CHIPS = new long[] { 1, 5, 25, 100, 500 };
 
 	/// <summary>The most table events played in one frame.</summary>
 	private const int MAX_EVENTS_PER_FRAME = 16;
@@ -42,7 +41,6 @@ public class Blackjack : SceneTable, IChipInfoProvider
 	private BlackjackCardStore m_CardStore;
 	private ChipStoreBlackjack m_ChipStore;
 
-	private long[] m_ChipCategories = new long[] { 1, 5, 25, 100, 500 };
 	private Round m_CurrRound;
 	private BlackjackStateResultEventArgs m_LastResult;
 	private bool m_Inited;
@@ -192,11 +190,7 @@ public class Blackjack : SceneTable, IChipInfoProvider
 		double min = 0;
 		if (_Table != null && _Table.Category != null)
 			min = _Table.Category.MinBet;
-		long unit = min >= 1 ? (long)min : 1;
-		long[] result = new long[DEFAULT_CHIPS.Length];
-		for (int i = 0; i < result.Length; ++i)
-			result[i] = DEFAULT_CHIPS[i] * unit;
-		return result;
+		return ScaleChips(min);
 	}
 
 	private static T CreatePart<T>(Transform _Parent, string _Name) where T : Component
@@ -724,44 +718,6 @@ public class Blackjack : SceneTable, IChipInfoProvider
 		if (m_GUICamera == null || m_TableAnimator == null)
 			return;
 		ShowPlace(false);
-	}
-
-	#endregion
-
-	#region IChipInfoProvider
-
-	public long[] ChipCategories()
-	{
-		return (long[])m_ChipCategories.Clone();
-	}
-
-	/// <summary>The chip type of a denomination; Unknown when no chip has that cost.</summary>
-	public ChipType GetChipTypeByCost(long _Cost)
-	{
-		for (int i = 0; i < m_ChipCategories.Length; ++i)
-			if (m_ChipCategories[i] == _Cost)
-				return (ChipType)(i + 1);
-		return ChipType.Unknown;
-	}
-
-	/// <summary>The denomination of a chip type; 0 for Unknown.</summary>
-	public long GetChipCostByType(ChipType _Type)
-	{
-		int index = (int)_Type - 1;
-		return index >= 0 && index < m_ChipCategories.Length ? m_ChipCategories[index] : 0;
-	}
-
-	public float ChipWidth()
-	{
-		return 0.04f;
-	}
-
-	public int GetMaxChipNominalTextLength()
-	{
-		int max = 1;
-		foreach (long cost in m_ChipCategories)
-			max = Math.Max(max, Utility.CashToCompactString(cost).Length);
-		return max;
 	}
 
 	#endregion

@@ -13,7 +13,7 @@ using ActionNs;
 /// server (EventSink.GameActionSpin) starts a RouletteRoundSpin, single play runs RouletteRoundFree
 /// (NewFreeState). It also tells the chip code the table's denominations (IChipInfoProvider).
 /// </summary>
-public class Roulette : SceneTable, IChipInfoProvider
+public class Roulette : ChipSceneTable
 {
 	#region Nested types
 	/// <summary>Why a bet cannot be placed.</summary>
@@ -42,7 +42,6 @@ public class Roulette : SceneTable, IChipInfoProvider
 
 	#region Constants
 	/// <summary>The chip denominations used when the table category gives none.</summary>
-	private static readonly long[] DEFAULT_CHIPS = new long[] { 1, 5, 25, 100, 500 };
 	/// <summary>Cell size on the layout (world units).</summary>
 	private const float CELL_WIDTH = 0.1f;
 	private const float CELL_DEPTH = 0.1f;
@@ -91,7 +90,6 @@ public class Roulette : SceneTable, IChipInfoProvider
 	private bool m_TrackReverse;
 	private BallType m_TrackBallType = BallType.B18;
 
-	private long[] m_ChipCategories = DEFAULT_CHIPS;
 	private List<GameActionSpinEventArgs> m_PendingSpins = new List<GameActionSpinEventArgs>();
 	private List<PlayerBetsEventArgs> m_BetEvents = new List<PlayerBetsEventArgs>();
 	private bool m_Inited;
@@ -239,11 +237,7 @@ public class Roulette : SceneTable, IChipInfoProvider
 			if (_Table.Category.Bets.TryGetValue(1, out straight))
 				min = straight.MinBet;
 		}
-		long unit = min >= 1 ? (long)min : 1;
-		long[] result = new long[DEFAULT_CHIPS.Length];
-		for (int i = 0; i < result.Length; ++i)
-			result[i] = DEFAULT_CHIPS[i] * unit;
-		return result;
+		return ScaleChips(min);
 	}
 
 	private T CreatePart<T>(Transform _Parent, string _Name) where T : Component
@@ -797,42 +791,6 @@ public class Roulette : SceneTable, IChipInfoProvider
 	private void PlaySfx(string _Name)
 	{
 		// Sound is a placeholder in this build: the call is kept for the sound store of the art.
-	}
-	#endregion
-
-	#region IChipInfoProvider
-	public long[] ChipCategories()
-	{
-		return (long[])m_ChipCategories.Clone();
-	}
-
-	/// <summary>The chip type of a denomination; Unknown when no chip has that cost.</summary>
-	public ChipType GetChipTypeByCost(long _Cost)
-	{
-		for (int i = 0; i < m_ChipCategories.Length; ++i)
-			if (m_ChipCategories[i] == _Cost)
-				return (ChipType)(i + 1);
-		return ChipType.Unknown;
-	}
-
-	/// <summary>The denomination of a chip type; 0 for Unknown.</summary>
-	public long GetChipCostByType(ChipType _Type)
-	{
-		int index = (int)_Type - 1;
-		return index >= 0 && index < m_ChipCategories.Length ? m_ChipCategories[index] : 0;
-	}
-
-	public float ChipWidth()
-	{
-		return 0.04f;
-	}
-
-	public int GetMaxChipNominalTextLength()
-	{
-		int max = 1;
-		foreach (long cost in m_ChipCategories)
-			max = Math.Max(max, Utility.CashToCompactString(cost).Length);
-		return max;
 	}
 	#endregion
 }
