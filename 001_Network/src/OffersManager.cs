@@ -107,8 +107,8 @@ public class OffersManager : MonoBehaviour
 	/// <summary>
 	/// Asks for the free offers of a store page (_Type: chips or coins). _Success gets the offers, which
 	/// the store puts before its paid tiers; _Fail gets the reason when the app offers neither videos nor
-	/// an offer wall. The offer networks here are stand-ins that announce no offer, so the answer is the
-	/// empty list, kept for HasOffers.
+	/// an offer wall. The page's one offer is its free item "FREE_ITEM_{TYPE}" (the id MiniButtons
+	/// selects) with the video and the offer wall the app supports; the answer is kept for HasOffers.
 	/// </summary>
 	public void RequestFreeOffers(Action<List<FreeItem>> _Success, Action<string> _Fail, StoreItem.ItemType _Type)
 	{
@@ -118,7 +118,11 @@ public class OffersManager : MonoBehaviour
 				_Fail("Free offers are not supported");
 			return;
 		}
-		List<FreeItem> offers = new List<FreeItem>();
+		string free = Language.Format("STORE_FREE", string.Empty).Trim();
+		List<FreeItem> offers = new List<FreeItem> {
+			new FreeItem(string.Empty, free, free, "FREE_ITEM_" + _Type.ToString().ToUpperInvariant(), _Type,
+				IsSupportVideoOffers, 0, 0, 0, null, string.Empty, IsSupportOfferwall, 0, string.Empty)
+		};
 		m_FreeOffers[_Type] = offers;
 		Print.Log(string.Format("[OffersManager] free offers for {0}: {1}", _Type, offers.Count));
 		if (_Success != null)

@@ -70,16 +70,6 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Coin-priced store items (BUYITEM -tVR -i{id}): coins asked, chips given.
-		/// </summary>
-		public static readonly Dictionary<string, long[]> COIN_ITEMS = new Dictionary<string, long[]>(StringComparer.OrdinalIgnoreCase)
-		{
-			{ "chips_10000_coins", new long[] { 5, 10000 } },
-			{ "chips_50000_coins", new long[] { 20, 50000 } },
-			{ "chips_200000_coins", new long[] { 60, 200000 } },
-		};
-
-		/// <summary>
 		/// Chips a player must keep to send chips (GETTRANSFERLIMIT / TRANSFER), as the client's
 		/// UIDialogChipsSend asks.
 		/// </summary>
@@ -130,7 +120,6 @@ namespace GameServer
 			_Server.Handle("ADDMESSAGE", PostMessage);
 			_Server.Handle("REMOVEMESSAGE", RemoveMessage);
 			_Server.Handle("REMOVEMESSAGETHREAD", RemoveMessageThread);
-			_Server.Handle("BUYITEM", BuyItem);
 		}
 
 		#region Tables (for the other handlers)
@@ -733,40 +722,6 @@ namespace GameServer
 				new XAttribute("COMMENT", string.Empty), new XAttribute("LEVEL", me.Level), new XAttribute("FROM_AMOUNT", fromAmount)));
 			PushBalance(server, me);
 			PushBalance(server, other);
-			_Connection.Reply(_Command);
-		}
-
-		/// <summary>
-		/// "BUYITEM -tVR -i{id}": buys a coin-priced store item of COIN_ITEMS; the chips are added,
-		/// a BOUGHT_CHIPS user event and a BALANCE notification follow.
-		/// </summary>
-		private static void BuyItem(Connection _Connection, Command _Command)
-		{
-			if (!LoggedIn(_Connection, _Command))
-				return;
-
-			Server server = _Connection.Server;
-			UserAccount me = _Connection.Account;
-			string id = _Command.Get('i', string.Empty) ?? string.Empty;
-			long[] item;
-			if (!COIN_ITEMS.TryGetValue(id, out item))
-			{
-				_Connection.Fail(_Command, "ITEM_NOT_FOUND");
-				return;
-			}
-			lock (server.Accounts.Sync)
-			{
-				if (me.Gold < item[0])
-				{
-					_Connection.Fail(_Command, "NOT_ENOUGH_COINS");
-					return;
-				}
-				me.Gold -= item[0];
-				me.Chips += item[1];
-			}
-			EventHandlers.Add(server, me.ID, new XElement("EVENT", new XAttribute("TYPE", "BOUGHT_CHIPS"),
-				new XAttribute("AMOUNT", item[1]), new XAttribute("COMMENT", id), new XAttribute("REASON", 0)));
-			PushBalance(server, me);
 			_Connection.Reply(_Command);
 		}
 		#endregion

@@ -79,6 +79,7 @@ namespace GameServer
 			BlackjackHandlers.Register(this);
 			PokerHandlers.Register(this);
 			LobbyHandlers.Register(this);
+			StoreHandlers.Register(this);
 		}
 
 		#region Public properties
@@ -315,11 +316,17 @@ namespace GameServer
 					string path = target.Split('?')[0].Trim('/');
 					bool found = request[0] == "GET" && Array.Exists(GAMES, g => string.Equals(g, path, StringComparison.OrdinalIgnoreCase));
 
+					string list = request[0] == "GET" ? StoreHandlers.List(path, target) : null;
 					string reply;
 					if (request[0] == "GET" && path == "poker/automation/forgot.php")
 					{
 						string body = "{\"code\":\"" + ResetPassword(target) + "\"}";
 						reply = "HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + Encoding.UTF8.GetByteCount(body) + "\r\nConnection: close\r\n\r\n" + body;
+						found = true;
+					}
+					else if (list != null)
+					{
+						reply = "HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + Encoding.UTF8.GetByteCount(list) + "\r\nConnection: close\r\n\r\n" + list;
 						found = true;
 					}
 					else if (found)

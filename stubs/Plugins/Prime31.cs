@@ -1,9 +1,9 @@
 // Stand-in for the Prime31 plugins the scripts use (namespace Prime31): the JSON helpers
 // (toJson() on lists and dictionaries, Utils.logObject) and the Google Play In-App Billing plugin
 // for Android (GoogleIAB, answered through the events of GoogleIABManager). There is no store
-// here: billing is supported, the store knows the products a test lists in Products, and a
-// purchase is answered unpaid (purchaseFailedEvent, user cancelled) unless a test sets
-// NextPurchasePaid.
+// here: billing is supported, the store knows the app's products (Products: the IDs and prices
+// that the server stand-in's store lists name), and a purchase is answered unpaid
+// (purchaseFailedEvent, user cancelled) unless a test sets NextPurchasePaid.
 //
 // It also stands in for Prime31's Facebook plugin for Android (Facebook, FacebookAndroid,
 // FacebookManager, FacebookGameRequestContent, HTTPVerb). There is no Facebook here: the session is
@@ -141,9 +141,17 @@ namespace Prime31
 		public const int BILLING_RESPONSE_RESULT_USER_CANCELED = 1;
 
 		/// <summary>
-		/// The products the store knows, by ID (a test lists them; none by default).
+		/// The products the store knows, by ID: the app's money-priced store items.
 		/// </summary>
-		public static readonly Dictionary<string, GoogleSkuInfo> Products = new Dictionary<string, GoogleSkuInfo>();
+		public static readonly Dictionary<string, GoogleSkuInfo> Products = new Dictionary<string, GoogleSkuInfo>
+		{
+			{ "chips_100000", new GoogleSkuInfo("chips_100000", "100 000 chips", 4.99) },
+			{ "chips_500000", new GoogleSkuInfo("chips_500000", "500 000 chips", 19.99) },
+			{ "gold_50", new GoogleSkuInfo("gold_50", "50 coins", 4.99) },
+			{ "gold_300", new GoogleSkuInfo("gold_300", "300 coins", 19.99) },
+			{ "vip_30", new GoogleSkuInfo("vip_30", "VIP for 30 days", 9.99) },
+			{ "tickets_20", new GoogleSkuInfo("tickets_20", "20 lottery tickets", 2.99) },
+		};
 
 		/// <summary>
 		/// Set by a test: the next purchase is paid. Cleared by that purchase.
