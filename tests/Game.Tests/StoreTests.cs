@@ -107,6 +107,28 @@ public class StoreTests : IDisposable
 		Assert.True(UIProcessing.instance == null);
 	}
 
+	/// <summary>J16: when the server refuses BUYITEM (its coins differ from the client's), the code shows its error.</summary>
+	[Fact]
+	public void CoinTierRefusedByTheServerShowsTheError()
+	{
+		Assert.True(Account.instance.Info.Gold >= 5);
+		long gold = Me.Gold;
+		double chips = Account.instance.Info.Amount;
+		Me.Gold = 0;
+		try
+		{
+			SelectTier("10 000 chips");
+			Buy();
+			Assert.True(EngineHost.RunUntil(() => DialogTitle() == Language.Get("ERROR"), 5f));
+			Assert.True(UIProcessing.instance == null);
+			Assert.Equal(chips, Account.instance.Info.Amount);
+		}
+		finally
+		{
+			Me.Gold = gold;
+		}
+	}
+
 	/// <summary>J16: the billing stand-in answers a money tier unpaid; the code's failed path credits nothing.</summary>
 	[Fact]
 	public void MoneyTierUnpaidCreditsNothing()
