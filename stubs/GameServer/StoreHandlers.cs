@@ -15,23 +15,25 @@ namespace GameServer
 	{
 		/// <summary>
 		/// One store item: the list (the URL's page, or list_goods' type) it stands in, its price in
-		/// dollars or in coins (Coins &gt; 0), and what it gives.
+		/// dollars or in coins (Coins &gt; 0), what it gives, its bonus multiplier, and its badge
+		/// (StoreItem.BadgeType; a sale lasts SaleSeconds).
 		/// </summary>
 		public sealed class Item
 		{
 			public string List, ID, Name, Event;
 			public double Usd;
 			public long Coins, Amount;
+			public int Bonus, Badge, SaleSeconds;
 		}
 
 		public static readonly Item[] ITEMS =
 		{
 			new Item { List = "buy_chips_actions", ID = "chips_100000", Name = "100 000 chips", Usd = 4.99, Amount = 100000, Event = "BOUGHT_CHIPS" },
-			new Item { List = "buy_chips_actions", ID = "chips_500000", Name = "500 000 chips", Usd = 19.99, Amount = 500000, Event = "BOUGHT_CHIPS" },
+			new Item { List = "buy_chips_actions", ID = "chips_500000", Name = "500 000 chips", Usd = 19.99, Amount = 500000, Event = "BOUGHT_CHIPS", Badge = 1 },
 			new Item { List = "buy_chips_actions", ID = "chips_10000_coins", Name = "10 000 chips", Coins = 5, Amount = 10000, Event = "BOUGHT_CHIPS" },
 			new Item { List = "buy_chips_actions", ID = "chips_50000_coins", Name = "50 000 chips", Coins = 20, Amount = 50000, Event = "BOUGHT_CHIPS" },
 			new Item { List = "buy_gold_actions", ID = "gold_50", Name = "50 coins", Usd = 4.99, Amount = 50, Event = "BOUGHT_GOLD" },
-			new Item { List = "buy_gold_actions", ID = "gold_300", Name = "300 coins", Usd = 19.99, Amount = 300, Event = "BOUGHT_GOLD" },
+			new Item { List = "buy_gold_actions", ID = "gold_300", Name = "300 coins", Usd = 19.99, Amount = 300, Event = "BOUGHT_GOLD", Bonus = 1, Badge = 3, SaleSeconds = 86400 },
 			new Item { List = "buy_vip_actions", ID = "vip_30", Name = "VIP for 30 days", Usd = 9.99, Amount = 30, Event = "BOUGHT_VIP" },
 			new Item { List = "lottery", ID = "tickets_5_coins", Name = "5 lottery tickets", Coins = 8, Amount = 5, Event = "BOUGHT_LOTTERY_TICKETS" },
 			new Item { List = "lottery", ID = "tickets_20", Name = "20 lottery tickets", Usd = 2.99, Amount = 20, Event = "BOUGHT_LOTTERY_TICKETS" },
@@ -73,6 +75,10 @@ namespace GameServer
 					{ "priceInCoins", item.Coins > 0 ? "1" : "0" },
 					{ newFormat ? "itemPrice" : "itemCost", price },
 					{ newFormat ? "itemId" : "appstoreId", item.ID },
+					{ "bonusMultiplier", item.Bonus.ToString(CultureInfo.InvariantCulture) },
+					{ "maxMultiplier", item.Bonus.ToString(CultureInfo.InvariantCulture) },
+					{ "badgeTypeId", item.Badge.ToString(CultureInfo.InvariantCulture) },
+					{ "saleLeftTime", item.SaleSeconds.ToString(CultureInfo.InvariantCulture) },
 				};
 				list.Add(entry);
 			}
