@@ -296,7 +296,11 @@ public class Blackjack : ChipSceneTable
 			CreateNode(avatar, "Chair", new Vector3(0f, 0f, -0.05f));
 			CreateNode(seat, "Insurance", new Vector3(0f, 0f, 0.15f));
 			CreateNode(seat, "InsurancePay", new Vector3(0f, 0f, 0.25f));
-			CreateNode(seat, "BetZone", new Vector3(0f, 0f, -0.05f));
+			// The bet zone's first child is its glow (GUIBlackjackMiscellaneous.ShowGlow), off until shown.
+			Transform glow = CreateNode(CreateNode(seat, "BetZone", new Vector3(0f, 0f, -0.05f)), "Glow", Vector3.zero);
+			if (glow.GetComponent<Animation>() == null)
+				glow.gameObject.AddComponent<Animation>();
+			glow.gameObject.SetActive(false);
 			CreateNode(seat, "StackValue", new Vector3(0f, 0.05f, -0.05f));
 		}
 
@@ -389,6 +393,14 @@ public class Blackjack : ChipSceneTable
 			m_CurrRound.Update();
 
 		UpdateControlBar();
+	}
+
+	/// <summary>Leaving the slot sends BLACKJACK_LEAVE when a leave was asked for (as Poker does).</summary>
+	public override void OnDetachView()
+	{
+		if (LeaveRequest)
+			TableManager.instance.Leave(Session.Table, null);
+		base.OnDetachView();
 	}
 
 	protected override void DoDestroy()

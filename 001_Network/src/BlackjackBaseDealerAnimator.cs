@@ -744,6 +744,30 @@ public class BlackjackBaseDealerAnimator : MonoBehaviour
 	#region Scores
 
 	/// <summary>
+	/// Shows each hand's status (points, result) as a text under the table UI's hand info root,
+	/// one per hand: "dealer", "place 0 hand 1" ... (art is blank, so the text is the status).
+	/// </summary>
+	private void LateUpdate()
+	{
+		if (m_BJ == null || m_BJ.Miscellaneous.IsNULL() || m_BJ.Miscellaneous.HandInfoRoot.IsNULL())
+			return;
+		foreach (Place place in m_Places.Values)
+			foreach (Hand hand in place.Hands.Values)
+			{
+				string id = hand.HandDesc.ToString();
+				Transform found = m_BJ.Miscellaneous.HandInfoRoot.transform.FindChild(id);
+				UIText label = found != null ? found.GetComponent<UIText>() : null;
+				if (label == null)
+				{
+					Rect rect = new Rect(hand.HandDesc.IsDealer ? 590f : 240f + 350f * place.PlaceIndex + 100f * hand.HandDesc.HandIndex, hand.HandDesc.IsDealer ? 150f : 420f, 100f, 24f);
+					label = UIText.Create(m_BJ.Miscellaneous.HandInfoRoot, id, rect, string.Empty, UIRender.GetStyle("blackjack_stackvalue_flag_hd"));
+				}
+				if (label.Text != hand.HandStatus.Text)
+					label.Text = hand.HandStatus.Text;
+			}
+	}
+
+	/// <summary>
 	/// Sets the score state shown for a hand (the dealer's when _Player is null): _Payout the
 	/// label amount (negative for none), _UpdateScores recounts the points from the cards,
 	/// _Blink draws attention, _Visible shows the score.

@@ -131,7 +131,8 @@ public class UIControlBarButton2 : UINode
 		m_OnToggle = _OnToggle;
 		m_TextParam = _TextParam;
 
-		Rect local = new Rect(0f, 0f, _Rect.width, _Rect.height);
+		// Children share the button's coordinates (a node's rect is in its parent's system).
+		Rect local = RectInLCS;
 		m_ActiveBG = UIImage.Create(this, "active_bg", local, m_ActiveStyle, false);
 		m_InactiveBG = UIImage.Create(this, "inactive_bg", local, m_InactiveStyle, false);
 		m_Content = UINode.Create(this, "content", local);

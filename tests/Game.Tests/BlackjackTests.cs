@@ -1,0 +1,167 @@
+using System;
+using System.IO;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+using SCard = GameServer.BlackjackTable.Card;
+
+/// <summary>
+/// J9 blackjack: the table opened by the lobby's play now, rounds through the control bar, PlayerManualBlackjack
+/// and the round classes against the server stand-in's table (whose shoe the tests stack).
+/// </summary>
+[Collection("Session")]
+public class BlackjackTests
+{
+	private readonly NetworkSession m_Session;
+	private GameID m_Game;
+
+	public BlackjackTests(NetworkSession _Session)
+	{
+		m_Session = _Session;
+		Assert.True(EngineHost.RunUntil(() => GameClient.instance.IsConnected, 10f));
+	}
+
+	/// <summary>J9: play now seats the account; a min bet, the deal, stand from the bar; the screen shows the hands and the win, the seat's chips grow by it.</summary>
+	[Fact]
+	public void PlayNowBetDealStandPaysOut()
+	{
+		Blackjack table = Open();
+		try
+		{
+			PlayerManualBlackjack player = table.ManualPlayer;
+			double chips = player.Money;
+			// Player 10 + 9, dealer 10 + 7 (hole).
+			Server(table).StackShoe(new[] { new SCard(1, 10), new SCard(2, 10), new SCard(3, 9), new SCard(4, 7) });
+			Bet(player);
+			player.Deal();
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("dec_buttons/stand/active") != null, 15f));
+			Assert.Equal("19", HandText("place " + player.PlaceIndex + " hand 1"));
+			Assert.True(UIRender.HostTap("dec_buttons/stand/active"));
+			Assert.True(EngineHost.RunUntil(() => HandText("place " + player.PlaceIndex + " hand 1").StartsWith("WIN"), 15f));
+			Assert.Equal("17", HandText("dealer"));
+			Assert.True(EngineHost.RunUntil(() => player.Money == chips + 5, 10f));
+		}
+		finally
+		{
+			Leave(table);
+		}
+	}
+
+	/// <summary>
+	/// The decisions a hand allows are the ones the bar offers: insurance (yes) when the dealer shows an ace, split on
+	/// a pair and not again on a split hand, double, hit; the seat's chips follow the stakes and payouts.
+	/// </summary>
+	[Fact]
+	public void InsuranceSplitDoubleHitAsOffered()
+	{
+		Blackjack table = Open();
+		try
+		{
+			PlayerManualBlackjack player = table.ManualPlayer;
+			double chips = player.Money;
+			string hand1 = "place " + player.PlaceIndex + " hand 1", hand2 = "place " + player.PlaceIndex + " hand 2";
+			// Player 8 8, dealer ace + 5; split hands 8+3 and 8+10; double 9 (20), hit 2 (20); dealer 10 10 (bust).
+			Server(table).StackShoe(new[] { 8, 14, 8, 5, 3, 10, 9, 2, 10, 10 }.Select(v => new SCard(1, v)));
+			Bet(player);
+			player.Deal();
+			Tap("ins_buttons/AcceptInsurance/active");
+			Tap("dec_buttons/split/active");
+			Assert.True(EngineHost.RunUntil(() => HandText(hand1) == "11" && HandText(hand2) == "18", 10f));
+			Tap("dec_buttons/repeat/active");
+			Assert.True(EngineHost.RunUntil(() => HandText(hand1) == "20" && UIRender.HostFindNode("dec_buttons/hit/active") != null, 10f));
+			Assert.Null(UIRender.HostFindNode("dec_buttons/split/active"));
+			Tap("dec_buttons/hit/active");
+			Assert.True(EngineHost.RunUntil(() => HandText(hand2) == "20", 10f));
+			Tap("dec_buttons/stand/active");
+			// Stakes 5 + 2.5 insurance + 5 split + 5 double; back 20 + 10, the insurance is lost.
+			Assert.True(EngineHost.RunUntil(() => HandText(hand2).StartsWith("WIN") && player.Money == chips + 12.5, 15f));
+		}
+		finally
+		{
+			Leave(table);
+		}
+	}
+
+	/// <summary>Insurance no, then surrender (which the bar does not show) through PlayerManualBlackjack: half the bet comes back; no split on 10 6.</summary>
+	[Fact]
+	public void InsuranceNoThenSurrender()
+	{
+		Blackjack table = Open();
+		try
+		{
+			PlayerManualBlackjack player = table.ManualPlayer;
+			double chips = player.Money;
+			Server(table).StackShoe(new[] { 10, 14, 6, 9 }.Select(v => new SCard(2, v)));
+			Bet(player);
+			player.Deal();
+			Tap("ins_buttons/DeclineInsurance/active");
+			Assert.True(EngineHost.RunUntil(() => (player.Actions & BlackjackPlayerAction.Surrender) != 0, 10f));
+			Assert.Null(UIRender.HostFindNode("dec_buttons/split/active"));
+			player.Surrender();
+			Assert.True(EngineHost.RunUntil(() => player.Money == chips - 2.5, 15f));
+		}
+		finally
+		{
+			Leave(table);
+		}
+	}
+
+	#region Helpers
+	/// <summary>Taps a button of the bar once the round offers it.</summary>
+	private static void Tap(string _Path)
+	{
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode(_Path) != null, 10f), _Path);
+		Assert.True(UIRender.HostTap(_Path));
+	}
+
+	/// <summary>
+	/// The lobby's play now in the blackjack lobby opens a table and seats the account. The game selector that the
+	/// first lobby opens is closed first; the game is switched back on leaving.
+	/// </summary>
+	private Blackjack Open()
+	{
+		if (UIRender.HostFindNode("game_selector/close") != null)
+		{
+			Assert.True(UIRender.HostTap("game_selector/close"));
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("game_selector/close") == null, 5f));
+		}
+		m_Game = Account.instance.CurrentGame;
+		Account.instance.CurrentGame = GameID.BLACKJACK;
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostTap("button_playnow"), 10f));
+		Blackjack table = null;
+		Assert.True(EngineHost.RunUntil(() => (table = UnityEngine.Object.FindObjectOfType<Blackjack>()) != null && table.ManualPlayer != null, 15f));
+		return table;
+	}
+
+	private BlackjackTable Server(Blackjack _Table)
+	{
+		return BlackjackHandlers.Tables(m_Session.Server).First(t => t.ID == (long)_Table.TableInfo.ID);
+	}
+
+	/// <summary>The min bet once the bets round takes it.</summary>
+	private static void Bet(PlayerManualBlackjack _Player)
+	{
+		Assert.True(EngineHost.RunUntil(() => _Player.BetAvaible(_Player.MinBetValue()), 20f));
+		_Player.MakeMinBet();
+		Assert.True(EngineHost.RunUntil(() => _Player.DealAvaible(), 5f));
+	}
+
+	/// <summary>The status text the screen shows for a hand ("dealer", "place 0 hand 1" ...).</summary>
+	private static string HandText(string _Hand)
+	{
+		UINode node = UIRender.HostFindNode("hand_info/" + _Hand);
+		return node != null ? ((UIText)node).Text : null;
+	}
+
+	/// <summary>Leaves the table back to the lobby.</summary>
+	private void Leave(Blackjack _Table)
+	{
+		BlackjackTable server = Server(_Table);
+		_Table.QuitToMenu();
+		Assert.True(EngineHost.RunUntil(() => server.SeatedCount == 0, 5f));
+		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<Blackjack>() == null && UIRender.HostFindNode("button_playnow") != null, 10f));
+		Account.instance.CurrentGame = m_Game;
+	}
+	#endregion
+}
