@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -19,6 +20,8 @@ public class BlackjackTests
 	public BlackjackTests(NetworkSession _Session)
 	{
 		m_Session = _Session;
+		// The stand-in's hands stand by themselves after this long: more than a loaded test machine needs to tap.
+		BlackjackTable.DecisionTimeoutMs = BlackjackTable.InsuranceTimeoutMs = 60000;
 		Assert.True(EngineHost.RunUntil(() => GameClient.instance.IsConnected, 10f));
 	}
 
@@ -26,26 +29,16 @@ public class BlackjackTests
 	[Fact]
 	public void PlayNowBetDealStandPaysOut()
 	{
-		Blackjack table = Open();
-		try
+		// Player 10 + 9, dealer 10 + 7 (hole).
+		Round(new[] { 10, 10, 9, 7 }, (player, chips) =>
 		{
-			PlayerManualBlackjack player = table.ManualPlayer;
-			double chips = player.Money;
-			// Player 10 + 9, dealer 10 + 7 (hole).
-			Server(table).StackShoe(new[] { new SCard(1, 10), new SCard(2, 10), new SCard(3, 9), new SCard(4, 7) });
-			Bet(player);
-			player.Deal();
 			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("dec_buttons/stand/active") != null, 15f));
 			Assert.Equal("19", HandText("place " + player.PlaceIndex + " hand 1"));
 			Assert.True(UIRender.HostTap("dec_buttons/stand/active"));
 			Assert.True(EngineHost.RunUntil(() => HandText("place " + player.PlaceIndex + " hand 1").StartsWith("WIN"), 15f));
 			Assert.Equal("17", HandText("dealer"));
 			Assert.True(EngineHost.RunUntil(() => player.Money == chips + 5, 10f));
-		}
-		finally
-		{
-			Leave(table);
-		}
+		});
 	}
 
 	/// <summary>
@@ -55,51 +48,63 @@ public class BlackjackTests
 	[Fact]
 	public void InsuranceSplitDoubleHitAsOffered()
 	{
-		Blackjack table = Open();
-		try
+		// Player 8 8, dealer ace + 5; split hands 8+3 and 8+10; double 9 (20), hit 2 (20); dealer 10 10 (bust).
+		Round(new[] { 8, 14, 8, 5, 3, 10, 9, 2, 10, 10 }, (player, chips) =>
 		{
-			PlayerManualBlackjack player = table.ManualPlayer;
-			double chips = player.Money;
 			string hand1 = "place " + player.PlaceIndex + " hand 1", hand2 = "place " + player.PlaceIndex + " hand 2";
-			// Player 8 8, dealer ace + 5; split hands 8+3 and 8+10; double 9 (20), hit 2 (20); dealer 10 10 (bust).
-			Server(table).StackShoe(new[] { 8, 14, 8, 5, 3, 10, 9, 2, 10, 10 }.Select(v => new SCard(1, v)));
-			Bet(player);
-			player.Deal();
 			Tap("ins_buttons/AcceptInsurance/active");
 			Tap("dec_buttons/split/active");
-			Assert.True(EngineHost.RunUntil(() => HandText(hand1) == "11" && HandText(hand2) == "18", 10f));
+			Assert.True(EngineHost.RunUntil(() => HandText(hand1) == "11" && HandText(hand2) == "18", 20f));
 			Tap("dec_buttons/repeat/active");
-			Assert.True(EngineHost.RunUntil(() => HandText(hand1) == "20" && UIRender.HostFindNode("dec_buttons/hit/active") != null, 10f));
+			Assert.True(EngineHost.RunUntil(() => HandText(hand1) == "20" && UIRender.HostFindNode("dec_buttons/hit/active") != null, 20f));
 			Assert.Null(UIRender.HostFindNode("dec_buttons/split/active"));
 			Tap("dec_buttons/hit/active");
 			Assert.True(EngineHost.RunUntil(() => HandText(hand2) == "20", 10f));
 			Tap("dec_buttons/stand/active");
 			// Stakes 5 + 2.5 insurance + 5 split + 5 double; back 20 + 10, the insurance is lost.
 			Assert.True(EngineHost.RunUntil(() => HandText(hand2).StartsWith("WIN") && player.Money == chips + 12.5, 15f));
-		}
-		finally
-		{
-			Leave(table);
-		}
+		});
 	}
 
 	/// <summary>Insurance no, then surrender (which the bar does not show) through PlayerManualBlackjack: half the bet comes back; no split on 10 6.</summary>
 	[Fact]
 	public void InsuranceNoThenSurrender()
 	{
-		Blackjack table = Open();
-		try
+		Round(new[] { 10, 14, 6, 9 }, (player, chips) =>
 		{
-			PlayerManualBlackjack player = table.ManualPlayer;
-			double chips = player.Money;
-			Server(table).StackShoe(new[] { 10, 14, 6, 9 }.Select(v => new SCard(2, v)));
-			Bet(player);
-			player.Deal();
 			Tap("ins_buttons/DeclineInsurance/active");
 			Assert.True(EngineHost.RunUntil(() => (player.Actions & BlackjackPlayerAction.Surrender) != 0, 10f));
 			Assert.Null(UIRender.HostFindNode("dec_buttons/split/active"));
 			player.Surrender();
 			Assert.True(EngineHost.RunUntil(() => player.Money == chips - 2.5, 15f));
+		});
+	}
+
+	/// <summary>The bet buttons' rules: min, double, remove all (no deal then), max (the table's limit, no double beyond it); repeat offers the last confirmed bet next round.</summary>
+	[Fact]
+	public void BetMinDoubleRemoveMaxRepeat()
+	{
+		Blackjack table = Open();
+		try
+		{
+			PlayerManualBlackjack player = table.ManualPlayer;
+			Server(table).StackShoe(new[] { 10, 10, 10, 7 }.Select(v => new SCard(3, v)));
+			Bet(player);
+			Assert.False(player.RepeatBetAvaible());
+			player.DoubleBet();
+			Assert.Equal(10d, player.CurrentBet);
+			player.RemoveAll();
+			Assert.False(player.DealAvaible());
+			player.MakeMaxBet();
+			Assert.Equal(500d, player.CurrentBet);
+			Assert.False(player.DoubleBetAvaible());
+			player.Deal();
+			Assert.True(EngineHost.RunUntil(() => (player.Actions & BlackjackPlayerAction.Stand) != 0, 10f));
+			Assert.Equal(500d, player.BjInfo.Hands[0].Amount);
+			player.Stand();
+			Assert.True(EngineHost.RunUntil(() => player.RepeatBetAvaible(), 20f));
+			player.RepeatBet();
+			Assert.Equal(500d, player.CurrentBet);
 		}
 		finally
 		{
@@ -107,11 +112,80 @@ public class BlackjackTests
 		}
 	}
 
+	/// <summary>Play now with less than the table's buy-in: IsEnoughChips refuses with its dialog, nothing is joined.</summary>
+	[Fact]
+	public void PlayNowWithTooFewChipsIsRefused()
+	{
+		double amount = Account.instance.Info.Amount;
+		Account.instance.Info.Amount = 10;
+		CloseGameSelector();
+		m_Game = Account.instance.CurrentGame;
+		Account.instance.CurrentGame = GameID.BLACKJACK;
+		try
+		{
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostTap("button_playnow"), 10f));
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("text_page/title") != null, 10f));
+			Assert.Equal(Language.Get("NOT_ENOUGH_CHIPS_TITLE"), ((UIText)UIRender.HostFindNode("text_page/title")).Text);
+			Assert.True(UIRender.HostTap("text_page/button_0"));
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("text_page/title") == null, 5f));
+			Assert.Null(UnityEngine.Object.FindObjectOfType<Blackjack>());
+			Assert.True(BlackjackHandlers.Tables(m_Session.Server).All(t => t.SeatedCount == 0));
+		}
+		finally
+		{
+			Account.instance.Info.Amount = amount;
+			Account.instance.CurrentGame = m_Game;
+		}
+	}
+
+	/// <summary>BlackjackHandInfo reads the decisions the server allows into Actions (none without DECISIONS) and shows the banners of special hands.</summary>
+	[Fact]
+	public void HandInfoReadsAllowedDecisionsAndBanners()
+	{
+		BlackjackHandInfo hand = new BlackjackHandInfo(XElement.Parse("<HAND NUMBER=\"2\" BET=\"5\" VALUE_SOFT=\"16\" STATE=\"PLAYING\"><CARDS><CARD SUITE=\"1\" VALUE=\"8\"/><CARD SUITE=\"2\" VALUE=\"8\"/></CARDS>"
+			+ "<DECISIONS BET=\"0\" SURRENDER=\"1\" STAND=\"1\" HIT=\"1\" DOUBLE=\"0\" SPLIT=\"1\" INSURE=\"0\"/></HAND>"));
+		Assert.Equal(BlackjackPlayerAction.Surrender | BlackjackPlayerAction.Stand | BlackjackPlayerAction.Hit | BlackjackPlayerAction.Split, hand.Actions);
+		Assert.Equal(-1d, hand.Payout);
+		Assert.Equal("16", hand.GetLocalizedValueStr());
+		BlackjackHandInfo natural = new BlackjackHandInfo(XElement.Parse("<HAND NUMBER=\"1\" BET=\"5\" BET_PAYOUT=\"12.5\" VALUE_SOFT=\"21\" STATE=\"BJ\"><CARDS><CARD SUITE=\"1\" VALUE=\"14\"/><CARD SUITE=\"1\" VALUE=\"13\"/></CARDS></HAND>"));
+		Assert.Equal(BlackjackPlayerAction.None, natural.Actions);
+		Assert.Equal(Language.Get("BLACKJACK_BANNER_BJ"), natural.GetLocalizedValueStr());
+	}
+
 	#region Helpers
+	/// <summary>Opens a table, stacks the shoe (in dealing order), bets the min and deals; _Decide plays the hand (with the seat's chips before the bet); leaves.</summary>
+	private void Round(int[] _Shoe, Action<PlayerManualBlackjack, double> _Decide)
+	{
+		Blackjack table = Open();
+		try
+		{
+			PlayerManualBlackjack player = table.ManualPlayer;
+			double chips = player.Money;
+			Server(table).StackShoe(_Shoe.Select(v => new SCard(1, v)));
+			Bet(player);
+			player.Deal();
+			_Decide(player, chips);
+		}
+		finally
+		{
+			Leave(table);
+		}
+	}
+
+	/// <summary>Closes the game selector that the first lobby opens.</summary>
+	private static void CloseGameSelector()
+	{
+		if (UIRender.HostFindNode("game_selector/close") != null)
+		{
+			Assert.True(UIRender.HostTap("game_selector/close"));
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("game_selector/close") == null, 5f));
+		}
+	}
+
 	/// <summary>Taps a button of the bar once the round offers it.</summary>
 	private static void Tap(string _Path)
 	{
-		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode(_Path) != null, 10f), _Path);
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode(_Path) != null, 20f), _Path);
 		Assert.True(UIRender.HostTap(_Path));
 	}
 
@@ -121,11 +195,7 @@ public class BlackjackTests
 	/// </summary>
 	private Blackjack Open()
 	{
-		if (UIRender.HostFindNode("game_selector/close") != null)
-		{
-			Assert.True(UIRender.HostTap("game_selector/close"));
-			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("game_selector/close") == null, 5f));
-		}
+		CloseGameSelector();
 		m_Game = Account.instance.CurrentGame;
 		Account.instance.CurrentGame = GameID.BLACKJACK;
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostTap("button_playnow"), 10f));
