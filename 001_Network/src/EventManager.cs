@@ -16,9 +16,8 @@ using UnityEngine;
 /// player in a file so that the log survives a restart.</item>
 /// <item>The display queue: events waiting to be shown one at a time (EnqueueEvent). While a game
 /// round runs, the table delays the types of GameEventTypes (StartDelayEvents / StopDelayEvents),
-/// so that no dialog covers the round. Showing them (a modal view from
-/// ServerEventArgs.CreateView through the dialog layer) is not written yet: NextShowableEvent is
-/// where it takes them from.</item>
+/// so that no dialog covers the round. Update shows them, one at a time, as the modal view of
+/// ServerEventArgs.CreateView (which deletes the event on the server).</item>
 /// </list>
 /// </summary>
 public class EventManager : MonoBehaviour
@@ -75,6 +74,7 @@ public class EventManager : MonoBehaviour
 	private List<ServerEventArgs> m_Queue = new List<ServerEventArgs>();
 	private Dictionary<ServerEventType, int> m_Delays = new Dictionary<ServerEventType, int>();
 	private ulong m_PlayerID;
+	private UINode m_Shown;
 	private static Dictionary<Type, XmlSerializer> m_Serializers = new Dictionary<Type, XmlSerializer>();
 	#endregion
 
@@ -97,6 +97,18 @@ public class EventManager : MonoBehaviour
 	private void OnDisable()
 	{
 		EventSink.ServerEvent -= EventSink_ServerEvent;
+	}
+
+	/// <summary>
+	/// Shows the next event that is not held back once the view of the last one is gone.
+	/// </summary>
+	private void Update()
+	{
+		if (m_Shown.IsNotNULL() || m_PlayerID == 0UL)
+			return;
+		ServerEventArgs args = NextShowableEvent();
+		if (args != null && args.HasValidView(UIContentStyle.Modal))
+			m_Shown = args.CreateView(null, UICamera.viewPort, UIContentStyle.Modal);
 	}
 	#endregion
 

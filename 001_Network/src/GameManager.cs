@@ -21,11 +21,13 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the splash, then the login screen; with auto login on (after a first login) the
-	/// screen logs in at once with the stored token. The lobby follows a login.
+	/// Logs the launch (sent to the statistics at once), shows the splash, then the login screen;
+	/// with auto login on (after a first login) the screen logs in at once with the stored token.
+	/// The lobby follows a login.
 	/// </summary>
 	private void Start()
 	{
+		StatisticManager.LogApplicationLaunched();
 		UISplash.Instantiate(Language.Get("GENERAL_CONNECT_TO_SERVER"));
 		MenuLogin.Instantiate(false, LoginManager.Instance.Workflow == LoginManager.LoginWorkflow.Auto);
 		UISplash.DestroyInstance(true);

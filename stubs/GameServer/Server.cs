@@ -79,6 +79,7 @@ namespace GameServer
 			BlackjackHandlers.Register(this);
 			PokerHandlers.Register(this);
 			LobbyHandlers.Register(this);
+			ProfileHandlers.Register(this);
 		}
 
 		#region Public properties
@@ -315,11 +316,17 @@ namespace GameServer
 					string path = target.Split('?')[0].Trim('/');
 					bool found = request[0] == "GET" && Array.Exists(GAMES, g => string.Equals(g, path, StringComparison.OrdinalIgnoreCase));
 
+					string page = ProfileHandlers.Page(this, request[0], path, target, await ReadBody(stream, buffer, count, head, timeout.Token).ConfigureAwait(false));
 					string reply;
 					if (request[0] == "GET" && path == "poker/automation/forgot.php")
 					{
 						string body = "{\"code\":\"" + ResetPassword(target) + "\"}";
 						reply = "HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + Encoding.UTF8.GetByteCount(body) + "\r\nConnection: close\r\n\r\n" + body;
+						found = true;
+					}
+					else if (page != null)
+					{
+						reply = "HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + Encoding.UTF8.GetByteCount(page) + "\r\nConnection: close\r\n\r\n" + page;
 						found = true;
 					}
 					else if (found)
@@ -346,6 +353,31 @@ namespace GameServer
 					Log(string.Format("http {0} failed: {1}", target, e.Message));
 				}
 			}
+		}
+
+		/// <summary>
+		/// The body of a request (a POST's form, upload or log): the Content-Length bytes after the
+		/// head, of which the first _Count bytes of _Buffer hold the start.
+		/// </summary>
+		private static async Task<byte[]> ReadBody(NetworkStream _Stream, byte[] _Buffer, int _Count, string _Head, CancellationToken _Token)
+		{
+			int headEnd = _Head.IndexOf("\r\n\r\n", StringComparison.Ordinal);
+			int length = 0;
+			foreach (string line in _Head.Substring(0, Math.Max(0, headEnd)).Split(new string[] { "\r\n" }, StringSplitOptions.None))
+				if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+					int.TryParse(line.Substring(15).Trim(), out length);
+			MemoryStream body = new MemoryStream();
+			if (headEnd >= 0)
+				body.Write(_Buffer, headEnd + 4, Math.Min(length, _Count - headEnd - 4));
+			byte[] chunk = new byte[HTTP_MAX_REQUEST];
+			while (body.Length < length)
+			{
+				int read = await _Stream.ReadAsync(chunk, 0, (int)Math.Min(chunk.Length, length - body.Length), _Token).ConfigureAwait(false);
+				if (read == 0)
+					break;
+				body.Write(chunk, 0, read);
+			}
+			return body.ToArray();
 		}
 
 		private async Task ServeGame(TcpClient _Client)
