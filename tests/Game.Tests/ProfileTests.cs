@@ -143,6 +143,19 @@ public class ProfileTests
 		return settings;
 	}
 
+	/// <summary>J30: while a round holds back the game events, a pushed one waits; it shows when the round lets it.</summary>
+	[Fact]
+	public void HeldBackUserEventShowsAfterTheRound()
+	{
+		EventManager.instance.StartDelayEvents(EventManager.GameEventTypes);
+		EventHandlers.Add(m_Session.Server, Me.ID, new XElement("EVENT", new XAttribute("TYPE", "EARNED_CHIPS"), new XAttribute("AMOUNT", 700), new XAttribute("COMMENT", "")));
+		Assert.False(EngineHost.RunUntil(() => UIRender.HostFindNode("UIDialogNotification") != null, 1f));
+		Assert.Equal(1, EventHandlers.Count(m_Session.Server, Me.ID));
+		EventManager.instance.StopDelayEvents(EventManager.GameEventTypes);
+		Assert.True(EngineHost.RunUntil(() => EventHandlers.Count(m_Session.Server, Me.ID) == 0, 5f));
+		Close("UIDialogNotification");
+	}
+
 	/// <summary>J30: at login the device's push token (from the push service's stand-in) goes to the server (SETPUSHTOKEN).</summary>
 	[Fact]
 	public void PushTokenIsSentAtLogin()
@@ -159,6 +172,17 @@ public class ProfileTests
 		Assert.True(EngineHost.RunUntil(() => EventHandlers.Count(m_Session.Server, Me.ID) == 0, 5f));
 		Assert.Contains("500", UIRender.HostPrintTree());
 		Close("UIDialogNotification");
+	}
+
+	/// <summary>J34: a novice idle in the lobby for 5 s is shown the play-now hint, which plays once and goes.</summary>
+	[Fact]
+	public void PlayNowHintShowsToAnIdleNovice()
+	{
+		Assert.True(Account.instance.Info.Level <= 3);
+		UIPlayNowTutorial.NeedToShow = true;
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("playnow_tutorial") != null, 8f));
+		Assert.False(UIPlayNowTutorial.NeedToShow);
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("playnow_tutorial") == null, 10f));
 	}
 
 	/// <summary>J36: the social login bonus offer asks the server for the bonus (SEEFACEBOOKREGBONUS) and shows it.</summary>
@@ -191,10 +215,14 @@ public class ProfileTests
 		list.OnProcessEvent(new UIEvent(UIEventType.TouchUp, finance));
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("content_node/text_field") != null, 5f), UIRender.HostPrintTree());
 		UITextField field = (UITextField)UIRender.HostFindNode("content_node/text_field");
+		UIButton send = (UIButton)UIRender.HostFindNode("content_node/send_button");
 		int before = ProfileHandlers.Posts.Count;
+		// An empty form goes out too; the support host refuses it and keeps nothing.
+		send.Press();
+		EngineHost.Run(0.5f);
 		field.StartEditing();
 		Assert.True(UIRender.HostType("My chips are gone"));
-		((UIButton)UIRender.HostFindNode("content_node/send_button")).Press();
+		send.Press();
 		Assert.True(EngineHost.RunUntil(() => PostTo("client/form", before) != null, 5f));
 		ProfileHandlers.Post post = PostTo("client/form", before);
 		Assert.Equal("My chips are gone", post.Fields["comment"]);
