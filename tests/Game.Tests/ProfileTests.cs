@@ -185,6 +185,14 @@ public class ProfileTests
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("playnow_tutorial") == null, 10f));
 	}
 
+	/// <summary>J36: the menu bar's clock shows the time of day in the language's short time pattern.</summary>
+	[Fact]
+	public void ClockIndicatorShowsTheTime()
+	{
+		UIText clock = (UIText)UIRender.HostFindNode("indicator_clock/indicator");
+		Assert.Matches(@"^\d{1,2}:\d{2}$", clock.Text);
+	}
+
 	/// <summary>J36: the social login bonus offer asks the server for the bonus (SEEFACEBOOKREGBONUS) and shows it.</summary>
 	[Fact]
 	public void SocialLoginBonusIsOffered()
