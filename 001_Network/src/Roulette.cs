@@ -458,6 +458,14 @@ public class Roulette : ChipSceneTable
 		}
 	}
 
+	/// <summary>Closing the table view sends the leave (ROULETTE_LEAVE) when one was asked for, as Poker does.</summary>
+	public override void OnDetachView()
+	{
+		if (LeaveRequest)
+			TableManager.instance.Leave(Session.Table, null);
+		base.OnDetachView();
+	}
+
 	protected override void DoDestroy()
 	{
 		UnsubscribeEvents();

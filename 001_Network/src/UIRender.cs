@@ -188,7 +188,8 @@ public class UIRender : MonoBehaviour
 
 	/// <summary>
 	/// Makes the node a root group of that priority covering the rect: groups of higher priority
-	/// are in front (they get events first); of equal priority the later one is in front.
+	/// are in front (they get events first); of equal priority the later one is in front. The node
+	/// is created over the rect (UIBlurredLoader starts its fade in its Create).
 	/// </summary>
 	public static void RegisterGroup(UINode _Node, Rect _Rect, UIPriority _Priority)
 	{
@@ -196,7 +197,7 @@ public class UIRender : MonoBehaviour
 		EnsureInstance();
 		UnregisterGroup(_Node);
 		s_Groups.Add(new Group { Node = _Node, Priority = _Priority, Order = ++s_GroupOrder });
-		_Node.RectInLCS = _Rect;
+		_Node.Create(_Rect);
 	}
 
 	/// <summary>Takes the node out of the root groups.</summary>

@@ -77,6 +77,7 @@ namespace GameServer
 			SocialHandlers.Register(this);
 			ProgressHandlers.Register(this);
 			BlackjackHandlers.Register(this);
+			RouletteHandlers.Register(this);
 			PokerHandlers.Register(this);
 			LobbyHandlers.Register(this);
 		}

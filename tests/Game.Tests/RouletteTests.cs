@@ -1,0 +1,89 @@
+using System;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Roulette (J8): from the lobby to a table and back against the game server's stand-in; the cells' bet hash and payout rule.
+/// </summary>
+[Collection("Session")]
+public class RouletteTests
+{
+	private readonly NetworkSession m_Session;
+
+	public RouletteTests(NetworkSession _Session)
+	{
+		m_Session = _Session;
+	}
+
+	/// <summary>
+	/// J8 (and J4 for roulette), as far as it runs: with roulette chosen in the lobby, play now asks for a table
+	/// (ROULETTE_PLAYNOW), joins it with the table's buy-in from the balance (ROULETTE_JOIN) and opens the table
+	/// scene; leaving gives the seat's chips back.
+	/// </summary>
+	[Fact]
+	public void PlayNowJoinsATableFromTheLobby()
+	{
+		long id = (long)Account.instance.ID;
+		UserAccount account = m_Session.Server.Accounts.Find(id);
+		long chips = account.Chips;
+		// What the lobby's game selector commits when roulette is chosen.
+		Account.instance.CurrentGame = GameID.ROULETTE;
+		try
+		{
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("lobby_roulette_table_button") != null, 10f));
+			((UIButton)UIRender.HostFindNode("button_playnow")).Press();
+			RouletteTable table = null;
+			Roulette roulette = null;
+			Assert.True(EngineHost.RunUntil(() => (table = RouletteHandlers.Tables(m_Session.Server).FirstOrDefault(t => t.FindSeat(id) != null)) != null
+				&& (roulette = UnityEngine.Object.FindObjectOfType<Roulette>()) != null && roulette.Session != null, 15f));
+			Assert.Equal((ulong)table.ID, roulette.Session.Table.ID);
+			Assert.Equal(chips - (long)table.FindSeat(id).TableChips, account.Chips);
+
+			roulette.QuitToMenu();
+			Assert.True(EngineHost.RunUntil(() => table.FindSeat(id) == null && UnityEngine.Object.FindObjectOfType<Roulette>() == null
+				&& UIRender.HostFindNode("button_playnow") != null, 10f));
+			Assert.Equal(chips, account.Chips);
+		}
+		finally
+		{
+			Account.instance.CurrentGame = GameID.POKER;
+		}
+	}
+
+	private static Cell MakeCell(params int[] _Numbers)
+	{
+		// Kept inactive: a cell outside a table runs no frames.
+		GameObject holder = new GameObject("cell");
+		holder.SetActive(false);
+		Cell cell = holder.AddComponent<Cell>();
+		cell.Init(null, _Numbers.Select(n => Cell.IntToType(n)).ToArray(), 0, new BetMinMax());
+		return cell;
+	}
+
+	/// <summary>The bet hash (bit n for number n, 00 as bit 37) both ways, as CREATEBETS and the bets events carry it.</summary>
+	[Fact]
+	public void BetHashGoesBothWays()
+	{
+		Assert.Equal(0x6UL, Cell.GetHashForCellTypes(CellType.Number1, CellType.Number2));
+		Assert.Equal(1UL << 37, Cell.GetHashForCellTypes(CellType.Number00));
+		CellType[] basket = { CellType.Number0, CellType.Number00, CellType.Number1, CellType.Number2, CellType.Number3 };
+		Assert.Equal(basket.OrderBy(t => t), Cell.GetCellTypesByHash(Cell.GetHashForCellTypes(basket)).OrderBy(t => t));
+		Assert.Equal(Cell.IntToType(36), Cell.GetCellTypesByHash(1UL << 36).Single());
+	}
+
+	/// <summary>Cell.CountWin for each bet kind: (36 - n) / n times the stake for a bet on n numbers covering the number drawn, else 0.</summary>
+	[Fact]
+	public void CountWinPaysEachBetKind()
+	{
+		int[][] kinds = { new[] { 1, 35 }, new[] { 2, 17 }, new[] { 3, 11 }, new[] { 4, 8 }, new[] { 5, 6 }, new[] { 6, 5 }, new[] { 12, 2 }, new[] { 18, 1 } };
+		foreach (int[] kind in kinds)
+		{
+			Cell cell = MakeCell(Enumerable.Range(1, kind[0]).ToArray());
+			Assert.Equal(10.0 * kind[1], cell.CountWin(10, Cell.IntToType(kind[0])));
+			Assert.Equal(0.0, cell.CountWin(10, Cell.IntToType(kind[0] + 1)));
+			UnityEngine.Object.DestroyImmediate(cell.gameObject);
+		}
+	}
+}
