@@ -52,6 +52,44 @@ public class RouletteTests
 		}
 	}
 
+	/// <summary>
+	/// The multiplayer side of the roulette lobby (J3, J5): with multiplayer chosen, the lobby lists the stand-in's
+	/// tables (ROULETTE_SHOWTABLES); watching one (ROULETTE_OBSERVE) opens its scene without a seat.
+	/// </summary>
+	[Fact]
+	public void MultiplayerListAndWatchATable()
+	{
+		Account.instance.CurrentGame = GameID.ROULETTE;
+		UILobbyControllerRoulettist lobby = null;
+		try
+		{
+			Assert.True(EngineHost.RunUntil(() => (lobby = UnityEngine.Object.FindObjectOfType<UILobbyControllerRoulettist>()) != null, 10f));
+			// What the lobby's multiplayer toggle calls.
+			lobby.UpdateGameMode(UILobbyController.GameMode.MultiPlay);
+			UIBaseTableView view = null;
+			Assert.True(EngineHost.RunUntil(() => (view = UnityEngine.Object.FindObjectsOfType<UIBaseTableView>()
+				.FirstOrDefault(v => v.TableInfo is RouletteTableInfo && v.TableInfo.ID != ulong.MaxValue)) != null, 10f));
+			RouletteTable table = RouletteHandlers.Tables(m_Session.Server).Single(t => (ulong)t.ID == view.TableInfo.ID);
+			Assert.Equal((int)Account.instance.RouletteTypeChoose, table.Type);
+
+			view.GetComponentsInChildren<UIButton>(true).First(b => b.name == "lobby_view_button").Press();
+			Roulette roulette = null;
+			Assert.True(EngineHost.RunUntil(() => (roulette = UnityEngine.Object.FindObjectOfType<Roulette>()) != null && roulette.Session != null, 15f));
+			Assert.Equal(view.TableInfo.ID, roulette.Session.Table.ID);
+			Assert.True(roulette.Session.Spectate);
+			Assert.Null(table.FindSeat((long)Account.instance.ID));
+
+			roulette.QuitToMenu();
+			Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<Roulette>() == null && UIRender.HostFindNode("button_playnow") != null, 10f));
+		}
+		finally
+		{
+			if (lobby != null)
+				lobby.UpdateGameMode(UILobbyController.GameMode.SinglePlay);
+			Account.instance.CurrentGame = GameID.POKER;
+		}
+	}
+
 	private static Cell MakeCell(params int[] _Numbers)
 	{
 		// Kept inactive: a cell outside a table runs no frames.
