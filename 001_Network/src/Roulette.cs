@@ -200,6 +200,7 @@ public class Roulette : ChipSceneTable
 		yield return null;
 
 		CreateCells(table);
+		SetupTable(ModelsRoot != null ? ModelsRoot : transform);
 		Report(_LoadProgressUpdate, 0.6f);
 		yield return null;
 
@@ -251,14 +252,36 @@ public class Roulette : ChipSceneTable
 		return component;
 	}
 
+	/// <summary>The child at _Path ("a/b") under _Parent, made when the scene has none.</summary>
+	private static Transform Child(Transform _Parent, string _Path)
+	{
+		foreach (string name in _Path.Split('/'))
+		{
+			Transform child = _Parent.FindChild(name);
+			if (child == null)
+			{
+				child = new GameObject(name).transform;
+				child.parent = _Parent;
+			}
+			_Parent = child;
+		}
+		return _Parent;
+	}
+
 	private void CreateSceneParts()
 	{
 		Transform root = ModelsRoot != null ? ModelsRoot : transform;
 		m_TableConfig = CreatePart<TableConfig>(root, "TableConfig");
 		m_ChipStore = CreatePart<ChipStoreRoulette>(root, "ChipStore");
+		// The bank places the payout flies chips to (ChipAnimator.Awake finds them by name).
+		foreach (string place in new string[] { "own_red", "own_green", "own_blue", "own_yellow", "own_purple", "opp_0", "opp_1", "opp_2", "opp_3", "opp_4" })
+			Child(root, "ChipAnimator/PayoutBankPlaces/" + place);
 		m_ChipAnimator = CreatePart<ChipAnimator>(root, "ChipAnimator");
 		m_Wheel = CreatePart<Wheel>(root, "Wheel");
+		// The ball's rolling sounds play on its own audio source.
+		Child(root, "Ball").gameObject.AddComponent<AudioSource>();
 		m_Ball = CreatePart<Ball>(root, "Ball");
+		Child(root, "Weight/WeightShadow").gameObject.AddComponent<MeshRenderer>();
 		m_Weight = CreatePart<Weight>(root, "Weight");
 		m_Tablo = CreatePart<Tablo>(root, "Tablo");
 		m_TabloNum = CreatePart<TabloNum>(root, "TabloNum");
@@ -268,8 +291,9 @@ public class Roulette : ChipSceneTable
 		// The dealer's messages play their voice lines through the table's store (GUIDealerMessage).
 		SoundStore = CreatePart<RouletteSoundStore>(root, "SoundStore");
 		m_GUIResult = CreatePart<GUIResult>(root, "GUIResult");
-		m_History = CreatePart<GUIHistory>(root, "History");
+		m_History = CreateHistory(root);
 		m_GUICamera = CreatePart<GUICameraRoulette>(root, "Camera");
+		base.GUICamera = m_GUICamera;
 		if (m_GUICamera.GetComponent<Camera>() == null)
 			m_GUICamera.gameObject.AddComponent<Camera>();
 		m_GUICamera.transform.position = new Vector3(0f, 2f, 0f);
@@ -292,6 +316,81 @@ public class Roulette : ChipSceneTable
 		plane.layer = LayerTablePlane;
 		plane.transform.position = new Vector3(0f, ChipAnimatorBase.GetBaseY() - 0.01f, 0f);
 		plane.transform.localScale = new Vector3(3f, 0.001f, 2f);
+	}
+
+	/// <summary>The history board with the texts and buttons its scene gives it, set before it wakes.</summary>
+	private GUIHistory CreateHistory(Transform _Root)
+	{
+		Transform board = Child(_Root, "History");
+		board.gameObject.SetActive(false);
+		GUIHistory history = CreatePart<GUIHistory>(_Root, "History");
+		history.m_Lines = CreateText(board, "Lines");
+		history.m_LinesHorizontalEuro = CreateText(board, "LinesHorizontalEuro");
+		history.m_LinesHorizontalAmerican = CreateText(board, "LinesHorizontalAmerican");
+		history.m_Roulettist = CreateText(board, "Roulettist");
+		history.m_Roulettist2 = CreateText(board, "Roulettist2");
+		history.m_Page = Child(board, "Page").gameObject;
+		history.m_RepeatBlack = Child(board, "RepeatBlack").gameObject;
+		history.m_RepeatRed = Child(board, "RepeatRed").gameObject;
+		history.m_RepeatBlack_Horizontal = Child(board, "RepeatBlack_Horizontal").gameObject;
+		history.m_RepeatRed_Horizontal = Child(board, "RepeatRed_Horizontal").gameObject;
+		history.m_Dots = CreatePart<GUIDots>(board, "Dots");
+		history.m_Dots.m_Dots = new GameObject[] { Child(board, "Dots/0").gameObject, Child(board, "Dots/1").gameObject };
+		board.gameObject.SetActive(true);
+		return history;
+	}
+
+	private static TextMesh CreateText(Transform _Parent, string _Name)
+	{
+		Transform text = Child(_Parent, _Name);
+		text.gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+		return text.gameObject.AddComponent<TextMesh>();
+	}
+
+	/// <summary>
+	/// The table setup of the scene (one for every screen kind): five chairs with their pay and
+	/// player places, the own and opponents' chip trays, the bank places; then TableConfig sets the
+	/// table up with it.
+	/// </summary>
+	private void SetupTable(Transform _Root)
+	{
+		TableConfig.TableSetup setup = new TableConfig.TableSetup();
+		setup.ConfigName = "Default";
+		setup.TableModel = Child(_Root, "TableModel");
+		setup.NotWinChipsPlace = Child(_Root, "NotWinChipsPlace");
+		setup.PlayerWinChipsCollectPlace = Child(_Root, "PlayerWinChipsCollectPlace");
+		setup.OwnWinPlace = Child(_Root, "OwnWinPlace");
+		setup.OwnChipTray = CreatePart<GUIChipTray>(_Root, "OwnChipTray");
+		setup.OpponentsTrays = new GUIChipTray[5];
+		setup.LoseStacks = new ChipAnimator.BankPlaceDesc[5];
+		Transform[] bank = new Transform[5];
+		for (int i = 0; i < 5; ++i)
+		{
+			setup.OpponentsTrays[i] = CreatePart<GUIChipTray>(_Root, "OpponentTray" + i);
+			setup.LoseStacks[i] = new ChipAnimator.BankPlaceDesc(ChipType.Unknown, Child(_Root, "LoseStacks/" + i));
+			bank[i] = Child(_Root, "BankStaticPlaces/" + i);
+			Transform chair = Child(m_TableConfig.transform, "Chairs/" + setup.ConfigName + "/" + i);
+			chair.gameObject.SetActive(false);
+			chair.gameObject.AddComponent<MeshFilter>();
+			chair.gameObject.AddComponent<MeshRenderer>();
+			Child(chair, "payplace");
+			foreach (string place in new string[] { "playerplacespectate", "playerplaceperspective", "playerplacetop", "buttonsplacespectate", "buttonsplaceperspective", "buttonsplacetop" })
+				Child(chair, "playerplace/" + place);
+			chair.gameObject.AddComponent<GUIChair>();
+		}
+		setup.MaxChipNumInTray = 20;
+		setup.BetsInfoButtonPlaceFrench = Child(_Root, "BetsInfoButtonPlaceFrench");
+		setup.BetsInfoButtonPlaceOther = Child(_Root, "BetsInfoButtonPlaceOther");
+		setup.TabloConfig = new TableConfig.MeshConfig();
+		setup.NumConfig = new TableConfig.MeshConfig();
+		setup.VoiceConfig = new TableConfig.MeshConfig();
+		setup.AmericanRoulettist = new TableConfig.MeshConfig();
+		Child(_Root, "AmericanRoulettist");
+		// What the scene holds in the config's serialized fields.
+		System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+		typeof(TableConfig).GetField("m_SetupList", flags).SetValue(m_TableConfig, new TableConfig.TableSetup[] { setup, setup, setup, setup });
+		typeof(TableConfig).GetField("m_BankStaticPlaces", flags).SetValue(m_TableConfig, bank);
+		m_TableConfig.Init();
 	}
 
 	/// <summary>
@@ -447,6 +546,9 @@ public class Roulette : ChipSceneTable
 		base.DoUpdate();
 		if (!m_Inited)
 			return;
+		// The table's events wait in EventBuffer until the table plays them.
+		if (Session != null && Session.Table != null)
+			while (EventBuffer.Update(Session.Table.ID)) { }
 		ProcessPendingSpins();
 		if (m_CurrRound != null)
 			m_CurrRound.Update();
@@ -470,6 +572,8 @@ public class Roulette : ChipSceneTable
 	{
 		UnsubscribeEvents();
 		StopRound();
+		if (Session != null && Session.Table != null)
+			EventBuffer.FinishListenTable(Session.Table.ID);
 		base.DoDestroy();
 	}
 	#endregion

@@ -20,7 +20,7 @@ public class RouletteTests
 	/// <summary>
 	/// J8 (and J4 for roulette), as far as it runs: with roulette chosen in the lobby, play now asks for a table
 	/// (ROULETTE_PLAYNOW), joins it with the table's buy-in from the balance (ROULETTE_JOIN) and opens the table
-	/// scene; leaving gives the seat's chips back.
+	/// scene with the player seated; leaving gives the seat's chips back.
 	/// </summary>
 	[Fact]
 	public void PlayNowJoinsATableFromTheLobby()
@@ -40,6 +40,9 @@ public class RouletteTests
 				&& (roulette = UnityEngine.Object.FindObjectOfType<Roulette>()) != null && roulette.Session != null, 15f));
 			Assert.Equal((ulong)table.ID, roulette.Session.Table.ID);
 			Assert.Equal(chips - (long)table.FindSeat(id).TableChips, account.Chips);
+			// The table seats the player with the chips it joined with.
+			Assert.True(EngineHost.RunUntil(() => roulette.Players.OfType<PlayerManual>().Any(), 5f));
+			Assert.Equal(table.FindSeat(id).TableChips, roulette.Players.OfType<PlayerManual>().Single().Money);
 
 			roulette.QuitToMenu();
 			Assert.True(EngineHost.RunUntil(() => table.FindSeat(id) == null && UnityEngine.Object.FindObjectOfType<Roulette>() == null
