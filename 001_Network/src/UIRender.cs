@@ -197,7 +197,7 @@ public class UIRender : MonoBehaviour
 		EnsureInstance();
 		UnregisterGroup(_Node);
 		s_Groups.Add(new Group { Node = _Node, Priority = _Priority, Order = ++s_GroupOrder });
-		_Node.Create(_Rect);
+		_Node.RectInLCS = _Rect;
 	}
 
 	/// <summary>Takes the node out of the root groups.</summary>
