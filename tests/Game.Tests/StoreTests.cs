@@ -25,8 +25,10 @@ public class StoreTests : IDisposable
 	public void Dispose()
 	{
 		MenuStore.DestroyDialog();
+		// A purchase's user event shows as its notification, which deletes it on the server.
+		EngineHost.RunUntil(() => EventHandlers.Count(m_Session.Server, (long)Account.instance.Info.ID) == 0, 5f);
 		UIDialogModal dialog;
-		while ((dialog = UIDialogModal.Find(UIDialogModal.DEFAULT_ID)) != null)
+		while ((dialog = UIDialogModal.Find(UIDialogModal.DEFAULT_ID) ?? UIDialogModal.Find("UIDialogNotification")) != null)
 		{
 			dialog.Remove(false);
 			EngineHost.Run(0.1f);
