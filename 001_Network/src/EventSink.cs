@@ -865,6 +865,21 @@ public static class EventSink
 
 	#endregion
 
+	#region Table chat
+
+	public static event ChatMessageEventHandler ChatMessage;
+
+	public static void InvokeChatMessage(ChatMessageEventArgs _Args)
+	{
+		ChatMessageEventHandler handler = ChatMessage;
+		if (handler != null)
+		{
+			handler(_Args);
+		}
+	}
+
+	#endregion
+
 	#region User events for the event list
 	/// <summary>
 	/// Every user event NetUtils.ProcessEvent makes, pushed or pulled, after its own event above (if

@@ -165,9 +165,16 @@ public abstract class Table : MultiviewNode
 		}
 	}
 
+	protected override void DoAwake()
+	{
+		base.DoAwake();
+		EventSink.ChatMessage += EventSink_ChatMessage;
+	}
+
 	protected override void DoDestroy()
 	{
 		base.DoDestroy();
+		EventSink.ChatMessage -= EventSink_ChatMessage;
 		m_Players.Clear();
 		m_ChatQueue.Clear();
 	}
@@ -341,6 +348,13 @@ public abstract class Table : MultiviewNode
 
 		if (ChatHistoryUpdated != null)
 			ChatHistoryUpdated(_Text);
+	}
+
+	/// <summary>A line said at this table (CHATADD, pushed back to everyone there).</summary>
+	private void EventSink_ChatMessage(ChatMessageEventArgs _Args)
+	{
+		if (CheckEvent(_Args))
+			AddChatText(new ChatText { PlayerID = _Args.PlayerID, Nick = _Args.Nick, Text = _Args.Text });
 	}
 
 	/// <summary>Adds a chat action (a line with a button) to the history.</summary>

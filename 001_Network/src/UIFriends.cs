@@ -95,7 +95,7 @@ public class UIFriends : UINode
 		pages.Add(new UITabbedWindow.DialogPage() { Type = PageType.Search, Title = Language.Get("FRIENDS_PAGE_SEARCH", false, "Search") });
 		pages.Add(new UITabbedWindow.DialogPage() { Type = PageType.Invite, Title = Language.Get("FRIENDS_PAGE_INVITE", false, "Invite") });
 
-		m_Window = UITabbedWindow.Create(this, "tabbed_window", RectInLCS, Normalize(_Page), pages.ToArray(), CreatePage, UITabbedWindow.ViewMode.Window, _Preload, delegate()
+		m_Window = UITabbedWindow.Create(this, "tabbed_window", new Rect(0f, 0f, RectInLCS.width, RectInLCS.height), Normalize(_Page), pages.ToArray(), CreatePage, UITabbedWindow.ViewMode.Window, _Preload, delegate()
 		{
 			if (m_CloseAction != null)
 				m_CloseAction();
@@ -276,8 +276,8 @@ public class UIFriends : UINode
 	#region Player card
 
 	/// <summary>
-	/// The card of a player: avatar, nick, chips, and the actions (add or remove as friend, find
-	/// his table). Null clears the card.
+	/// The card of a player: his profile (UIPlayerProfile) with its actions (add or remove as
+	/// friend, message, send chips, send a gift), and the way to his table. Null clears the card.
 	/// </summary>
 	private void ShowCard(UINode _Card, PlayerInfo _Player)
 	{
@@ -288,33 +288,13 @@ public class UIFriends : UINode
 			return;
 
 		float width = _Card.RectInLCS.width;
-		float y = 0f;
-		UIPlayerAvatar.Create(_Card, "avatar", new Rect((width - 128f) * 0.5f, y, 128f, 128f), _Player);
-		y += 138f;
-		UIText.Create(_Card, "nick", new Rect(0f, y, width, 40f), _Player.Nick ?? string.Empty, UIRender.GetStyle("friends_card_nick"));
-		y += 44f;
-		UIText.Create(_Card, "amount", new Rect(0f, y, width, 34f), _Player.Amount.ToDisplayCurrencyString(false, false, true, true), UIRender.GetStyle("friends_card_amount"));
-		y += 50f;
-
-		bool isSelf = Account.instance != null && Account.instance.ID == _Player.ID;
-		bool isFriend = FriendManager.instance != null && FriendManager.instance.IsFriend(_Player.ID);
+		float height = _Card.RectInLCS.height - 66f;
 		PlayerInfo player = _Player;
+		UIPlayerProfile.Create(_Card, "profile", new Rect(0f, 0f, width, height), player, m_CloseAction, UIPlayerProfile.ActionBlock.ShowWithText, false);
 
-		if (!isSelf)
+		if (Account.instance == null || Account.instance.ID != player.ID)
 		{
-			if (isFriend)
-			{
-				UIButton.Create(_Card, "button_remove", new Rect(0f, y, width, 56f), Language.Get("FRIENDS_REMOVE_BUTTON", false, "Remove friend"),
-					UIRender.GetStyle("button_negative"), () => UIDialogBuddyRemove.Instantiate(player), UIButtonHoverModificator.AppearingEffect);
-			}
-			else
-			{
-				UIButton.Create(_Card, "button_add", new Rect(0f, y, width, 56f), Language.Get("FRIENDS_ADD_BUTTON", false, "Add friend"),
-					UIRender.GetStyle("button_positive"), () => UIDialogBuddyAdd.Instantiate(player), UIButtonHoverModificator.AppearingEffect);
-			}
-			y += 66f;
-
-			UIButton.Create(_Card, "button_find_table", new Rect(0f, y, width, 56f), Language.Get("FRIENDS_FIND_TABLE_BUTTON", false, "Find table"),
+			UIButton.Create(_Card, "button_find_table", new Rect(0f, height + 10f, width, 56f), Language.Get("FRIENDS_FIND_TABLE_BUTTON", false, "Find table"),
 				UIRender.GetStyle("button_neutral"), () =>
 				{
 					if (m_CloseAction != null)

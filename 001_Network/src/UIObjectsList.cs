@@ -102,6 +102,8 @@ public class UIObjectsList : UINode
 		m_ObjectStyle = _ObjectStyle;
 		m_BorderStyle = _BorderStyle;
 		m_Draggable = UIDraggable.Create(this, "draggable", RectInLCS, new Vector2(0f, 1f), false);
+		// The rows take the width of the content they are made in.
+		Layout();
 		if (_SearchNow) SearchAgainUsingLastQuery(true);
 	}
 

@@ -368,7 +368,20 @@ namespace GameServer
 				new XElement("GROUP", new XAttribute("ID", "drinks"), new XAttribute("NAME", "Drinks"), new XAttribute("PIC_ID", "drinks"),
 					new XAttribute("PROPERTY", 0), new XAttribute("HIDDEN", 0), new XAttribute("STICKY", 0),
 					Gift("rose", "Rose", 100, 0, "A red rose"),
-					Gift("champagne", "Champagne", 500, 72, "A bottle of champagne")));
+					Gift("champagne", "Champagne", 500, 72, "A bottle of champagne")),
+				new XElement("GROUP", new XAttribute("ID", "cars"), new XAttribute("NAME", "Cars"), new XAttribute("PIC_ID", "cars"),
+					new XAttribute("PROPERTY", 1), new XAttribute("HIDDEN", 0), new XAttribute("STICKY", 0),
+					Property(Gift("car", "Car", 2000, 0, "A sports car")),
+					Property(Gift("yacht", "Yacht", 8000, 0, "A sailing yacht"))));
+		}
+
+		/// <summary>
+		/// A property item: kept by the player (GETGIFTS) until sold or removed (REMOVEGIFT).
+		/// </summary>
+		private static XElement Property(XElement _Gift)
+		{
+			_Gift.SetAttributeValue("PROPERTY", 1);
+			return _Gift;
 		}
 
 		/// <summary>

@@ -122,6 +122,7 @@ namespace GameServer
 			_Server.Handle("GIFT", Gift);
 			_Server.Handle("BUYGIFT", Gift);
 			_Server.Handle("GETGIFTS", GetGifts);
+			_Server.Handle("REMOVEGIFT", RemoveGift);
 			_Server.Handle("GETTRANSFERLIMIT", GetTransferLimit);
 			_Server.Handle("TRANSFER", Transfer);
 			_Server.Handle("GETMESSAGETHREADS", GetMessageThreads);
@@ -422,9 +423,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// "ADDBUDDY -u{id}": asks the player for friendship (a FRIENDSHIP_REQUEST user event
-		/// reaches him; ACCEPTBUDDY makes the friendship). When he had asked the caller already,
-		/// they become friends at once. Replies /R/P/CODE VALUE 1; an unknown player or the caller
+		/// "ADDBUDDY -u{id}": makes the friendship at once (the client builds no ACCEPTBUDDY and
+		/// reads no FRIENDSHIP_REQUEST, so nobody could answer a request); the player gets an
+		/// ACCEPTED_AS_BUDDY user event. Replies /R/P/CODE VALUE 1; an unknown player or the caller
 		/// himself is an error with ERROR_ID.
 		/// </summary>
 		private static void AddBuddy(Connection _Connection, Command _Command)
@@ -442,34 +443,13 @@ namespace GameServer
 				return;
 			}
 
-			bool befriended = false;
 			lock (m_Lock)
 			{
-				if (Friends(me.ID).Contains(id))
-				{
-					befriended = true;
-				}
-				else if (Requests(me.ID).Remove(id))
-				{
-					MakeFriends(server, me.ID, id);
-					befriended = true;
-				}
-				else
-				{
-					Requests(id).Add(me.ID);
-				}
+				Requests(me.ID).Remove(id);
+				MakeFriends(server, me.ID, id);
 			}
-
-			if (befriended)
-			{
-				EventHandlers.Add(server, id, new XElement("EVENT", new XAttribute("TYPE", "ACCEPTED_AS_BUDDY"),
-					new XAttribute("FROM_ID", me.ID), new XAttribute("NICK", me.Nick)));
-			}
-			else
-			{
-				EventHandlers.Add(server, id, new XElement("EVENT", new XAttribute("TYPE", "FRIENDSHIP_REQUEST"),
-					new XAttribute("FROM_ID", me.ID), new XAttribute("NICK", me.Nick), new XAttribute("LEVEL", me.Level)));
-			}
+			EventHandlers.Add(server, id, new XElement("EVENT", new XAttribute("TYPE", "ACCEPTED_AS_BUDDY"),
+				new XAttribute("FROM_ID", me.ID), new XAttribute("NICK", me.Nick)));
 			_Connection.Reply(_Command, new XElement("CODE", new XAttribute("VALUE", 1)));
 		}
 
@@ -598,7 +578,7 @@ namespace GameServer
 			Server server = _Connection.Server;
 			UserAccount me = _Connection.Account;
 			string type = _Command.Get('g', string.Empty) ?? string.Empty;
-			XElement item = Catalogue.Shop().Descendants("GIFT").FirstOrDefault(g => (string)g.Attribute("TYPEID") == type);
+			XElement item = ShopItem(type);
 			if (item == null)
 			{
 				_Connection.Fail(_Command, "GIFT_NOT_FOUND");
@@ -679,6 +659,41 @@ namespace GameServer
 				}
 			}
 			_Connection.Reply(_Command, gifts);
+		}
+
+		/// <summary>
+		/// "REMOVEGIFT -g{type} -s{1 sell, 0 remove}": -s1 sells one bought copy at its price times
+		/// the login's SELL_COEFF (1), -s0 throws away one given copy.
+		/// </summary>
+		private static void RemoveGift(Connection _Connection, Command _Command)
+		{
+			if (!LoggedIn(_Connection, _Command))
+				return;
+
+			Server server = _Connection.Server;
+			UserAccount me = _Connection.Account;
+			XElement item = ShopItem(_Command.Get('g', string.Empty) ?? string.Empty);
+			string type = item != null ? (string)item.Attribute("TYPEID") : string.Empty;
+			bool sell = _Command.GetInt('s', 0) == 1;
+			lock (m_Lock)
+			{
+				Dictionary<string, int[]> owned;
+				int[] counts;
+				if (item == null || !m_Gifts.TryGetValue(me.ID, out owned) || !owned.TryGetValue(type, out counts) || counts[sell ? 1 : 2] == 0)
+				{
+					_Connection.Fail(_Command, "GIFT_NOT_FOUND");
+					return;
+				}
+				counts[0]--;
+				counts[sell ? 1 : 2]--;
+			}
+			if (sell)
+			{
+				lock (server.Accounts.Sync)
+					me.Chips += ParseLong((string)item.Attribute("VALUE"));
+				PushBalance(server, me);
+			}
+			_Connection.Reply(_Command);
 		}
 
 		/// <summary>
@@ -774,7 +789,7 @@ namespace GameServer
 		#region Inbox
 		/// <summary>
 		/// "GETMESSAGETHREADS": /R/P/MSGTHREADS/MSGTHREAD (ID, PLAYER_ID, UNREAD, DATE, the other
-		/// player's PLAYER and the last MSG), newest first.
+		/// player's PLAYER and every MSG: the inbox shows a thread from this list), newest first.
 		/// </summary>
 		private static void GetMessageThreads(Connection _Connection, Command _Command)
 		{
@@ -787,7 +802,7 @@ namespace GameServer
 				mine = m_Threads.Where(t => (t.A == me || t.B == me) && !t.RemovedFor.Contains(me) && t.Messages.Count > 0)
 					.OrderByDescending(t => t.Messages.Last().Date).ToList();
 			foreach (InboxThread thread in mine)
-				threads.Add(ThreadNode(_Connection.Server, thread, me, false));
+				threads.Add(ThreadNode(_Connection.Server, thread, me, true));
 			_Connection.Reply(_Command, threads);
 		}
 
@@ -1057,6 +1072,14 @@ namespace GameServer
 			Friends(_B).Add(_A);
 			lock (_Server.Accounts.Sync)
 				SocialHandlers.Befriend(_A, _B);
+		}
+
+		/// <summary>
+		/// The shop's GIFT element of that type, or null.
+		/// </summary>
+		private static XElement ShopItem(string _Type)
+		{
+			return Catalogue.Shop().Descendants("GIFT").FirstOrDefault(g => (string)g.Attribute("TYPEID") == _Type);
 		}
 
 		private static int[] GiftCounts(long _AccountID, string _Type)

@@ -73,6 +73,7 @@ namespace Network
 	/// | ACHIEVEMENT        | AchievementGotEventArgs          | ACHIEVEMENT (ID LEVEL ACHIEVED CLAIMED) |
 	/// | FRIEND_STATUS      | FriendStatusChangedEventArgs     | ID ONLINE (0/1) GID                  |
 	/// | COLLECTION_STATE   | CollectionStateUpdatedEventArgs  | INSTANT (0/1)                        |
+	/// The table chat, C N="CHAT" DESK="..", is raised at once too (ChatMessageEventArgs: M WHO NICK TEXT).
 	/// User events (EVENT elements) are EventServer's.
 	/// </summary>
 	public class EventNotify : NetEvent
@@ -101,6 +102,8 @@ namespace Network
 						return ParseRoulette(tableID, command);
 					case "BLACKJACK":
 						return ParseBlackjack(tableID, command);
+					case "CHAT":
+						return new ChatMessageEventArgs(_Packet).Invoke;
 				}
 
 				PokerEventArgs poker = ParsePoker(name, _Packet);
