@@ -134,7 +134,10 @@ namespace GameServer
 			if (error != null)
 				_Connection.Fail(_Command, error);
 			else
+			{
 				_Connection.Reply(_Command);
+				LobbyHandlers.PushBalance(_Connection.Server, account);
+			}
 		}
 		#endregion
 	}

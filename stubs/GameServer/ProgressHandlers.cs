@@ -175,7 +175,10 @@ namespace GameServer
 			if (bonus == null)
 				_Connection.Fail(_Command, "DAILY_BONUS_NOT_AVAILABLE");
 			else
+			{
 				_Connection.Reply(_Command, bonus);
+				LobbyHandlers.PushBalance(_Connection.Server, account);
+			}
 		}
 
 		private static XElement DailyBonus(State _State, DateTime _Now)
@@ -264,7 +267,10 @@ namespace GameServer
 			if (player == null)
 				_Connection.Fail(_Command, "NO_LOTTERY_TICKETS");
 			else
+			{
 				_Connection.Reply(_Command, player);
+				LobbyHandlers.PushBalance(_Connection.Server, account);
+			}
 		}
 
 		private static void DrawTicket(UserAccount _Account, State _State)
@@ -323,7 +329,10 @@ namespace GameServer
 			if (error != null)
 				_Connection.Fail(_Command, error);
 			else
+			{
 				_Connection.Reply(_Command);
+				LobbyHandlers.PushBalance(_Connection.Server, account);
+			}
 		}
 		#endregion
 
@@ -409,7 +418,10 @@ namespace GameServer
 			if (error != null)
 				_Connection.Fail(_Command, error);
 			else
+			{
 				_Connection.Reply(_Command, collection);
+				LobbyHandlers.PushBalance(_Connection.Server, account);
+			}
 		}
 
 		private static void UpdateCollection(State _State, DateTime _Now)

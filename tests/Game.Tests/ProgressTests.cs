@@ -1,0 +1,124 @@
+using System;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Bonuses and progress (J18, J19, J24-J27) through the screens' and managers' own code against the server's stand-in:
+/// the daily bonus, the lottery ticket, achievements, the card collection, cups and daily quests.
+/// </summary>
+[Collection("Session")]
+public class ProgressTests
+{
+	private readonly NetworkSession m_Session;
+
+	public ProgressTests(NetworkSession _Session)
+	{
+		m_Session = _Session;
+		Assert.True(EngineHost.RunUntil(() => GameClient.instance.IsConnected, 10f));
+	}
+
+	private UserAccount Me
+	{
+		get { return m_Session.Server.Accounts.Find((long)Account.instance.Info.ID); }
+	}
+
+	private long Chips
+	{
+		get { lock (m_Session.Server.Accounts.Sync) return Me.Chips; }
+	}
+
+	/// <summary>Closes the dialog of that root name with its own close button.</summary>
+	private static void Close(string _Dialog)
+	{
+		UINode close = UIRender.HostFindNode(_Dialog + "/button_close") ?? UIRender.HostFindNode(_Dialog).GetComponentsInChildren<UIButton>().First(_Button => _Button.name.Contains("close"));
+		Assert.True(UIRender.HostTap(close.NodePath));
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode(_Dialog) == null, 3f));
+	}
+
+	/// <summary>J18: the dialog claims the bonus of the day and the chips are credited; opened again the same day it claims nothing.</summary>
+	[Fact]
+	public void DailyBonusIsClaimedOnceADay()
+	{
+		long before = Chips;
+		UIDialogMarathon.Instantiate(false);
+		Assert.True(EngineHost.RunUntil(() => Chips > before && Account.instance.Info.Amount == Chips, 5f));
+		Assert.False(Account.instance.MarathonInfo.IsPrizeAvailable);
+		Close(UIDialogMarathon.ID);
+
+		long claimed = Chips;
+		UIDialogMarathon.Instantiate(false);
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("marathon") != null, 5f));
+		EngineHost.Run(0.5f);
+		Assert.Equal(claimed, Chips);
+		Close(UIDialogMarathon.ID);
+	}
+
+	/// <summary>J24: an achievement reached can be claimed once; its reward is credited.</summary>
+	[Fact]
+	public void AchievementReachedIsClaimedOnce()
+	{
+		ulong id = 101;
+		lock (m_Session.Server.Accounts.Sync)
+			AchievementHandlers.AddProgress(Me.ID, id, 1);
+		Achievement[] got = null;
+		AchievementManager.RequestAchievements(Account.instance.Info.ID, _All => got = _All, null);
+		Assert.True(EngineHost.RunUntil(() => got != null, 5f));
+		Assert.True(got.First(_A => _A.ID == id).Achieved);
+
+		long before = Chips;
+		AchievementManager.instance.ClaimReward(id);
+		Assert.True(EngineHost.RunUntil(() => Chips > before && Account.instance.Info.Amount == Chips, 5f));
+		long claimed = Chips;
+		AchievementManager.instance.ClaimReward(id);
+		EngineHost.Run(0.5f);
+		Assert.Equal(claimed, Chips);
+	}
+
+	/// <summary>J25: a collection started, built at once and claimed credits its reward.</summary>
+	[Fact]
+	public void CollectionStartedBuiltAndClaimedCreditsItsReward()
+	{
+		Collection collection = null;
+		CollectionManager.instance.OnUpdateCollection += (_Collection, _State) => collection = _Collection;
+		Assert.True(EngineHost.RunUntil(() => collection != null, 5f));
+		bool failed = false;
+		CollectionManager.instance.CreateCollection(() => failed = true);
+		Assert.True(EngineHost.RunUntil(() => collection != null && collection.State == CollectionState.Building, 5f));
+		CollectionManager.instance.BuildCollection(_Shown => failed = true);
+		Assert.True(EngineHost.RunUntil(() => collection.State == CollectionState.Built, 5f));
+		long before = Chips;
+		CollectionManager.instance.ClaimReward(null, () => failed = true);
+		Assert.True(EngineHost.RunUntil(() => Chips > before && Account.instance.Info.Amount == Chips, 5f));
+		Assert.False(failed);
+	}
+
+	/// <summary>J26: the profile's cups page lists the cups the player won.</summary>
+	[Fact]
+	public void CupsOfThePlayerList()
+	{
+		lock (m_Session.Server.Accounts.Sync)
+			CupHandlers.Award(Me.ID, 1);
+		MenuProfile.Instantiate(UIProfile.PageType.Cups);
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("profile_cups") != null && UIRender.HostFindNode("profile_cups").GetComponentsInChildren<UICup>().Length > 0, 5f));
+		MenuProfile.DestroyDialog();
+	}
+
+	/// <summary>J27: a quest done can be claimed from the quests dialog; its reward is credited.</summary>
+	[Fact]
+	public void QuestDoneIsClaimedFromTheDialog()
+	{
+		QuestInfo quest = DailyQuestManager.Quests[0];
+		lock (m_Session.Server.Accounts.Sync)
+			ProgressHandlers.AddQuestProgress(Me.ID, (int)quest.ID, quest.Goal);
+		quest.Progress = quest.Goal;
+		long before = Chips;
+		UIDialogDailyQuests.Instantiate();
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("claim_button") != null, 5f));
+		UIRender.HostFindNode("element_0").GetComponent<UIDailyQuest>().Claim();
+		Assert.True(EngineHost.RunUntil(() => Chips > before && Account.instance.Info.Amount == Chips, 5f));
+		Assert.True(EngineHost.RunUntil(() => DailyQuestManager.GetUnclaimedQuests() == 0, 3f));
+		Close(UIDialogDailyQuests.ID);
+	}
+}
