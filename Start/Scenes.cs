@@ -13,6 +13,7 @@ public static class Scenes
 	{
 		EngineHost.RegisterScene(FIRST, () => new GameObject("ViberLogo", typeof(ViberLogo)));
 		EngineHost.RegisterScene("Casino", BuildCasino);
+		EngineHost.RegisterPrefab("LotterySoundStore", () => new GameObject("LotterySoundStore", typeof(SoundStore)));
 	}
 
 	/// <summary>

@@ -66,6 +66,13 @@ namespace UnityEngine {
 			PlayerLoop.s_SceneBuilders[name] = build;
 		}
 
+		/// <summary>Makes Resources.Load(<paramref name="path"/>) give a prefab: the object <paramref name="build"/> creates.</summary>
+		public static void RegisterPrefab(string path, Func<GameObject> build) {
+			if (path == null) throw new ArgumentNullException("path");
+			if (build == null) throw new ArgumentNullException("build");
+			Resources.RegisterPrefab(path, build);
+		}
+
 		/// <summary>Runs OnApplicationQuit on all live behaviours (once) and sets QuitRequested; Application.Quit calls it.</summary>
 		public static void Quit() {
 			if (QuitRequested) return;

@@ -8,11 +8,16 @@ namespace UnityEngine {
 	/// Loads assets from the folder EngineHost.ResourcesPath. A path "a/b" names the file a/b.txt, .xml, .json or
 	/// .bytes, else any file a/b.* (names compared without case when no exact match). Files come back as TextAssets;
 	/// any other type asked for gets a blank placeholder of that type when the file exists (a texture of the PNG's
-	/// size). Prefabs (GameObject) have no data here: null.
+	/// size). Prefabs (GameObject) have no data here: null, unless the host registered one (EngineHost.RegisterPrefab).
 	/// </summary>
 	public static class Resources {
 		static readonly string[] s_Extensions = { ".txt", ".xml", ".json", ".bytes" };
 		static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Func<GameObject>> s_Prefabs = new Dictionary<string, Func<GameObject>>();
+
+		internal static void RegisterPrefab(string path, Func<GameObject> build) {
+			lock (s_Cache) s_Prefabs[path] = build;
+		}
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
@@ -26,13 +31,23 @@ namespace UnityEngine {
 			lock (s_Cache) {
 				if (s_Cache.TryGetValue(key, out cached) && cached) return cached;
 			}
-			string file = FindFile(path);
-			if (file == null) return null;
-			Object asset = Make(file, systemTypeInstance);
+			Func<GameObject> prefab;
+			lock (s_Cache) s_Prefabs.TryGetValue(path, out prefab);
+			string file = prefab == null ? FindFile(path) : null;
+			if (prefab == null && file == null) return null;
+			Object asset = prefab != null ? Template(prefab, systemTypeInstance) : Make(file, systemTypeInstance);
 			if (asset == null) return null;
-			asset.name = Path.GetFileNameWithoutExtension(file);
+			if (file != null) asset.name = Path.GetFileNameWithoutExtension(file);
 			lock (s_Cache) s_Cache[key] = asset;
 			return asset;
+		}
+
+		/// <summary>A registered prefab: the object it builds, kept across scene loads, for Instantiate to clone.</summary>
+		static Object Template(Func<GameObject> build, Type type) {
+			if (!type.IsAssignableFrom(typeof(GameObject))) return null;
+			GameObject template = build();
+			Object.DontDestroyOnLoad(template);
+			return template;
 		}
 
 		static Object Make(string file, Type type) {

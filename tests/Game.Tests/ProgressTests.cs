@@ -55,6 +55,35 @@ public class ProgressTests
 		Close(UIDialogMarathon.ID);
 	}
 
+	/// <summary>J19: each ticket scratched shows its prize and is used; a prize won is credited by the collect button.</summary>
+	[Fact]
+	public void LotteryTicketsScratchedAreUsedAndAWinIsCredited()
+	{
+		const int TICKETS = 6;
+		lock (m_Session.Server.Accounts.Sync)
+			Me.LotteryTickets = TICKETS;
+		long before = Chips;
+		UIDialogLottery.Instantiate(true);
+		for (int tickets = TICKETS; tickets > 0 && Chips == before; tickets--)
+		{
+			UIScratch scratch = null;
+			Assert.True(EngineHost.RunUntil(() => (scratch = (UIScratch)UIRender.HostFindNode("LotteryScratch")) != null && !scratch.Stop && !scratch.Finished, 6f));
+			foreach (UIScratch.ScratchGrid grid in scratch.Grids)
+				for (float y = grid.Rect.yMin; y <= grid.Rect.yMax; y += UIScratch.BRUSH_RADIUS)
+					for (float x = grid.Rect.xMin; x <= grid.Rect.xMax; x += UIScratch.BRUSH_RADIUS)
+						scratch.ScratchAt(new Vector2(x, y));
+			int left = tickets - 1;
+			if (!EngineHost.RunUntil(() => Account.instance.Info.LotteryTicketsNum == left, 1f))
+			{
+				Assert.Equal(Language.Get("LOTTERY_TICKET_YOU_WIN"), UIRender.HostFindNode("Lottery/title").GetComponent<UILabel>().Text);
+				Assert.True(UIRender.HostTap("collect_button"));
+			}
+			Assert.True(EngineHost.RunUntil(() => Account.instance.Info.LotteryTicketsNum == left, 5f));
+		}
+		Assert.True(EngineHost.RunUntil(() => Chips > before && Account.instance.Info.Amount == Chips, 3f));
+		Close("LotteriDialog");
+	}
+
 	/// <summary>J24: an achievement reached can be claimed once; its reward is credited.</summary>
 	[Fact]
 	public void AchievementReachedIsClaimedOnce()
