@@ -121,8 +121,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The payload of every successful login: LOGIN (VALUE 0 = logged in here, no redirect),
-		/// PLAYER (the attributes PlayerInfo(XElement) reads), then the lists. The marathon is at its
-		/// first day, claimable now.
+		/// PLAYER (the attributes PlayerInfo(XElement) reads), then the lists; the marathon and quests
+		/// are the player's own.
 		/// </summary>
 		public static XNode[] LoginPayload(UserAccount _Account, string _Token, bool _Created)
 		{
@@ -143,13 +143,13 @@ namespace GameServer
 				Catalogue.RouletteCategoryList(),
 				Catalogue.BlackjackCategoryList(),
 				Catalogue.Shop(),
-				Catalogue.QuestList(),
+				ProgressHandlers.Quests(_Account.ID),
 				Catalogue.CollectionList(),
 				Catalogue.Achievements(),
 				Catalogue.Cups(),
 				Catalogue.Pedestals(),
 				Catalogue.WeeklyTournaments(DateTime.UtcNow),
-				Catalogue.Marathon("MARATHON", 1, 0),
+				ProgressHandlers.Marathon(_Account.ID),
 				new XElement("ABTESTS"),
 				Catalogue.GameList(),
 			};

@@ -869,6 +869,9 @@ namespace GameServer
 			m_CollectedPot = 0;
 			m_Current = -1;
 			m_Board.Clear();
+			lock (m_Server.Accounts.Sync)
+				foreach (Seat seat in Seated.Where(s => s.InHand && !s.Bot))
+					ProgressHandlers.PokerHandPlayed(seat.AccountID);
 			foreach (Seat seat in Seated)
 			{
 				seat.InHand = false;

@@ -50,6 +50,9 @@ namespace GameServer
 		public const int COLLECTION_BUILT = 3;
 		public const int COLLECTION_CLAIMED = 4;
 
+		/// <summary>The quest (Catalogue.Quests) that counts the poker hands played.</summary>
+		public const int POKER_HANDS_QUEST = 1;
+
 		/// <summary>Gold that finishes the building of a collection at once.</summary>
 		public const long COLLECTION_SKIP_COST = 5;
 
@@ -105,6 +108,42 @@ namespace GameServer
 			long progress;
 			state.QuestProgress.TryGetValue(_QuestID, out progress);
 			state.QuestProgress[_QuestID] = progress + _Delta;
+		}
+
+		/// <summary>
+		/// A poker hand a player was dealt in (PokerTable): the quest of poker hands moves (call under Accounts.Sync).
+		/// </summary>
+		public static void PokerHandPlayed(long _AccountID)
+		{
+			AddQuestProgress(_AccountID, POKER_HANDS_QUEST, 1);
+		}
+
+		/// <summary>
+		/// The login's QUESTS with the player's progress and claims (call under Accounts.Sync).
+		/// </summary>
+		public static XElement Quests(long _AccountID)
+		{
+			State state = Get(_AccountID);
+			XElement quests = Catalogue.QuestList();
+			foreach (XElement quest in quests.Elements("QUEST"))
+			{
+				int id = (int)quest.Attribute("ID");
+				long progress;
+				state.QuestProgress.TryGetValue(id, out progress);
+				quest.SetAttributeValue("PROGRESS", progress);
+				quest.SetAttributeValue("CLAIMED", state.QuestsClaimed.Contains(id) ? 1 : 0);
+			}
+			return quests;
+		}
+
+		/// <summary>
+		/// The login's MARATHON: the player's day and wait (call under Accounts.Sync).
+		/// </summary>
+		public static XElement Marathon(long _AccountID)
+		{
+			XElement marathon = DailyBonus(Get(_AccountID), DateTime.UtcNow);
+			marathon.Name = "MARATHON";
+			return marathon;
 		}
 
 		/// <summary>
