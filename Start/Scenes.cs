@@ -1,5 +1,5 @@
 // The scenes' contents, as the start gives them: each scene is the objects holding the scene's own
-// scripts, since engine scenes are not written.
+// scripts, since engine scenes are not written; likewise each prefab the code loads from Resources.
 using UnityEngine;
 
 public static class Scenes

@@ -13,12 +13,6 @@ public class ProgressTests
 {
 	private readonly NetworkSession m_Session;
 
-	public ProgressTests(NetworkSession _Session)
-	{
-		m_Session = _Session;
-		Assert.True(EngineHost.RunUntil(() => GameClient.instance.IsConnected, 10f));
-	}
-
 	private UserAccount Me
 	{
 		get { return m_Session.Server.Accounts.Find((long)Account.instance.Info.ID); }
@@ -27,6 +21,12 @@ public class ProgressTests
 	private long Chips
 	{
 		get { lock (m_Session.Server.Accounts.Sync) return Me.Chips; }
+	}
+
+	public ProgressTests(NetworkSession _Session)
+	{
+		m_Session = _Session;
+		Assert.True(EngineHost.RunUntil(() => GameClient.instance.IsConnected, 10f));
 	}
 
 	/// <summary>Closes the dialog of that root name with its own close button.</summary>
@@ -53,6 +53,12 @@ public class ProgressTests
 		EngineHost.Run(0.5f);
 		Assert.Equal(claimed, Chips);
 		Close(UIDialogMarathon.ID);
+
+		// A claim sent anyway is refused by the server.
+		string error = null;
+		GameClient.instance.Send(new Network.Packets.ClaimDailyBonus(false, null, (_Info, _Error) => error = _Error ?? string.Empty));
+		Assert.True(EngineHost.RunUntil(() => error != null, 3f));
+		Assert.Equal(claimed, Chips);
 	}
 
 	/// <summary>J19: each ticket scratched shows its prize and is used; a prize won is credited by the collect button.</summary>
