@@ -85,7 +85,7 @@ public class UIObjectsList : UINode
 	#region Create
 	// -------------------------------------------------------------------------
 
-	public static UIObjectsList Create(UINode _Group, string _ID, Rect _Rect, FindItemsDelegate _FindItems, CreateViewDelegate _CreateView, ISelector _Selector = null, string _ObjectStyle = "table_cell_toggle", string _BorderStyle = "table_cell_empty", bool _SearchNow = true)
+	public static UIObjectsList Create(UINode _Group, string _ID, Rect _Rect, FindItemsDelegate _FindItems, CreateViewDelegate _CreateView, ISelector _Selector = null, string _ObjectStyle = "table_cell_toggle", string _BorderStyle = "table_cell_empty", bool _SearchNow = false)
 	{
 		UIObjectsList list = UITools.CreateObject<UIObjectsList>(_Group, _ID);
 		list.Create(_Rect, _FindItems, _CreateView, _Selector, _ObjectStyle, _BorderStyle, _SearchNow);

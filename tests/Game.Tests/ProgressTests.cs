@@ -90,13 +90,16 @@ public class ProgressTests
 		Close("LotteriDialog");
 	}
 
-	/// <summary>J24: an achievement reached can be claimed once; its reward is credited.</summary>
+	/// <summary>J24: the achievements dialog lists the groups; an achievement reached can be claimed once; its reward is credited.</summary>
 	[Fact]
 	public void AchievementReachedIsClaimedOnce()
 	{
 		ulong id = 101;
 		lock (m_Session.Server.Accounts.Sync)
 			AchievementHandlers.AddProgress(Me.ID, id, 1);
+		UIDialogAllAchievements.Instantiate(Account.instance.Info, GameID.ROULETTE);
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("all_achievements/content/list/draggable/movable/achievement") != null, 5f));
+		Close(string.Format(UIDialogAllAchievements.ID, Account.instance.Info.ID));
 		Achievement[] got = null;
 		AchievementManager.RequestAchievements(Account.instance.Info.ID, _All => got = _All, null);
 		Assert.True(EngineHost.RunUntil(() => got != null, 5f));
