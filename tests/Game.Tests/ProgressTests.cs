@@ -143,14 +143,19 @@ public class ProgressTests
 		MenuProfile.DestroyDialog();
 	}
 
-	/// <summary>J27: a quest done can be claimed from the quests dialog; its reward is credited.</summary>
+	/// <summary>J27: poker hands played finish the hands quest; the list the next login brings (a reconnect) lets the dialog claim it.</summary>
 	[Fact]
-	public void QuestDoneIsClaimedFromTheDialog()
+	public void QuestDoneByPlayIsClaimedFromTheDialog()
 	{
-		QuestInfo quest = DailyQuestManager.Quests[0];
+		QuestInfo quest = DailyQuestManager.Quests.First(_Quest => _Quest.ID == ProgressHandlers.POKER_HANDS_QUEST);
 		lock (m_Session.Server.Accounts.Sync)
-			ProgressHandlers.AddQuestProgress(Me.ID, (int)quest.ID, quest.Goal);
-		quest.Progress = quest.Goal;
+			for (long hand = 0; hand < quest.Goal; hand++)
+				ProgressHandlers.PokerHandPlayed(Me.ID);
+		foreach (Connection connection in m_Session.Server.Connections)
+			connection.Close();
+		Assert.True(EngineHost.RunUntil(() => !GameClient.instance.IsConnected, 5f));
+		Assert.True(EngineHost.RunUntil(() => GameClient.instance.IsConnected && DailyQuestManager.GetUnclaimedQuests() == 1, 15f));
+
 		long before = Chips;
 		UIDialogDailyQuests.Instantiate();
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("claim_button") != null, 5f));
