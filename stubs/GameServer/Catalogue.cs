@@ -371,6 +371,9 @@ namespace GameServer
 					Gift("champagne", "Champagne", 500, 72, "A bottle of champagne")));
 		}
 
+		/// <summary>The achievement that counts the poker hands played.</summary>
+		public const int POKER_HANDS_ACHIEVEMENT = 201;
+
 		/// <summary>
 		/// ACHIEVEMENTS/GROUP (ID, GID, NAME, DESCRIPTION, VISIBLE) with ACHIEVEMENT children (ID,
 		/// ICONID, NAME, DESCRIPTION, RANK, REWARD, DESIREDLEVEL).
@@ -381,7 +384,10 @@ namespace GameServer
 				new XElement("GROUP", new XAttribute("ID", 1), new XAttribute("GID", 1), new XAttribute("NAME", "Roulette"),
 					new XAttribute("DESCRIPTION", "Roulette achievements"), new XAttribute("VISIBLE", 1),
 					Achievement(101, "first_spin", "First spin", "Play one roulette round", 0, 100, 1),
-					Achievement(102, "high_roller", "High roller", "Bet 10,000 chips in total", 1, 1000, 10000)));
+					Achievement(102, "high_roller", "High roller", "Bet 10,000 chips in total", 1, 1000, 10000)),
+				new XElement("GROUP", new XAttribute("ID", 2), new XAttribute("GID", 0), new XAttribute("NAME", "Poker"),
+					new XAttribute("DESCRIPTION", "Poker achievements"), new XAttribute("VISIBLE", 1),
+					Achievement(POKER_HANDS_ACHIEVEMENT, "first_hands", "First hands", "Play 5 poker hands", 0, 200, 5)));
 		}
 
 		/// <summary>

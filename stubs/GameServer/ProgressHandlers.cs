@@ -111,11 +111,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A poker hand a player was dealt in (PokerTable): the quest of poker hands moves (call under Accounts.Sync).
+		/// A poker hand a player was dealt in (PokerTable): the quest and the achievement of poker hands move (call
+		/// under Accounts.Sync).
 		/// </summary>
 		public static void PokerHandPlayed(long _AccountID)
 		{
 			AddQuestProgress(_AccountID, POKER_HANDS_QUEST, 1);
+			AchievementHandlers.AddProgress(_AccountID, Catalogue.POKER_HANDS_ACHIEVEMENT, 1);
 		}
 
 		/// <summary>

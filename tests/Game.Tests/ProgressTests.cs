@@ -90,22 +90,26 @@ public class ProgressTests
 		Close("LotteriDialog");
 	}
 
-	/// <summary>J24: the achievements dialog lists the groups; an achievement reached can be claimed once; its reward is credited.</summary>
+	/// <summary>J24: the achievements dialog lists the groups; an achievement is refused until poker hands played reach it, then claimed once.</summary>
 	[Fact]
-	public void AchievementReachedIsClaimedOnce()
+	public void AchievementReachedByPlayIsClaimedOnce()
 	{
-		ulong id = 101;
-		lock (m_Session.Server.Accounts.Sync)
-			AchievementHandlers.AddProgress(Me.ID, id, 1);
-		UIDialogAllAchievements.Instantiate(Account.instance.Info, GameID.ROULETTE);
+		ulong id = Catalogue.POKER_HANDS_ACHIEVEMENT;
+		UIDialogAllAchievements.Instantiate(Account.instance.Info, GameID.POKER);
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("all_achievements/content/list/draggable/movable/achievement") != null, 5f));
 		Close(string.Format(UIDialogAllAchievements.ID, Account.instance.Info.ID));
+		long before = Chips;
+		AchievementManager.instance.ClaimReward(id);
+		EngineHost.Run(0.5f);
+		Assert.Equal(before, Chips);
+
+		lock (m_Session.Server.Accounts.Sync)
+			for (int hand = 0; hand < 5; hand++)
+				ProgressHandlers.PokerHandPlayed(Me.ID);
 		Achievement[] got = null;
 		AchievementManager.RequestAchievements(Account.instance.Info.ID, _All => got = _All, null);
 		Assert.True(EngineHost.RunUntil(() => got != null, 5f));
 		Assert.True(got.First(_A => _A.ID == id).Achieved);
-
-		long before = Chips;
 		AchievementManager.instance.ClaimReward(id);
 		Assert.True(EngineHost.RunUntil(() => Chips > before && Account.instance.Info.Amount == Chips, 5f));
 		long claimed = Chips;
