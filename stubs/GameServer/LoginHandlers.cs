@@ -132,7 +132,7 @@ namespace GameServer
 					new XAttribute("VALUE", 0), new XAttribute("SERVER_ID", Catalogue.SERVER_ID), new XAttribute("AUTHTOKEN", _Token),
 					new XAttribute("ACCOUNT_CREATED", _Created ? 1 : 0), new XAttribute("ACCOUNT_LINKED", 0),
 					new XAttribute("SOC_AVATAR", string.Empty), new XAttribute("ESSENTIAL_UPDATE", 0), new XAttribute("UPDATE_PATH", string.Empty),
-					new XAttribute("LOTTERY", 0), new XAttribute("MAX_LOTTERY_WIN", 0), new XAttribute("FB_BONUS", 0),
+					new XAttribute("LOTTERY", 0), new XAttribute("MAX_LOTTERY_WIN", ProgressHandlers.MaxLotteryWin), new XAttribute("FB_BONUS", 0),
 					new XAttribute("FB_REG_BONUS", 0), new XAttribute("SELL_COEFF", 1)),
 				Player(_Account),
 				Catalogue.Desks(),

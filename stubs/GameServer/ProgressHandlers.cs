@@ -149,6 +149,15 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The most a lottery ticket can pay (the login's MAX_LOTTERY_WIN): the highest block that DrawTicket lets
+		/// win, at the highest coefficient.
+		/// </summary>
+		public static long MaxLotteryWin
+		{
+			get { return (long)Math.Round(LOTTERY_MULTIPLIERS[LOTTERY_MULTIPLIERS.Length / 2 - 1] * LOTTERY_COEFFICIENTS.Max()); }
+		}
+
+		/// <summary>
 		/// The status text a player set (call under Accounts.Sync).
 		/// </summary>
 		public static string GetStatus(long _AccountID)
