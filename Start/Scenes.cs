@@ -11,9 +11,9 @@ public static class Scenes
 
 	public static void Register()
 	{
+		EngineHost.RegisterPrefab("LotterySoundStore", () => new GameObject("LotterySoundStore", typeof(SoundStore)));
 		EngineHost.RegisterScene(FIRST, () => new GameObject("ViberLogo", typeof(ViberLogo)));
 		EngineHost.RegisterScene("Casino", BuildCasino);
-		EngineHost.RegisterPrefab("LotterySoundStore", () => new GameObject("LotterySoundStore", typeof(SoundStore)));
 	}
 
 	/// <summary>
