@@ -1,5 +1,5 @@
 // The scenes' contents, as the start gives them: each scene is the objects holding the scene's own
-// scripts, since engine scenes are not written.
+// scripts, since engine scenes are not written; likewise each prefab the code loads from Resources.
 using UnityEngine;
 
 public static class Scenes
@@ -11,6 +11,7 @@ public static class Scenes
 
 	public static void Register()
 	{
+		EngineHost.RegisterPrefab("LotterySoundStore", () => new GameObject("LotterySoundStore", typeof(SoundStore)));
 		EngineHost.RegisterScene(FIRST, () => new GameObject("ViberLogo", typeof(ViberLogo)));
 		EngineHost.RegisterScene("Casino", BuildCasino);
 		EngineHost.RegisterScene("BlackjackTable", () => new GameObject("Blackjack", typeof(Blackjack)));

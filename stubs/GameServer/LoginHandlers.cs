@@ -121,8 +121,8 @@ namespace GameServer
 
 		/// <summary>
 		/// The payload of every successful login: LOGIN (VALUE 0 = logged in here, no redirect),
-		/// PLAYER (the attributes PlayerInfo(XElement) reads), then the lists. The marathon is at its
-		/// first day, claimable now.
+		/// PLAYER (the attributes PlayerInfo(XElement) reads), then the lists; the marathon and quests
+		/// are the player's own.
 		/// </summary>
 		public static XNode[] LoginPayload(UserAccount _Account, string _Token, bool _Created)
 		{
@@ -132,7 +132,7 @@ namespace GameServer
 					new XAttribute("VALUE", 0), new XAttribute("SERVER_ID", Catalogue.SERVER_ID), new XAttribute("AUTHTOKEN", _Token),
 					new XAttribute("ACCOUNT_CREATED", _Created ? 1 : 0), new XAttribute("ACCOUNT_LINKED", 0),
 					new XAttribute("SOC_AVATAR", string.Empty), new XAttribute("ESSENTIAL_UPDATE", 0), new XAttribute("UPDATE_PATH", string.Empty),
-					new XAttribute("LOTTERY", 0), new XAttribute("MAX_LOTTERY_WIN", 0), new XAttribute("FB_BONUS", 0),
+					new XAttribute("LOTTERY", 0), new XAttribute("MAX_LOTTERY_WIN", ProgressHandlers.MaxLotteryWin), new XAttribute("FB_BONUS", 0),
 					new XAttribute("FB_REG_BONUS", 0), new XAttribute("SELL_COEFF", 1)),
 				Player(_Account),
 				Catalogue.Desks(),
@@ -143,13 +143,13 @@ namespace GameServer
 				Catalogue.RouletteCategoryList(),
 				Catalogue.BlackjackCategoryList(),
 				Catalogue.Shop(),
-				Catalogue.QuestList(),
+				ProgressHandlers.Quests(_Account.ID),
 				Catalogue.CollectionList(),
 				Catalogue.Achievements(),
 				Catalogue.Cups(),
 				Catalogue.Pedestals(),
 				Catalogue.WeeklyTournaments(DateTime.UtcNow),
-				Catalogue.Marathon("MARATHON", 1, 0),
+				ProgressHandlers.Marathon(_Account.ID),
 				new XElement("ABTESTS"),
 				Catalogue.GameList(),
 			};

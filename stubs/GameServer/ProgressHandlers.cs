@@ -50,6 +50,9 @@ namespace GameServer
 		public const int COLLECTION_BUILT = 3;
 		public const int COLLECTION_CLAIMED = 4;
 
+		/// <summary>The quest (Catalogue.Quests) that counts the poker hands played.</summary>
+		public const int POKER_HANDS_QUEST = 1;
+
 		/// <summary>Gold that finishes the building of a collection at once.</summary>
 		public const long COLLECTION_SKIP_COST = 5;
 
@@ -105,6 +108,53 @@ namespace GameServer
 			long progress;
 			state.QuestProgress.TryGetValue(_QuestID, out progress);
 			state.QuestProgress[_QuestID] = progress + _Delta;
+		}
+
+		/// <summary>
+		/// A poker hand a player was dealt in (PokerTable): the quest and the achievement of poker hands move (call
+		/// under Accounts.Sync).
+		/// </summary>
+		public static void PokerHandPlayed(long _AccountID)
+		{
+			AddQuestProgress(_AccountID, POKER_HANDS_QUEST, 1);
+			AchievementHandlers.AddProgress(_AccountID, Catalogue.POKER_HANDS_ACHIEVEMENT, 1);
+		}
+
+		/// <summary>
+		/// The login's QUESTS with the player's progress and claims (call under Accounts.Sync).
+		/// </summary>
+		public static XElement Quests(long _AccountID)
+		{
+			State state = Get(_AccountID);
+			XElement quests = Catalogue.QuestList();
+			foreach (XElement quest in quests.Elements("QUEST"))
+			{
+				int id = (int)quest.Attribute("ID");
+				long progress;
+				state.QuestProgress.TryGetValue(id, out progress);
+				quest.SetAttributeValue("PROGRESS", progress);
+				quest.SetAttributeValue("CLAIMED", state.QuestsClaimed.Contains(id) ? 1 : 0);
+			}
+			return quests;
+		}
+
+		/// <summary>
+		/// The login's MARATHON: the player's day and wait (call under Accounts.Sync).
+		/// </summary>
+		public static XElement Marathon(long _AccountID)
+		{
+			XElement marathon = DailyBonus(Get(_AccountID), DateTime.UtcNow);
+			marathon.Name = "MARATHON";
+			return marathon;
+		}
+
+		/// <summary>
+		/// The most a lottery ticket can pay (the login's MAX_LOTTERY_WIN): the highest block that DrawTicket lets
+		/// win, at the highest coefficient.
+		/// </summary>
+		public static long MaxLotteryWin
+		{
+			get { return (long)Math.Round(LOTTERY_MULTIPLIERS[LOTTERY_MULTIPLIERS.Length / 2 - 1] * LOTTERY_COEFFICIENTS.Max()); }
 		}
 
 		/// <summary>
@@ -175,7 +225,10 @@ namespace GameServer
 			if (bonus == null)
 				_Connection.Fail(_Command, "DAILY_BONUS_NOT_AVAILABLE");
 			else
+			{
 				_Connection.Reply(_Command, bonus);
+				LobbyHandlers.PushBalance(_Connection.Server, account);
+			}
 		}
 
 		private static XElement DailyBonus(State _State, DateTime _Now)
@@ -264,7 +317,10 @@ namespace GameServer
 			if (player == null)
 				_Connection.Fail(_Command, "NO_LOTTERY_TICKETS");
 			else
+			{
 				_Connection.Reply(_Command, player);
+				LobbyHandlers.PushBalance(_Connection.Server, account);
+			}
 		}
 
 		private static void DrawTicket(UserAccount _Account, State _State)
@@ -323,7 +379,10 @@ namespace GameServer
 			if (error != null)
 				_Connection.Fail(_Command, error);
 			else
+			{
 				_Connection.Reply(_Command);
+				LobbyHandlers.PushBalance(_Connection.Server, account);
+			}
 		}
 		#endregion
 
@@ -409,7 +468,10 @@ namespace GameServer
 			if (error != null)
 				_Connection.Fail(_Command, error);
 			else
+			{
 				_Connection.Reply(_Command, collection);
+				LobbyHandlers.PushBalance(_Connection.Server, account);
+			}
 		}
 
 		private static void UpdateCollection(State _State, DateTime _Now)
