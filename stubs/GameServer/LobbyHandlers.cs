@@ -1091,7 +1091,7 @@ namespace GameServer
 		/// <summary>
 		/// The BALANCE notification with the player's chips.
 		/// </summary>
-		private static void PushBalance(Server _Server, UserAccount _Account)
+		internal static void PushBalance(Server _Server, UserAccount _Account)
 		{
 			long chips;
 			lock (_Server.Accounts.Sync)

@@ -18,7 +18,8 @@ namespace GameServer
 	/// showdown, where the best five of seven cards win the pot and its side pots (split on a
 	/// tie). Every change is pushed to the table's watchers as C N=".." DESK="id" ID="event" with
 	/// the data in M, in the shapes Network/EventNotify.cs reads; private events go only to the
-	/// seat's own connections. Places count from 0. Thread-safe: every entry point locks the table;
+	/// seat's own connections. Places count from 1 (the client takes 0 for none; slot 0 stays empty),
+	/// the catalogue's from 0. Thread-safe: every entry point locks the table;
 	/// timers run on the thread pool.
 	/// </summary>
 	public sealed class PokerTable
@@ -149,13 +150,13 @@ namespace GameServer
 			ID = _Table.ID;
 			Info = _Table;
 			Type = Catalogue.PokerDeskTypes.FirstOrDefault(d => d.ID == _Table.DeskType) ?? Catalogue.PokerDeskTypes[0];
-			m_Seats = new Seat[_Places > 0 ? _Places : Type.Places];
+			m_Seats = new Seat[(_Places > 0 ? _Places : Type.Places) + 1];
 			m_Random = new Random(_Seed);
 			Street = HandStreet.None;
 			foreach (Catalogue.TablePlayer player in _Table.Players)
 			{
-				if (player.Place >= 0 && player.Place < m_Seats.Length)
-					m_Seats[player.Place] = new Seat { Place = player.Place, AccountID = player.ID, Nick = player.Nick, Level = player.Level, Bot = true, Chips = player.TableChips };
+				if (player.Place >= 0 && player.Place + 1 < m_Seats.Length)
+					m_Seats[player.Place + 1] = new Seat { Place = player.Place + 1, AccountID = player.ID, Nick = player.Nick, Level = player.Level, Bot = true, Chips = player.TableChips };
 			}
 		}
 
@@ -173,7 +174,7 @@ namespace GameServer
 
 		public int Places
 		{
-			get { return m_Seats.Length; }
+			get { return m_Seats.Length - 1; }
 		}
 
 		/// <summary>The seats (a copy of the array), for tests.</summary>
@@ -198,7 +199,7 @@ namespace GameServer
 		{
 			lock (m_Sync)
 			{
-				for (int i = 0; i < m_Seats.Length; i++)
+				for (int i = 1; i < m_Seats.Length; i++)
 					if (m_Seats[i] == null && !IsReservedForOther(i, _ForAccount))
 						return i;
 				return -1;
@@ -224,7 +225,7 @@ namespace GameServer
 				int left = m_Current >= 0 ? Math.Max(0, (int)Math.Ceiling((m_TurnEnds - DateTime.UtcNow).TotalSeconds)) : 0;
 				return new XElement[]
 				{
-					new XElement("DESKINFO", new XAttribute("SEAT_PLACES", string.Join(",", Enumerable.Range(0, m_Seats.Length).Select(i => i.ToString()).ToArray())),
+					new XElement("DESKINFO", new XAttribute("SEAT_PLACES", string.Join(",", Enumerable.Range(1, m_Seats.Length - 1).Select(i => i.ToString()).ToArray())),
 						new XAttribute("MAXAMOUNT", Type.MaxBuyin), new XAttribute("MINBET", Type.SmallBlind), new XAttribute("MAXBET", Type.BigBlind)),
 					new XElement("PLAYERS", m_Seats.Where(s => s != null).Select(s => PlayerXml(s))),
 					new XElement("CCARD", m_Board.Select(c => c.ToXml())),
@@ -277,7 +278,7 @@ namespace GameServer
 		{
 			lock (m_Sync)
 			{
-				if (_Place < 0 || _Place >= m_Seats.Length)
+				if (_Place < 1 || _Place >= m_Seats.Length)
 					_Place = FreePlace(_Account);
 				if (_Place < 0 || m_Seats[_Place] != null || IsReservedForOther(_Place, _Account))
 					return;
@@ -298,7 +299,7 @@ namespace GameServer
 				if (own != null)
 					return own.Place;
 
-				if (_Place < 0 || _Place >= m_Seats.Length || m_Seats[_Place] != null || IsReservedForOther(_Place, _Account.ID))
+				if (_Place < 1 || _Place >= m_Seats.Length || m_Seats[_Place] != null || IsReservedForOther(_Place, _Account.ID))
 					_Place = FreePlace(_Account.ID);
 				if (_Place < 0)
 				{
@@ -326,6 +327,7 @@ namespace GameServer
 					m_Watchers.Add(_Connection);
 
 				Push("ENTER", null, PlayerXml(seat));
+				LobbyHandlers.PushBalance(m_Server, _Account);
 				ScheduleNextHand();
 				return _Place;
 			}
@@ -353,6 +355,7 @@ namespace GameServer
 				seat.Chips += amount;
 				seat.AutoRebuy = _AutoRebuy;
 				Push("AMOUNT", new object[] { new XAttribute("WHO", seat.Place), new XAttribute("AMOUNT", seat.Chips) });
+				LobbyHandlers.PushBalance(m_Server, _Account);
 				ScheduleNextHand();
 				return true;
 			}
@@ -627,6 +630,12 @@ namespace GameServer
 			}
 
 			m_Current = seat.Place;
+			// A seat that sat out during the hand is not asked: it folds.
+			if (seat.SittingOut)
+			{
+				Act(seat, "FOLD", 0);
+				return;
+			}
 			m_TurnEnds = DateTime.UtcNow.AddSeconds(TurnSeconds);
 			PushAction("STAKE", seat, 0, 1, TurnSeconds);
 
@@ -1132,8 +1141,11 @@ namespace GameServer
 			{
 				UserAccount account = m_Server.Accounts.Find(_Seat.AccountID);
 				if (account != null)
+				{
 					lock (m_Server.Accounts.Sync)
 						account.Chips += _Seat.Chips;
+					LobbyHandlers.PushBalance(m_Server, account);
+				}
 			}
 			_Seat.Chips = 0;
 			m_Seats[_Seat.Place] = null;

@@ -1,0 +1,180 @@
+using System;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Poker against the server's stand-in: a seat from the lobby, a hand played through PlayerManualPoker and the
+/// table's event handling, sitting out and back, leaving (J6); the replay of a played hand (J33); the tutorial (J34);
+/// the raise slider's rules. The stand-in's pauses are shortened so that hands take seconds.
+/// </summary>
+[Collection("Session")]
+public class PokerTests
+{
+	private readonly NetworkSession m_Session;
+
+	public PokerTests(NetworkSession _Session)
+	{
+		m_Session = _Session;
+		PokerTable.BotThinkMs = 100;
+		PokerTable.StagePauseMs = 200;
+		PokerTable.BetweenHandsMs = 600;
+		PokerTable.BlindWaitMs = 500;
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("lobby_poker_table") != null && !UnityEngine.Object.FindObjectOfType<UITablesLoader>().IsLoading, 15f));
+	}
+
+	private static PokerEventBased OpenTable()
+	{
+		return UnityEngine.Object.FindObjectOfType<PokerEventBased>();
+	}
+
+	private static PlayerManualPoker Manual(PokerEventBased _Table)
+	{
+		return _Table == null ? null : _Table.Players.OfType<PlayerManualPoker>().FirstOrDefault();
+	}
+
+	/// <summary>Leaves the table as the table's menu does and waits for the lobby.</summary>
+	private void Leave(PokerEventBased _Table)
+	{
+		_Table.QuitToMenu();
+		Assert.True(EngineHost.RunUntil(() => OpenTable() == null && UIRender.HostFindNode("lobby_poker_table") != null && !UnityEngine.Object.FindObjectOfType<UITablesLoader>().IsLoading, 15f));
+	}
+
+	/// <summary>Sits at desk 101 as the lobby's table card does on a double tap (UIPokerTableView.DoPlay).</summary>
+	private PokerEventBased Sit()
+	{
+		UIBaseTableView view = UnityEngine.Object.FindObjectsOfType<UIBaseTableView>().First(v => v.TableInfo != null && v.TableInfo.ID == 101);
+		TableManager.instance.Play(view.TableInfo, view.Controller.Return, ExternalApp.Location.TABLES, false);
+		Assert.True(EngineHost.RunUntil(() => Manual(OpenTable()) != null, 20f));
+		return OpenTable();
+	}
+
+	/// <summary>Runs the table until _Done, acting on each turn of the player with _Act.</summary>
+	private static bool PlayUntil(PlayerManualPoker _Manual, Action<PlayerManualPoker> _Act, Func<bool> _Done)
+	{
+		PlayerStakeEventArgsPrivate acted = null;
+		return EngineHost.RunUntil(() =>
+		{
+			if (_Manual.Phase == PokerPlayerPhase.DoingStake && _Manual.StakeConfig != acted)
+			{
+				acted = _Manual.StakeConfig;
+				_Act(_Manual);
+			}
+			return _Done();
+		}, 60f);
+	}
+
+	/// <summary>J6: sit, play a hand by checking or calling, leave; the chips go back to the balance.</summary>
+	[Fact]
+	public void SitPlayAHandAndLeave()
+	{
+		PokerEventBased table = Sit();
+		PlayerManualPoker manual = Manual(table);
+		PokerTable server = PokerHandlers.Find(m_Session.Server, (long)table.Session.Table.ID);
+		PokerTable.Seat seat = server.Seats.First(s => s != null && s.AccountID == (long)Account.instance.Info.ID);
+		long balance = m_Session.Server.Accounts.Find((long)Account.instance.Info.ID).Chips;
+		Assert.True(EngineHost.RunUntil(() => (long)Account.instance.Info.Amount == balance, 5f));
+
+		long hand = -1;
+		Assert.True(PlayUntil(manual, m =>
+		{
+			if (m.StakeConfig.Check)
+				m.DoCheck();
+			else
+				m.DoCall();
+		}, () =>
+		{
+			if (hand < 0 && seat.InHand)
+				hand = server.HandID;
+			return hand >= 0 && (server.HandID != hand || server.Street == PokerTable.HandStreet.None);
+		}));
+		Assert.True(EngineHost.RunUntil(() => (long)manual.Money == seat.Chips, 5f));
+
+		long chips = seat.Chips;
+		Leave(table);
+		Assert.True(EngineHost.RunUntil(() => (long)Account.instance.Info.Amount == balance + chips, 5f));
+		Assert.DoesNotContain(server.Seats, s => s != null && s.AccountID == (long)Account.instance.Info.ID);
+	}
+
+	/// <summary>
+	/// J33, with sitting out (J6): a hand played is in the table menu's replay list and plays back to its end while
+	/// the player sits out (a turn at the live table would hide the replay); then the player comes back.
+	/// </summary>
+	[Fact]
+	public void SitOutReplayAPlayedHandAndComeBack()
+	{
+		Poker table = (Poker)Sit();
+		PokerTable.Seat seat = PokerHandlers.Find(m_Session.Server, 101).Seats.First(s => s != null && s.AccountID == (long)Account.instance.Info.ID);
+		Assert.True(PlayUntil(Manual(table), m => m.DoFold(), () => table.ReplayRecorder.ReplayList.Count > 0));
+		table.SitOut();
+		Assert.True(EngineHost.RunUntil(() => table.IsPlayerSitout && seat.SittingOut, 5f));
+
+		UIDialogReplayList.Instantiate(table.ReplayRecorder);
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("button_0") != null, 5f));
+		Assert.True(UIRender.HostTap("button_0"));
+		PokerReplay replay = null;
+		Assert.True(EngineHost.RunUntil(() => (replay = UnityEngine.Object.FindObjectOfType<PokerReplay>()) != null, 5f));
+		Assert.Same(table.ReplayRecorder.ReplayList[0], replay.Player.Replay);
+		Assert.True(EngineHost.RunUntil(() => replay.Player.AllEventsPlayed, 30f));
+		replay.Close(true);
+
+		table.ReturnToPoker();
+		Assert.True(EngineHost.RunUntil(() => !table.IsPlayerSitout && !seat.SittingOut, 5f));
+		Leave(table);
+	}
+
+	/// <summary>J34: the poker tutorial of the lobby's tutorial button runs its scripted hands to the end with no server.</summary>
+	[Fact]
+	public void TutorialRunsItsStepsToTheEnd()
+	{
+		PokerTutorial tutorial = PokerTutorial.Instantiate(true);
+		// No network in the tutorial: its waits need not take wall-clock time.
+		EngineHost.Paced = false;
+		try
+		{
+			Assert.True(EngineHost.RunUntil(() =>
+			{
+				UIRender.HostTap("ButtonNext");
+				return UIRender.HostFindNode("PlayNowButton") != null;
+			}, 300f, 0.25f));
+		}
+		finally
+		{
+			EngineHost.Paced = true;
+		}
+		Assert.Contains("Tutorial tip 46", UIRender.HostPrintTree());
+		tutorial.QuitToMenu(false);
+		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<PokerTutorial>() == null && UIRender.HostFindNode("lobby_poker_table") != null, 15f));
+	}
+
+	/// <summary>The raise slider (UIRaiseBet): its amount stays between Min and Max and rounds to two digits between them.</summary>
+	[Fact]
+	public void RaiseSliderKeepsItsAmountBetweenMinAndMax()
+	{
+		UINode root = UINode.Create(null, "raise_test", new Rect(0f, 0f, 400f, 400f));
+		UIRaiseBet raise = UIRaiseBet.Create(root, "raise_control", new Rect(0f, 0f, 100f, 300f), null, null, GameID.POKER);
+		try
+		{
+			raise.Show(20, 190, 40);
+			Assert.Equal(40, raise.RoundedAmount);
+			raise.UpdateVal(1000);
+			Assert.Equal(190, raise.RoundedAmount);
+			raise.UpdateVal(-5);
+			Assert.Equal(20, raise.RoundedAmount);
+			// 0 is the all-in end, 1 the minimum.
+			raise.PercentValue = 0;
+			Assert.Equal(190, raise.RoundedAmount);
+			raise.PercentValue = 1;
+			Assert.Equal(20, raise.RoundedAmount);
+			raise.UpdateVal(157);
+			Assert.Equal(160, raise.RoundedAmount);
+			raise.UpdateVal(189);
+			Assert.Equal(190, raise.RoundedAmount);
+		}
+		finally
+		{
+			root.Remove(-1f);
+		}
+	}
+}
