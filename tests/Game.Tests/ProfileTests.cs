@@ -147,12 +147,14 @@ public class ProfileTests
 	[Fact]
 	public void HeldBackUserEventShowsAfterTheRound()
 	{
+		// Events that have no view of their own (e.g. a purchase's) stay on the server: count from what it holds.
+		int held = EventHandlers.Count(m_Session.Server, Me.ID);
 		EventManager.instance.StartDelayEvents(EventManager.GameEventTypes);
 		EventHandlers.Add(m_Session.Server, Me.ID, new XElement("EVENT", new XAttribute("TYPE", "EARNED_CHIPS"), new XAttribute("AMOUNT", 700), new XAttribute("COMMENT", "")));
 		Assert.False(EngineHost.RunUntil(() => UIRender.HostFindNode("UIDialogNotification") != null, 1f));
-		Assert.Equal(1, EventHandlers.Count(m_Session.Server, Me.ID));
+		Assert.Equal(held + 1, EventHandlers.Count(m_Session.Server, Me.ID));
 		EventManager.instance.StopDelayEvents(EventManager.GameEventTypes);
-		Assert.True(EngineHost.RunUntil(() => EventHandlers.Count(m_Session.Server, Me.ID) == 0, 5f));
+		Assert.True(EngineHost.RunUntil(() => EventHandlers.Count(m_Session.Server, Me.ID) == held, 5f));
 		Close("UIDialogNotification");
 	}
 
@@ -168,8 +170,9 @@ public class ProfileTests
 	[Fact]
 	public void UserEventShowsAndIsDeleted()
 	{
+		int held = EventHandlers.Count(m_Session.Server, Me.ID);
 		EventHandlers.Add(m_Session.Server, Me.ID, new XElement("EVENT", new XAttribute("TYPE", "EARNED_CHIPS"), new XAttribute("AMOUNT", 500), new XAttribute("COMMENT", "")));
-		Assert.True(EngineHost.RunUntil(() => EventHandlers.Count(m_Session.Server, Me.ID) == 0, 5f));
+		Assert.True(EngineHost.RunUntil(() => EventHandlers.Count(m_Session.Server, Me.ID) == held, 5f));
 		Assert.Contains("500", UIRender.HostPrintTree());
 		Close("UIDialogNotification");
 	}

@@ -25,14 +25,14 @@ public class StoreTests : IDisposable
 	public void Dispose()
 	{
 		MenuStore.DestroyDialog();
-		// A purchase's user event shows as its notification, which deletes it on the server.
-		EngineHost.RunUntil(() => EventHandlers.Count(m_Session.Server, (long)Account.instance.Info.ID) == 0, 5f);
-		UIDialogModal dialog;
-		while ((dialog = UIDialogModal.Find(UIDialogModal.DEFAULT_ID) ?? UIDialogModal.Find("UIDialogNotification")) != null)
+		// A purchase's user event shows as its notification once the dialogs before it are closed; showing deletes it on the server.
+		EngineHost.RunUntil(() =>
 		{
-			dialog.Remove(false);
-			EngineHost.Run(0.1f);
-		}
+			UIDialogModal dialog = UIDialogModal.Find(UIDialogModal.DEFAULT_ID) ?? UIDialogModal.Find("UIDialogNotification");
+			if (dialog != null)
+				dialog.Remove(false);
+			return dialog == null && EventHandlers.Count(m_Session.Server, (long)Account.instance.Info.ID) == 0;
+		}, 5f);
 		EngineHost.Run(0.1f);
 	}
 
