@@ -150,7 +150,7 @@ public class GUIBlackjackControlBarAnimatorHD : UINode
 		if (_Node.IsNULL())
 			return;
 		Rect target = GetRectForCurrentMode(_Type);
-		Rect now = _Node.RectInLCS;
+		Rect now = _Node.Rect;
 		_Node.Offset = new Vector2(target.x - (now.x - _Node.Offset.x), target.y - (now.y - _Node.Offset.y));
 	}
 

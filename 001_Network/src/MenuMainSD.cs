@@ -87,7 +87,7 @@ public class MenuMainSD : MenuMain
 	{
 		if (m_MiniButtonsContainer.IsNULL())
 			return;
-		Vector2 pointer = new Vector2(m_MiniButtonsContainer.RectInLCS.x, m_MiniButtonsContainer.RectInLCS.center.y);
+		Vector2 pointer = new Vector2(m_MiniButtonsContainer.Rect.x, m_MiniButtonsContainer.Rect.center.y);
 		UITooltip.Create(m_TooltipNode, "tooltip", pointer, Language.Get("MAIN_SIGN_IN_TOOLTIP_TITLE"), UITooltip.TooltipType.RIGHT, UITooltip.Text(Language.Get(_TooltipMessageID)));
 	}
 

@@ -60,6 +60,7 @@ public static class MenuUtils
 		UIDialogModal.Instantiate("exit_app", new UISize(740f, 100f), delegate(Rect _Rect)
 		{
 			UINode node = UINode.Create(null, "exit_app_content", _Rect);
+			_Rect = node.RectInLCS;
 			UIText.Create(node, "text", _Rect, "Quit?", UIRender.GetStyle("dialog_message"));
 			UIButton.Create(node, "button_yes", new Rect(_Rect.x, _Rect.yMax - 50f, _Rect.width * 0.5f, 50f), "Yes", UIContentButton.ButtonType.Positive.ToStyle(), Application.Quit);
 			UIButton.Create(node, "button_no", new Rect(_Rect.center.x, _Rect.yMax - 50f, _Rect.width * 0.5f, 50f), "No", UIContentButton.ButtonType.Neutral.ToStyle(), delegate

@@ -67,7 +67,7 @@ public class UIAnimatedGlow : UINode
 				continue;
 			// The pivot sits at the centre, so turning it turns the image about its centre.
 			UINode pivot = UINode.Create(this, "layer_" + i, new Rect(0f, 0f, 0f, 0f), false);
-			pivot.Offset = _Rect.center;
+			pivot.Offset = RectInLCS.center;
 			UIImage.Create(pivot, "sprite", new Rect(-_Rect.width * 0.5f, -_Rect.height * 0.5f, _Rect.width, _Rect.height), _Configs[i].Style);
 			m_Layers.Add(new Layer { Config = _Configs[i], Pivot = pivot, Angle = 0f });
 		}

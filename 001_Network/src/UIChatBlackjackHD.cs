@@ -75,7 +75,7 @@ public class UIChatBlackjackHD : UINode
 		m_OnOpenInstant = _OnOpenInstant;
 		m_OnClose = _OnClose;
 		m_OnOpen = _OnOpen;
-		m_ClosedChat = UIButton.Create(this, "chat_button", new Rect(_Rect.x + 10f, _Rect.yMax - 120f, 220f, 110f), Language.Get("CHAT"), UIRender.GetStyle("blackjack_chat_button_hd"), () =>
+		m_ClosedChat = UIButton.Create(this, "chat_button", new Rect(RectInLCS.x + 10f, RectInLCS.yMax - 120f, 220f, 110f), Language.Get("CHAT"), UIRender.GetStyle("blackjack_chat_button_hd"), () =>
 		{
 			if (m_OnOpen != null)
 				m_OnOpen();

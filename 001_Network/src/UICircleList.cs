@@ -52,14 +52,14 @@ public class UICircleList : UINode
 		float period = Period;
 		if (period <= 0f || period <= m_Window.width)
 			return;
-		float centre = m_Window.center.x - Offset.x;
+		float centre = m_Window.center.x - transform.localPosition.x;
 		List<UINode> items = GetChilds();
 		foreach (UINode item in items)
 		{
 			if (item.IsNULL())
 				continue;
 			Vector2 offset = item.Offset;
-			float itemCentre = item.RectInLCS.center.x + offset.x;
+			float itemCentre = item.Rect.center.x;
 			float shift = Mathf.RoundToInt((centre - itemCentre) / period) * period;
 			if (!Mathf.Approximately(shift, 0f))
 				item.Offset = new Vector2(offset.x + shift, offset.y);

@@ -61,6 +61,7 @@ public class UIDialogNotificationContent : UINode
 	{
 		m_Close = _Close;
 		base.Create(_Rect);
+		_Rect = RectInLCS;
 		RectOffset offset = ContentOffset ?? new RectOffset();
 		Rect inner = offset.Remove(_Rect);
 		float y = inner.y;
@@ -113,11 +114,11 @@ public class UIDialogNotificationContent : UINode
 	public static UINode CreateBanner(UINode _Group, Rect _Rect, BannerColor _Color, string _Title, string _Subtitle = null)
 	{
 		UINode banner = UINode.Create(_Group, "banner", _Rect);
-		UIFrame.Create(banner, "ribbon", _Rect, UIRender.GetStyle("notification_banner_" + _Color.ToString().ToLowerInvariant()));
+		UIFrame.Create(banner, "ribbon", banner.RectInLCS, UIRender.GetStyle("notification_banner_" + _Color.ToString().ToLowerInvariant()));
 		bool sub = !string.IsNullOrEmpty(_Subtitle);
 		float titleHeight = sub ? _Rect.height * 0.6f : _Rect.height;
-		UIText.Create(banner, "title", new Rect(_Rect.x, _Rect.y, _Rect.width, titleHeight), _Title ?? string.Empty, UIRender.GetStyle("notification_banner_title"));
-		if (sub) UIText.Create(banner, "subtitle", new Rect(_Rect.x, _Rect.y + titleHeight, _Rect.width, _Rect.height - titleHeight), _Subtitle, UIRender.GetStyle("notification_banner_subtitle"));
+		UIText.Create(banner, "title", new Rect(0f, 0f, _Rect.width, titleHeight), _Title ?? string.Empty, UIRender.GetStyle("notification_banner_title"));
+		if (sub) UIText.Create(banner, "subtitle", new Rect(0f, titleHeight, _Rect.width, _Rect.height - titleHeight), _Subtitle, UIRender.GetStyle("notification_banner_subtitle"));
 		return banner;
 	}
 
@@ -160,7 +161,7 @@ public class UIDialogNotificationContent : UINode
 			float width = _Wide ? _Rect.width : size.width;
 			Rect frameRect = new Rect(_Rect.x + (_Rect.width - width) * 0.5f, _Rect.y, width, size.height);
 			UINode frame = UIUtils.CreateInnerFrame(_Group, frameRect, null, true);
-			Rect iconRect = new Rect(frameRect.x + (frameRect.width - size.width) * 0.5f, frameRect.y, size.width, size.height);
+			Rect iconRect = new Rect((frameRect.width - size.width) * 0.5f, 0f, size.width, size.height);
 			if (_CreateIcon != null) _CreateIcon(frame, iconRect);
 			else if (_Icon != null) UIFrame.Create(frame, "icon", iconRect, _Icon);
 			return frameRect;

@@ -79,7 +79,9 @@ public class UIMessages : UINode
 			() => UIDialogCreateThread.Instantiate(OpenThreadWith));
 		m_ListNode = UINode.Create(this, "threads", new Rect(0f, BUTTON_HEIGHT + 20f, listWidth, RectInLCS.height - BUTTON_HEIGHT - 20f));
 		m_ThreadNode = UINode.Create(this, "thread", new Rect(listWidth, 0f, RectInLCS.width - listWidth, RectInLCS.height - FIELD_HEIGHT));
-		m_TextField = UIMessageTextField.Create(this, "text_field", new Rect(listWidth, RectInLCS.height - FIELD_HEIGHT, RectInLCS.width - listWidth, FIELD_HEIGHT),
+		// The field fills a node at its place, as it takes its own rect (RectInLCS) for its area.
+		UINode fieldNode = UINode.Create(this, "field", new Rect(listWidth, RectInLCS.height - FIELD_HEIGHT, RectInLCS.width - listWidth, FIELD_HEIGHT));
+		m_TextField = UIMessageTextField.Create(fieldNode, "text_field", fieldNode.RectInLCS,
 			string.Empty, 118, "messages_send_button", Send, false);
 
 		EventSink.MessageEnqueue += OnMessageEnqueue;

@@ -91,7 +91,7 @@ public class UIMultilineTextField : UITextField
 		if (ClearButton.IsNotNULL())
 		{
 			float size = ClearButton.RectInLCS.width;
-			ClearButton.RectInLCS = new Rect(_New.xMax - size, _New.y, size, size);
+			ClearButton.Rect = new Rect(_New.xMax - size, _New.y, size, size);
 		}
 	}
 

@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The base of the UI: a node of the UI tree, built in code. Its rect lives in the parent's local
-/// coordinate system (x right, y down); Offset moves the node (and its children) inside the parent.
+/// The base of the UI: a node of the UI tree, built in code (x right, y down). A node created with a
+/// rect sits at the rect's top-left in its parent (its origin); its own rect (RectInLCS) and its
+/// children's rects are relative to that origin. Offset moves the node (and its children) on top of it.
 /// Colour and alpha are inherited down the tree, attributes can be enabled on a node and its subtree.
 /// </summary>
 [AddComponentMenu("UI/Node")]
@@ -22,6 +23,7 @@ public class UINode : MonoBehaviour
 	protected static readonly Rect KRectXSDStandard = new Rect(0f, 0f, 480f, 320f);
 
 	private Rect m_Rect;
+	private Vector2 m_Origin;
 	private Color m_Color = Color.white;
 	private Color m_ColorFinal = Color.white;
 	private bool m_IgnoreEvents = false;
@@ -58,11 +60,14 @@ public class UINode : MonoBehaviour
 		return node;
 	}
 
-	/// <summary>Sets the rect of a node made by UITools.CreateObject.</summary>
+	/// <summary>Places a node made by UITools.CreateObject at the rect's top-left; RectInLCS is (0, 0, size).</summary>
 	public virtual void Create(Rect _Rect)
 	{
 		EnsureAwake();
-		RectInLCS = _Rect;
+		Vector2 offset = Offset;
+		m_Origin = _Rect.position;
+		Offset = offset;
+		RectInLCS = new Rect(0f, 0f, _Rect.width, _Rect.height);
 	}
 
 	/// <summary>Creates a component object as a child of this node.</summary>
@@ -259,7 +264,7 @@ public class UINode : MonoBehaviour
 	#region Rects
 	// -------------------------------------------------------------------------
 
-	/// <summary>The rect in the node's own local coordinate system (the parent's, before Offset).</summary>
+	/// <summary>The rect in the node's own local coordinate system (relative to its origin).</summary>
 	public virtual Rect RectInLCS
 	{
 		get { return m_Rect; }
@@ -273,11 +278,17 @@ public class UINode : MonoBehaviour
 		}
 	}
 
-	/// <summary>The rect in the parent's coordinates: RectInLCS moved by Offset.</summary>
+	/// <summary>The rect in the parent's coordinates: RectInLCS moved by the origin and Offset; setting it moves the origin.</summary>
 	public virtual Rect Rect
 	{
-		get { Vector2 o = Offset; return new Rect(m_Rect.x + o.x, m_Rect.y + o.y, m_Rect.width, m_Rect.height); }
-		set { Vector2 o = Offset; RectInLCS = new Rect(value.x - o.x, value.y - o.y, value.width, value.height); }
+		get { Vector3 p = transform.localPosition; return new Rect(m_Rect.x + p.x, m_Rect.y + p.y, m_Rect.width, m_Rect.height); }
+		set
+		{
+			Vector2 offset = Offset;
+			m_Origin = new Vector2(value.x - m_Rect.x, value.y - m_Rect.y) - offset;
+			Offset = offset;
+			RectInLCS = new Rect(m_Rect.x, m_Rect.y, value.width, value.height);
+		}
 	}
 
 	/// <summary>The rect in world (screen points) coordinates; setting it sets RectInLCS to the same place.</summary>
@@ -297,15 +308,16 @@ public class UINode : MonoBehaviour
 		}
 	}
 
-	/// <summary>How far the node (with its children) is moved inside its parent.</summary>
+	/// <summary>How far the node (with its children) is moved from its origin inside its parent.</summary>
 	public Vector2 Offset
 	{
-		get { Vector3 p = transform.localPosition; return new Vector2(p.x, p.y); }
+		get { Vector3 p = transform.localPosition; return new Vector2(p.x - m_Origin.x, p.y - m_Origin.y); }
 		set
 		{
 			Vector3 p = transform.localPosition;
-			if (p.x == value.x && p.y == value.y) return;
-			transform.localPosition = new Vector3(value.x, value.y, p.z);
+			Vector2 to = m_Origin + value;
+			if (p.x == to.x && p.y == to.y) return;
+			transform.localPosition = new Vector3(to.x, to.y, p.z);
 		}
 	}
 

@@ -45,7 +45,7 @@ public class UINotificationImage : UINode
 		image.m_HasShadow = _HasShadow;
 		image.m_HasBackground = _HasBackground;
 		image.Create(_Rect);
-		image.m_Image = UIImage.Create(image, "image", _Rect, _Style ?? UIStyle.none);
+		image.m_Image = UIImage.Create(image, "image", image.RectInLCS, _Style ?? UIStyle.none);
 		image.m_Image.Color = _ImageStartColor;
 		return image;
 	}

@@ -20,6 +20,7 @@ public class UINotificationPlayerView : UINode
 	private void Create(Rect _Rect, PlayerInfo _Player, bool _CheckOnline, UIStyle _TitleStyle, UIStyle _TextStyle)
 	{
 		base.Create(_Rect);
+		_Rect = RectInLCS;
 		if (_Player == null)
 			return;
 

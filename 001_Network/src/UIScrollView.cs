@@ -75,6 +75,6 @@ public class UIScrollView : UINode
 	protected override void DoUpdate()
 	{
 		base.DoUpdate();
-		if (m_Thumb.IsNotNULL()) m_Thumb.RectInLCS = ThumbRect();
+		if (m_Thumb.IsNotNULL()) m_Thumb.Rect = ThumbRect();
 	}
 }

@@ -76,8 +76,8 @@ public class UISlider : UINode
 	/// <summary>Gives the slider a new rect (the bar follows, the thumb keeps the value).</summary>
 	public void ResizeControl(Rect _Rect)
 	{
-		RectInLCS = _Rect;
-		if (m_Bar.IsNotNULL()) m_Bar.RectInLCS = _Rect;
+		Rect = _Rect;
+		if (m_Bar.IsNotNULL()) m_Bar.RectInLCS = RectInLCS;
 		PlaceControl();
 	}
 

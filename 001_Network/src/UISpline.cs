@@ -38,10 +38,10 @@ public class UISpline : UINode
 		{
 			Nodes = new UISplineNode[]
 			{
-				new UISplineNode(new Vector3(_Rect.xMin, _Rect.yMin, 0f), Vector3.zero),
-				new UISplineNode(new Vector3(_Rect.xMax, _Rect.yMin, 0f), Vector3.zero),
-				new UISplineNode(new Vector3(_Rect.xMax, _Rect.yMax, 0f), Vector3.zero),
-				new UISplineNode(new Vector3(_Rect.xMin, _Rect.yMax, 0f), Vector3.zero)
+				new UISplineNode(new Vector3(RectInLCS.xMin, RectInLCS.yMin, 0f), Vector3.zero),
+				new UISplineNode(new Vector3(RectInLCS.xMax, RectInLCS.yMin, 0f), Vector3.zero),
+				new UISplineNode(new Vector3(RectInLCS.xMax, RectInLCS.yMax, 0f), Vector3.zero),
+				new UISplineNode(new Vector3(RectInLCS.xMin, RectInLCS.yMax, 0f), Vector3.zero)
 			};
 			Closed = true;
 		}

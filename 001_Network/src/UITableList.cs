@@ -46,7 +46,7 @@ public class UITableList : UITableCollection
 				if (item.IsNotNULL() && !item.Destroying)
 					items.Add(item);
 			}
-			items.Sort((_A, _B) => _A.RectInLCS.x.CompareTo(_B.RectInLCS.x));
+			items.Sort((_A, _B) => _A.Rect.x.CompareTo(_B.Rect.x));
 			return items;
 		}
 	}
@@ -78,8 +78,8 @@ public class UITableList : UITableCollection
 			m_PrivateView = Controller.CreatePrivateTableView(TablesView);
 			if (m_PrivateView.IsNotNULL())
 			{
-				Rect rect = m_PrivateView.RectInLCS;
-				m_PrivateView.RectInLCS = new Rect(m_Spacing, _Rect.height - rect.height - m_Spacing * 0.5f, rect.width, rect.height);
+				Rect rect = m_PrivateView.Rect;
+				m_PrivateView.Rect = new Rect(m_Spacing, _Rect.height - rect.height - m_Spacing * 0.5f, rect.width, rect.height);
 			}
 		}
 
@@ -129,8 +129,8 @@ public class UITableList : UITableCollection
 		float x = 0f;
 		foreach (UITableItem item in cards)
 		{
-			Rect rect = item.RectInLCS;
-			item.RectInLCS = new Rect(x, Mathf.Max(0f, (m_TableHeight - rect.height) * 0.5f), rect.width, rect.height);
+			Rect rect = item.Rect;
+			item.Rect = new Rect(x, Mathf.Max(0f, (m_TableHeight - rect.height) * 0.5f), rect.width, rect.height);
 			x += rect.width + m_Spacing;
 		}
 		TablesView.Movable.ApplyBoundChildRectToSelf();

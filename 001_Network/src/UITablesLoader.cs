@@ -72,7 +72,7 @@ public class UITablesLoader : UINode, IUITablesLoader
 			return;
 		if (m_Loader.IsNULL())
 		{
-			Rect area = m_TableList.IsNotNULL() ? m_TableList.RectInLCS : RectInLCS;
+			Rect area = m_TableList.IsNotNULL() ? m_TableList.Rect : RectInLCS;
 			m_Loader = UILoader.Create(this, "tables_loader", area, Language.Get("LOBBY_LOADING_TABLES", false, string.Empty));
 		}
 	}

@@ -28,6 +28,7 @@ public class UITextPage : UINode
 	public void Create(Rect _Rect, UIContentStyle _Style, string _Title, string _Message, UIContentButton[] _Buttons, Action _Close)
 	{
 		base.Create(_Rect);
+		_Rect = RectInLCS;
 		float y = _Rect.y;
 		float width = _Rect.width;
 

@@ -12,13 +12,17 @@ public static class UITools
 
 	/// <summary>
 	/// Makes a new object named _ID under the parent (a root when the parent is null) and adds the
-	/// component; its Awake (DoAwake for nodes) runs at once when the object is active.
+	/// component; its Awake (DoAwake for nodes) runs at once when the object is active. A node parent
+	/// links the new node (UINode.LinkChild), as lists that lay out their children expect.
 	/// </summary>
 	public static T CreateObject<T>(Component _Parent, string _ID) where T : Component
 	{
 		GameObject go = new GameObject(string.IsNullOrEmpty(_ID) ? typeof(T).Name : _ID);
 		if (_Parent != null) go.transform.SetParent(_Parent.transform, false);
-		return go.AddComponent<T>();
+		T component = go.AddComponent<T>();
+		UINode parent = _Parent as UINode;
+		if (parent != null && component is UINode) parent.LinkChild(component as UINode);
+		return component;
 	}
 
 	/// <summary>

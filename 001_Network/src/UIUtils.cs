@@ -43,10 +43,10 @@ public static class UIUtils
 	public static Rect CreateDialogFrame(UINode _Group, string _ID, Rect _Rect, UIStyle _Frame, UIStyle _Background = null, UIStyle _Rays = null, UIStyle _Tile = null)
 	{
 		UINode node = UINode.Create(_Group, _ID, _Rect);
-		if (_Background != null && _Background != UIStyle.none) UIFrame.Create(node, "background", _Rect, _Background);
-		if (_Rays != null && _Rays != UIStyle.none) UIFrame.Create(node, "rays", _Rect, _Rays);
-		if (_Tile != null && _Tile != UIStyle.none) UIFrame.Create(node, "tile", _Rect, _Tile);
-		UIFrame.Create(node, "border", _Rect, _Frame ?? UIStyle.none);
+		if (_Background != null && _Background != UIStyle.none) UIFrame.Create(node, "background", node.RectInLCS, _Background);
+		if (_Rays != null && _Rays != UIStyle.none) UIFrame.Create(node, "rays", node.RectInLCS, _Rays);
+		if (_Tile != null && _Tile != UIStyle.none) UIFrame.Create(node, "tile", node.RectInLCS, _Tile);
+		UIFrame.Create(node, "border", node.RectInLCS, _Frame ?? UIStyle.none);
 		return _Rect;
 	}
 
@@ -60,7 +60,7 @@ public static class UIUtils
 	public static UINode CreateDialogWindow(UINode _Group, string _ID, Rect _Rect)
 	{
 		UINode node = UINode.Create(_Group, _ID, _Rect);
-		CreateDialogFrame(node, "frame", _Rect, GetWindowFrameStyle(false), UIRender.GetStyle("dialog_background"), null, null);
+		CreateDialogFrame(node, "frame", node.RectInLCS, GetWindowFrameStyle(false), UIRender.GetStyle("dialog_background"), null, null);
 		return node;
 	}
 
@@ -84,9 +84,9 @@ public static class UIUtils
 	{
 		UIStyle style = UIRender.GetStyle("menu_inner_frame");
 		UINode node = UINode.Create(_Group, "inner_frame", _Rect);
-		if (_WithBackground) UIFrame.Create(node, "background", _Rect, UIRender.GetStyle("menu_inner_frame_background"));
+		if (_WithBackground) UIFrame.Create(node, "background", node.RectInLCS, UIRender.GetStyle("menu_inner_frame_background"));
 		if (_CreateInner != null) _CreateInner(style.Padding.Remove(_Rect));
-		UIFrame.Create(node, "frame", _Rect, style);
+		UIFrame.Create(node, "frame", node.RectInLCS, style);
 		return node;
 	}
 

@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>
 /// The UI framework's rules as the screens rely on them: taps go through UIRender's dispatch to the
 /// front-most node that takes touches, a text dialog opens and its button closes it, and node rects
-/// follow their parents' Offset and padding.
+/// nest in their parents (placed at their create rect, moved by Offset) and padding.
 /// </summary>
 public class UIFrameworkTests
 {
@@ -71,11 +71,16 @@ public class UIFrameworkTests
 		panel.Offset = new Vector2(40f, 60f);	// as UIDialogModal centres its content
 		EngineHost.Run(0.1f);
 
-		Assert.Equal(new Rect(5f, 5f, 50f, 30f), button.RectInLCS);
-		Assert.Equal(new Rect(45f, 65f, 50f, 30f), button.RectInWCS);
+		// A node sits at its create rect's top-left in the parent; its own rect starts at its origin.
+		Assert.Equal(new Rect(0f, 0f, 50f, 30f), button.RectInLCS);
+		Assert.Equal(new Rect(5f, 5f, 50f, 30f), button.Rect);
+		Assert.Equal(new Rect(55f, 85f, 50f, 30f), button.RectInWCS);
 		Assert.Equal(new Rect(50f, 80f, 200f, 100f), panel.RectInWCS);
+		panel.Offset = Vector2.zero;	// the place stays, only the displacement goes
+		Assert.Equal(new Rect(15f, 25f, 50f, 30f), button.RectInWCS);
+		panel.Offset = new Vector2(40f, 60f);
 		button.RectInWCS = new Rect(100f, 100f, 50f, 30f);
-		Assert.Equal(new Rect(60f, 40f, 50f, 30f), button.RectInLCS);
+		Assert.Equal(new Rect(45f, 15f, 50f, 30f), button.RectInLCS);
 
 		// Taps hit where the button is on screen, not where its local numbers say.
 		UIRender.HostTapAt(new Vector2(65f, 55f));
@@ -87,7 +92,7 @@ public class UIFrameworkTests
 		RectOffs pad = new RectOffs(4f, 6f, 8f, 10f);
 		Rect r = button.RectInLCS;
 		Assert.Equal(r, pad.Remove(pad.Add(r)));
-		Assert.Equal(new Rect(56f, 32f, 60f, 48f), pad.Add(r));
+		Assert.Equal(new Rect(41f, 7f, 60f, 48f), pad.Add(r));
 		button.TouchOffset = pad;
 		UIRender.HostTapAt(new Vector2(155f, 138f));	// inside the right and bottom margins
 		Assert.Equal(2, taps);
