@@ -33,7 +33,9 @@ public class UILayoutTests
 		Assert.Equal("nick", field.Parent.name);
 
 		UIRender.HostKey(KeyCode.Escape);	// stops editing, the text goes back
-		UIRender.HostKey(KeyCode.Escape);	// closes the dialog
+		EngineHost.Run(0.1f);
+		if (UIRender.HostFindNode("nick/edit_button") != null)
+			UIRender.HostKey(KeyCode.Escape);	// closes the dialog (a key more would ask to quit the app)
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("nick/edit_button") == null, 5f));
 		Assert.Null(UITextField.Focused);
 	}
