@@ -36,6 +36,7 @@ public class UIBlurredLoader : UINode {
     public static void Instantiate(Action _Process, string _Text) {
         if (ExtensionUINode.IsNULL(UIBlurredLoader.instance)) {
             UIBlurredLoader.instance = Utility.CreateObject<UIBlurredLoader>(null, "Loader");
+            UIBlurredLoader.instance.Create(UICamera.viewPort);
         }
         UIBlurredLoader.instance.m_Process = _Process;
         UIBlurredLoader.instance.m_Text = _Text;

@@ -110,8 +110,10 @@ namespace GameServer
 
 			_Server.Handle("DESKS", Desks);
 			_Server.Handle("DESKSINFO", DesksInfo);
+			_Server.Handle("DESK", DesksInfo);
 			_Server.Handle("SEARCHUSER", SearchUser);
 			_Server.Handle("CREATEPRIVATEDESK", CreatePrivateDesk);
+			_Server.Handle("PLAYNOW", PlayNow);
 
 			_Server.Handle("FINDUSERS", FindUsers);
 			_Server.Handle("ADDBUDDY", AddBuddy);
@@ -300,7 +302,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// "DESKSINFO -d{id}": /R/P/DESKS/DESK of that table.
+		/// "DESKSINFO -d{id}": /R/P/DESKS/DESK of that table; "DESK -d{id}" (a private table just
+		/// created): /R/P/DESK.
 		/// </summary>
 		private static void DesksInfo(Connection _Connection, Command _Command)
 		{
@@ -313,7 +316,7 @@ namespace GameServer
 				_Connection.Fail(_Command, "DESK_NOT_FOUND");
 				return;
 			}
-			_Connection.Reply(_Command, new XElement("DESKS", desk));
+			_Connection.Reply(_Command, _Command.Verb == "DESK" ? desk : new XElement("DESKS", desk));
 		}
 
 		/// <summary>
@@ -384,6 +387,31 @@ namespace GameServer
 				desk = Desk(table);
 			}
 			_Connection.Reply(_Command, desk);
+		}
+		/// <summary>
+		/// "PLAYNOW[ -n]": answers OK, then pushes C N="PLAYNOW" with M/DESK, the fullest public
+		/// table with a free seat whose buy-in the caller's chips cover, where a seat is reserved for
+		/// him (the client observes and joins it), or C N="PLAYNOW_FAILED" when there is none.
+		/// </summary>
+		private static void PlayNow(Connection _Connection, Command _Command)
+		{
+			if (!LoggedIn(_Connection, _Command))
+				return;
+
+			long chips;
+			lock (_Connection.Server.Accounts.Sync)
+				chips = _Connection.Account.Chips;
+			XElement desk;
+			lock (m_Lock)
+			{
+				LobbyTable table = m_Tables.Where(t => !t.Private && !t.Pro && !t.IsFull && t.MinBuyin <= chips)
+					.OrderByDescending(t => t.Players.Count).ThenBy(t => t.ID).FirstOrDefault();
+				desk = table != null ? Desk(table) : null;
+			}
+			if (desk != null)
+				PokerHandlers.Find(_Connection.Server, Attr(desk, "ID")).Reserve(_Connection.Account.ID, -1);
+			_Connection.Reply(_Command);
+			_Connection.Server.Push(_Connection, desk != null ? Notify("PLAYNOW", new XElement("M", desk)) : Notify("PLAYNOW_FAILED", new XElement("M")));
 		}
 		#endregion
 
