@@ -22,5 +22,7 @@ public static class Scenes
 	{
 		new GameObject("Main", typeof(ThreadDispatcher), typeof(GameClient), typeof(StatisticManager), typeof(AssetBundleManager), typeof(GameManager));
 		new GameObject("Screenshot", typeof(ScreenshotManager));
+		// The table manager with its games' loaders, which take the play-now events from the start.
+		PluginUtility.CreateSinglton<TableManager>();
 	}
 }

@@ -32,6 +32,10 @@ namespace GameServer
 			public double HandsPerHour, AveragePot;
 			public long CreatorID;
 			/// <summary>
+			/// DESKTYPE: 0, or the tournament of a table TournamentHandlers opened (not listed).
+			/// </summary>
+			public int TournamentType;
+			/// <summary>
 			/// Seated players: stand-in players of the catalogue and players of this server.
 			/// </summary>
 			public readonly List<Catalogue.TablePlayer> Players = new List<Catalogue.TablePlayer>();
@@ -149,6 +153,11 @@ namespace GameServer
 			lock (m_Lock) return m_Tables.FirstOrDefault(t => t.ID == _ID);
 		}
 
+		public static void AddTable(LobbyTable _Table)
+		{
+			lock (m_Lock) m_Tables.Add(_Table);
+		}
+
 		/// <summary>
 		/// Seats a player of this server at a table (the first free seat when _Place is negative);
 		/// false when the table is full or unknown.
@@ -221,7 +230,7 @@ namespace GameServer
 				new XAttribute("PLACES", _Table.Places), new XAttribute("SPEED", _Table.Speed), new XAttribute("FLOP_PERCENT", _Table.FlopPercent),
 				new XAttribute("HANDS_PER_HOUR", _Table.HandsPerHour), new XAttribute("AVG_POT", _Table.AveragePot),
 				new XAttribute("ACTIVE_PLACES", string.Join(",", _Table.Players.Select(p => p.Place.ToString()).ToArray())),
-				new XAttribute("PLAYNOWAMOUNT", _Table.MinBuyin), new XAttribute("DESKTYPE", 0),
+				new XAttribute("PLAYNOWAMOUNT", _Table.MinBuyin), new XAttribute("DESKTYPE", _Table.TournamentType),
 				new XAttribute("PRIVATE", _Table.Private ? 1 : 0), new XAttribute("PRO", _Table.Pro ? 1 : 0), new XAttribute("VIP", 0), new XAttribute("RAKE", 0),
 				new XElement("PLAYERS", _Table.Players.Select(p => new XElement("PLAYER",
 					new XAttribute("ID", p.ID), new XAttribute("NICK", p.Nick), new XAttribute("LEVEL", p.Level),
@@ -404,7 +413,7 @@ namespace GameServer
 			XElement desk;
 			lock (m_Lock)
 			{
-				LobbyTable table = m_Tables.Where(t => !t.Private && !t.Pro && !t.IsFull && t.MinBuyin <= chips)
+				LobbyTable table = m_Tables.Where(t => !t.Private && !t.Pro && t.TournamentType == 0 && !t.IsFull && t.MinBuyin <= chips)
 					.OrderByDescending(t => t.Players.Count).ThenBy(t => t.ID).FirstOrDefault();
 				desk = table != null ? Desk(table) : null;
 			}
@@ -994,6 +1003,9 @@ namespace GameServer
 		{
 			List<XElement> desks = new List<XElement>();
 			HashSet<long> ids = new HashSet<long>();
+			// Tournament tables are not listed.
+			lock (m_Lock)
+				ids.UnionWith(m_Tables.Where(t => t.TournamentType != 0).Select(t => t.ID));
 			foreach (PokerTable live in PokerHandlers.Tables(_Server))
 			{
 				XElement desk = live.Desk();
@@ -1119,7 +1131,7 @@ namespace GameServer
 		/// <summary>
 		/// The BALANCE notification with the player's chips.
 		/// </summary>
-		private static void PushBalance(Server _Server, UserAccount _Account)
+		public static void PushBalance(Server _Server, UserAccount _Account)
 		{
 			long chips;
 			lock (_Server.Accounts.Sync)
@@ -1130,7 +1142,7 @@ namespace GameServer
 		/// <summary>
 		/// A pushed notification: &lt;R&gt;&lt;P&gt;&lt;C N=".." [DESK=".."]&gt;M&lt;/C&gt;&lt;/P&gt;&lt;/R&gt;.
 		/// </summary>
-		private static string Notify(string _Name, XElement _M, long _Desk = 0)
+		public static string Notify(string _Name, XElement _M, long _Desk = 0)
 		{
 			XElement c = new XElement("C", new XAttribute("N", _Name));
 			if (_Desk != 0)

@@ -159,6 +159,8 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>Whether a stand-in player out of chips buys in again (not at a tournament table).</summary>
+		public bool BotsRebuy = true;
 		public long ID { get; private set; }
 		public Catalogue.PokerTable Info { get; private set; }
 		public Catalogue.PokerDeskType Type { get; private set; }
@@ -957,6 +959,8 @@ namespace GameServer
 		/// <summary>Seats of the catalogue that ran out of chips buy in again.</summary>
 		private void RebuyBots()
 		{
+			if (!BotsRebuy)
+				return;
 			foreach (Seat seat in Seated.Where(s => s.Bot && s.Chips <= 0))
 			{
 				seat.Chips = Type.MinBuyin * 2;

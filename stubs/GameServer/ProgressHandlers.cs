@@ -1,4 +1,4 @@
-// The game server's plain stand-in: the progress, profile and settings family (daily bonus, lottery, quests, collections, weekly tournament, nick/status/avatar, push settings, online count, redeem codes), kept per player in memory.
+// The game server's plain stand-in: the progress, profile and settings family (daily bonus, lottery, quests, collections, nick/status/avatar, push settings, online count, redeem codes), kept per player in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -83,9 +83,6 @@ namespace GameServer
 			_Server.Handle("STARTBUILDINGCOLLECTION", StartBuildingCollection);
 			_Server.Handle("INSTANTBUILDCOLLECTION", InstantBuildCollection);
 			_Server.Handle("CLAIMCOLLECTIONREWARD", ClaimCollectionReward);
-			_Server.Handle("SEEWEEKLYTN", SeeWeeklyTournament);
-			_Server.Handle("CLAIMWEEKLYTN", ClaimWeeklyTournament);
-			_Server.Handle("INVITEBUDDYWEEKLYTN", InviteBuddyWeeklyTournament);
 			_Server.Handle("SETNICK", SetNick);
 			_Server.Handle("SETSTATUS", SetStatus);
 			_Server.Handle("SAVEAVATAR", SaveAvatar);
@@ -435,67 +432,6 @@ namespace GameServer
 				progress = kind.BuildTime;
 			return new XElement("COLLECTION", new XAttribute("TYPEID", kind.ID), new XAttribute("STATE", _State.CollectionState),
 				new XAttribute("PROGRESS", progress), new XAttribute("EXPIRES", 0), new XAttribute("SKIP_COST", COLLECTION_SKIP_COST));
-		}
-		#endregion
-
-		#region Weekly tournament
-		/// <summary>
-		/// "SEEWEEKLYTN": /R/P/WEEKLY_TN with TOP (the players, as PLAYER with PLACE and
-		/// WEEKLY_POINTS_AMOUNT; the stand-in keeps no points, so all have 0, in id order) and
-		/// RANKS/RANK (the prizes of the login list).
-		/// </summary>
-		private static void SeeWeeklyTournament(Connection _Connection, Command _Command)
-		{
-			if (_Connection.Account == null)
-			{
-				_Connection.Fail(_Command, "NOT_LOGGED_IN");
-				return;
-			}
-			XElement top = new XElement("TOP");
-			lock (_Connection.Server.Accounts.Sync)
-			{
-				int place = 1;
-				foreach (UserAccount account in _Connection.Server.Accounts.All.OrderBy(a => a.ID).Take(10))
-				{
-					XElement player = LoginHandlers.Player(account);
-					player.Add(new XAttribute("PLACE", place++), new XAttribute("WEEKLY_POINTS_AMOUNT", 0));
-					top.Add(player);
-				}
-			}
-			XElement tournament = Catalogue.WeeklyTournaments(DateTime.UtcNow).Element("WEEKLY_TN");
-			XElement reply = new XElement("WEEKLY_TN", tournament.Attributes(), top, tournament.Element("RANKS"));
-			_Connection.Reply(_Command, reply);
-		}
-
-		/// <summary>
-		/// "CLAIMWEEKLYTN -t{id}": the stand-in plays no weekly tournament to its end, so there is
-		/// never a prize to claim.
-		/// </summary>
-		private static void ClaimWeeklyTournament(Connection _Connection, Command _Command)
-		{
-			if (_Connection.Account == null)
-			{
-				_Connection.Fail(_Command, "NOT_LOGGED_IN");
-				return;
-			}
-			_Connection.Fail(_Command, "WEEKLY_TN_NO_REWARD");
-		}
-
-		/// <summary>
-		/// "INVITEBUDDYWEEKLYTN -p{player}": accepted when the player exists.
-		/// </summary>
-		private static void InviteBuddyWeeklyTournament(Connection _Connection, Command _Command)
-		{
-			if (_Connection.Account == null)
-			{
-				_Connection.Fail(_Command, "NOT_LOGGED_IN");
-				return;
-			}
-			long playerID = _Command.GetLong('p', 0);
-			if (_Connection.Server.Accounts.Find(playerID) == null)
-				_Connection.Fail(_Command, "PLAYER_NOT_FOUND");
-			else
-				_Connection.Reply(_Command);
 		}
 		#endregion
 

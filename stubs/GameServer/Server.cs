@@ -79,6 +79,7 @@ namespace GameServer
 			BlackjackHandlers.Register(this);
 			PokerHandlers.Register(this);
 			LobbyHandlers.Register(this);
+			TournamentHandlers.Register(this);
 		}
 
 		#region Public properties

@@ -1,0 +1,275 @@
+// The game server's plain stand-in: the poker tournaments (TN_PLAYNOW sit-n-go and shootout tables, played as its PokerTables until one stack is left) and the weekly tournament rating (SEEWEEKLYTN, CLAIMWEEKLYTN, INVITEBUDDYWEEKLYTN) from the chips players won in them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
+
+namespace GameServer
+{
+	/// <summary>
+	/// "TN_PLAYNOW -b{buy-in}" (a sit-n-go of Catalogue.SitNGoTypes) or "TN_PLAYNOW -t{desk type}"
+	/// (a shootout round of Catalogue.ShootoutLevels): the price is taken from the chips, a table of
+	/// the lobby is opened with stand-in players, the player sits there with the tournament stack
+	/// and gets C N="PLAYNOW_TOURNAMENT" with M/DESK. The hands run as at any PokerTable; when the
+	/// player's stack is gone, or his is the last one, his place is known: the prize of the place
+	/// is paid, counts for the weekly rating and comes as the TOURNAMENT_WIN user event. A shootout
+	/// round won opens the next round (SHOOTOUTLEVEL, 3 for round 1).
+	/// </summary>
+	public static class TournamentHandlers
+	{
+		#region Data
+		/// <summary>A tournament table and the player it was opened for.</summary>
+		private sealed class Tournament
+		{
+			public long DeskID;
+			public int DeskType;
+			public long AccountID;
+			public long[] Prizes;
+			/// <summary>The player's seat: its chips are the stack lent for the tournament.</summary>
+			public PokerTable.Seat Seat;
+			/// <summary>The seat's chips when last looked at (what leaving the table gives back).</summary>
+			public long Stack;
+			public Timer Watch;
+		}
+
+		/// <summary>How often a tournament table is looked at for its end.</summary>
+		public static int CheckMs = 200;
+		/// <summary>How long after the TN_PLAYNOW answer the table is pushed.</summary>
+		public static int TableDelayMs = 1000;
+
+		private static readonly object m_Lock = new object();
+		private static readonly List<Tournament> m_Tournaments = new List<Tournament>();
+		private static readonly Dictionary<long, long> m_WeeklyPoints = new Dictionary<long, long>();
+		private static readonly Dictionary<long, int> m_ShootoutLevels = new Dictionary<long, int>();
+		private static long m_NextDeskID = 9001;
+		#endregion
+
+		public static void Register(Server _Server)
+		{
+			_Server.Handle("TN_PLAYNOW", PlayNow);
+			_Server.Handle("SEEWEEKLYTN", SeeWeeklyTournament);
+			_Server.Handle("CLAIMWEEKLYTN", ClaimWeeklyTournament);
+			_Server.Handle("INVITEBUDDYWEEKLYTN", InviteBuddyWeeklyTournament);
+		}
+
+		/// <summary>The shootout level of the player (PLAYER@SHOOTOUTLEVEL): 3 + the rounds he won.</summary>
+		public static int ShootoutLevel(long _AccountID)
+		{
+			lock (m_Lock)
+			{
+				int level;
+				return m_ShootoutLevels.TryGetValue(_AccountID, out level) ? level : 3;
+			}
+		}
+
+		#region Play now
+		private static void PlayNow(Connection _Connection, Command _Command)
+		{
+			UserAccount account = _Connection.Account;
+			if (account == null)
+			{
+				_Connection.Fail(_Command, "NOT_LOGGED_IN");
+				return;
+			}
+
+			int deskType, places;
+			long price, stack;
+			long[] prizes;
+			if (_Command.Has('b'))
+			{
+				Catalogue.SitNGoType type = Catalogue.SitNGoTypes.FirstOrDefault(t => t.BuyIn == _Command.GetLong('b'));
+				if (type == null)
+				{
+					_Connection.Fail(_Command, "TN_NOT_FOUND");
+					return;
+				}
+				deskType = 2;
+				places = type.Places;
+				price = type.BuyIn + type.Fee;
+				stack = type.Stack;
+				prizes = type.Awards.Select(a => (long)(a * type.BuyIn * type.Places)).ToArray();
+			}
+			else
+			{
+				Catalogue.ShootoutLevel level = Catalogue.ShootoutLevels.FirstOrDefault(l => l.DeskType == _Command.GetInt('t'));
+				if (level == null || level.Level + 2 > ShootoutLevel(account.ID))
+				{
+					_Connection.Fail(_Command, "TN_LEVEL_TOO_LOW");
+					return;
+				}
+				deskType = 2 + level.Level;
+				places = 5;
+				price = (long)level.BuyIn;
+				stack = 1500;
+				prizes = level.Awards.Select(a => (long)a).ToArray();
+			}
+
+			lock (_Connection.Server.Accounts.Sync)
+			{
+				if (account.Chips < price)
+				{
+					_Connection.Fail(_Command, "NOT_ENOUGH_CHIPS");
+					return;
+				}
+				// The stack is lent to the balance for the seat to take it back.
+				account.Chips += stack - price;
+			}
+
+			Tournament tournament = new Tournament { DeskType = deskType, AccountID = account.ID, Prizes = prizes, Stack = stack };
+			LobbyHandlers.LobbyTable lobby = new LobbyHandlers.LobbyTable { DeskType = 2, Places = places, TournamentType = deskType, SmallBlind = 25, BigBlind = 50, MinBuyin = stack, MaxBuyin = stack };
+			lock (m_Lock)
+				lobby.ID = tournament.DeskID = m_NextDeskID++;
+			for (int place = 1; place < places; place++)
+				lobby.Players.Add(new Catalogue.TablePlayer(lobby.ID * 10 + place, "Player " + place, place, place, stack));
+			LobbyHandlers.AddTable(lobby);
+
+			PokerTable table = PokerHandlers.Find(_Connection.Server, lobby.ID);
+			table.BotsRebuy = false;
+			string error;
+			table.Join(_Connection, account, 0, stack, false, out error);
+			LobbyHandlers.SitDown(lobby.ID, account, 0, stack);
+			table.Watch(_Connection);
+			tournament.Seat = table.Seats.First(x => x != null && x.AccountID == account.ID);
+
+			lock (m_Lock)
+				m_Tournaments.Add(tournament);
+			tournament.Watch = new Timer(_ => Check(_Connection.Server, tournament, table), null, CheckMs, CheckMs);
+
+			XElement desk = LobbyHandlers.Desk(lobby);
+			desk.Add(new XAttribute("TN_BUYIN", price), new XAttribute("STACK", stack));
+			_Connection.Reply(_Command);
+			// The table comes once the client has the answer (its loader closes on it).
+			string xml = LobbyHandlers.Notify("PLAYNOW_TOURNAMENT", new XElement("M", desk));
+			System.Threading.Tasks.Task.Delay(TableDelayMs).ContinueWith(_ => _Connection.Server.Push(_Connection, xml));
+		}
+
+		/// <summary>
+		/// Between hands: the player out of chips (or gone from the table) takes the place after
+		/// the stacks still in; the last stack takes place 1. The player's stack is noted each time.
+		/// </summary>
+		private static void Check(Server _Server, Tournament _Tournament, PokerTable _Table)
+		{
+			PokerTable.Seat[] seats = _Table.Seats;
+			PokerTable.Seat own = seats.FirstOrDefault(s => s != null && s.AccountID == _Tournament.AccountID);
+			if (own != null)
+				_Tournament.Stack = own.Chips;
+			if (own != null && _Table.Street != PokerTable.HandStreet.None)
+				return;
+			int others = seats.Count(s => s != null && s.AccountID != _Tournament.AccountID && s.Chips > 0);
+			int place;
+			if (own == null || own.Chips <= 0)
+				place = others + 1;
+			else if (others == 0)
+				place = 1;
+			else
+				return;
+
+			lock (m_Lock)
+			{
+				if (!m_Tournaments.Remove(_Tournament))
+					return;
+				_Tournament.Watch.Dispose();
+			}
+			Finish(_Server, _Tournament, place, own == null);
+		}
+
+		private static void Finish(Server _Server, Tournament _Tournament, int _Place, bool _Left)
+		{
+			UserAccount account = _Server.Accounts.Find(_Tournament.AccountID);
+			long prize = _Place <= _Tournament.Prizes.Length ? _Tournament.Prizes[_Place - 1] : 0;
+			lock (_Server.Accounts.Sync)
+			{
+				// The stack was lent: what the seat gave back to the balance on leaving is taken
+				// again, a seat still there keeps none; the prize comes instead.
+				_Tournament.Seat.Chips = 0;
+				if (_Left)
+					account.Chips -= Math.Min(_Tournament.Stack, account.Chips);
+				account.Chips += prize;
+			}
+			lock (m_Lock)
+			{
+				long points;
+				m_WeeklyPoints.TryGetValue(account.ID, out points);
+				m_WeeklyPoints[account.ID] = points + prize;
+				if (_Tournament.DeskType > 2 && _Place == 1 && _Tournament.DeskType + 1 > ShootoutLevel(account.ID))
+					m_ShootoutLevels[account.ID] = _Tournament.DeskType + 1;
+			}
+			EventHandlers.Add(_Server, account.ID, new XElement("EVENT", new XAttribute("TYPE", "TOURNAMENT_WIN"),
+				new XAttribute("PLACE", _Place), new XAttribute("DESK_TYPE", _Tournament.DeskType), new XAttribute("DESK_ID", _Tournament.DeskID),
+				new XAttribute("AMOUNT", prize), new XAttribute("WEEKLY", 1), new XAttribute("WEEKLY_POINTS", prize)));
+			LobbyHandlers.PushBalance(_Server, account);
+		}
+		#endregion
+
+		#region Weekly tournament
+		/// <summary>
+		/// "SEEWEEKLYTN": /R/P/WEEKLY_TN with TOP (the players, as PLAYER with PLACE and
+		/// WEEKLY_POINTS_AMOUNT, the chips won in tournaments this week, most first) and
+		/// RANKS/RANK (the prizes of the login list).
+		/// </summary>
+		private static void SeeWeeklyTournament(Connection _Connection, Command _Command)
+		{
+			if (_Connection.Account == null)
+			{
+				_Connection.Fail(_Command, "NOT_LOGGED_IN");
+				return;
+			}
+			XElement top = new XElement("TOP");
+			Dictionary<long, long> points;
+			lock (m_Lock)
+				points = new Dictionary<long, long>(m_WeeklyPoints);
+			lock (_Connection.Server.Accounts.Sync)
+			{
+				int place = 1;
+				foreach (UserAccount account in _Connection.Server.Accounts.All.OrderByDescending(a => Points(points, a.ID)).ThenBy(a => a.ID).Take(10))
+				{
+					XElement player = LoginHandlers.Player(account);
+					player.Add(new XAttribute("PLACE", place++), new XAttribute("WEEKLY_POINTS_AMOUNT", Points(points, account.ID)));
+					top.Add(player);
+				}
+			}
+			XElement tournament = Catalogue.WeeklyTournaments(DateTime.UtcNow).Element("WEEKLY_TN");
+			XElement reply = new XElement("WEEKLY_TN", tournament.Attributes(), top, tournament.Element("RANKS"));
+			_Connection.Reply(_Command, reply);
+		}
+
+		private static long Points(Dictionary<long, long> _Points, long _AccountID)
+		{
+			long points;
+			return _Points.TryGetValue(_AccountID, out points) ? points : 0;
+		}
+
+		/// <summary>
+		/// "CLAIMWEEKLYTN -t{id}": the stand-in's weekly tournament runs the whole week, so no
+		/// tournament has finished with a prize to claim.
+		/// </summary>
+		private static void ClaimWeeklyTournament(Connection _Connection, Command _Command)
+		{
+			if (_Connection.Account == null)
+			{
+				_Connection.Fail(_Command, "NOT_LOGGED_IN");
+				return;
+			}
+			_Connection.Fail(_Command, "WEEKLY_TN_NO_REWARD");
+		}
+
+		/// <summary>
+		/// "INVITEBUDDYWEEKLYTN -p{player}": accepted when the player exists.
+		/// </summary>
+		private static void InviteBuddyWeeklyTournament(Connection _Connection, Command _Command)
+		{
+			if (_Connection.Account == null)
+			{
+				_Connection.Fail(_Command, "NOT_LOGGED_IN");
+				return;
+			}
+			long playerID = _Command.GetLong('p', 0);
+			if (_Connection.Server.Accounts.Find(playerID) == null)
+				_Connection.Fail(_Command, "PLAYER_NOT_FOUND");
+			else
+				_Connection.Reply(_Command);
+		}
+		#endregion
+	}
+}

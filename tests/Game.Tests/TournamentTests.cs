@@ -1,0 +1,156 @@
+using System;
+using System.Linq;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The tournament jobs from the lobby of the guest session: the hub (J20), sit-n-go (J21), shootout (J22) and the
+/// weekly tournament rating (J23), against the server's stand-in.
+/// </summary>
+[Collection("Session")]
+public class TournamentTests
+{
+	private readonly NetworkSession m_Session;
+
+	public TournamentTests(NetworkSession _Session)
+	{
+		m_Session = _Session;
+		Assert.True(EngineHost.RunUntil(() => GameClient.instance.IsConnected && UIRender.HostFindNode("button_playnow") != null, 10f));
+		// The first lobby of an account opens the game selector (MenuBase); a tap beside it closes it.
+		if (UIRender.HostTap("game_selector/close"))
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("game_selector/close") == null, 5f));
+	}
+
+	/// <summary>J20: the lobby's tournament button opens the hub with the weekly, sit-n-go and shootout tiles.</summary>
+	[Fact]
+	public void HubListsTheTournaments()
+	{
+		Assert.True(UIRender.HostTap("button_tournament"));
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("tournaments_list") != null, 5f));
+		Assert.NotNull(Tile<UITournamentButtonWeekly>());
+		Assert.NotNull(Tile<UITournamentButtonSitNGo>());
+		Assert.NotNull(Tile<UITournamentButtonShootout>());
+		CloseDialogs();
+	}
+
+	/// <summary>J21: the sit-n-go dialog's play button buys in (TN_PLAYNOW -b), seats the guest at the tournament table;
+	/// when the other stacks are gone he takes place 1 and its prize (the balance the client is told).</summary>
+	[Fact]
+	public void SitNGoIsPlayedToTheWin()
+	{
+		long chips = Guest.Chips;
+		Play<UITournamentButtonSitNGo>("content/button_0");
+		AtTournamentTable(() =>
+		{
+			Assert.Equal(chips - 1100, Guest.Chips);
+			PokerTable table = PokerHandlers.Find(m_Session.Server, (long)PokerView.Session.Table.ID);
+			// The other stacks go between two hands; the result shows once the table is left.
+			Assert.True(Quickly(() => EngineHost.RunUntil(() =>
+			{
+				if (table.Street == PokerTable.HandStreet.None)
+					foreach (PokerTable.Seat seat in table.Seats.Where(s => s != null && s.AccountID != Guest.ID))
+						seat.Chips = 0;
+				return Guest.Chips == chips - 1100 + 4500;
+			}, 20f)));
+		});
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 1100 + 4500, 5f));
+	}
+
+	/// <summary>J22: round 1 of the shootout is bought in with chips (TN_PLAYNOW -t); leaving the table loses it, in the
+	/// last place. Round 2 is above the guest's level: the code offers coins instead and sends nothing.</summary>
+	[Fact]
+	public void ShootoutRoundOneAndTheLevelGate()
+	{
+		long chips = Guest.Chips;
+		Play<UITournamentButtonShootout>("button_play_1");
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("NotEnoughCoinsDialog") != null, 5f));
+		Assert.Equal(chips, Guest.Chips);
+		CloseDialogs();
+
+		Play<UITournamentButtonShootout>("button_play_0");
+		AtTournamentTable(() => Assert.Equal(chips - 500, Guest.Chips));
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 500, 5f));
+	}
+
+	/// <summary>J23: the weekly tile opens the rating (SEEWEEKLYTN), which lists the players in their places.</summary>
+	[Fact]
+	public void WeeklyRatingListsThePlaces()
+	{
+		Play<UITournamentButtonWeekly>(null);
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("place_content/nick") != null, 5f));
+		Assert.Equal(Guest.Nick, ((UIText)UIRender.HostFindNode("place_content/nick")).Text);
+		CloseDialogs();
+	}
+
+	/// <summary>Runs _Run with the stand-in's poker tables acting without pauses (the guest's turns time out at once).</summary>
+	private static bool Quickly(Func<bool> _Run)
+	{
+		int turn = PokerTable.TurnSeconds, grace = PokerTable.TimeoutGraceMs, think = PokerTable.BotThinkMs, stage = PokerTable.StagePauseMs;
+		PokerTable.TurnSeconds = 1;
+		PokerTable.TimeoutGraceMs = PokerTable.BotThinkMs = PokerTable.StagePauseMs = 10;
+		try
+		{
+			return _Run();
+		}
+		finally
+		{
+			PokerTable.TurnSeconds = turn;
+			PokerTable.TimeoutGraceMs = grace;
+			PokerTable.BotThinkMs = think;
+			PokerTable.StagePauseMs = stage;
+		}
+	}
+
+	private UserAccount Guest
+	{
+		get { return m_Session.Server.Accounts.Find((long)Account.instance.ID); }
+	}
+
+	private static Poker PokerView
+	{
+		get { return MultiviewManager.instance.Views.OfType<Poker>().FirstOrDefault(); }
+	}
+
+	/// <summary>Opens the hub, taps the play button of its tile T, then _Button (if any) of the dialog that opens.</summary>
+	private static void Play<T>(string _Button) where T : UINode
+	{
+		Assert.True(UIRender.HostTap("button_tournament"));
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("tournaments_list") != null, 5f));
+		UIRender.HostTapAt(Tile<T>().GetComponentsInChildren<UIButton>().First(b => b.name == "button_play").RectInWCS.center);
+		if (_Button == null)
+			return;
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode(_Button) != null, 5f));
+		Assert.True(UIRender.HostTap(_Button));
+	}
+
+	/// <summary>Waits for the tournament table, runs _Test, then closes the dialogs and leaves the table, back to the lobby.</summary>
+	private static void AtTournamentTable(Action _Test)
+	{
+		try
+		{
+			Assert.True(EngineHost.RunUntil(() => PokerView != null && PokerView.Session != null && PokerView.Session.Tournament, 10f));
+			_Test();
+		}
+		finally
+		{
+			CloseDialogs();
+			if (PokerView != null)
+				PokerView.QuitToMenu(true, false);
+			Assert.True(EngineHost.RunUntil(() => PokerView == null && UIRender.HostFindNode("button_playnow") != null, 10f));
+		}
+	}
+
+	private static T Tile<T>() where T : UINode
+	{
+		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(t => t.gameObject.activeInHierarchy);
+	}
+
+	/// <summary>Closes the open dialogs with their close buttons.</summary>
+	private static void CloseDialogs()
+	{
+		while (UIRender.HostTap("button_close"))
+			EngineHost.RunUntil(() => false, 0.5f);
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("button_close") == null, 5f));
+	}
+}
