@@ -35,7 +35,7 @@ public class TournamentTests
 	}
 
 	/// <summary>J21: the sit-n-go dialog's play button buys in (TN_PLAYNOW -b), seats the guest at the tournament table;
-	/// when the other stacks are gone he takes place 1 and its prize (the balance the client is told).</summary>
+	/// when the other stacks are gone he takes place 1 and its prize (the balance and the result the client keeps).</summary>
 	[Fact]
 	public void SitNGoIsPlayedToTheWin()
 	{
@@ -54,7 +54,7 @@ public class TournamentTests
 				return Guest.Chips == chips - 1100 + 4500;
 			}, 20f)));
 		});
-		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 1100 + 4500, 5f));
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 1100 + 4500 && Results().Any(r => r.DeskType == 2 && r.Place == 1 && r.Amount == 4500), 5f));
 	}
 
 	/// <summary>J22: round 1 of the shootout is bought in with chips (TN_PLAYNOW -t); leaving the table loses it, in the
@@ -70,7 +70,7 @@ public class TournamentTests
 
 		Play<UITournamentButtonShootout>("button_play_0");
 		AtTournamentTable(() => Assert.Equal(chips - 500, Guest.Chips));
-		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 500, 5f));
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 500 && Results().Any(r => r.DeskType == 3 && r.Place == 5), 5f));
 	}
 
 	/// <summary>J23: the weekly tile opens the rating (SEEWEEKLYTN), which lists the players in their places.</summary>
@@ -81,6 +81,13 @@ public class TournamentTests
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("place_content/nick") != null, 5f));
 		Assert.Equal(Guest.Nick, ((UIText)UIRender.HostFindNode("place_content/nick")).Text);
 		CloseDialogs();
+	}
+
+	/// <summary>The tournament results the client keeps in its events log (showing them is EventManager's, not written).</summary>
+	private static TournamentWinEventArgs[] Results()
+	{
+		EventManager.EventGroup group;
+		return EventManager.instance.History.TryGetValue(ServerEventType.Tournaments, out group) ? group.List.OfType<TournamentWinEventArgs>().ToArray() : new TournamentWinEventArgs[0];
 	}
 
 	/// <summary>Runs _Run with the stand-in's poker tables acting without pauses (the guest's turns time out at once).</summary>
