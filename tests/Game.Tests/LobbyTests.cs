@@ -66,6 +66,24 @@ public class LobbyTests
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("table_101") != null, 10f));
 	}
 
+	/// <summary>J3: switching the game (what the game selector commits) lists that game's tables (blackjack:
+	/// BLACKJACK_SHOWTABLES).</summary>
+	[Fact]
+	public void GameSelectorSwitchesTheTableList()
+	{
+		try
+		{
+			Account.instance.CurrentGame = GameID.BLACKJACK;
+			Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UILobbyControllerBlackjack>() != null
+				&& UnityEngine.Object.FindObjectsOfType<UIBaseTableView>().Any(v => v.TableInfo != null && v.TableInfo.GameID == GameID.BLACKJACK), 10f));
+		}
+		finally
+		{
+			Account.instance.CurrentGame = GameID.POKER;
+		}
+		Assert.True(EngineHost.RunUntil(() => Lobby != null && UIRender.HostFindNode("table_101") != null, 10f));
+	}
+
 	/// <summary>J4: the play now button gets a table from the server (PLAYNOW) and seats the guest there.</summary>
 	[Fact]
 	public void PlayNowSeatsAtATable()
