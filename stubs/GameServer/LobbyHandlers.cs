@@ -356,8 +356,8 @@ namespace GameServer
 		/// <summary>
 		/// "CREATEPRIVATEDESK [-b{small blind}] [-P1] [-a{difficulty}] -n{places} -s{0|1 speed}":
 		/// makes a private table of the stakes asked (the desk type of that small blind, or of the
-		/// difficulty, else the smallest) and replies /R/P/DESK. The table stands in the creator's
-		/// and his friends' lists.
+		/// difficulty, else the smallest), holds a seat for the creator and replies /R/P/DESK. The
+		/// table stands in the creator's and his friends' lists.
 		/// </summary>
 		private static void CreatePrivateDesk(Connection _Connection, Command _Command)
 		{
@@ -395,6 +395,8 @@ namespace GameServer
 				m_Tables.Add(table);
 				desk = Desk(table);
 			}
+			// The creator's seat is held for him.
+			PokerHandlers.Find(_Connection.Server, Attr(desk, "ID")).Reserve(_Connection.Account.ID, -1);
 			_Connection.Reply(_Command, desk);
 		}
 		/// <summary>
@@ -1003,10 +1005,13 @@ namespace GameServer
 		{
 			List<XElement> desks = new List<XElement>();
 			HashSet<long> ids = new HashSet<long>();
-			// Tournament tables are not listed.
+			// Tournament tables are not listed; private ones are listed as the lobby keeps them.
 			lock (m_Lock)
 				ids.UnionWith(m_Tables.Where(t => t.TournamentType != 0).Select(t => t.ID));
-			foreach (PokerTable live in PokerHandlers.Tables(_Server))
+			HashSet<long> lobbyOnly = new HashSet<long>(ids);
+			lock (m_Lock)
+				lobbyOnly.UnionWith(m_Tables.Where(t => t.Private).Select(t => t.ID));
+			foreach (PokerTable live in PokerHandlers.Tables(_Server).Where(t => !lobbyOnly.Contains(t.ID)))
 			{
 				XElement desk = live.Desk();
 				if (desk != null && ids.Add(Attr(desk, "ID")))

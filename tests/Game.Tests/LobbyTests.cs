@@ -124,6 +124,7 @@ public class LobbyTests
 			Assert.True(EngineHost.RunUntil(() => PokerView != null && PokerView.Session != null, 10f));
 			id = PokerView.Session.Table.ID;
 			Assert.True(PokerView.Session.Table.Private);
+			Assert.False(PokerView.Session.Spectate);
 		});
 		Lobby.RefreshTables();
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("table_" + id) != null, 10f));
