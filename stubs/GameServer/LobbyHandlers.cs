@@ -32,6 +32,10 @@ namespace GameServer
 			public double HandsPerHour, AveragePot;
 			public long CreatorID;
 			/// <summary>
+			/// DESKTYPE: 0, or the tournament of a table TournamentHandlers opened (not listed).
+			/// </summary>
+			public int TournamentType;
+			/// <summary>
 			/// Seated players: stand-in players of the catalogue and players of this server.
 			/// </summary>
 			public readonly List<Catalogue.TablePlayer> Players = new List<Catalogue.TablePlayer>();
@@ -100,8 +104,10 @@ namespace GameServer
 
 			_Server.Handle("DESKS", Desks);
 			_Server.Handle("DESKSINFO", DesksInfo);
+			_Server.Handle("DESK", DesksInfo);
 			_Server.Handle("SEARCHUSER", SearchUser);
 			_Server.Handle("CREATEPRIVATEDESK", CreatePrivateDesk);
+			_Server.Handle("PLAYNOW", PlayNow);
 
 			_Server.Handle("FINDUSERS", FindUsers);
 			_Server.Handle("ADDBUDDY", AddBuddy);
@@ -135,6 +141,11 @@ namespace GameServer
 		public static LobbyTable FindTable(long _ID)
 		{
 			lock (m_Lock) return m_Tables.FirstOrDefault(t => t.ID == _ID);
+		}
+
+		public static void AddTable(LobbyTable _Table)
+		{
+			lock (m_Lock) m_Tables.Add(_Table);
 		}
 
 		/// <summary>
@@ -209,7 +220,7 @@ namespace GameServer
 				new XAttribute("PLACES", _Table.Places), new XAttribute("SPEED", _Table.Speed), new XAttribute("FLOP_PERCENT", _Table.FlopPercent),
 				new XAttribute("HANDS_PER_HOUR", _Table.HandsPerHour), new XAttribute("AVG_POT", _Table.AveragePot),
 				new XAttribute("ACTIVE_PLACES", string.Join(",", _Table.Players.Select(p => p.Place.ToString()).ToArray())),
-				new XAttribute("PLAYNOWAMOUNT", _Table.MinBuyin), new XAttribute("DESKTYPE", 0),
+				new XAttribute("PLAYNOWAMOUNT", _Table.MinBuyin), new XAttribute("DESKTYPE", _Table.TournamentType),
 				new XAttribute("PRIVATE", _Table.Private ? 1 : 0), new XAttribute("PRO", _Table.Pro ? 1 : 0), new XAttribute("VIP", 0), new XAttribute("RAKE", 0),
 				new XElement("PLAYERS", _Table.Players.Select(p => new XElement("PLAYER",
 					new XAttribute("ID", p.ID), new XAttribute("NICK", p.Nick), new XAttribute("LEVEL", p.Level),
@@ -290,7 +301,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// "DESKSINFO -d{id}": /R/P/DESKS/DESK of that table.
+		/// "DESKSINFO -d{id}": /R/P/DESKS/DESK of that table; "DESK -d{id}" (a private table just
+		/// created): /R/P/DESK.
 		/// </summary>
 		private static void DesksInfo(Connection _Connection, Command _Command)
 		{
@@ -303,7 +315,7 @@ namespace GameServer
 				_Connection.Fail(_Command, "DESK_NOT_FOUND");
 				return;
 			}
-			_Connection.Reply(_Command, new XElement("DESKS", desk));
+			_Connection.Reply(_Command, _Command.Verb == "DESK" ? desk : new XElement("DESKS", desk));
 		}
 
 		/// <summary>
@@ -334,8 +346,8 @@ namespace GameServer
 		/// <summary>
 		/// "CREATEPRIVATEDESK [-b{small blind}] [-P1] [-a{difficulty}] -n{places} -s{0|1 speed}":
 		/// makes a private table of the stakes asked (the desk type of that small blind, or of the
-		/// difficulty, else the smallest) and replies /R/P/DESK. The table stands in the creator's
-		/// and his friends' lists.
+		/// difficulty, else the smallest), holds a seat for the creator and replies /R/P/DESK. The
+		/// table stands in the creator's and his friends' lists.
 		/// </summary>
 		private static void CreatePrivateDesk(Connection _Connection, Command _Command)
 		{
@@ -373,7 +385,34 @@ namespace GameServer
 				m_Tables.Add(table);
 				desk = Desk(table);
 			}
+			// The creator's seat is held for him.
+			PokerHandlers.Find(_Connection.Server, Attr(desk, "ID")).Reserve(_Connection.Account.ID, -1);
 			_Connection.Reply(_Command, desk);
+		}
+		/// <summary>
+		/// "PLAYNOW[ -n]": answers OK, then pushes C N="PLAYNOW" with M/DESK, the fullest public
+		/// table with a free seat whose buy-in the caller's chips cover, where a seat is reserved for
+		/// him (the client observes and joins it), or C N="PLAYNOW_FAILED" when there is none.
+		/// </summary>
+		private static void PlayNow(Connection _Connection, Command _Command)
+		{
+			if (!LoggedIn(_Connection, _Command))
+				return;
+
+			long chips;
+			lock (_Connection.Server.Accounts.Sync)
+				chips = _Connection.Account.Chips;
+			XElement desk;
+			lock (m_Lock)
+			{
+				LobbyTable table = m_Tables.Where(t => !t.Private && !t.Pro && t.TournamentType == 0 && !t.IsFull && t.MinBuyin <= chips)
+					.OrderByDescending(t => t.Players.Count).ThenBy(t => t.ID).FirstOrDefault();
+				desk = table != null ? Desk(table) : null;
+			}
+			if (desk != null)
+				PokerHandlers.Find(_Connection.Server, Attr(desk, "ID")).Reserve(_Connection.Account.ID, -1);
+			_Connection.Reply(_Command);
+			_Connection.Server.Push(_Connection, desk != null ? Notify("PLAYNOW", new XElement("M", desk)) : Notify("PLAYNOW_FAILED", new XElement("M")));
 		}
 		#endregion
 
@@ -936,7 +975,13 @@ namespace GameServer
 		{
 			List<XElement> desks = new List<XElement>();
 			HashSet<long> ids = new HashSet<long>();
-			foreach (PokerTable live in PokerHandlers.Tables(_Server))
+			// Tournament tables are not listed; private ones are listed as the lobby keeps them.
+			lock (m_Lock)
+				ids.UnionWith(m_Tables.Where(t => t.TournamentType != 0).Select(t => t.ID));
+			HashSet<long> lobbyOnly = new HashSet<long>(ids);
+			lock (m_Lock)
+				lobbyOnly.UnionWith(m_Tables.Where(t => t.Private).Select(t => t.ID));
+			foreach (PokerTable live in PokerHandlers.Tables(_Server).Where(t => !lobbyOnly.Contains(t.ID)))
 			{
 				XElement desk = live.Desk();
 				if (desk != null && ids.Add(Attr(desk, "ID")))
@@ -1069,7 +1114,7 @@ namespace GameServer
 		/// <summary>
 		/// The BALANCE notification with the player's chips.
 		/// </summary>
-		internal static void PushBalance(Server _Server, UserAccount _Account)
+		public static void PushBalance(Server _Server, UserAccount _Account)
 		{
 			long chips;
 			lock (_Server.Accounts.Sync)
@@ -1080,7 +1125,7 @@ namespace GameServer
 		/// <summary>
 		/// A pushed notification: &lt;R&gt;&lt;P&gt;&lt;C N=".." [DESK=".."]&gt;M&lt;/C&gt;&lt;/P&gt;&lt;/R&gt;.
 		/// </summary>
-		private static string Notify(string _Name, XElement _M, long _Desk = 0)
+		public static string Notify(string _Name, XElement _M, long _Desk = 0)
 		{
 			XElement c = new XElement("C", new XAttribute("N", _Name));
 			if (_Desk != 0)

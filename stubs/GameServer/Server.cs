@@ -82,6 +82,7 @@ namespace GameServer
 			LobbyHandlers.Register(this);
 			StoreHandlers.Register(this);
 			ProfileHandlers.Register(this);
+			TournamentHandlers.Register(this);
 		}
 
 		#region Public properties
