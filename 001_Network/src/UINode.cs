@@ -273,6 +273,11 @@ public class UINode : MonoBehaviour
 			if (m_Rect == value) return;
 			Rect prev = m_Rect;
 			m_Rect = value;
+			// Children made with storeRectUpdater keep their place on the rect when it moves (a pivot recentred on its frame).
+			Vector2 shift = value.position - prev.position;
+			if (shift != Vector2.zero)
+				foreach (UINode child in GetChilds())
+					if (child.m_StoreRectUpdater) child.Rect = new Rect(child.Rect.position + shift, child.Rect.size);
 			UpdateSizes(prev, value);
 			if (OnChangeSize != null) OnChangeSize();
 		}

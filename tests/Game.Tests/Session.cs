@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Runtime.CompilerServices;
-using System.Xml.Linq;
 using GameServer;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -28,7 +26,7 @@ public sealed class NetworkSession : IDisposable
 		// The default lookup walks up from the output folder, which --artifacts-path puts outside the tree.
 		EngineHost.ResourcesPath = Path.GetFullPath(Path.Combine(SourceFolder(), "..", "..", "001_Network", "Resources"));
 		EngineHost.PrefsPath = Path.Combine(Path.GetTempPath(), "casino-test-" + Guid.NewGuid().ToString("N"), "prefs.txt");
-		Server = new Server(new ServerOptions { Log = null, HttpPort = SettingsPort() });
+		Server = new Server(new ServerOptions { Log = null });	// on 20011, where GameClient resolves the game server
 		EngineHost.Reset();
 		EngineHost.Paced = true;
 		Server.Start();
@@ -37,13 +35,6 @@ public sealed class NetworkSession : IDisposable
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("button_guest") != null, 5f));
 		Assert.True(UIRender.HostTap("button_guest"));
 		Assert.True(EngineHost.RunUntil(() => Account.instance.Info != null && Account.instance.Info.ID != 0, 20f));
-	}
-
-	/// <summary>The stand-in listens where the settings send the client: the port of AUTOMATION_DOMAIN_NAME.</summary>
-	private static int SettingsPort()
-	{
-		XElement setting = XDocument.Load(Path.Combine(EngineHost.ResourcesPath, "Project.xml")).Root.Element("AUTOMATION_DOMAIN_NAME");
-		return int.Parse(setting.Attribute("VALUE").Value.Split(':').Last());
 	}
 
 	private static string SourceFolder([CallerFilePath] string _File = null)

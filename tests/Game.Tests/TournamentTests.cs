@@ -55,6 +55,7 @@ public class TournamentTests
 			}, 20f)));
 		});
 		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 1100 + 4500 && Results().Any(r => r.DeskType == 2 && r.Place == 1 && r.Amount == 4500), 5f));
+		CloseResult();
 	}
 
 	/// <summary>J22: round 1 of the shootout is bought in with chips (TN_PLAYNOW -t); leaving the table loses it, in the
@@ -71,6 +72,7 @@ public class TournamentTests
 		Play<UITournamentButtonShootout>("button_play_0");
 		AtTournamentTable(() => Assert.Equal(chips - 500, Guest.Chips));
 		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 500 && Results().Any(r => r.DeskType == 3 && r.Place == 5), 5f));
+		CloseResult();
 	}
 
 	/// <summary>J23: the weekly tile opens the rating (SEEWEEKLYTN), which lists the players in their places.</summary>
@@ -83,7 +85,7 @@ public class TournamentTests
 		CloseDialogs();
 	}
 
-	/// <summary>The tournament results the client keeps in its events log (showing them is EventManager's, not written).</summary>
+	/// <summary>The tournament results the client keeps in its events log.</summary>
 	private static TournamentWinEventArgs[] Results()
 	{
 		EventManager.EventGroup group;
@@ -154,6 +156,14 @@ public class TournamentTests
 	}
 
 	/// <summary>Closes the open dialogs with their close buttons.</summary>
+	/// <summary>The result shows as its notification once the table is left (EventManager): closes it.</summary>
+	private static void CloseResult()
+	{
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("UIDialogNotification") != null, 5f));
+		Assert.True(UIRender.HostTap("Window_NotificationDialog/button_close"));
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("UIDialogNotification") == null, 5f));
+	}
+
 	private static void CloseDialogs()
 	{
 		while (UIRender.HostTap("button_close"))
