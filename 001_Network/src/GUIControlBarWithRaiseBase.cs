@@ -123,10 +123,11 @@ public abstract class GUIControlBarWithRaiseBase : UINode
 
 	private void OnRaiseButtonClick()
 	{
-		// While the slider is open the button is its confirm button: the slider handles the tap.
+		// While the slider is open the button is its confirm button (the slider lets the tap through).
 		if (RaiseControlIsShown)
-			return;
-		ShowRaiseControl();
+			RaiseOrBet(RaiseControlSlider.RoundedAmount);
+		else
+			ShowRaiseControl();
 	}
 
 	/// <summary>Opens the slider between Min and Max; false when the raise cannot be used now.</summary>

@@ -65,7 +65,7 @@ public class PokerTests
 		}, 60f);
 	}
 
-	/// <summary>J6: sit, play a hand by checking or calling, leave; the chips go back to the balance.</summary>
+	/// <summary>J6: sit, play a hand by raising from the control bar, checking or calling, leave; the chips go back to the balance.</summary>
 	[Fact]
 	public void SitPlayAHandAndLeave()
 	{
@@ -77,15 +77,28 @@ public class PokerTests
 		Assert.True(EngineHost.RunUntil(() => (long)Account.instance.Info.Amount == balance, 5f));
 
 		long hand = -1;
+		bool raised = false;
 		Assert.True(PlayUntil(manual, m =>
 		{
-			if (m.StakeConfig.Check)
+			// The first raise offered goes through the control bar: a tap opens the slider, a second tap confirms.
+			if (!raised && m.StakeConfig.Raise > 0 && m.Money > m.StakeConfig.Raise)
+			{
+				raised = true;
+				// The lobby's first-time game list (MenuBase.CreateMenuBar) covers the screen until tapped away.
+				if (UIRender.HostTap("game_selector/close"))
+					Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("game_selector/close") == null, 5f));
+				Assert.True(UIRender.HostTap("raise_screenbutton"));
+				Assert.True(EngineHost.RunUntil(() => !UIRaiseTutorial.InProgress, 10f));
+				Assert.True(UIRender.HostTap("raise_screenbutton"));
+				Assert.True(EngineHost.RunUntil(() => m.State == "POKER_PLAYER_RAISE" && seat.HandBet >= (long)m.StakeConfig.Raise, 5f));
+			}
+			else if (m.StakeConfig.Check)
 				m.DoCheck();
 			else
 				m.DoCall();
 		}, () =>
 		{
-			if (hand < 0 && seat.InHand)
+			if (hand < 0 && raised)
 				hand = server.HandID;
 			return hand >= 0 && (server.HandID != hand || server.Street == PokerTable.HandStreet.None);
 		}));
