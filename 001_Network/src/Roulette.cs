@@ -201,6 +201,8 @@ public class Roulette : ChipSceneTable
 
 		CreateCells(table);
 		SetupTable(ModelsRoot != null ? ModelsRoot : transform);
+		// The cells' and tray's chip stacks, on the table's set-up places.
+		m_ChipStore.Init(this);
 		Report(_LoadProgressUpdate, 0.6f);
 		yield return null;
 
@@ -292,10 +294,11 @@ public class Roulette : ChipSceneTable
 		SoundStore = CreatePart<RouletteSoundStore>(root, "SoundStore");
 		m_GUIResult = CreatePart<GUIResult>(root, "GUIResult");
 		m_History = CreateHistory(root);
+		// The camera's engine camera comes first: GUICamera.Awake takes it.
+		if (Child(root, "Camera").GetComponent<Camera>() == null)
+			Child(root, "Camera").gameObject.AddComponent<Camera>();
 		m_GUICamera = CreatePart<GUICameraRoulette>(root, "Camera");
 		base.GUICamera = m_GUICamera;
-		if (m_GUICamera.GetComponent<Camera>() == null)
-			m_GUICamera.gameObject.AddComponent<Camera>();
 		m_GUICamera.transform.position = new Vector3(0f, 2f, 0f);
 		m_GUICamera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 
@@ -329,13 +332,15 @@ public class Roulette : ChipSceneTable
 		history.m_LinesHorizontalAmerican = CreateText(board, "LinesHorizontalAmerican");
 		history.m_Roulettist = CreateText(board, "Roulettist");
 		history.m_Roulettist2 = CreateText(board, "Roulettist2");
-		history.m_Page = Child(board, "Page").gameObject;
+		history.m_Page = CreatePart<GUIStatisticButton>(board, "Page").gameObject;
 		history.m_RepeatBlack = Child(board, "RepeatBlack").gameObject;
 		history.m_RepeatRed = Child(board, "RepeatRed").gameObject;
 		history.m_RepeatBlack_Horizontal = Child(board, "RepeatBlack_Horizontal").gameObject;
 		history.m_RepeatRed_Horizontal = Child(board, "RepeatRed_Horizontal").gameObject;
 		history.m_Dots = CreatePart<GUIDots>(board, "Dots");
 		history.m_Dots.m_Dots = new GameObject[] { Child(board, "Dots/0").gameObject, Child(board, "Dots/1").gameObject };
+		foreach (GameObject dot in history.m_Dots.m_Dots)
+			dot.AddComponent<MeshRenderer>();
 		board.gameObject.SetActive(true);
 		return history;
 	}

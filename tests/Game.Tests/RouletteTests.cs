@@ -43,11 +43,26 @@ public class RouletteTests
 			// The table seats the player with the chips it joined with.
 			Assert.True(EngineHost.RunUntil(() => roulette.Players.OfType<PlayerManual>().Any(), 5f));
 			Assert.Equal(table.FindSeat(id).TableChips, roulette.Players.OfType<PlayerManual>().Single().Money);
+			// One bet tapped on the cell of 17 with the selected chip (PlayerManual.Select hit-tests the cell), confirmed: the
+			// stand-in spins and pays it, the seat's chips change by the result.
+			Assert.True(EngineHost.RunUntil(() => roulette.IsBetstate(), 15f));
+			PlayerManual manual = roulette.Players.OfType<PlayerManual>().Single();
+			Cell cell = roulette.FindCellByTypes(CellType.Number17);
+			Vector3 screen = roulette.GUICamera.Camera.WorldToScreenPoint(cell.transform.position);
+			manual.Select(new UIEvent(UIEventType.TouchUp, UICamera.Camera.ScreenToWorldPoint(screen)));
+			Assert.True(manual.TotalBet > 0);
+			double stake = manual.TotalBet, before = manual.Money + stake;
+			long spin = table.SpinID;
+			manual.EndPlay();
+			Assert.True(EngineHost.RunUntil(() => table.SpinID != spin, 20f));
+			double won = table.LastNumber == 17 ? stake * 36 : 0;
+			Assert.Equal(before - stake + won, table.FindSeat(id).TableChips);
+			Assert.True(EngineHost.RunUntil(() => manual.Money == before - stake + won, 20f));
 
 			roulette.QuitToMenu();
 			Assert.True(EngineHost.RunUntil(() => table.FindSeat(id) == null && UnityEngine.Object.FindObjectOfType<Roulette>() == null
 				&& UIRender.HostFindNode("button_playnow") != null, 10f));
-			Assert.Equal(chips, account.Chips);
+			Assert.Equal(chips - stake + won, account.Chips);
 		}
 		finally
 		{
@@ -77,7 +92,8 @@ public class RouletteTests
 
 			view.GetComponentsInChildren<UIButton>(true).First(b => b.name == "lobby_view_button").Press();
 			Roulette roulette = null;
-			Assert.True(EngineHost.RunUntil(() => (roulette = UnityEngine.Object.FindObjectOfType<Roulette>()) != null && roulette.Session != null, 15f));
+			// The control bar comes with the end of Roulette.Init: a table left before that would still take the table's events.
+			Assert.True(EngineHost.RunUntil(() => (roulette = UnityEngine.Object.FindObjectOfType<Roulette>()) != null && roulette.GUIControlBar != null, 15f));
 			Assert.Equal(view.TableInfo.ID, roulette.Session.Table.ID);
 			Assert.True(roulette.Session.Spectate);
 			Assert.Null(table.FindSeat((long)Account.instance.ID));
