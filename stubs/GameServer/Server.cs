@@ -321,6 +321,8 @@ namespace GameServer
 
 					string page = request[0] == "GET" ? StoreHandlers.List(path, target) : null;
 					if (page == null)
+						page = SocialHandlers.Page(this, request[0], path, target);
+					if (page == null)
 						page = ProfileHandlers.Page(this, request[0], path, target, await ReadBody(stream, buffer, count, head, timeout.Token).ConfigureAwait(false));
 					string reply;
 					if (request[0] == "GET" && path == "poker/automation/forgot.php")

@@ -1,4 +1,4 @@
-// The game server's plain stand-in: the buddies family (GETBUDDYLIST), answered from the buddy lists it keeps per player in memory.
+// The game server's plain stand-in: the buddies family (GETBUDDYLIST), answered from the buddy lists it keeps per player in memory, and the invite info page of its HTTP side.
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -11,6 +11,10 @@ namespace GameServer
 	/// </summary>
 	public static class SocialHandlers
 	{
+		/// <summary>Chips the invitation's redeem code gives; friends that give the whole reward.</summary>
+		public const long INVITE_REWARD = 10000;
+		public const int INVITE_MAX = 5;
+
 		private static readonly Dictionary<long, HashSet<long>> m_Buddies = new Dictionary<long, HashSet<long>>();
 
 		public static void Register(Server _Server)
@@ -48,6 +52,32 @@ namespace GameServer
 				m_Buddies[_AccountID] = buddies;
 			}
 			return buddies;
+		}
+		#endregion
+
+		#region Invitations
+		/// <summary>
+		/// The HTTP side's invite info (InviteManager.LoadInviteInfo: "GET poker/automation/invite_info.php?..&amp;userID={id}"):
+		/// INVITES with the player's offer, an INVITE whose REDEEM code REDEEM then takes once a player; none for an
+		/// unknown player. Null for other pages.
+		/// </summary>
+		public static string Page(Server _Server, string _Method, string _Path, string _Target)
+		{
+			if (_Method != "GET" || _Path != "poker/automation/invite_info.php")
+				return null;
+			long id;
+			long.TryParse(System.Web.HttpUtility.ParseQueryString(_Target.Contains("?") ? _Target.Substring(_Target.IndexOf('?') + 1) : string.Empty)["userID"], out id);
+			XElement invites = new XElement("INVITES");
+			if (_Server.Accounts.Find(id) != null)
+			{
+				string code = "INVITE" + id;
+				lock (_Server.Accounts.Sync)
+					ProgressHandlers.RedeemCodes[code] = INVITE_REWARD;
+				invites.Add(new XElement("INVITE", new XAttribute("NAME", "chips"), new XAttribute("DESCR", INVITE_REWARD.ToString("N0", System.Globalization.CultureInfo.InvariantCulture)),
+					new XAttribute("TEXT", "Each friend who joins with your code gets " + INVITE_REWARD + " chips"), new XAttribute("ICON", "invite_chips"),
+					new XAttribute("REDEEM", code), new XAttribute("PROGRESS", 0), new XAttribute("MAX", INVITE_MAX)));
+			}
+			return invites.ToString();
 		}
 		#endregion
 

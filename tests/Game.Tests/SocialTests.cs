@@ -112,6 +112,7 @@ public class SocialTests
 	public void FriendFoundBySearchIsAddedListedAndRemoved()
 	{
 		UserAccount other = Other("Pal");
+		Table table = null;
 		try
 		{
 			MenuFriends.Instantiate(UIFriends.PageType.Find);
@@ -124,18 +125,42 @@ public class SocialTests
 			Tap("text_page/button_0");
 			FriendManager.instance.RefreshFriends(false);
 			Until(() => FriendManager.instance.IsFriend((ulong)other.ID), "listed");
-			WatchedTable table = WatchedTable.Watch();
+			CloseMenu();
+			table = Watch();
 			int events = EventHandlers.Count(m_Session.Server, other.ID);
+			// What the seat's invite button does (UIPokerPlace.ShowButton; a watcher's seats offer sitting).
 			UIDialogTableInvite.Instantiate(table);
 			Tap("friend_" + other.ID + "/invite");
 			Until(() => EventHandlers.Count(m_Session.Server, other.ID) > events, "the invitation reached him");
 			CloseDialogs();
-			table.Remove();
+			Leave(table);
+			table = null;
 			MenuFriends.Instantiate(UIFriends.PageType.Friends);
 			TapRow("friends_list/draggable/movable/player");
 			Tap("card/profile/actions/remove_friend");
 			Tap("frame_buddy/button_1");
 			Until(() => !FriendManager.instance.IsFriend((ulong)other.ID), "removed");
+		}
+		finally
+		{
+			if (table != null)
+				Leave(table);
+			CloseMenu();
+		}
+	}
+
+	/// <summary>J13: the friends window's invite page shows the player's offer from the web service (the reward and
+	/// how many friends joined); a desktop has no SMS, e-mail or signed-in social network to send the code by.</summary>
+	[Fact]
+	public void InvitePageShowsThePlayersOffer()
+	{
+		try
+		{
+			MenuFriends.Instantiate(UIFriends.PageType.Invite);
+			Until(() => UIRender.HostFindNode("page_invite/invites/movable/invite_0") != null, "the offer");
+			Assert.True(Shows(string.Format(Language.Get("FRIENDS_INVITE_DIALOG_TITLE"), SocialHandlers.INVITE_REWARD.ToString("N0", System.Globalization.CultureInfo.InvariantCulture))));
+			Assert.True(Shows("\"0/" + SocialHandlers.INVITE_MAX + "\""));
+			Assert.Null(UIRender.HostFindNode("invite_0/button_social"));
 		}
 		finally
 		{
@@ -263,21 +288,21 @@ public class SocialTests
 		}
 	}
 
-	/// <summary>
-	/// A table view of a lobby table for the chat and the invitations alone: the game tables are other areas' work,
-	/// and these need only what Table gives (its session, players, chat and muting).
-	/// </summary>
-	private sealed class WatchedTable : Table
+	/// <summary>Watches desk 101 as the lobby's table card does with its view button (UIPokerTableView.DoView).</summary>
+	private static Table Watch()
 	{
-		public static WatchedTable Watch()
-		{
-			Until(() => UIRender.HostFindNode("table_101") != null, "the lobby's tables");
-			TableInfo info = ((UIBaseTableView)UIRender.HostFindNode("table_101")).TableInfo;
-			WatchedTable table = UITools.CreateObject<WatchedTable>(null, "chat_table");
-			table.Create(new Rect(0f, 0f, 1280f, 720f));
-			table.Session = new Session(info, true, null);
-			return table;
-		}
+		Until(() => UIRender.HostFindNode("table_101") != null && !UnityEngine.Object.FindObjectOfType<UITablesLoader>().IsLoading, "the lobby's tables");
+		UIBaseTableView view = (UIBaseTableView)UIRender.HostFindNode("table_101");
+		TableManager.instance.Observe(view.TableInfo, view.Controller.Return, ExternalApp.Location.TABLES, false);
+		Until(() => UIRender.HostFindNode("chat/text_field/message_field") != null, "the table");
+		return UnityEngine.Object.FindObjectOfType<PokerEventBased>();
+	}
+
+	/// <summary>Leaves the table as its menu does and waits for the lobby.</summary>
+	private static void Leave(Table _Table)
+	{
+		_Table.QuitToMenu();
+		Until(() => UnityEngine.Object.FindObjectOfType<PokerEventBased>() == null && UIRender.HostFindNode("table_101") != null, "back in the lobby");
 	}
 
 	/// <summary>J10, J11: a line typed in the chat of a table comes back from the server into the table's chat; with
@@ -285,17 +310,15 @@ public class SocialTests
 	[Fact]
 	public void ChatLineAppearsAtTheTableAndMutedLinesDoNot()
 	{
-		WatchedTable table = WatchedTable.Watch();
+		Table table = Watch();
 		try
 		{
-			UIDialogChat.Instantiate(table, new Rect(0f, 90f, 400f, 600f));
-			Type("chat_content/text_field/message_field", "Hi all");
+			Type("chat/text_field/message_field", "Hi all");
 			Until(() => table.ChatHistory.OfType<ChatText>().Any(t => t.Text == "Hi all" && t.PlayerID == Account.instance.ID), "the line came back");
-			UIDialogChat.Instantiate(table, new Rect(0f, 90f, 400f, 600f));
 			Until(() => Shows("Hi all"), "the chat shows it");
 
 			UserAccount other = Other("Chatty");
-			UIDialogChatBlock.Instantiate(false, table);
+			Tap("block");
 			Tap("chatBlock_content/InnerFrame/toggle");
 			Assert.True(table.AllMuted);
 			Say(other, "Psst");
@@ -309,7 +332,7 @@ public class SocialTests
 		finally
 		{
 			CloseDialogs();
-			table.Remove();
+			Leave(table);
 		}
 	}
 
