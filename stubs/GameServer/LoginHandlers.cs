@@ -113,6 +113,7 @@ namespace GameServer
 		{
 			string token = _Connection.Server.Accounts.IssueToken(_Account);
 			_Connection.Account = _Account;
+			SocialHandlers.Status(_Connection.Server, _Account, true);
 			XNode[] payload;
 			lock (_Connection.Server.Accounts.Sync)
 				payload = LoginPayload(_Account, token, _Created);

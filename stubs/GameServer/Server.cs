@@ -224,6 +224,7 @@ namespace GameServer
 		{
 			lock (m_Connections)
 				m_Connections.Remove(_Connection);
+			SocialHandlers.Status(this, _Connection.Account, false);
 		}
 		#endregion
 

@@ -43,6 +43,22 @@ namespace GameServer
 			Buddies(_B).Remove(_A);
 		}
 
+		/// <summary>
+		/// Tells the player's buddies that he came online (his first open connection logged in) or left (his last one
+		/// closed): FRIEND_STATUS M ID ONLINE, as FriendStatusChangedEventArgs reads it.
+		/// </summary>
+		public static void Status(Server _Server, UserAccount _Account, bool _Online)
+		{
+			if (_Account == null || _Server.Connections.Count(_Other => _Other.IsOpen && _Other.Account != null && _Other.Account.ID == _Account.ID) != (_Online ? 1 : 0))
+				return;
+			List<long> buddies;
+			lock (_Server.Accounts.Sync)
+				buddies = Buddies(_Account.ID).ToList();
+			string xml = LobbyHandlers.Notify("FRIEND_STATUS", new XElement("M", new XAttribute("ID", _Account.ID), new XAttribute("ONLINE", _Online ? 1 : 0)));
+			foreach (long id in buddies)
+				_Server.Push(id, xml);
+		}
+
 		private static HashSet<long> Buddies(long _AccountID)
 		{
 			HashSet<long> buddies;

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net.Sockets;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -165,6 +166,38 @@ public class SocialTests
 		finally
 		{
 			CloseMenu();
+		}
+	}
+
+	/// <summary>J12, the friend events: a player who asks for the friendship on his own device is listed as a friend,
+	/// online; his leaving and coming back reach the client (FRIEND_STATUS) and FriendManager marks him.</summary>
+	[Fact]
+	public void FriendFromAnotherDeviceIsListedWithHisOnlineState()
+	{
+		UserAccount other = Other("Buddy");
+		TcpClient device = LogIn(other, "ADDBUDDY -u" + Me.ID);
+		try
+		{
+			Until(() =>
+			{
+				FriendManager.instance.RefreshFriends(false);
+				return FriendManager.instance.IsFriend((ulong)other.ID);
+			}, "listed");
+			Assert.True(FriendManager.instance.GetFriend((ulong)other.ID).Online);
+			device.Close();
+			Until(() => !FriendManager.instance.GetFriend((ulong)other.ID).Online, "he left");
+			device = LogIn(other);
+			Until(() => FriendManager.instance.GetFriend((ulong)other.ID).Online, "he is back");
+		}
+		finally
+		{
+			device.Close();
+			LogIn(other, "REMOVEBUDDY -p" + Me.ID).Close();
+			Until(() =>
+			{
+				FriendManager.instance.RefreshFriends(false);
+				return !FriendManager.instance.IsFriend((ulong)other.ID);
+			}, "removed");
 		}
 	}
 
@@ -340,6 +373,22 @@ public class SocialTests
 	private void Say(UserAccount _Player, string _Text)
 	{
 		m_Session.Server.Push(Me.ID, string.Format("<R><P><C N=\"CHAT\" DESK=\"101\"><M WHO=\"{0}\" NICK=\"{1}\" TEXT=\"{2}\"/></C></P></R>", _Player.ID, _Player.Nick, _Text));
+	}
+
+	/// <summary>Logs the player in on a connection of his own (another device) as LOGIN does, then sends _Commands.</summary>
+	private TcpClient LogIn(UserAccount _Player, params string[] _Commands)
+	{
+		TcpClient device = new TcpClient(m_Session.Server.Options.Host, m_Session.Server.TcpPort);
+		Send(device, "LOGIN -u" + _Player.Login + " -psecret -s1");
+		foreach (string command in _Commands)
+			Send(device, command);
+		return device;
+	}
+
+	private void Send(TcpClient _Device, string _Command)
+	{
+		byte[] frame = new Wire(m_Session.Server.Options.Secret).ClientFrame(_Command);
+		_Device.GetStream().Write(frame, 0, frame.Length);
 	}
 
 	/// <summary>Opens the friends window on the search page with the player's card.</summary>
