@@ -78,12 +78,19 @@ namespace GameServer
 		/// UIDialogChipsSend asks.
 		/// </summary>
 		public const long TRANSFER_MIN_BALANCE = 30000;
+		/// <summary>
+		/// The most chips a player may send a day (GETTRANSFERLIMIT answers 0 once sent).
+		/// </summary>
 		public const long TRANSFER_MAX = 1000000;
 
 		private static readonly object m_Lock = new object();
 		private static readonly List<LobbyTable> m_Tables = new List<LobbyTable>();
 		private static readonly Dictionary<long, HashSet<long>> m_Friends = new Dictionary<long, HashSet<long>>();
 		private static readonly Dictionary<long, HashSet<long>> m_Requests = new Dictionary<long, HashSet<long>>();
+		/// <summary>
+		/// Chips each player sent on the day (under Accounts.Sync).
+		/// </summary>
+		private static readonly Dictionary<long, KeyValuePair<DateTime, long>> m_Sent = new Dictionary<long, KeyValuePair<DateTime, long>>();
 		private static readonly List<InboxThread> m_Threads = new List<InboxThread>();
 		private static readonly Dictionary<long, Dictionary<string, int[]>> m_Gifts = new Dictionary<long, Dictionary<string, int[]>>();
 		private static long m_NextTableID = 5001;
@@ -726,7 +733,7 @@ namespace GameServer
 
 		/// <summary>
 		/// "GETTRANSFERLIMIT": /R/P/LIMIT VALUE, the most chips the player may send now (0 below
-		/// TRANSFER_MIN_BALANCE).
+		/// TRANSFER_MIN_BALANCE or with the day's TRANSFER_MAX sent).
 		/// </summary>
 		private static void GetTransferLimit(Connection _Connection, Command _Command)
 		{
@@ -768,6 +775,7 @@ namespace GameServer
 				}
 				me.Chips -= amount;
 				other.Chips += amount;
+				m_Sent[me.ID] = new KeyValuePair<DateTime, long>(DateTime.UtcNow.Date, SentToday(me) + amount);
 				fromAmount = me.Chips;
 			}
 
@@ -1103,7 +1111,13 @@ namespace GameServer
 		{
 			if (_Account.Chips < TRANSFER_MIN_BALANCE)
 				return 0;
-			return Math.Min(TRANSFER_MAX, _Account.Chips - TRANSFER_MIN_BALANCE / 3);
+			return Math.Min(TRANSFER_MAX - SentToday(_Account), _Account.Chips - TRANSFER_MIN_BALANCE / 3);
+		}
+
+		private static long SentToday(UserAccount _Account)
+		{
+			KeyValuePair<DateTime, long> sent;
+			return m_Sent.TryGetValue(_Account.ID, out sent) && sent.Key == DateTime.UtcNow.Date ? sent.Value : 0;
 		}
 
 		private static HashSet<long> Online(Server _Server)

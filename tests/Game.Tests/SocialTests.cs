@@ -202,7 +202,8 @@ public class SocialTests
 	}
 
 	/// <summary>J14: chips sent from a player's card leave the balance and reach the other account; with less than
-	/// 30000 chips the dialog refuses before asking the server.</summary>
+	/// 30000 chips the dialog refuses before asking the server, and once the day's limit is sent, after asking it.
+	/// (The day's limit stays used up: no other test sends chips.)</summary>
 	[Fact]
 	public void ChipsSentReachTheOtherAccount()
 	{
@@ -224,6 +225,16 @@ public class SocialTests
 			long sent = other.Chips - otherChips;
 			Assert.True(sent > 1000);
 			Until(() => Account.instance.Info.RealAmount == 100000 - sent, "balance after sending");
+
+			// The rest of the day's limit goes at the amount's top; then the day's limit is used up.
+			SetChips(LobbyHandlers.TRANSFER_MAX + 100000);
+			Tap("card/profile/actions/send_chips");
+			for (int i = 0; i <= 10; ++i)
+				Tap("content/plus");
+			Tap("content/button_1");
+			Until(() => other.Chips == otherChips + LobbyHandlers.TRANSFER_MAX, "the day's limit sent");
+			Tap("card/profile/actions/send_chips");
+			Until(() => Shows(Language.Get("ERROR_EXCEEDED_DAILY_SENDING_LIMIT")), "the day's limit is used up");
 		}
 		finally
 		{
