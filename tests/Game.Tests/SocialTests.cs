@@ -66,7 +66,7 @@ public class SocialTests
 	/// <summary>Closes the dialogs over the screen with their close buttons.</summary>
 	private static void CloseDialogs()
 	{
-		string[] paths = { "text_page/button_0", "window_property/button_close", "Window_NotificationDialog/button_close", "window/button_close" };
+		string[] paths = { "text_page/button_0", "window_property/button_close", "Window_NotificationDialog/button_close", "window/button_close", "window_chatBlock/button_close" };
 		for (UINode node = paths.Select(UIRender.HostFindNode).FirstOrDefault(n => n != null); node is UIButton;
 			node = paths.Select(UIRender.HostFindNode).FirstOrDefault(n => n != null))
 		{
@@ -372,6 +372,8 @@ public class SocialTests
 			Say(other, "Hey");
 			Until(() => table.ChatHistory.OfType<ChatText>().Any(t => t.Text == "Hey" && t.PlayerID == (ulong)other.ID), "an unmuted line");
 			Assert.DoesNotContain(table.ChatHistory.OfType<ChatText>(), t => t.Text == "Psst");
+			CloseDialogs();
+			Assert.Null(UIRender.HostFindNode("window_chatBlock"));
 		}
 		finally
 		{
