@@ -39,6 +39,10 @@ public class PokerTests
 	{
 		_Table.QuitToMenu();
 		Assert.True(EngineHost.RunUntil(() => OpenTable() == null && UIRender.HostFindNode("lobby_poker_table") != null && !UnityEngine.Object.FindObjectOfType<UITablesLoader>().IsLoading, 15f));
+		// A hand won by half the buy-in or more brings the rate-me question (Poker.OnDetachView): "later" closes it.
+		UIButton later = UIRender.GetNodesFrontToBack().OfType<UIButton>().FirstOrDefault(b => b.Text == Language.Get("RATEME_LATER"));
+		if (later != null)
+			later.Action();
 	}
 
 	/// <summary>Sits at desk 101 as the lobby's table card does on a double tap (UIPokerTableView.DoPlay).</summary>
