@@ -41,12 +41,12 @@ public class GUIControlBarHD : GUIControlBar
     private Vector2 m_RepeatPos = new Vector2(UICamera.width - 123.0f, UICamera.height - 36.0f);
     private Vector2 m_SpinPos = new Vector2(UICamera.width - 48.0f, UICamera.height - 48.0f);
 
-    private UIControlBarButton m_ChatButton = null;
-    private UIControlBarButton m_SpinButton = null;
-    private UIControlBarButton m_ClearAllButton = null;
-    private UIControlBarButton m_CancelButton = null;
-    private UIControlBarButton m_RepeatButton = null;
-    private UIControlBarButton m_ShowOppChipsButton = null;
+    private UIControlBarButton2 m_ChatButton = null;
+    private UIControlBarButton2 m_SpinButton = null;
+    private UIControlBarButton2 m_ClearAllButton = null;
+    private UIControlBarButton2 m_CancelButton = null;
+    private UIControlBarButton2 m_RepeatButton = null;
+    private UIControlBarButton2 m_ShowOppChipsButton = null;
     
     override public Rect ChatButtonRect
     {
@@ -178,18 +178,18 @@ public class GUIControlBarHD : GUIControlBar
         UIStyle sumMiddleStyle = UIRender.GetStyle("game_control_button_big_spell_hd");
        
         // The lock-chat button keeps no field reference, so no rect is reported for it.
-        UIControlBarButton.Create(this, "lockchat", m_LockChatPos, string.Empty, m_LockChat, m_SmallBlue, m_SmallGrey, sumSmallStyle, UIStyle.none, LockChatResolve, null, OnLockChat, UIButtonHoverModificator.AppearingEffect, false, false, false);
+        UIControlBarButton2.Create(this, "lockchat", m_LockChatPos, string.Empty, m_LockChat, m_SmallBlue, m_SmallGrey, sumSmallStyle, UIStyle.none, LockChatResolve, null, OnLockChat, UIButtonHoverModificator.AppearingEffect);
         // This button starts with no icon style; its icon is supplied by the animation nodes
         // created at the end of Init.
-        m_ScreenshotButton = UIControlBarButton.Create(this, "screenshot", m_ScreenshotPos, string.Empty, UIStyle.none, m_SmallBlue, m_SmallGrey, sumSmallStyle, UIStyle.none, ScrenshotResolve, null, OnScreenShot, UIButtonHoverModificator.AppearingEffect, false, false, false);
-        m_ShowOppChipsButton = UIControlBarButton.Create(this, "show_opp_chips", m_ShowChipsPos, string.Empty, m_HideOppChips, m_SmallOrange, m_SmallGrey, sumSmallStyle, UIStyle.none, ShowChipsResolve, null, OnShowChips, UIButtonHoverModificator.AppearingEffect, false, false, false);
-        m_ChatButton = UIControlBarButton.Create(this, "chat", m_ChatPos, string.Empty, m_Chat, m_BigBlue, m_BigGrey, sumMiddleStyle, UIStyle.none, ChatResolve, null, OpenChat, UIButtonHoverModificator.AppearingEffect, false, false, false);
+        m_ScreenshotButton = UIControlBarButton2.Create(this, "screenshot", m_ScreenshotPos, string.Empty, UIStyle.none, m_SmallBlue, m_SmallGrey, sumSmallStyle, UIStyle.none, ScrenshotResolve, null, OnScreenShot, UIButtonHoverModificator.AppearingEffect);
+        m_ShowOppChipsButton = UIControlBarButton2.Create(this, "show_opp_chips", m_ShowChipsPos, string.Empty, m_HideOppChips, m_SmallOrange, m_SmallGrey, sumSmallStyle, UIStyle.none, ShowChipsResolve, null, OnShowChips, UIButtonHoverModificator.AppearingEffect);
+        m_ChatButton = UIControlBarButton2.Create(this, "chat", m_ChatPos, string.Empty, m_Chat, m_BigBlue, m_BigGrey, sumMiddleStyle, UIStyle.none, ChatResolve, null, OpenChat, UIButtonHoverModificator.AppearingEffect);
         // Only the spin button has a label, and its key depends on whether the session is
         // single-player.
-        m_SpinButton = UIControlBarButton.Create(this, "spin", m_SpinPos, m_Roulette.Session.IsSingle ? "GAME_SPIN_SINGLE" : "GAME_SPIN_MULTI", m_Spin,m_LargeGreen, m_LargeGrey, sumLargeStyle, m_SpinLabelStyle, SpinResolve, SpectateVisibilityResolver, OnSpin, UIButtonHoverModificator.AppearingEffect, false, false, false);
-        m_ClearAllButton = UIControlBarButton.Create(this, "clearall", m_RemoveAllPos, string.Empty, m_RemoveAll,m_BigRed, m_BigGrey, sumMiddleStyle, UIStyle.none, ClearAllResolve, SpectateVisibilityResolver, OnClearAll, UIButtonHoverModificator.AppearingEffect, false, false, false);
-        m_CancelButton = UIControlBarButton.Create(this, "cancel", m_CancelPos, string.Empty, m_Cancel,m_BigYellow, m_BigGrey, sumMiddleStyle, UIStyle.none, CancelResolve, SpectateVisibilityResolver, OnCancel, UIButtonHoverModificator.AppearingEffect, false, false, false);
-        m_RepeatButton = UIControlBarButton.Create(this, "repeat", m_RepeatPos, string.Empty, m_Repeat, m_BigBlue, m_BigGrey, sumMiddleStyle, UIStyle.none, RepeatResolve, SpectateVisibilityResolver, OnRepeat, UIButtonHoverModificator.AppearingEffect, false, false, false);
+        m_SpinButton = UIControlBarButton2.Create(this, "spin", m_SpinPos, m_Roulette.Session.IsSingle ? "GAME_SPIN_SINGLE" : "GAME_SPIN_MULTI", m_Spin,m_LargeGreen, m_LargeGrey, sumLargeStyle, m_SpinLabelStyle, SpinResolve, SpectateVisibilityResolver, OnSpin, UIButtonHoverModificator.AppearingEffect);
+        m_ClearAllButton = UIControlBarButton2.Create(this, "clearall", m_RemoveAllPos, string.Empty, m_RemoveAll,m_BigRed, m_BigGrey, sumMiddleStyle, UIStyle.none, ClearAllResolve, SpectateVisibilityResolver, OnClearAll, UIButtonHoverModificator.AppearingEffect);
+        m_CancelButton = UIControlBarButton2.Create(this, "cancel", m_CancelPos, string.Empty, m_Cancel,m_BigYellow, m_BigGrey, sumMiddleStyle, UIStyle.none, CancelResolve, SpectateVisibilityResolver, OnCancel, UIButtonHoverModificator.AppearingEffect);
+        m_RepeatButton = UIControlBarButton2.Create(this, "repeat", m_RepeatPos, string.Empty, m_Repeat, m_BigBlue, m_BigGrey, sumMiddleStyle, UIStyle.none, RepeatResolve, SpectateVisibilityResolver, OnRepeat, UIButtonHoverModificator.AppearingEffect);
 
         Vector2 helpButtonSize = new Vector2(60.0f, 60.0f);
         

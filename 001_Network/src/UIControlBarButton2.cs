@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The blackjack control bar button: a rect-placed successor of UIControlBarButton with an
+/// The control bar button of the blackjack and roulette bars, placed by a rect or centred on a point, with an
 /// active/inactive background, an optional icon, a text that may carry a live value
 /// (textParamVal, e.g. the split or insurance amount) and an optional toggle state (Toggled) for
 /// the deferred-action switches.
@@ -40,6 +40,19 @@ public class UIControlBarButton2 : UINode
 	}
 
 	/// <summary>
+	/// A push button centred on _Pos at the active style's sprite size; _Spell styles its tap area, _Text its text.
+	/// </summary>
+	public static UIControlBarButton2 Create(UINode _Group, string _ID, Vector2 _Pos, string _TextID,
+	                                         UIStyle _Icon, UIStyle _Active, UIStyle _Inactive, UIStyle _Spell, UIStyle _Text,
+	                                         Func<bool> _ActiveResolver, Func<bool> _VisibilityResolver,
+	                                         Action _OnClick, UIButtonHoverModificator _Effect)
+	{
+		UISize size = _Active.SpriteSize;
+		Rect rect = new Rect(_Pos.x - size.width * 0.5f, _Pos.y - size.height * 0.5f, size.width, size.height);
+		return Create(_Group, _ID, rect, _TextID, _Icon, _Active, _Inactive, _ActiveResolver, _VisibilityResolver, _OnClick, null, _Effect, null, _Spell, _Text);
+	}
+
+	/// <summary>
 	/// A toggle: each tap while active flips Toggled and passes the new value to _OnToggle.
 	/// </summary>
 	public static UIControlBarButton2 Create(UINode _Group, string _ID, Rect _Rect, string _TextID,
@@ -53,10 +66,11 @@ public class UIControlBarButton2 : UINode
 	private static UIControlBarButton2 Create(UINode _Group, string _ID, Rect _Rect, string _TextID,
 	                                          UIStyle _Icon, UIStyle _Active, UIStyle _Inactive,
 	                                          Func<bool> _ActiveResolver, Func<bool> _VisibilityResolver,
-	                                          Action _OnClick, Action<bool> _OnToggle, UIButtonHoverModificator _Effect, Func<string> _TextParam)
+	                                          Action _OnClick, Action<bool> _OnToggle, UIButtonHoverModificator _Effect, Func<string> _TextParam,
+	                                          UIStyle _Spell = null, UIStyle _Text = null)
 	{
 		UIControlBarButton2 button = UITools.CreateObject<UIControlBarButton2>(_Group, _ID);
-		button.Create(_Rect, _TextID, _Icon, _Active, _Inactive, _ActiveResolver, _VisibilityResolver, _OnClick, _OnToggle, _Effect, _TextParam);
+		button.Create(_Rect, _TextID, _Icon, _Active, _Inactive, _ActiveResolver, _VisibilityResolver, _OnClick, _OnToggle, _Effect, _TextParam, _Spell ?? UIStyle.none, _Text ?? _Active);
 		return button;
 	}
 
@@ -94,6 +108,22 @@ public class UIControlBarButton2 : UINode
 		get { return m_CurrentText; }
 	}
 
+	/// <summary>
+	/// The icon's style, shown at once.
+	/// </summary>
+	public UIStyle IconStyle
+	{
+		set { m_IconStyle = value; if (m_Icon != null) m_Icon.ImageStyle = value; }
+	}
+
+	/// <summary>
+	/// The active background's style, shown at once.
+	/// </summary>
+	public UIStyle ActiveButtonStyle
+	{
+		set { m_ActiveStyle = value; m_ActiveBG.ImageStyle = value; }
+	}
+
 	public UINode ContentNode
 	{
 		get { return m_Content; }
@@ -118,7 +148,8 @@ public class UIControlBarButton2 : UINode
 
 	private void Create(Rect _Rect, string _TextID, UIStyle _Icon, UIStyle _Active, UIStyle _Inactive,
 	                    Func<bool> _ActiveResolver, Func<bool> _VisibilityResolver,
-	                    Action _OnClick, Action<bool> _OnToggle, UIButtonHoverModificator _Effect, Func<string> _TextParam)
+	                    Action _OnClick, Action<bool> _OnToggle, UIButtonHoverModificator _Effect, Func<string> _TextParam,
+	                    UIStyle _Spell, UIStyle _Text)
 	{
 		base.Create(_Rect);
 		m_TextID = _TextID;
@@ -138,14 +169,14 @@ public class UIControlBarButton2 : UINode
 		m_Content = UINode.Create(this, "content", local);
 		if (m_IconStyle != null)
 		{
-			UIImage.Create(m_Content, "icon", local, m_IconStyle, false);
+			m_Icon = UIImage.Create(m_Content, "icon", local, m_IconStyle, false);
 		}
 		m_CurrentText = BuildText();
 		if (!string.IsNullOrEmpty(m_TextID))
 		{
-			m_Text = UIText.Create(m_Content, "text", local, m_CurrentText, m_ActiveStyle, false, null);
+			m_Text = UIText.Create(m_Content, "text", local, m_CurrentText, _Text, false, null);
 		}
-		m_Button = UIButton.Create(this, "active", local, string.Empty, UIStyle.none, ClickHandler, _Effect);
+		m_Button = UIButton.Create(this, "active", local, string.Empty, _Spell, ClickHandler, _Effect);
 		CheckState();
 	}
 
@@ -235,6 +266,7 @@ public class UIControlBarButton2 : UINode
 	private UIStyle m_InactiveStyle;
 	private UIImage m_ActiveBG;
 	private UIImage m_InactiveBG;
+	private UIImage m_Icon;
 	private UINode m_Content;
 	private UIText m_Text;
 	private UIButton m_Button;
