@@ -55,15 +55,6 @@ public abstract class GUIPlayerViewPortrait : GUIPlayerView
 		}
 	}
 
-	protected override Rect NameRect
-	{
-		get
-		{
-			Rect avatar = AvatarRect;
-			return new Rect(0f, avatar.yMax, ViewRect.width, (ViewRect.height - avatar.yMax) / 2f);
-		}
-	}
-
 	protected override Rect MoneyRect
 	{
 		get

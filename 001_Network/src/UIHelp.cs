@@ -7,7 +7,7 @@ using UnityEngine;
 /// the terms of use. Each tab shows the page of the help site (AppConfig.HELP_FAQ_TERMS_DOMAIN) in
 /// the player's language, loaded the first time the tab is opened.
 /// </summary>
-public class UIHelp : UINode
+public class UIHelp : UITabbedNode
 {
 	#region Types
 	/// <summary>
@@ -24,8 +24,6 @@ public class UIHelp : UINode
 	#endregion
 
 	#region Fields
-	private UITabbedWindow m_Window;
-	private Action m_CloseAction;
 	private List<Enum> m_PageTypes = new List<Enum>();
 	#endregion
 
@@ -45,8 +43,7 @@ public class UIHelp : UINode
 	/// </summary>
 	public static UIHelp Create(UINode _Group, string _ID, MultiviewSlot _Slot, Enum _Start, Action _Close, bool _Preload)
 	{
-		Rect rect = _Group != null ? new Rect(0f, 0f, _Group.RectInLCS.width, _Group.RectInLCS.height) : UICamera.viewPort;
-		return Create(_Group, _ID, rect, _Start, _Close, _Preload);
+		return Create(_Group, _ID, SlotRect(_Group), _Start, _Close, _Preload);
 	}
 
 	/// <summary>
@@ -113,10 +110,6 @@ public class UIHelp : UINode
 
 	public void Create(Rect _Rect, Enum _Start, Action _Close, bool _Preload)
 	{
-		base.Create(_Rect);
-
-		m_CloseAction = _Close;
-
 		List<UITabbedWindow.DialogPage> pages = new List<UITabbedWindow.DialogPage>();
 		List<GameID> games = AppConfig.GAMES_ID;
 		if (games.Contains(GameID.POKER))
@@ -140,16 +133,7 @@ public class UIHelp : UINode
 		}
 		Enum start = ResolveStart(_Start, pages);
 
-		m_Window = UITabbedWindow.Create(
-			this,
-			"tabbed_window",
-			new Rect(0f, 0f, RectInLCS.width, RectInLCS.height),
-			start,
-			pages.ToArray(),
-			CreatePage,
-			AppConfig.IS_HD ? UITabbedWindow.ViewMode.HDFullScreen : UITabbedWindow.ViewMode.FullScreen,
-			_Preload,
-			Account.instance != null && Account.instance.EnableMultiview ? null : (Action)Close);
+		Create(_Rect, pages, start, _Close, _Preload);
 	}
 
 	/// <summary>
@@ -164,17 +148,6 @@ public class UIHelp : UINode
 		if (m_PageTypes.Contains(_Page))
 		{
 			m_Window.SwitchToPage(_Page);
-		}
-	}
-
-	/// <summary>
-	/// Runs the close action given at creation.
-	/// </summary>
-	public void Close()
-	{
-		if (m_CloseAction != null)
-		{
-			m_CloseAction();
 		}
 	}
 	#endregion
@@ -199,7 +172,7 @@ public class UIHelp : UINode
 		return _Pages[0].Type;
 	}
 
-	private UINode CreatePage(UINode _Node, Rect _Rect, Enum _Page)
+	protected override UINode CreatePage(UINode _Node, Rect _Rect, Enum _Page)
 	{
 		Page page = (Page)_Page;
 		return UIHtmlPage.Create(_Node, "help_" + page.ToString().ToLowerInvariant(), _Rect, GetUrl(page), true);

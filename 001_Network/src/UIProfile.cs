@@ -9,7 +9,7 @@ using UnityEngine;
 /// (top achievement, collection, cup) switch to their tab. Pages are built the first time their
 /// tab opens.
 /// </summary>
-public class UIProfile : UINode
+public class UIProfile : UITabbedNode
 {
 	#region Types
 	/// <summary>
@@ -25,8 +25,6 @@ public class UIProfile : UINode
 	#endregion
 
 	#region Fields
-	private UITabbedWindow m_Window;
-	private Action m_CloseAction;
 	private List<Enum> m_PageTypes = new List<Enum>();
 	#endregion
 
@@ -52,8 +50,7 @@ public class UIProfile : UINode
 	/// </summary>
 	public static UIProfile Create(UINode _Group, string _ID, MultiviewSlot _Slot, PageType _Start, Action _Close, bool _Preload = false)
 	{
-		Rect rect = _Group != null ? new Rect(0f, 0f, _Group.RectInLCS.width, _Group.RectInLCS.height) : UICamera.viewPort;
-		return Create(_Group, _ID, rect, _Start, _Close, _Preload);
+		return Create(_Group, _ID, SlotRect(_Group), _Start, _Close, _Preload);
 	}
 
 	/// <summary>
@@ -83,10 +80,6 @@ public class UIProfile : UINode
 	#region Public
 	public void Create(Rect _Rect, PageType _Start, Action _Close, bool _Preload)
 	{
-		base.Create(_Rect);
-
-		m_CloseAction = _Close;
-
 		List<UITabbedWindow.DialogPage> pages = new List<UITabbedWindow.DialogPage>();
 		pages.Add(new UITabbedWindow.DialogPage { Type = PageType.Info, Title = Language.Get("PROFILE_PAGE_INFO", false, "Profile") });
 		pages.Add(new UITabbedWindow.DialogPage { Type = PageType.Achievements, Title = Language.Get("PROFILE_ACHIEVEMENTS") });
@@ -102,16 +95,7 @@ public class UIProfile : UINode
 		}
 		Enum start = m_PageTypes.Contains(_Start) ? (Enum)_Start : PageType.Info;
 
-		m_Window = UITabbedWindow.Create(
-			this,
-			"tabbed_window",
-			new Rect(0f, 0f, RectInLCS.width, RectInLCS.height),
-			start,
-			pages.ToArray(),
-			CreatePage,
-			AppConfig.IS_HD ? UITabbedWindow.ViewMode.HDFullScreen : UITabbedWindow.ViewMode.FullScreen,
-			_Preload,
-			Account.instance != null && Account.instance.EnableMultiview ? null : (Action)Close);
+		Create(_Rect, pages, start, _Close, _Preload);
 	}
 
 	/// <summary>
@@ -124,21 +108,10 @@ public class UIProfile : UINode
 			m_Window.SwitchToPage(_Page);
 		}
 	}
-
-	/// <summary>
-	/// Runs the close action given at creation.
-	/// </summary>
-	public void Close()
-	{
-		if (m_CloseAction != null)
-		{
-			m_CloseAction();
-		}
-	}
 	#endregion
 
 	#region Private
-	private UINode CreatePage(UINode _Node, Rect _Rect, Enum _Page)
+	protected override UINode CreatePage(UINode _Node, Rect _Rect, Enum _Page)
 	{
 		switch ((PageType)_Page)
 		{

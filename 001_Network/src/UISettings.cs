@@ -8,7 +8,7 @@ using UnityEngine;
 /// The pages are the tree's UISettingsGeneral, UISettingsCards and UISettingsPush; each is built the
 /// first time its tab opens.
 /// </summary>
-public class UISettings : UINode
+public class UISettings : UITabbedNode
 {
 	#region Types
 	/// <summary>
@@ -20,11 +20,6 @@ public class UISettings : UINode
 		Cards,
 		Push,
 	}
-	#endregion
-
-	#region Fields
-	private UITabbedWindow m_Window;
-	private Action m_CloseAction;
 	#endregion
 
 	#region Static
@@ -52,8 +47,7 @@ public class UISettings : UINode
 	/// </summary>
 	public static UISettings Create(UINode _Group, string _ID, MultiviewSlot _Slot, Action _Close, bool _Preload)
 	{
-		Rect rect = _Group != null ? new Rect(0f, 0f, _Group.RectInLCS.width, _Group.RectInLCS.height) : UICamera.viewPort;
-		return Create(_Group, _ID, rect, _Close, _Preload);
+		return Create(_Group, _ID, SlotRect(_Group), _Close, _Preload);
 	}
 
 	/// <summary>
@@ -68,10 +62,6 @@ public class UISettings : UINode
 	#region Public
 	public void Create(Rect _Rect, PageType _Start, Action _Close, bool _Preload)
 	{
-		base.Create(_Rect);
-
-		m_CloseAction = _Close;
-
 		List<UITabbedWindow.DialogPage> pages = new List<UITabbedWindow.DialogPage>();
 		pages.Add(new UITabbedWindow.DialogPage
 		{
@@ -97,16 +87,7 @@ public class UISettings : UINode
 			_Start = PageType.General;
 		}
 
-		m_Window = UITabbedWindow.Create(
-			this,
-			"tabbed_window",
-			new Rect(0f, 0f, RectInLCS.width, RectInLCS.height),
-			_Start,
-			pages.ToArray(),
-			CreatePage,
-			AppConfig.IS_HD ? UITabbedWindow.ViewMode.HDFullScreen : UITabbedWindow.ViewMode.FullScreen,
-			_Preload,
-			Account.instance != null && Account.instance.EnableMultiview ? null : (Action)Close);
+		Create(_Rect, pages, _Start, _Close, _Preload);
 	}
 
 	/// <summary>
@@ -119,21 +100,10 @@ public class UISettings : UINode
 			m_Window.SwitchToPage(_Page);
 		}
 	}
-
-	/// <summary>
-	/// Runs the close action given at creation.
-	/// </summary>
-	public void Close()
-	{
-		if (m_CloseAction != null)
-		{
-			m_CloseAction();
-		}
-	}
 	#endregion
 
 	#region Private
-	private UINode CreatePage(UINode _Node, Rect _Rect, Enum _Page)
+	protected override UINode CreatePage(UINode _Node, Rect _Rect, Enum _Page)
 	{
 		switch ((PageType)_Page)
 		{

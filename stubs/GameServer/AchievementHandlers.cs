@@ -60,6 +60,27 @@ namespace GameServer
 		{
 			return Catalogue.Achievements().Descendants("ACHIEVEMENT");
 		}
+
+		/// <summary>
+		/// The player a list command names with -p (the caller by default); false, with the error
+		/// sent, when nobody is logged in or the player is unknown.
+		/// </summary>
+		internal static bool NamedPlayer(Connection _Connection, Command _Command, out long _PlayerID)
+		{
+			_PlayerID = 0;
+			if (_Connection.Account == null)
+			{
+				_Connection.Fail(_Command, "NOT_LOGGED_IN");
+				return false;
+			}
+			_PlayerID = _Command.GetLong('p', _Connection.Account.ID);
+			if (_Connection.Server.Accounts.Find(_PlayerID) == null)
+			{
+				_Connection.Fail(_Command, "PLAYER_NOT_FOUND");
+				return false;
+			}
+			return true;
+		}
 		#endregion
 
 		#region Handlers
@@ -69,17 +90,9 @@ namespace GameServer
 		/// </summary>
 		private static void GetAchievements(Connection _Connection, Command _Command)
 		{
-			if (_Connection.Account == null)
-			{
-				_Connection.Fail(_Command, "NOT_LOGGED_IN");
+			long playerID;
+			if (!NamedPlayer(_Connection, _Command, out playerID))
 				return;
-			}
-			long playerID = _Command.GetLong('p', _Connection.Account.ID);
-			if (_Connection.Server.Accounts.Find(playerID) == null)
-			{
-				_Connection.Fail(_Command, "PLAYER_NOT_FOUND");
-				return;
-			}
 			XElement list = new XElement("ACHIEVEMENTS");
 			lock (_Connection.Server.Accounts.Sync)
 			{

@@ -38,17 +38,9 @@ namespace GameServer
 		/// </summary>
 		private static void GetCups(Connection _Connection, Command _Command)
 		{
-			if (_Connection.Account == null)
-			{
-				_Connection.Fail(_Command, "NOT_LOGGED_IN");
+			long playerID;
+			if (!AchievementHandlers.NamedPlayer(_Connection, _Command, out playerID))
 				return;
-			}
-			long playerID = _Command.GetLong('p', _Connection.Account.ID);
-			if (_Connection.Server.Accounts.Find(playerID) == null)
-			{
-				_Connection.Fail(_Command, "PLAYER_NOT_FOUND");
-				return;
-			}
 			XElement list = new XElement("CUPS");
 			lock (_Connection.Server.Accounts.Sync)
 			{
