@@ -147,10 +147,7 @@ public class UITextField : UINode
 	/// <summary>Stops editing; confirmed keeps the text, else it goes back to the text at the start.</summary>
 	public void StopEditing(bool _Confirm)
 	{
-		if (!m_Editing) return;
-		m_Editing = false;
-		if (ReferenceEquals(s_Focused, this)) s_Focused = null;
-		if (UIRender.FocusControl == UniqueID) UIRender.FocusControl = 0;
+		if (!EndEditing()) return;
 		if (_Confirm)
 		{
 			UpdateLabel();
@@ -289,10 +286,21 @@ public class UITextField : UINode
 		}
 	}
 
+	/// <summary>Leaves editing and the focus; false when the field was not editing.</summary>
+	private bool EndEditing()
+	{
+		if (!m_Editing) return false;
+		m_Editing = false;
+		if (ReferenceEquals(s_Focused, this)) s_Focused = null;
+		if (UIRender.FocusControl == UniqueID) UIRender.FocusControl = 0;
+		return true;
+	}
+
+	/// <summary>A field that goes away (its screen replaced) leaves editing without the confirm: that is the player's own (a form's submit).</summary>
 	protected override void DoDisable()
 	{
 		base.DoDisable();
-		if (m_Editing) StopEditing(true);
+		EndEditing();
 	}
 
 	protected override void DoDestroy()
