@@ -36,6 +36,7 @@ public class UINode : MonoBehaviour
 	private UIOptimizeStrategy m_OptimizeStrategy = UIOptimizeStrategy.Follow;
 	private RectOffs m_TouchOffset = new RectOffs(0f, 0f, 0f, 0f);
 	private bool m_StoreRectUpdater = true;
+	private bool m_BoundToChildren;
 
 	/// <summary>Called when the node is removed (before it is destroyed).</summary>
 	public event Action<UINode> OnRemove;
@@ -275,7 +276,7 @@ public class UINode : MonoBehaviour
 			m_Rect = value;
 			// Children made with storeRectUpdater keep their place on the rect when it moves (a pivot recentred on its frame).
 			Vector2 shift = value.position - prev.position;
-			if (shift != Vector2.zero)
+			if (shift != Vector2.zero && !m_BoundToChildren)
 				foreach (UINode child in GetChilds())
 					if (child.m_StoreRectUpdater) child.Rect = new Rect(child.Rect.position + shift, child.Rect.size);
 			UpdateSizes(prev, value);
@@ -377,7 +378,10 @@ public class UINode : MonoBehaviour
 		if (min.y > max.y) { min.y = max.y = (min.y == float.MaxValue ? m_Rect.y : min.y); }
 		if (min.x == float.MaxValue || min.x == float.MinValue) min.x = max.x = m_Rect.x;
 		if (min.y == float.MaxValue || min.y == float.MinValue) min.y = max.y = m_Rect.y;
+		// The children make the bound: they stay where they are.
+		m_BoundToChildren = true;
 		RectInLCS = Rect.MinMaxRect(min.x, min.y, max.x, max.y);
+		m_BoundToChildren = false;
 	}
 
 	#endregion
