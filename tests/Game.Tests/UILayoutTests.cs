@@ -3,7 +3,7 @@ using Xunit;
 
 /// <summary>
 /// The screens' nodes nest in their parents from the start: a dialog opened from the lobby's menu
-/// bar lays its list out row under row, and a tap on an inner button reaches it.
+/// bar stands under its button, lays its list out row under row, and a tap on an inner button reaches it.
 /// </summary>
 [Collection("Session")]
 public class UILayoutTests
@@ -26,6 +26,10 @@ public class UILayoutTests
 		Rect info = UIRender.HostFindNode("content/info").RectInWCS;
 		Rect icons = UIRender.HostFindNode("content/profile_icons").RectInWCS;
 		Assert.True(icons.y >= info.yMax, icons + " under " + info);
+		// The menu bar's dialog (its rect the bound of its frame and arrow) points the arrow at the button it opened from.
+		float button = UIRender.HostFindNode("menu_bar_button_profile").RectInWCS.center.x;
+		float arrow = UIRender.HostFindNode("MENU_BAR_DIALOG/data/dialog_arrow").RectInWCS.center.x;
+		Assert.True(Mathf.Abs(arrow - button) < 1f, arrow + " over " + button);
 
 		Assert.True(UIRender.HostTap("nick/edit_button"));
 		UITextField field = UITextField.Focused;
