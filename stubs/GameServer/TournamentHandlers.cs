@@ -1,4 +1,4 @@
-// The game server's plain stand-in: the poker tournaments (TN_PLAYNOW sit-n-go and shootout tables, played as its PokerTables until one stack is left) and the weekly tournament rating (SEEWEEKLYTN, CLAIMWEEKLYTN, INVITEBUDDYWEEKLYTN) from the chips players won in them.
+// The game server's plain stand-in: the poker tournaments (TN_PLAYNOW sit-n-go and shootout tables, played as its PokerTables until one stack is left) and the weekly tournament rating (SEEWEEKLYTN, CLAIMWEEKLYTN, INVITEBUDDYWEEKLYTN) from the chips players won in them, paid by rank when the week ends.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,8 +41,10 @@ namespace GameServer
 		private static readonly object m_Lock = new object();
 		private static readonly List<Tournament> m_Tournaments = new List<Tournament>();
 		private static readonly Dictionary<long, long> m_WeeklyPoints = new Dictionary<long, long>();
+		private static readonly HashSet<Tuple<long, long>> m_Invitations = new HashSet<Tuple<long, long>>();
 		private static readonly Dictionary<long, int> m_ShootoutLevels = new Dictionary<long, int>();
 		private static long m_NextDeskID = 9001;
+		private static Timer m_WeekEnd;
 		#endregion
 
 		public static void Register(Server _Server)
@@ -51,6 +53,10 @@ namespace GameServer
 			_Server.Handle("SEEWEEKLYTN", SeeWeeklyTournament);
 			_Server.Handle("CLAIMWEEKLYTN", ClaimWeeklyTournament);
 			_Server.Handle("INVITEBUDDYWEEKLYTN", InviteBuddyWeeklyTournament);
+			// The week's tournament ends on Monday 00:00 UTC, as Catalogue.WeeklyTournaments times it.
+			DateTime now = DateTime.UtcNow;
+			TimeSpan left = now.Date.AddDays(7 - ((int)now.DayOfWeek + 6) % 7) - now;
+			m_WeekEnd = new Timer(_ => FinishWeeklyTournament(_Server), null, left, TimeSpan.FromDays(7));
 		}
 
 		/// <summary>The shootout level of the player (PLAYER@SHOOTOUTLEVEL): 3 + the rounds he won.</summary>
@@ -187,11 +193,9 @@ namespace GameServer
 					account.Chips -= Math.Min(_Tournament.Stack, account.Chips);
 				account.Chips += prize;
 			}
+			AddWeeklyPoints(account.ID, prize);
 			lock (m_Lock)
 			{
-				long points;
-				m_WeeklyPoints.TryGetValue(account.ID, out points);
-				m_WeeklyPoints[account.ID] = points + prize;
 				if (_Tournament.DeskType > 2 && _Place == 1 && _Tournament.DeskType + 1 > ShootoutLevel(account.ID))
 					m_ShootoutLevels[account.ID] = _Tournament.DeskType + 1;
 			}
@@ -203,10 +207,62 @@ namespace GameServer
 		#endregion
 
 		#region Weekly tournament
+		/// <summary>Adds tournament winnings to the player's weekly points.</summary>
+		public static void AddWeeklyPoints(long _AccountID, long _Points)
+		{
+			lock (m_Lock)
+				m_WeeklyPoints[_AccountID] = Points(m_WeeklyPoints, _AccountID) + _Points;
+		}
+
+		/// <summary>The players with weekly points, most first (their places from 1).</summary>
+		private static List<UserAccount> Rated(Server _Server, Dictionary<long, long> _Points, long _AskingID)
+		{
+			lock (_Server.Accounts.Sync)
+				return _Server.Accounts.All.Where(a => Points(_Points, a.ID) > 0 || a.ID == _AskingID)
+					.OrderByDescending(a => Points(_Points, a.ID)).ThenBy(a => a.ID).ToList();
+		}
+
 		/// <summary>
-		/// "SEEWEEKLYTN": /R/P/WEEKLY_TN with TOP (the players, as PLAYER with PLACE and
-		/// WEEKLY_POINTS_AMOUNT, the chips won in tournaments this week, most first) and
-		/// RANKS/RANK (the prizes of the login list).
+		/// Ends the week's tournament: each player with points gets the reward of the rank his place
+		/// falls in (chips and gold, paid here once) and the WEEKLY_TOURNAMENT_FINISHED user event
+		/// with his POINTS, PLACE and the RANK; the points start again from none.
+		/// </summary>
+		public static void FinishWeeklyTournament(Server _Server)
+		{
+			Dictionary<long, long> points;
+			lock (m_Lock)
+			{
+				points = new Dictionary<long, long>(m_WeeklyPoints);
+				m_WeeklyPoints.Clear();
+			}
+			XElement[] ranks = Catalogue.WeeklyTournaments(DateTime.UtcNow).Element("WEEKLY_TN").Element("RANKS").Elements("RANK").ToArray();
+			List<UserAccount> rated = Rated(_Server, points, 0);
+			for (int place = 1; place <= rated.Count; place++)
+			{
+				UserAccount account = rated[place - 1];
+				XElement rank = ranks.FirstOrDefault(r => (int)r.Attribute("FIRST_PLACE") <= place && place <= (int)r.Attribute("LAST_PLACE"));
+				XElement player;
+				lock (_Server.Accounts.Sync)
+				{
+					if (rank != null)
+					{
+						account.Chips += (long)rank.Attribute("CHIPS");
+						account.Gold += (long)rank.Attribute("GOLD");
+					}
+					player = LoginHandlers.Player(account);
+				}
+				EventHandlers.Add(_Server, account.ID, new XElement("EVENT", new XAttribute("TYPE", "WEEKLY_TOURNAMENT_FINISHED"),
+					new XAttribute("TOURNAMENT_ID", Catalogue.WEEKLY_TOURNAMENT_ID), new XAttribute("POINTS", points[account.ID]),
+					new XAttribute("PLACE", place), rank));
+				LobbyHandlers.PushBalance(_Server, account);
+				_Server.Push(account.ID, LobbyHandlers.Notify("PROFILE", new XElement("M", player)));
+			}
+		}
+
+		/// <summary>
+		/// "SEEWEEKLYTN": /R/P/WEEKLY_TN with TOP (the players with points, as PLAYER with PLACE and
+		/// WEEKLY_POINTS_AMOUNT, the chips won in tournaments this week, most first: the first ten
+		/// and the asking player) and RANKS/RANK (the prizes of the login list).
 		/// </summary>
 		private static void SeeWeeklyTournament(Connection _Connection, Command _Command)
 		{
@@ -219,16 +275,15 @@ namespace GameServer
 			Dictionary<long, long> points;
 			lock (m_Lock)
 				points = new Dictionary<long, long>(m_WeeklyPoints);
+			List<UserAccount> rated = Rated(_Connection.Server, points, _Connection.Account.ID);
 			lock (_Connection.Server.Accounts.Sync)
-			{
-				int place = 1;
-				foreach (UserAccount account in _Connection.Server.Accounts.All.OrderByDescending(a => Points(points, a.ID)).ThenBy(a => a.ID).Take(10))
-				{
-					XElement player = LoginHandlers.Player(account);
-					player.Add(new XAttribute("PLACE", place++), new XAttribute("WEEKLY_POINTS_AMOUNT", Points(points, account.ID)));
-					top.Add(player);
-				}
-			}
+				for (int place = 1; place <= rated.Count; place++)
+					if (place <= 10 || rated[place - 1] == _Connection.Account)
+					{
+						XElement player = LoginHandlers.Player(rated[place - 1]);
+						player.Add(new XAttribute("PLACE", place), new XAttribute("WEEKLY_POINTS_AMOUNT", Points(points, rated[place - 1].ID)));
+						top.Add(player);
+					}
 			XElement tournament = Catalogue.WeeklyTournaments(DateTime.UtcNow).Element("WEEKLY_TN");
 			XElement reply = new XElement("WEEKLY_TN", tournament.Attributes(), top, tournament.Element("RANKS"));
 			_Connection.Reply(_Command, reply);
@@ -241,8 +296,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// "CLAIMWEEKLYTN -t{id}": the stand-in's weekly tournament runs the whole week, so no
-		/// tournament has finished with a prize to claim.
+		/// "CLAIMWEEKLYTN -t{id}": the rewards of a finished week are paid with its end
+		/// (FinishWeeklyTournament), so none is left to claim.
 		/// </summary>
 		private static void ClaimWeeklyTournament(Connection _Connection, Command _Command)
 		{
@@ -255,7 +310,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// "INVITEBUDDYWEEKLYTN -p{player}": accepted when the player exists.
+		/// "INVITEBUDDYWEEKLYTN -p{player}": accepted when the player exists; the invitation is kept
+		/// (Invited).
 		/// </summary>
 		private static void InviteBuddyWeeklyTournament(Connection _Connection, Command _Command)
 		{
@@ -268,7 +324,18 @@ namespace GameServer
 			if (_Connection.Server.Accounts.Find(playerID) == null)
 				_Connection.Fail(_Command, "PLAYER_NOT_FOUND");
 			else
+			{
+				lock (m_Lock)
+					m_Invitations.Add(Tuple.Create(_Connection.Account.ID, playerID));
 				_Connection.Reply(_Command);
+			}
+		}
+
+		/// <summary>Whether _From invited _To to the weekly tournament.</summary>
+		public static bool Invited(long _From, long _To)
+		{
+			lock (m_Lock)
+				return m_Invitations.Contains(Tuple.Create(_From, _To));
 		}
 		#endregion
 	}

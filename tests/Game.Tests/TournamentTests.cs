@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Xml.Linq;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -59,16 +60,11 @@ public class TournamentTests
 	}
 
 	/// <summary>J22: round 1 of the shootout is bought in with chips (TN_PLAYNOW -t); leaving the table loses it, in the
-	/// last place. Round 2 is above the guest's level: the code offers coins instead and sends nothing.</summary>
+	/// last place.</summary>
 	[Fact]
-	public void ShootoutRoundOneAndTheLevelGate()
+	public void ShootoutRoundOneIsLost()
 	{
 		long chips = Guest.Chips;
-		Play<UITournamentButtonShootout>("button_play_1");
-		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("NotEnoughCoinsDialog") != null, 5f));
-		Assert.Equal(chips, Guest.Chips);
-		CloseDialogs();
-
 		Play<UITournamentButtonShootout>("button_play_0");
 		AtTournamentTable(() => Assert.Equal(chips - 500, Guest.Chips));
 		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 500 && Results().Any(r => r.DeskType == 3 && r.Place == 5), 5f));
@@ -83,6 +79,101 @@ public class TournamentTests
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("place_content/nick") != null, 5f));
 		Assert.Equal(Guest.Nick, ((UIText)UIRender.HostFindNode("place_content/nick")).Text);
 		CloseDialogs();
+	}
+
+	/// <summary>J23: a friend not in the rating is listed on its friends tab; his invite button sends INVITEBUDDYWEEKLYTN
+	/// and turns into the sent label.</summary>
+	[Fact]
+	public void WeeklyFriendIsInvited()
+	{
+		string nick = "Weekly" + Guid.NewGuid().ToString("N").Substring(0, 6);
+		UserAccount friend = m_Session.Server.Accounts.Create(nick + "@example.com", "secret", nick);
+		SocialHandlers.Befriend(Guest.ID, friend.ID);
+		try
+		{
+			FriendManager.instance.RefreshFriends(false);
+			Assert.True(EngineHost.RunUntil(() => FriendManager.instance.IsFriend((ulong)friend.ID), 5f));
+			Play<UITournamentButtonWeekly>(null);
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostTap("toggle_friends"), 5f));
+			Func<UIWeeklyTournamentRatingInvitableFriendItem> row = () => Tile<UIWeeklyTournamentRatingInvitableFriendItem>(r => r.GetComponentsInChildren<UIText>().Any(t => t.Text == nick));
+			Assert.True(EngineHost.RunUntil(() => row() != null, 5f));
+			UIRender.HostTapAt(row().GetComponentsInChildren<UIButton>().First(b => b.name == "invite_button").RectInWCS.center);
+			Assert.True(EngineHost.RunUntil(() => TournamentHandlers.Invited(Guest.ID, friend.ID), 5f));
+			Assert.True(UIRender.HostFindNode(row().NodePath + "/invited_label") != null);
+		}
+		finally
+		{
+			SocialHandlers.Unfriend(Guest.ID, friend.ID);
+			FriendManager.instance.RefreshFriends(false);
+			CloseDialogs();
+		}
+	}
+
+	/// <summary>J23: the end of the week pays the reward of the guest's place once and shows it (WEEKLY_TOURNAMENT_FINISHED);
+	/// the tournaments count it as unread until the rating is opened.</summary>
+	[Fact]
+	public void WeeklyTournamentEndPaysThePlace()
+	{
+		long chips = Guest.Chips, gold = Guest.Gold;
+		TournamentHandlers.AddWeeklyPoints(Guest.ID, 1000000000);
+		TournamentHandlers.FinishWeeklyTournament(m_Session.Server);
+		try
+		{
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostPrintTree().Contains(Language.Format("NOTIFICATION_TOURNAMENT_WEEKLY_TITLE", 1).ToUpperInvariant()), 5f));
+			Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips + Catalogue.WeeklyRanks[0].Chips && Account.instance.Info.Gold == gold + Catalogue.WeeklyRanks[0].Gold, 5f));
+			Assert.Equal(1, TournamentManager.instance.GetUnreadCount());
+			CloseResult();
+			TournamentHandlers.FinishWeeklyTournament(m_Session.Server);
+			EngineHost.RunUntil(() => false, 0.5f);
+			Assert.Equal(chips + Catalogue.WeeklyRanks[0].Chips, Guest.Chips);
+		}
+		finally
+		{
+			SetMoney(chips, gold);
+		}
+		Play<UITournamentButtonWeekly>(null);
+		Assert.Equal(0, TournamentManager.instance.GetUnreadCount());
+		CloseDialogs();
+	}
+
+	/// <summary>The refusals before TN_PLAYNOW: a sit-n-go without the chips of its buy-in offers the chips store; shootout
+	/// round 2 above the guest's level offers coins instead. Nothing is bought in.</summary>
+	[Fact]
+	public void BuyInAndLevelAreRefused()
+	{
+		long chips = Guest.Chips, gold = Guest.Gold;
+		SetMoney(100, gold);
+		try
+		{
+			Play<UITournamentButtonSitNGo>("content/button_0");
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostPrintTree().Contains(Language.Get("NOT_ENOUGH_CHIPS_TITLE")), 5f));
+			Assert.Equal(100, Guest.Chips);
+			CloseDialogs();
+		}
+		finally
+		{
+			SetMoney(chips, gold);
+		}
+		Play<UITournamentButtonShootout>("button_play_1");
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("NotEnoughCoinsDialog") != null, 5f));
+		Assert.Equal(chips, Guest.Chips);
+		CloseDialogs();
+		Assert.Null(PokerView);
+	}
+
+	/// <summary>Sets the guest's chips and coins at the stand-in and on the client (BALANCE, PROFILE).</summary>
+	private void SetMoney(long _Chips, long _Gold)
+	{
+		XElement player;
+		lock (m_Session.Server.Accounts.Sync)
+		{
+			Guest.Chips = _Chips;
+			Guest.Gold = _Gold;
+			player = LoginHandlers.Player(Guest);
+		}
+		LobbyHandlers.PushBalance(m_Session.Server, Guest);
+		m_Session.Server.Push(Guest.ID, LobbyHandlers.Notify("PROFILE", new XElement("M", player)));
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == _Chips && Account.instance.Info.Gold == _Gold, 5f));
 	}
 
 	/// <summary>The tournament results the client keeps in its events log.</summary>
@@ -150,12 +241,11 @@ public class TournamentTests
 		}
 	}
 
-	private static T Tile<T>() where T : UINode
+	private static T Tile<T>(Func<T, bool> _Which = null) where T : UINode
 	{
-		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(t => t.gameObject.activeInHierarchy);
+		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(t => t.gameObject.activeInHierarchy && (_Which == null || _Which(t)));
 	}
 
-	/// <summary>Closes the open dialogs with their close buttons.</summary>
 	/// <summary>The result shows as its notification once the table is left (EventManager): closes it.</summary>
 	private static void CloseResult()
 	{
@@ -164,6 +254,7 @@ public class TournamentTests
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("UIDialogNotification") == null, 5f));
 	}
 
+	/// <summary>Closes the open dialogs with their close buttons.</summary>
 	private static void CloseDialogs()
 	{
 		while (UIRender.HostTap("button_close"))
