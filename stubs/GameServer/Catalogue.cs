@@ -211,8 +211,8 @@ namespace GameServer
 		public static readonly ShootoutLevel[] ShootoutLevels =
 		{
 			new ShootoutLevel { Level = 1, DeskType = 1, BuyIn = 500, GoldBuyIn = 5, Awards = new float[] { 1000, 0, 0, 0, 0 } },
-			new ShootoutLevel { Level = 2, DeskType = 2, BuyIn = 0, GoldBuyIn = 0, Awards = new float[] { 5000, 0, 0, 0, 0 } },
-			new ShootoutLevel { Level = 3, DeskType = 3, BuyIn = 0, GoldBuyIn = 0, Awards = new float[] { 25000, 10000, 5000, 2500, 1000 } },
+			new ShootoutLevel { Level = 2, DeskType = 2, BuyIn = 0, GoldBuyIn = 20, Awards = new float[] { 5000, 0, 0, 0, 0 } },
+			new ShootoutLevel { Level = 3, DeskType = 3, BuyIn = 0, GoldBuyIn = 50, Awards = new float[] { 25000, 10000, 5000, 2500, 1000 } },
 		};
 
 		public static readonly TableCategory[] RouletteCategories =

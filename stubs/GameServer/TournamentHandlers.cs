@@ -13,8 +13,9 @@ namespace GameServer
 	/// the lobby is opened with stand-in players, the player sits there with the tournament stack
 	/// and gets C N="PLAYNOW_TOURNAMENT" with M/DESK. The hands run as at any PokerTable; when the
 	/// player's stack is gone, or his is the last one, his place is known: the prize of the place
-	/// is paid, counts for the weekly rating and comes as the TOURNAMENT_WIN user event. A shootout
-	/// round won opens the next round (SHOOTOUTLEVEL, 3 for round 1).
+	/// is paid, counts for the weekly rating and comes as the TOURNAMENT_WIN user event. The player's
+	/// shootout round (SHOOTOUTLEVEL, 3 for round 1) is bought with chips, a round above it with
+	/// coins; a round won opens the next one, a round lost or the last one won leads back to round 1.
 	/// </summary>
 	public static class TournamentHandlers
 	{
@@ -80,7 +81,7 @@ namespace GameServer
 			}
 
 			int deskType, places;
-			long price, stack;
+			long price, stack, coins = 0;
 			long[] prizes;
 			if (_Command.Has('b'))
 			{
@@ -99,28 +100,33 @@ namespace GameServer
 			else
 			{
 				Catalogue.ShootoutLevel level = Catalogue.ShootoutLevels.FirstOrDefault(l => l.DeskType == _Command.GetInt('t'));
-				if (level == null || level.Level + 2 > ShootoutLevel(account.ID))
+				if (level == null)
 				{
-					_Connection.Fail(_Command, "TN_LEVEL_TOO_LOW");
+					_Connection.Fail(_Command, "TN_NOT_FOUND");
 					return;
 				}
 				deskType = 2 + level.Level;
 				places = 5;
-				price = (long)level.BuyIn;
+				bool above = deskType > ShootoutLevel(account.ID);
+				price = above ? 0 : (long)level.BuyIn;
+				coins = above ? (long)level.GoldBuyIn : 0;
 				stack = 1500;
 				prizes = level.Awards.Select(a => (long)a).ToArray();
 			}
 
 			lock (_Connection.Server.Accounts.Sync)
 			{
-				if (account.Chips < price)
+				if (account.Chips < price || account.Gold < coins)
 				{
-					_Connection.Fail(_Command, "NOT_ENOUGH_CHIPS");
+					_Connection.Fail(_Command, account.Chips < price ? "NOT_ENOUGH_CHIPS" : "NOT_ENOUGH_COINS");
 					return;
 				}
 				// The stack is lent to the balance for the seat to take it back.
 				account.Chips += stack - price;
+				account.Gold -= coins;
 			}
+			if (coins > 0)
+				PushProfile(_Connection.Server, account);
 
 			Tournament tournament = new Tournament { DeskType = deskType, AccountID = account.ID, Prizes = prizes, Stack = stack };
 			LobbyHandlers.LobbyTable lobby = new LobbyHandlers.LobbyTable { DeskType = 2, Places = places, TournamentType = deskType, SmallBlind = 25, BigBlind = 50, MinBuyin = stack, MaxBuyin = stack };
@@ -194,15 +200,23 @@ namespace GameServer
 				account.Chips += prize;
 			}
 			AddWeeklyPoints(account.ID, prize);
-			lock (m_Lock)
-			{
-				if (_Tournament.DeskType > 2 && _Place == 1 && _Tournament.DeskType + 1 > ShootoutLevel(account.ID))
-					m_ShootoutLevels[account.ID] = _Tournament.DeskType + 1;
-			}
+			if (_Tournament.DeskType > 2)
+				lock (m_Lock)
+					m_ShootoutLevels[account.ID] = _Place == 1 && _Tournament.DeskType < 5 ? _Tournament.DeskType + 1 : 3;
 			EventHandlers.Add(_Server, account.ID, new XElement("EVENT", new XAttribute("TYPE", "TOURNAMENT_WIN"),
 				new XAttribute("PLACE", _Place), new XAttribute("DESK_TYPE", _Tournament.DeskType), new XAttribute("DESK_ID", _Tournament.DeskID),
 				new XAttribute("AMOUNT", prize), new XAttribute("WEEKLY", 1), new XAttribute("WEEKLY_POINTS", prize)));
 			LobbyHandlers.PushBalance(_Server, account);
+			PushProfile(_Server, account);
+		}
+
+		/// <summary>Pushes the player's PROFILE (coins, shootout level).</summary>
+		private static void PushProfile(Server _Server, UserAccount _Account)
+		{
+			XElement player;
+			lock (_Server.Accounts.Sync)
+				player = LoginHandlers.Player(_Account);
+			_Server.Push(_Account.ID, LobbyHandlers.Notify("PROFILE", new XElement("M", player)));
 		}
 		#endregion
 
@@ -241,21 +255,17 @@ namespace GameServer
 			{
 				UserAccount account = rated[place - 1];
 				XElement rank = ranks.FirstOrDefault(r => (int)r.Attribute("FIRST_PLACE") <= place && place <= (int)r.Attribute("LAST_PLACE"));
-				XElement player;
-				lock (_Server.Accounts.Sync)
-				{
-					if (rank != null)
+				if (rank != null)
+					lock (_Server.Accounts.Sync)
 					{
 						account.Chips += (long)rank.Attribute("CHIPS");
 						account.Gold += (long)rank.Attribute("GOLD");
 					}
-					player = LoginHandlers.Player(account);
-				}
 				EventHandlers.Add(_Server, account.ID, new XElement("EVENT", new XAttribute("TYPE", "WEEKLY_TOURNAMENT_FINISHED"),
 					new XAttribute("TOURNAMENT_ID", Catalogue.WEEKLY_TOURNAMENT_ID), new XAttribute("POINTS", points[account.ID]),
 					new XAttribute("PLACE", place), rank));
 				LobbyHandlers.PushBalance(_Server, account);
-				_Server.Push(account.ID, LobbyHandlers.Notify("PROFILE", new XElement("M", player)));
+				PushProfile(_Server, account);
 			}
 		}
 

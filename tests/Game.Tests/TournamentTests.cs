@@ -45,15 +45,7 @@ public class TournamentTests
 		AtTournamentTable(() =>
 		{
 			Assert.Equal(chips - 1100, Guest.Chips);
-			PokerTable table = PokerHandlers.Find(m_Session.Server, (long)PokerView.Session.Table.ID);
-			// The other stacks go between two hands; the result shows once the table is left.
-			Assert.True(Quickly(() => EngineHost.RunUntil(() =>
-			{
-				if (table.Street == PokerTable.HandStreet.None)
-					foreach (PokerTable.Seat seat in table.Seats.Where(s => s != null && s.AccountID != Guest.ID))
-						seat.Chips = 0;
-				return Guest.Chips == chips - 1100 + 4500;
-			}, 20f)));
+			Win(chips - 1100 + 4500);
 		});
 		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 1100 + 4500 && Results().Any(r => r.DeskType == 2 && r.Place == 1 && r.Amount == 4500), 5f));
 		CloseResult();
@@ -69,6 +61,42 @@ public class TournamentTests
 		AtTournamentTable(() => Assert.Equal(chips - 500, Guest.Chips));
 		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 500 && Results().Any(r => r.DeskType == 3 && r.Place == 5), 5f));
 		CloseResult();
+	}
+
+	/// <summary>J22: round 1 won (place 1, its prize) opens round 2 (SHOOTOUTLEVEL 4), played at no price; leaving round 2
+	/// loses it and leads back to round 1.</summary>
+	[Fact]
+	public void ShootoutRoundWonOpensTheNext()
+	{
+		long chips = Guest.Chips;
+		Play<UITournamentButtonShootout>("button_play_0");
+		AtTournamentTable(() => Win(chips - 500 + 1000));
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.ShootOutLevel == 4 && Results().Any(r => r.DeskType == 3 && r.Place == 1 && r.Amount == 1000), 5f));
+		CloseResult();
+		Play<UITournamentButtonShootout>("button_play_1");
+		AtTournamentTable(() => Assert.Equal(chips + 500, Guest.Chips));
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.ShootOutLevel == 3 && Results().Any(r => r.DeskType == 4 && r.Place == 5), 5f));
+		CloseResult();
+	}
+
+	/// <summary>J22: a round above the guest's level is offered for coins; bought, its coins go (TN_PLAYNOW -t2).</summary>
+	[Fact]
+	public void ShootoutRoundAboveTheLevelIsBoughtWithCoins()
+	{
+		long chips = Guest.Chips, gold = Guest.Gold;
+		SetMoney(chips, 20);
+		try
+		{
+			Play<UITournamentButtonShootout>("button_play_1");
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostTap("NotEnoughCoinsDialog/window/content/text_page/button_1"), 5f));
+			AtTournamentTable(() => Assert.Equal(0, Guest.Gold));
+			Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Gold == 0 && Results().Any(r => r.DeskType == 4 && r.Place == 5), 5f));
+			CloseResult();
+		}
+		finally
+		{
+			SetMoney(chips, gold);
+		}
 	}
 
 	/// <summary>J23: the weekly tile opens the rating (SEEWEEKLYTN), which lists the players in their places.</summary>
@@ -137,28 +165,27 @@ public class TournamentTests
 	}
 
 	/// <summary>The refusals before TN_PLAYNOW: a sit-n-go without the chips of its buy-in offers the chips store; shootout
-	/// round 2 above the guest's level offers coins instead. Nothing is bought in.</summary>
+	/// round 2 above the guest's level offers coins instead, and without them the coins store. Nothing is bought in.</summary>
 	[Fact]
 	public void BuyInAndLevelAreRefused()
 	{
 		long chips = Guest.Chips, gold = Guest.Gold;
-		SetMoney(100, gold);
+		SetMoney(100, 19);
 		try
 		{
 			Play<UITournamentButtonSitNGo>("content/button_0");
 			Assert.True(EngineHost.RunUntil(() => UIRender.HostPrintTree().Contains(Language.Get("NOT_ENOUGH_CHIPS_TITLE")), 5f));
-			Assert.Equal(100, Guest.Chips);
 			CloseDialogs();
+			Play<UITournamentButtonShootout>("button_play_1");
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostTap("NotEnoughCoinsDialog/window/content/text_page/button_1"), 5f));
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostPrintTree().Contains(Language.Get("NOT_ENOUGH_COINS_TITLE")), 5f));
+			CloseDialogs();
+			Assert.True(Guest.Chips == 100 && Guest.Gold == 19 && PokerView == null);
 		}
 		finally
 		{
 			SetMoney(chips, gold);
 		}
-		Play<UITournamentButtonShootout>("button_play_1");
-		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("NotEnoughCoinsDialog") != null, 5f));
-		Assert.Equal(chips, Guest.Chips);
-		CloseDialogs();
-		Assert.Null(PokerView);
 	}
 
 	/// <summary>Sets the guest's chips and coins at the stand-in and on the client (BALANCE, PROFILE).</summary>
@@ -200,6 +227,19 @@ public class TournamentTests
 			PokerTable.BotThinkMs = think;
 			PokerTable.StagePauseMs = stage;
 		}
+	}
+
+	/// <summary>At the tournament table: the other stacks go between two hands until the guest's balance is _Chips.</summary>
+	private void Win(long _Chips)
+	{
+		PokerTable table = PokerHandlers.Find(m_Session.Server, (long)PokerView.Session.Table.ID);
+		Assert.True(Quickly(() => EngineHost.RunUntil(() =>
+		{
+			if (table.Street == PokerTable.HandStreet.None)
+				foreach (PokerTable.Seat seat in table.Seats.Where(s => s != null && s.AccountID != Guest.ID))
+					seat.Chips = 0;
+			return Guest.Chips == _Chips;
+		}, 20f)));
 	}
 
 	private UserAccount Guest
