@@ -168,7 +168,8 @@ namespace GameServer
 				new XAttribute("VIP", _Account.Vip ? 1 : 0), new XAttribute("LOTTERY_TICKETS", _Account.LotteryTickets),
 				new XAttribute("REGDATE", new DateTimeOffset(_Account.RegDate).ToUnixTimeSeconds()),
 				new XAttribute("LASTLOGIN", new DateTimeOffset(_Account.LastLogin).ToUnixTimeSeconds()),
-				new XAttribute("ONLINE", 1), new XAttribute("SHOOTOUTLEVEL", TournamentHandlers.ShootoutLevel(_Account.ID)));
+				new XAttribute("ONLINE", 1), new XAttribute("SHOOTOUTLEVEL", TournamentHandlers.ShootoutLevel(_Account.ID)),
+				new XAttribute("WEEKLY_POINTS_AMOUNT", TournamentHandlers.WeeklyPoints(_Account.ID)));
 		}
 		#endregion
 	}

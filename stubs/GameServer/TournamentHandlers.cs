@@ -203,14 +203,18 @@ namespace GameServer
 			if (_Tournament.DeskType > 2)
 				lock (m_Lock)
 					m_ShootoutLevels[account.ID] = _Place == 1 && _Tournament.DeskType < 5 ? _Tournament.DeskType + 1 : 3;
-			EventHandlers.Add(_Server, account.ID, new XElement("EVENT", new XAttribute("TYPE", "TOURNAMENT_WIN"),
-				new XAttribute("PLACE", _Place), new XAttribute("DESK_TYPE", _Tournament.DeskType), new XAttribute("DESK_ID", _Tournament.DeskID),
-				new XAttribute("AMOUNT", prize), new XAttribute("WEEKLY", 1), new XAttribute("WEEKLY_POINTS", prize)));
+			// The balance and the profile (its weekly points) come before the result that shows them.
 			LobbyHandlers.PushBalance(_Server, account);
 			PushProfile(_Server, account);
+			int weeklyPlace = Rated(_Server, Snapshot(), 0).IndexOf(account) + 1;
+			Catalogue.WeeklyRank weeklyRank = Catalogue.WeeklyRanks.FirstOrDefault(r => r.FirstPlace <= weeklyPlace && weeklyPlace <= r.LastPlace);
+			EventHandlers.Add(_Server, account.ID, new XElement("EVENT", new XAttribute("TYPE", "TOURNAMENT_WIN"),
+				new XAttribute("PLACE", _Place), new XAttribute("DESK_TYPE", _Tournament.DeskType), new XAttribute("DESK_ID", _Tournament.DeskID),
+				new XAttribute("AMOUNT", prize), new XAttribute("WEEKLY", 1), new XAttribute("WEEKLY_POINTS", prize),
+				new XAttribute("WEEKLY_RANK", weeklyRank != null ? weeklyRank.Number : 0), new XAttribute("WEEKLY_PLACE", weeklyPlace)));
 		}
 
-		/// <summary>Pushes the player's PROFILE (coins, shootout level).</summary>
+		/// <summary>Pushes the player's PROFILE (coins, shootout level, weekly points).</summary>
 		private static void PushProfile(Server _Server, UserAccount _Account)
 		{
 			XElement player;
@@ -228,6 +232,19 @@ namespace GameServer
 				m_WeeklyPoints[_AccountID] = Points(m_WeeklyPoints, _AccountID) + _Points;
 		}
 
+		/// <summary>The player's weekly points (PLAYER@WEEKLY_POINTS_AMOUNT).</summary>
+		public static long WeeklyPoints(long _AccountID)
+		{
+			lock (m_Lock)
+				return Points(m_WeeklyPoints, _AccountID);
+		}
+
+		private static Dictionary<long, long> Snapshot()
+		{
+			lock (m_Lock)
+				return new Dictionary<long, long>(m_WeeklyPoints);
+		}
+
 		/// <summary>The players with weekly points, most first (their places from 1).</summary>
 		private static List<UserAccount> Rated(Server _Server, Dictionary<long, long> _Points, long _AskingID)
 		{
@@ -243,12 +260,9 @@ namespace GameServer
 		/// </summary>
 		public static void FinishWeeklyTournament(Server _Server)
 		{
-			Dictionary<long, long> points;
+			Dictionary<long, long> points = Snapshot();
 			lock (m_Lock)
-			{
-				points = new Dictionary<long, long>(m_WeeklyPoints);
 				m_WeeklyPoints.Clear();
-			}
 			XElement[] ranks = Catalogue.WeeklyTournaments(DateTime.UtcNow).Element("WEEKLY_TN").Element("RANKS").Elements("RANK").ToArray();
 			List<UserAccount> rated = Rated(_Server, points, 0);
 			for (int place = 1; place <= rated.Count; place++)
@@ -282,16 +296,13 @@ namespace GameServer
 				return;
 			}
 			XElement top = new XElement("TOP");
-			Dictionary<long, long> points;
-			lock (m_Lock)
-				points = new Dictionary<long, long>(m_WeeklyPoints);
-			List<UserAccount> rated = Rated(_Connection.Server, points, _Connection.Account.ID);
+			List<UserAccount> rated = Rated(_Connection.Server, Snapshot(), _Connection.Account.ID);
 			lock (_Connection.Server.Accounts.Sync)
 				for (int place = 1; place <= rated.Count; place++)
 					if (place <= 10 || rated[place - 1] == _Connection.Account)
 					{
 						XElement player = LoginHandlers.Player(rated[place - 1]);
-						player.Add(new XAttribute("PLACE", place), new XAttribute("WEEKLY_POINTS_AMOUNT", Points(points, rated[place - 1].ID)));
+						player.Add(new XAttribute("PLACE", place));
 						top.Add(player);
 					}
 			XElement tournament = Catalogue.WeeklyTournaments(DateTime.UtcNow).Element("WEEKLY_TN");

@@ -36,7 +36,8 @@ public class TournamentTests
 	}
 
 	/// <summary>J21: the sit-n-go dialog's play button buys in (TN_PLAYNOW -b), seats the guest at the tournament table;
-	/// when the other stacks are gone he takes place 1 and its prize (the balance and the result the client keeps).</summary>
+	/// when the other stacks are gone he takes place 1 and its prize (the balance and the result the client keeps), which
+	/// counts for his weekly points and place.</summary>
 	[Fact]
 	public void SitNGoIsPlayedToTheWin()
 	{
@@ -47,7 +48,8 @@ public class TournamentTests
 			Assert.Equal(chips - 1100, Guest.Chips);
 			Win(chips - 1100 + 4500);
 		});
-		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 1100 + 4500 && Results().Any(r => r.DeskType == 2 && r.Place == 1 && r.Amount == 4500), 5f));
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 1100 + 4500 && Results().Any(r => r.DeskType == 2 && r.Place == 1 && r.Amount == 4500 && r.WeeklyPlace == 1 && r.WeeklyRank == 1), 5f));
+		Assert.Equal((ulong)TournamentHandlers.WeeklyPoints(Guest.ID), Account.instance.Info.WeeklyTnPoints);
 		CloseResult();
 	}
 
