@@ -1,4 +1,4 @@
-// The game server's plain stand-in: the poker tournaments (TN_PLAYNOW sit-n-go and shootout tables, played as its PokerTables until one stack is left) and the weekly tournament rating (SEEWEEKLYTN, CLAIMWEEKLYTN, INVITEBUDDYWEEKLYTN) from the chips players won in them, paid by rank when the week ends.
+// The game server's plain stand-in: the poker tournaments (TN_PLAYNOW sit-n-go and shootout tables, played as its PokerTables until one stack is left) and the weekly tournament rating (SEEWEEKLYTN, CLAIMWEEKLYTN, INVITEBUDDYWEEKLYTN) from the weekly points of the sit-n-go places, paid by rank when the week ends.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +13,8 @@ namespace GameServer
 	/// the lobby is opened with stand-in players, the player sits there with the tournament stack
 	/// and gets C N="PLAYNOW_TOURNAMENT" with M/DESK. The hands run as at any PokerTable; when the
 	/// player's stack is gone, or his is the last one, his place is known: the prize of the place
-	/// is paid, counts for the weekly rating and comes as the TOURNAMENT_WIN user event. The player's
+	/// is paid and comes as the TOURNAMENT_WIN user event, with the weekly points of a sit-n-go
+	/// place (the type's WEEKLY_TN_FIRST..THIRD) for the weekly rating. The player's
 	/// shootout round (SHOOTOUTLEVEL, 3 for round 1) is bought with chips, a round above it with
 	/// coins; a round won opens the next one, a round lost or the last one won leads back to round 1.
 	/// </summary>
@@ -27,6 +28,8 @@ namespace GameServer
 			public int DeskType;
 			public long AccountID;
 			public long[] Prizes;
+			/// <summary>The weekly points of places 1.. (none for a shootout).</summary>
+			public long[] WeeklyPoints;
 			/// <summary>The player's seat: its chips are the stack lent for the tournament.</summary>
 			public PokerTable.Seat Seat;
 			/// <summary>The seat's chips when last looked at (what leaving the table gives back).</summary>
@@ -81,8 +84,8 @@ namespace GameServer
 			}
 
 			int deskType, places;
-			long price, stack, coins = 0;
-			long[] prizes;
+			long price, stack, coins = 0, fee = 0;
+			long[] prizes, weekly = new long[0];
 			if (_Command.Has('b'))
 			{
 				Catalogue.SitNGoType type = Catalogue.SitNGoTypes.FirstOrDefault(t => t.BuyIn == _Command.GetLong('b'));
@@ -93,7 +96,9 @@ namespace GameServer
 				}
 				deskType = 2;
 				places = type.Places;
-				price = type.BuyIn + type.Fee;
+				fee = type.Fee;
+				price = type.BuyIn + fee;
+				weekly = type.WeeklyPoints;
 				stack = type.Stack;
 				prizes = type.Awards.Select(a => (long)(a * type.BuyIn * type.Places)).ToArray();
 			}
@@ -128,7 +133,7 @@ namespace GameServer
 			if (coins > 0)
 				PushProfile(_Connection.Server, account);
 
-			Tournament tournament = new Tournament { DeskType = deskType, AccountID = account.ID, Prizes = prizes, Stack = stack };
+			Tournament tournament = new Tournament { DeskType = deskType, AccountID = account.ID, Prizes = prizes, WeeklyPoints = weekly, Stack = stack };
 			LobbyHandlers.LobbyTable lobby = new LobbyHandlers.LobbyTable { DeskType = 2, Places = places, TournamentType = deskType, SmallBlind = 25, BigBlind = 50, MinBuyin = stack, MaxBuyin = stack };
 			lock (m_Lock)
 				lobby.ID = tournament.DeskID = m_NextDeskID++;
@@ -149,7 +154,7 @@ namespace GameServer
 			tournament.Watch = new Timer(_ => Check(_Connection.Server, tournament, table), null, CheckMs, CheckMs);
 
 			XElement desk = LobbyHandlers.Desk(lobby);
-			desk.Add(new XAttribute("TN_BUYIN", price), new XAttribute("STACK", stack));
+			desk.Add(new XAttribute("TN_BUYIN", price - fee), new XAttribute("TN_FEE", fee), new XAttribute("STACK", stack));
 			_Connection.Reply(_Command);
 			// The table comes once the client has the answer (its loader closes on it).
 			string xml = LobbyHandlers.Notify("PLAYNOW_TOURNAMENT", new XElement("M", desk));
@@ -199,7 +204,8 @@ namespace GameServer
 					account.Chips -= Math.Min(_Tournament.Stack, account.Chips);
 				account.Chips += prize;
 			}
-			AddWeeklyPoints(account.ID, prize);
+			long points = _Place <= _Tournament.WeeklyPoints.Length ? _Tournament.WeeklyPoints[_Place - 1] : 0;
+			AddWeeklyPoints(account.ID, points);
 			if (_Tournament.DeskType > 2)
 				lock (m_Lock)
 					m_ShootoutLevels[account.ID] = _Place == 1 && _Tournament.DeskType < 5 ? _Tournament.DeskType + 1 : 3;
@@ -210,7 +216,7 @@ namespace GameServer
 			Catalogue.WeeklyRank weeklyRank = Catalogue.WeeklyRanks.FirstOrDefault(r => r.FirstPlace <= weeklyPlace && weeklyPlace <= r.LastPlace);
 			EventHandlers.Add(_Server, account.ID, new XElement("EVENT", new XAttribute("TYPE", "TOURNAMENT_WIN"),
 				new XAttribute("PLACE", _Place), new XAttribute("DESK_TYPE", _Tournament.DeskType), new XAttribute("DESK_ID", _Tournament.DeskID),
-				new XAttribute("AMOUNT", prize), new XAttribute("WEEKLY", 1), new XAttribute("WEEKLY_POINTS", prize),
+				new XAttribute("AMOUNT", prize), new XAttribute("WEEKLY", _Tournament.WeeklyPoints.Length > 0 ? 1 : 0), new XAttribute("WEEKLY_POINTS", points),
 				new XAttribute("WEEKLY_RANK", weeklyRank != null ? weeklyRank.Number : 0), new XAttribute("WEEKLY_PLACE", weeklyPlace)));
 		}
 
@@ -225,7 +231,7 @@ namespace GameServer
 		#endregion
 
 		#region Weekly tournament
-		/// <summary>Adds tournament winnings to the player's weekly points.</summary>
+		/// <summary>Adds to the player's weekly points.</summary>
 		public static void AddWeeklyPoints(long _AccountID, long _Points)
 		{
 			lock (m_Lock)
@@ -285,7 +291,7 @@ namespace GameServer
 
 		/// <summary>
 		/// "SEEWEEKLYTN": /R/P/WEEKLY_TN with TOP (the players with points, as PLAYER with PLACE and
-		/// WEEKLY_POINTS_AMOUNT, the chips won in tournaments this week, most first: the first ten
+		/// WEEKLY_POINTS_AMOUNT, the points of this week's sit-n-go places, most first: the first ten
 		/// and the asking player) and RANKS/RANK (the prizes of the login list).
 		/// </summary>
 		private static void SeeWeeklyTournament(Connection _Connection, Command _Command)

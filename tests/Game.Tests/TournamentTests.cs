@@ -48,7 +48,7 @@ public class TournamentTests
 			Assert.Equal(chips - 1100, Guest.Chips);
 			Win(chips - 1100 + 4500);
 		});
-		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 1100 + 4500 && Results().Any(r => r.DeskType == 2 && r.Place == 1 && r.Amount == 4500 && r.WeeklyPlace == 1 && r.WeeklyRank == 1), 5f));
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == chips - 1100 + 4500 && Results().Any(r => r.DeskType == 2 && r.Place == 1 && r.Amount == 4500 && r.WeeklyPoints == 90 && r.WeeklyPlace == 1 && r.WeeklyRank == 1), 5f));
 		Assert.Equal((ulong)TournamentHandlers.WeeklyPoints(Guest.ID), Account.instance.Info.WeeklyTnPoints);
 		CloseResult();
 	}
