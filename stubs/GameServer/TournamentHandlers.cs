@@ -1,4 +1,4 @@
-// The game server's plain stand-in: the poker tournaments (TN_PLAYNOW sit-n-go and shootout tables, played as its PokerTables until one stack is left) and the weekly tournament rating (SEEWEEKLYTN, CLAIMWEEKLYTN, INVITEBUDDYWEEKLYTN) from the chips players won in them.
+// The game server's plain stand-in: the poker tournaments (TN_PLAYNOW sit-n-go and shootout tables, played as its PokerTables until one stack is left) and the weekly tournament rating (SEEWEEKLYTN, CLAIMWEEKLYTN, INVITEBUDDYWEEKLYTN) from the weekly points of the sit-n-go places, paid by rank when the week ends.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,8 +13,10 @@ namespace GameServer
 	/// the lobby is opened with stand-in players, the player sits there with the tournament stack
 	/// and gets C N="PLAYNOW_TOURNAMENT" with M/DESK. The hands run as at any PokerTable; when the
 	/// player's stack is gone, or his is the last one, his place is known: the prize of the place
-	/// is paid, counts for the weekly rating and comes as the TOURNAMENT_WIN user event. A shootout
-	/// round won opens the next round (SHOOTOUTLEVEL, 3 for round 1).
+	/// is paid and comes as the TOURNAMENT_WIN user event, with the weekly points of a sit-n-go
+	/// place (the type's WEEKLY_TN_FIRST..THIRD) for the weekly rating. The player's
+	/// shootout round (SHOOTOUTLEVEL, 3 for round 1) is bought with chips, a round above it with
+	/// coins; a round won opens the next one, a round lost or the last one won leads back to round 1.
 	/// </summary>
 	public static class TournamentHandlers
 	{
@@ -26,6 +28,8 @@ namespace GameServer
 			public int DeskType;
 			public long AccountID;
 			public long[] Prizes;
+			/// <summary>The weekly points of places 1.. (none for a shootout).</summary>
+			public long[] WeeklyPoints;
 			/// <summary>The player's seat: its chips are the stack lent for the tournament.</summary>
 			public PokerTable.Seat Seat;
 			/// <summary>The seat's chips when last looked at (what leaving the table gives back).</summary>
@@ -41,8 +45,10 @@ namespace GameServer
 		private static readonly object m_Lock = new object();
 		private static readonly List<Tournament> m_Tournaments = new List<Tournament>();
 		private static readonly Dictionary<long, long> m_WeeklyPoints = new Dictionary<long, long>();
+		private static readonly HashSet<Tuple<long, long>> m_Invitations = new HashSet<Tuple<long, long>>();
 		private static readonly Dictionary<long, int> m_ShootoutLevels = new Dictionary<long, int>();
 		private static long m_NextDeskID = 9001;
+		private static Timer m_WeekEnd;
 		#endregion
 
 		public static void Register(Server _Server)
@@ -51,6 +57,10 @@ namespace GameServer
 			_Server.Handle("SEEWEEKLYTN", SeeWeeklyTournament);
 			_Server.Handle("CLAIMWEEKLYTN", ClaimWeeklyTournament);
 			_Server.Handle("INVITEBUDDYWEEKLYTN", InviteBuddyWeeklyTournament);
+			// The week's tournament ends on Monday 00:00 UTC, as Catalogue.WeeklyTournaments times it.
+			DateTime now = DateTime.UtcNow;
+			TimeSpan left = now.Date.AddDays(7 - ((int)now.DayOfWeek + 6) % 7) - now;
+			m_WeekEnd = new Timer(_ => FinishWeeklyTournament(_Server), null, left, TimeSpan.FromDays(7));
 		}
 
 		/// <summary>The shootout level of the player (PLAYER@SHOOTOUTLEVEL): 3 + the rounds he won.</summary>
@@ -74,8 +84,8 @@ namespace GameServer
 			}
 
 			int deskType, places;
-			long price, stack;
-			long[] prizes;
+			long price, stack, coins = 0, fee = 0;
+			long[] prizes, weekly = new long[0];
 			if (_Command.Has('b'))
 			{
 				Catalogue.SitNGoType type = Catalogue.SitNGoTypes.FirstOrDefault(t => t.BuyIn == _Command.GetLong('b'));
@@ -86,37 +96,44 @@ namespace GameServer
 				}
 				deskType = 2;
 				places = type.Places;
-				price = type.BuyIn + type.Fee;
+				fee = type.Fee;
+				price = type.BuyIn + fee;
+				weekly = type.WeeklyPoints;
 				stack = type.Stack;
 				prizes = type.Awards.Select(a => (long)(a * type.BuyIn * type.Places)).ToArray();
 			}
 			else
 			{
 				Catalogue.ShootoutLevel level = Catalogue.ShootoutLevels.FirstOrDefault(l => l.DeskType == _Command.GetInt('t'));
-				if (level == null || level.Level + 2 > ShootoutLevel(account.ID))
+				if (level == null)
 				{
-					_Connection.Fail(_Command, "TN_LEVEL_TOO_LOW");
+					_Connection.Fail(_Command, "TN_NOT_FOUND");
 					return;
 				}
 				deskType = 2 + level.Level;
 				places = 5;
-				price = (long)level.BuyIn;
+				bool above = deskType > ShootoutLevel(account.ID);
+				price = above ? 0 : (long)level.BuyIn;
+				coins = above ? (long)level.GoldBuyIn : 0;
 				stack = 1500;
 				prizes = level.Awards.Select(a => (long)a).ToArray();
 			}
 
 			lock (_Connection.Server.Accounts.Sync)
 			{
-				if (account.Chips < price)
+				if (account.Chips < price || account.Gold < coins)
 				{
-					_Connection.Fail(_Command, "NOT_ENOUGH_CHIPS");
+					_Connection.Fail(_Command, account.Chips < price ? "NOT_ENOUGH_CHIPS" : "NOT_ENOUGH_COINS");
 					return;
 				}
 				// The stack is lent to the balance for the seat to take it back.
 				account.Chips += stack - price;
+				account.Gold -= coins;
 			}
+			if (coins > 0)
+				PushProfile(_Connection.Server, account);
 
-			Tournament tournament = new Tournament { DeskType = deskType, AccountID = account.ID, Prizes = prizes, Stack = stack };
+			Tournament tournament = new Tournament { DeskType = deskType, AccountID = account.ID, Prizes = prizes, WeeklyPoints = weekly, Stack = stack };
 			LobbyHandlers.LobbyTable lobby = new LobbyHandlers.LobbyTable { DeskType = 2, Places = places, TournamentType = deskType, SmallBlind = 25, BigBlind = 50, MinBuyin = stack, MaxBuyin = stack };
 			lock (m_Lock)
 				lobby.ID = tournament.DeskID = m_NextDeskID++;
@@ -137,7 +154,7 @@ namespace GameServer
 			tournament.Watch = new Timer(_ => Check(_Connection.Server, tournament, table), null, CheckMs, CheckMs);
 
 			XElement desk = LobbyHandlers.Desk(lobby);
-			desk.Add(new XAttribute("TN_BUYIN", price), new XAttribute("STACK", stack));
+			desk.Add(new XAttribute("TN_BUYIN", price - fee), new XAttribute("TN_FEE", fee), new XAttribute("STACK", stack));
 			_Connection.Reply(_Command);
 			// The table comes once the client has the answer (its loader closes on it).
 			string xml = LobbyHandlers.Notify("PLAYNOW_TOURNAMENT", new XElement("M", desk));
@@ -187,26 +204,95 @@ namespace GameServer
 					account.Chips -= Math.Min(_Tournament.Stack, account.Chips);
 				account.Chips += prize;
 			}
-			lock (m_Lock)
-			{
-				long points;
-				m_WeeklyPoints.TryGetValue(account.ID, out points);
-				m_WeeklyPoints[account.ID] = points + prize;
-				if (_Tournament.DeskType > 2 && _Place == 1 && _Tournament.DeskType + 1 > ShootoutLevel(account.ID))
-					m_ShootoutLevels[account.ID] = _Tournament.DeskType + 1;
-			}
+			long points = _Place <= _Tournament.WeeklyPoints.Length ? _Tournament.WeeklyPoints[_Place - 1] : 0;
+			AddWeeklyPoints(account.ID, points);
+			if (_Tournament.DeskType > 2)
+				lock (m_Lock)
+					m_ShootoutLevels[account.ID] = _Place == 1 && _Tournament.DeskType < 5 ? _Tournament.DeskType + 1 : 3;
+			// The balance and the profile (its weekly points) come before the result that shows them.
+			LobbyHandlers.PushBalance(_Server, account);
+			PushProfile(_Server, account);
+			int weeklyPlace = Rated(_Server, Snapshot(), 0).IndexOf(account) + 1;
+			Catalogue.WeeklyRank weeklyRank = Catalogue.WeeklyRanks.FirstOrDefault(r => r.FirstPlace <= weeklyPlace && weeklyPlace <= r.LastPlace);
 			EventHandlers.Add(_Server, account.ID, new XElement("EVENT", new XAttribute("TYPE", "TOURNAMENT_WIN"),
 				new XAttribute("PLACE", _Place), new XAttribute("DESK_TYPE", _Tournament.DeskType), new XAttribute("DESK_ID", _Tournament.DeskID),
-				new XAttribute("AMOUNT", prize), new XAttribute("WEEKLY", 1), new XAttribute("WEEKLY_POINTS", prize)));
-			LobbyHandlers.PushBalance(_Server, account);
+				new XAttribute("AMOUNT", prize), new XAttribute("WEEKLY", _Tournament.WeeklyPoints.Length > 0 ? 1 : 0), new XAttribute("WEEKLY_POINTS", points),
+				new XAttribute("WEEKLY_RANK", weeklyRank != null ? weeklyRank.Number : 0), new XAttribute("WEEKLY_PLACE", weeklyPlace)));
+		}
+
+		/// <summary>Pushes the player's PROFILE (coins, shootout level, weekly points).</summary>
+		private static void PushProfile(Server _Server, UserAccount _Account)
+		{
+			XElement player;
+			lock (_Server.Accounts.Sync)
+				player = LoginHandlers.Player(_Account);
+			_Server.Push(_Account.ID, LobbyHandlers.Notify("PROFILE", new XElement("M", player)));
 		}
 		#endregion
 
 		#region Weekly tournament
+		/// <summary>Adds to the player's weekly points.</summary>
+		public static void AddWeeklyPoints(long _AccountID, long _Points)
+		{
+			lock (m_Lock)
+				m_WeeklyPoints[_AccountID] = Points(m_WeeklyPoints, _AccountID) + _Points;
+		}
+
+		/// <summary>The player's weekly points (PLAYER@WEEKLY_POINTS_AMOUNT).</summary>
+		public static long WeeklyPoints(long _AccountID)
+		{
+			lock (m_Lock)
+				return Points(m_WeeklyPoints, _AccountID);
+		}
+
+		private static Dictionary<long, long> Snapshot()
+		{
+			lock (m_Lock)
+				return new Dictionary<long, long>(m_WeeklyPoints);
+		}
+
+		/// <summary>The players with weekly points, most first (their places from 1).</summary>
+		private static List<UserAccount> Rated(Server _Server, Dictionary<long, long> _Points, long _AskingID)
+		{
+			lock (_Server.Accounts.Sync)
+				return _Server.Accounts.All.Where(a => Points(_Points, a.ID) > 0 || a.ID == _AskingID)
+					.OrderByDescending(a => Points(_Points, a.ID)).ThenBy(a => a.ID).ToList();
+		}
+
 		/// <summary>
-		/// "SEEWEEKLYTN": /R/P/WEEKLY_TN with TOP (the players, as PLAYER with PLACE and
-		/// WEEKLY_POINTS_AMOUNT, the chips won in tournaments this week, most first) and
-		/// RANKS/RANK (the prizes of the login list).
+		/// Ends the week's tournament: each player with points gets the reward of the rank his place
+		/// falls in (chips and gold, paid here once) and the WEEKLY_TOURNAMENT_FINISHED user event
+		/// with his POINTS, PLACE and the RANK; the points start again from none.
+		/// </summary>
+		public static void FinishWeeklyTournament(Server _Server)
+		{
+			Dictionary<long, long> points = Snapshot();
+			lock (m_Lock)
+				m_WeeklyPoints.Clear();
+			XElement[] ranks = Catalogue.WeeklyTournaments(DateTime.UtcNow).Element("WEEKLY_TN").Element("RANKS").Elements("RANK").ToArray();
+			List<UserAccount> rated = Rated(_Server, points, 0);
+			for (int place = 1; place <= rated.Count; place++)
+			{
+				UserAccount account = rated[place - 1];
+				XElement rank = ranks.FirstOrDefault(r => (int)r.Attribute("FIRST_PLACE") <= place && place <= (int)r.Attribute("LAST_PLACE"));
+				if (rank != null)
+					lock (_Server.Accounts.Sync)
+					{
+						account.Chips += (long)rank.Attribute("CHIPS");
+						account.Gold += (long)rank.Attribute("GOLD");
+					}
+				EventHandlers.Add(_Server, account.ID, new XElement("EVENT", new XAttribute("TYPE", "WEEKLY_TOURNAMENT_FINISHED"),
+					new XAttribute("TOURNAMENT_ID", Catalogue.WEEKLY_TOURNAMENT_ID), new XAttribute("POINTS", points[account.ID]),
+					new XAttribute("PLACE", place), rank));
+				LobbyHandlers.PushBalance(_Server, account);
+				PushProfile(_Server, account);
+			}
+		}
+
+		/// <summary>
+		/// "SEEWEEKLYTN": /R/P/WEEKLY_TN with TOP (the players with points, as PLAYER with PLACE and
+		/// WEEKLY_POINTS_AMOUNT, the points of this week's sit-n-go places, most first: the first ten
+		/// and the asking player) and RANKS/RANK (the prizes of the login list).
 		/// </summary>
 		private static void SeeWeeklyTournament(Connection _Connection, Command _Command)
 		{
@@ -216,19 +302,15 @@ namespace GameServer
 				return;
 			}
 			XElement top = new XElement("TOP");
-			Dictionary<long, long> points;
-			lock (m_Lock)
-				points = new Dictionary<long, long>(m_WeeklyPoints);
+			List<UserAccount> rated = Rated(_Connection.Server, Snapshot(), _Connection.Account.ID);
 			lock (_Connection.Server.Accounts.Sync)
-			{
-				int place = 1;
-				foreach (UserAccount account in _Connection.Server.Accounts.All.OrderByDescending(a => Points(points, a.ID)).ThenBy(a => a.ID).Take(10))
-				{
-					XElement player = LoginHandlers.Player(account);
-					player.Add(new XAttribute("PLACE", place++), new XAttribute("WEEKLY_POINTS_AMOUNT", Points(points, account.ID)));
-					top.Add(player);
-				}
-			}
+				for (int place = 1; place <= rated.Count; place++)
+					if (place <= 10 || rated[place - 1] == _Connection.Account)
+					{
+						XElement player = LoginHandlers.Player(rated[place - 1]);
+						player.Add(new XAttribute("PLACE", place));
+						top.Add(player);
+					}
 			XElement tournament = Catalogue.WeeklyTournaments(DateTime.UtcNow).Element("WEEKLY_TN");
 			XElement reply = new XElement("WEEKLY_TN", tournament.Attributes(), top, tournament.Element("RANKS"));
 			_Connection.Reply(_Command, reply);
@@ -241,8 +323,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// "CLAIMWEEKLYTN -t{id}": the stand-in's weekly tournament runs the whole week, so no
-		/// tournament has finished with a prize to claim.
+		/// "CLAIMWEEKLYTN -t{id}": the rewards of a finished week are paid with its end
+		/// (FinishWeeklyTournament), so none is left to claim.
 		/// </summary>
 		private static void ClaimWeeklyTournament(Connection _Connection, Command _Command)
 		{
@@ -255,7 +337,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// "INVITEBUDDYWEEKLYTN -p{player}": accepted when the player exists.
+		/// "INVITEBUDDYWEEKLYTN -p{player}": accepted when the player exists; the invitation is kept
+		/// (Invited).
 		/// </summary>
 		private static void InviteBuddyWeeklyTournament(Connection _Connection, Command _Command)
 		{
@@ -268,7 +351,18 @@ namespace GameServer
 			if (_Connection.Server.Accounts.Find(playerID) == null)
 				_Connection.Fail(_Command, "PLAYER_NOT_FOUND");
 			else
+			{
+				lock (m_Lock)
+					m_Invitations.Add(Tuple.Create(_Connection.Account.ID, playerID));
 				_Connection.Reply(_Command);
+			}
+		}
+
+		/// <summary>Whether _From invited _To to the weekly tournament.</summary>
+		public static bool Invited(long _From, long _To)
+		{
+			lock (m_Lock)
+				return m_Invitations.Contains(Tuple.Create(_From, _To));
 		}
 		#endregion
 	}
