@@ -5,8 +5,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Poker against the server's stand-in: a seat from the lobby, a hand played through PlayerManualPoker and the
-/// table's event handling, sitting out and back, leaving (J6); the replay of a played hand (J33); the tutorial (J34);
+/// Poker against the server's stand-in: a seat from the lobby or, watching, through the buy-in, a hand played by
+/// tapping the control bar (PlayerManualPoker) and the table's event handling up to the winner, sitting out and back,
+/// leaving (J6); the replay of a played hand (J33); the tutorial (J34);
 /// the raise slider's rules. The stand-in's pauses are shortened so that hands take seconds.
 /// </summary>
 [Collection("Session")]
@@ -41,10 +42,18 @@ public class PokerTests
 		Assert.True(EngineHost.RunUntil(() => OpenTable() == null && UIRender.HostFindNode("lobby_poker_table") != null && !UnityEngine.Object.FindObjectOfType<UITablesLoader>().IsLoading, 15f));
 	}
 
+	/// <summary>The lobby's card of desk 101; the lobby's first-time game list (MenuBase.CreateMenuBar), which covers the screen, is tapped away.</summary>
+	private static UIBaseTableView TableView()
+	{
+		if (UIRender.HostTap("game_selector/close"))
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("game_selector/close") == null, 5f));
+		return UnityEngine.Object.FindObjectsOfType<UIBaseTableView>().First(v => v.TableInfo != null && v.TableInfo.ID == 101);
+	}
+
 	/// <summary>Sits at desk 101 as the lobby's table card does on a double tap (UIPokerTableView.DoPlay).</summary>
 	private PokerEventBased Sit()
 	{
-		UIBaseTableView view = UnityEngine.Object.FindObjectsOfType<UIBaseTableView>().First(v => v.TableInfo != null && v.TableInfo.ID == 101);
+		UIBaseTableView view = TableView();
 		TableManager.instance.Play(view.TableInfo, view.Controller.Return, ExternalApp.Location.TABLES, false);
 		Assert.True(EngineHost.RunUntil(() => Manual(OpenTable()) != null, 20f));
 		return OpenTable();
@@ -69,6 +78,8 @@ public class PokerTests
 	[Fact]
 	public void SitPlayAHandAndLeave()
 	{
+		// Hands follow each other after the winners are shown.
+		PokerTable.BetweenHandsMs = 4000;
 		PokerEventBased table = Sit();
 		PlayerManualPoker manual = Manual(table);
 		PokerTable server = PokerHandlers.Find(m_Session.Server, (long)table.Session.Table.ID);
@@ -84,18 +95,16 @@ public class PokerTests
 			if (!raised && m.StakeConfig.Raise > 0 && m.Money > m.StakeConfig.Raise)
 			{
 				raised = true;
-				// The lobby's first-time game list (MenuBase.CreateMenuBar) covers the screen until tapped away.
-				if (UIRender.HostTap("game_selector/close"))
-					Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("game_selector/close") == null, 5f));
 				Assert.True(UIRender.HostTap("raise_screenbutton"));
 				Assert.True(EngineHost.RunUntil(() => !UIRaiseTutorial.InProgress, 10f));
 				Assert.True(UIRender.HostTap("raise_screenbutton"));
 				Assert.True(EngineHost.RunUntil(() => m.State == "POKER_PLAYER_RAISE" && seat.HandBet >= (long)m.StakeConfig.Raise, 5f));
 			}
-			else if (m.StakeConfig.Check)
-				m.DoCheck();
 			else
-				m.DoCall();
+			{
+				Assert.True(UIRender.HostTap(m.StakeConfig.Check ? "check_screenbutton" : "call_screenbutton"));
+				Assert.Equal(PokerPlayerPhase.StandBy, m.Phase);
+			}
 		}, () =>
 		{
 			if (hand < 0 && raised)
@@ -103,6 +112,14 @@ public class PokerTests
 			return hand >= 0 && (server.HandID != hand || server.Street == PokerTable.HandStreet.None);
 		}));
 		Assert.True(EngineHost.RunUntil(() => (long)manual.Money == seat.Chips, 5f));
+		// The winner's seat shows in the print what it won with (its hand, or that it won).
+		string[] won = Enum.GetValues(typeof(CardCombination)).Cast<CardCombination>().Select(c => c.ToName()).Concat(new[] { "POKER_PLAYER_WINNER" }).ToArray();
+		Assert.True(EngineHost.RunUntil(() =>
+		{
+			GUIPlayerView winner = UnityEngine.Object.FindObjectsOfType<GUIPlayerViewPortraitPoker>().FirstOrDefault(v => v.Winner);
+			string state = winner == null ? null : ((PlayerPoker)winner.Player).State;
+			return won.Contains(state) && UIRender.HostPrintTree().Split('\n').Any(l => l.Contains("game_opponent_state") && l.EndsWith("\"" + Language.Get(state) + "\""));
+		}, 5f));
 
 		long chips = seat.Chips;
 		Leave(table);
@@ -119,13 +136,19 @@ public class PokerTests
 	{
 		Poker table = (Poker)Sit();
 		PokerTable.Seat seat = PokerHandlers.Find(m_Session.Server, 101).Seats.First(s => s != null && s.AccountID == (long)Account.instance.Info.ID);
-		Assert.True(PlayUntil(Manual(table), m => m.DoFold(), () => table.ReplayRecorder.ReplayList.Count > 0));
+		Assert.True(PlayUntil(Manual(table), m =>
+		{
+			Assert.True(UIRender.HostTap("fold_screenbutton"));
+			Assert.Equal(PokerPlayerPhase.NotInGame, m.Phase);
+		}, () => table.ReplayRecorder.ReplayList.Count > 0));
 		table.SitOut();
 		Assert.True(EngineHost.RunUntil(() => table.IsPlayerSitout && seat.SittingOut, 5f));
 
-		UIDialogReplayList.Instantiate(table.ReplayRecorder);
-		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("button_0") != null, 5f));
-		Assert.True(UIRender.HostTap("button_0"));
+		// The table menu's replay item (Poker.MenuButtonConfigs) opens the list; its first row plays the hand back.
+		UIButton item = Enumerable.Range(0, 8).Select(i => UIRender.HostFindNode("vertical_menu/button_" + i) as UIButton).First(b => b != null && b.Text == Language.Get("GAME_MENU_REPLAY_LIST"));
+		Assert.True(UIRender.HostTap(item.NodePath));
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("replay_0/button_0") != null, 5f));
+		Assert.True(UIRender.HostTap("replay_0/button_0"));
 		PokerReplay replay = null;
 		Assert.True(EngineHost.RunUntil(() => (replay = UnityEngine.Object.FindObjectOfType<PokerReplay>()) != null, 5f));
 		Assert.Same(table.ReplayRecorder.ReplayList[0], replay.Player.Replay);
@@ -134,6 +157,52 @@ public class PokerTests
 
 		table.ReturnToPoker();
 		Assert.True(EngineHost.RunUntil(() => !table.IsPlayerSitout && !seat.SittingOut, 5f));
+		Leave(table);
+	}
+
+	/// <summary>
+	/// J6, watching desk 101 then tapping a free seat: with less than the buy-in IsEnoughChips refuses
+	/// (UIDialogChipsBuyInGame) and no seat is taken; with the balance the buy-in dialog (UIChipsBuyInGame)
+	/// buys in for its maximum.
+	/// </summary>
+	[Fact]
+	public void WatchingThenSittingBuysInOrIsRefused()
+	{
+		UIBaseTableView view = TableView();
+		TableManager.instance.Observe(view.TableInfo, view.Controller.Return, ExternalApp.Location.TABLES, false);
+		Assert.True(EngineHost.RunUntil(() => OpenTable() != null && UIRender.HostFindNode("sit_button_root/SitButton") != null, 20f));
+		PokerEventBased table = OpenTable();
+		PokerTable server = PokerHandlers.Find(m_Session.Server, 101);
+		double amount = Account.instance.Info.Amount, real = Account.instance.Info.RealAmount;
+		Account.instance.Info.Amount = Account.instance.Info.RealAmount = view.TableInfo.Buyin.MinBuyin - 1;
+		try
+		{
+			Assert.True(UIRender.HostTap("sit_button_root/SitButton"));
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("text_page/title") != null, 5f));
+			Assert.Equal(Language.Get("NOT_ENOUGH_CHIPS_TITLE_FOR_PLAY"), ((UIText)UIRender.HostFindNode("text_page/title")).Text);
+			Assert.True(UIRender.HostTap("text_page/button_0"));
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("text_page/title") == null, 5f));
+		}
+		finally
+		{
+			Account.instance.Info.Amount = amount;
+			Account.instance.Info.RealAmount = real;
+		}
+		Assert.True(table.Session.Spectate);
+		Assert.DoesNotContain(server.Seats, s => s != null && s.AccountID == (long)Account.instance.Info.ID);
+
+		Assert.True(UIRender.HostTap("sit_button_root/SitButton"));
+		UIChipsBuyInGame buyIn = null;
+		Assert.True(EngineHost.RunUntil(() => (buyIn = UnityEngine.Object.FindObjectOfType<UIChipsBuyInGame>()) != null, 5f));
+		Assert.True(UIRender.HostTap(buyIn.NodePath + "/max"));
+		long max = buyIn.Max;
+		Assert.Equal(max, buyIn.Amount);
+		Assert.True(UIRender.HostTap(buyIn.NodePath + "/button_1"));
+		PokerTable.Seat seat = null;
+		Assert.True(EngineHost.RunUntil(() => (seat = server.Seats.FirstOrDefault(s => s != null && s.AccountID == (long)Account.instance.Info.ID)) != null && Manual(table) != null, 10f));
+		Assert.Equal(max, seat.Chips + seat.HandBet);
+		Assert.False(table.Session.Spectate);
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == amount - max, 5f));
 		Leave(table);
 	}
 
