@@ -55,6 +55,9 @@ public class UIPokerCard : UINode
 	/// <summary>The card is highlighted.</summary>
 	public bool Highlighted { get { return m_Highlighted; } }
 
+	/// <summary>The open card's face, for the screen print.</summary>
+	public override string DisplayText { get { return m_State == CardState.Shown && m_Card != null ? m_Card.ToString() : string.Empty; } }
+
 	#endregion
 
 	#region Creation

@@ -91,6 +91,8 @@ public class PokerTests
 		bool raised = false;
 		Assert.True(PlayUntil(manual, m =>
 		{
+			// The player's cards show open in the print.
+			Assert.True(EngineHost.RunUntil(() => m.Cards.All(c => UIRender.HostPrintTree().Contains("\"" + c + "\"")), 5f));
 			// The first raise offered goes through the control bar: a tap opens the slider, a second tap confirms.
 			if (!raised && m.StakeConfig.Raise > 0 && m.Money > m.StakeConfig.Raise)
 			{
