@@ -122,6 +122,8 @@ public class GUIPokerScreenAnimatorHD : UINode
 		bool chat = _Mode == PokerBase.ScreenModeType.LeftChat || _Mode == PokerBase.ScreenModeType.RightChat || _Mode == PokerBase.ScreenModeType.DownChat;
 		float left = _Mode == PokerBase.ScreenModeType.LeftChat ? CHAT_PANEL_WIDTH : 0f;
 		float right = _Mode == PokerBase.ScreenModeType.RightChat ? width - CHAT_PANEL_WIDTH : width;
+		// The HD menu bar stays over the table: the top buttons stand below it.
+		float top = UIMenuBarHD.ViewHeight + MARGIN;
 
 		int slot = ActionSlot(_Type);
 		if (slot >= 0)
@@ -154,21 +156,21 @@ public class GUIPokerScreenAnimatorHD : UINode
 		switch (_Type)
 		{
 			case ButtonType.MainMenu:
-				return new Rect(left + MARGIN, MARGIN, SMALL_BUTTON, SMALL_BUTTON);
+				return new Rect(left + MARGIN, top, SMALL_BUTTON, SMALL_BUTTON);
 			case ButtonType.Chat:
 				return chat ? (Rect?)null : new Rect(left + MARGIN, height - MARGIN - SMALL_BUTTON, SMALL_BUTTON, SMALL_BUTTON);
 			case ButtonType.Collections:
-				return new Rect(right - MARGIN - SMALL_BUTTON, MARGIN, SMALL_BUTTON, SMALL_BUTTON);
+				return new Rect(right - MARGIN - SMALL_BUTTON, top, SMALL_BUTTON, SMALL_BUTTON);
 			case ButtonType.Screenshot:
-				return new Rect(right - MARGIN - SMALL_BUTTON, MARGIN + (SMALL_BUTTON + ACTION_GAP), SMALL_BUTTON, SMALL_BUTTON);
+				return new Rect(right - MARGIN - SMALL_BUTTON, top + (SMALL_BUTTON + ACTION_GAP), SMALL_BUTTON, SMALL_BUTTON);
 			case ButtonType.Layout:
-				return new Rect(right - MARGIN - SMALL_BUTTON, MARGIN + 2f * (SMALL_BUTTON + ACTION_GAP), SMALL_BUTTON, SMALL_BUTTON);
+				return new Rect(right - MARGIN - SMALL_BUTTON, top + 2f * (SMALL_BUTTON + ACTION_GAP), SMALL_BUTTON, SMALL_BUTTON);
 			case ButtonType.Block:
-				return new Rect(right - MARGIN - SMALL_BUTTON, MARGIN + 3f * (SMALL_BUTTON + ACTION_GAP), SMALL_BUTTON, SMALL_BUTTON);
+				return new Rect(right - MARGIN - SMALL_BUTTON, top + 3f * (SMALL_BUTTON + ACTION_GAP), SMALL_BUTTON, SMALL_BUTTON);
 			case ButtonType.Combination:
-				return new Rect(left + MARGIN + SMALL_BUTTON + ACTION_GAP, MARGIN, SMALL_BUTTON, SMALL_BUTTON);
+				return new Rect(left + MARGIN + SMALL_BUTTON + ACTION_GAP, top, SMALL_BUTTON, SMALL_BUTTON);
 			case ButtonType.CombinationPanel:
-				return new Rect(left + MARGIN, MARGIN + SMALL_BUTTON + ACTION_GAP, 520f, Mathf.Min(680f, height - 2f * MARGIN - SMALL_BUTTON));
+				return new Rect(left + MARGIN, top + SMALL_BUTTON + ACTION_GAP, 520f, Mathf.Min(680f, height - top - MARGIN - SMALL_BUTTON));
 		}
 		return null;
 	}

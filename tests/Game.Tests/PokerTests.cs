@@ -35,10 +35,20 @@ public class PokerTests
 		return _Table == null ? null : _Table.Players.OfType<PlayerManualPoker>().FirstOrDefault();
 	}
 
-	/// <summary>Leaves the table as the table's menu does and waits for the lobby.</summary>
+	/// <summary>Taps the table menu's item of that language key (PokerBase/Poker.MenuButtonConfigs).</summary>
+	private static void TapMenu(string _Key)
+	{
+		UIButton item = Enumerable.Range(0, 8).Select(i => UIRender.HostFindNode("vertical_menu/button_" + i) as UIButton).FirstOrDefault(b => b != null && b.Text == Language.Get(_Key));
+		Assert.NotNull(item);
+		Assert.True(UIRender.HostTap(item.NodePath));
+	}
+
+	/// <summary>Leaves the table by its menu (a seated player confirms) and waits for the lobby.</summary>
 	private void Leave(PokerEventBased _Table)
 	{
-		_Table.QuitToMenu();
+		TapMenu("GAME_MENU_LEAVE");
+		if (!_Table.Session.Spectate)
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostTap("leave_table_question/yes_button"), 5f));
 		Assert.True(EngineHost.RunUntil(() => OpenTable() == null && UIRender.HostFindNode("lobby_poker_table") != null && !UnityEngine.Object.FindObjectOfType<UITablesLoader>().IsLoading, 15f));
 	}
 
@@ -143,12 +153,11 @@ public class PokerTests
 			Assert.True(UIRender.HostTap("fold_screenbutton"));
 			Assert.Equal(PokerPlayerPhase.NotInGame, m.Phase);
 		}, () => table.ReplayRecorder.ReplayList.Count > 0));
-		table.SitOut();
+		TapMenu("GAME_MENU_SIT_OUT");
 		Assert.True(EngineHost.RunUntil(() => table.IsPlayerSitout && seat.SittingOut, 5f));
 
-		// The table menu's replay item (Poker.MenuButtonConfigs) opens the list; its first row plays the hand back.
-		UIButton item = Enumerable.Range(0, 8).Select(i => UIRender.HostFindNode("vertical_menu/button_" + i) as UIButton).First(b => b != null && b.Text == Language.Get("GAME_MENU_REPLAY_LIST"));
-		Assert.True(UIRender.HostTap(item.NodePath));
+		// The menu's replay item opens the list; its first row plays the hand back.
+		TapMenu("GAME_MENU_REPLAY_LIST");
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("replay_0/button_0") != null, 5f));
 		Assert.True(UIRender.HostTap("replay_0/button_0"));
 		PokerReplay replay = null;
@@ -157,7 +166,8 @@ public class PokerTests
 		Assert.True(EngineHost.RunUntil(() => replay.Player.AllEventsPlayed, 30f));
 		replay.Close(true);
 
-		table.ReturnToPoker();
+		// On HD the sit-out item turns into the return item while the player sits out.
+		TapMenu("POKER_RESUME_SITOUT_BUTTON");
 		Assert.True(EngineHost.RunUntil(() => !table.IsPlayerSitout && !seat.SittingOut, 5f));
 		Leave(table);
 	}
