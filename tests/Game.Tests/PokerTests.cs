@@ -52,11 +52,17 @@ public class PokerTests
 		Assert.True(EngineHost.RunUntil(() => OpenTable() == null && UIRender.HostFindNode("lobby_poker_table") != null && !UnityEngine.Object.FindObjectOfType<UITablesLoader>().IsLoading, 15f));
 	}
 
-	/// <summary>The lobby's card of desk 101; the lobby's first-time game list (MenuBase.CreateMenuBar), which covers the screen, is tapped away.</summary>
-	private static UIBaseTableView TableView()
+	/// <summary>Taps away the lobby's first-time game list (MenuBase.CreateMenuBar), which covers the screen.</summary>
+	private static void CloseGameSelector()
 	{
 		if (UIRender.HostTap("game_selector/close"))
 			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("game_selector/close") == null, 5f));
+	}
+
+	/// <summary>The lobby's card of desk 101.</summary>
+	private static UIBaseTableView TableView()
+	{
+		CloseGameSelector();
 		return UnityEngine.Object.FindObjectsOfType<UIBaseTableView>().First(v => v.TableInfo != null && v.TableInfo.ID == 101);
 	}
 
@@ -218,11 +224,15 @@ public class PokerTests
 		Leave(table);
 	}
 
-	/// <summary>J34: the poker tutorial of the lobby's tutorial button runs its scripted hands to the end with no server.</summary>
+	/// <summary>J34: the poker tutorial of the lobby's tutorial button (MiniButtons) runs its scripted hands to the end with no server.</summary>
 	[Fact]
 	public void TutorialRunsItsStepsToTheEnd()
 	{
-		PokerTutorial tutorial = PokerTutorial.Instantiate(true);
+		CloseGameSelector();
+		UIButton button = UnityEngine.Object.FindObjectsOfType<UIButton>().First(b => b.NodePath.Contains("mini_buttons/") && b.Text == Language.Get("MAIN_FLOATING_TUTORIAL").ToUpperInvariant());
+		Assert.True(UIRender.HostTap(button.NodePath));
+		PokerTutorial tutorial = null;
+		Assert.True(EngineHost.RunUntil(() => (tutorial = UnityEngine.Object.FindObjectOfType<PokerTutorial>()) != null, 5f));
 		// No network in the tutorial: its waits need not take wall-clock time.
 		EngineHost.Paced = false;
 		try
