@@ -200,6 +200,7 @@ public class Roulette : ChipSceneTable
 		yield return null;
 
 		CreateCells(table);
+		CreateAnonceTrack(m_Config.Cells.transform);
 		SetupTable(ModelsRoot != null ? ModelsRoot : transform);
 		// The cells' and tray's chip stacks, on the table's set-up places.
 		m_ChipStore.Init(this);
@@ -279,9 +280,16 @@ public class Roulette : ChipSceneTable
 		foreach (string place in new string[] { "own_red", "own_green", "own_blue", "own_yellow", "own_purple", "opp_0", "opp_1", "opp_2", "opp_3", "opp_4" })
 			Child(root, "ChipAnimator/PayoutBankPlaces/" + place);
 		m_ChipAnimator = CreatePart<ChipAnimator>(root, "ChipAnimator");
+		// The bank's static chip labels (own chips, then the opponents', then own again), as the scene sets them.
+		ChipAnimator.StaticChipsLabelDesc[] labels = new ChipAnimator.StaticChipsLabelDesc[15];
+		ChipType[] labelTypes = { ChipType.Red, ChipType.Green, ChipType.Blue, ChipType.Yellow, ChipType.Purple };
+		for (int i = 0; i < labels.Length; ++i)
+			labels[i] = new ChipAnimator.StaticChipsLabelDesc() { ChipType = labelTypes[i % 5], Label = CreateText(Child(root, "ChipAnimator/StaticChipsLabels"), i.ToString()).transform };
+		typeof(ChipAnimator).GetField("m_StaticChipsLabels", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(m_ChipAnimator, labels);
 		m_Wheel = CreatePart<Wheel>(root, "Wheel");
-		// The ball's rolling sounds play on its own audio source.
+		// The ball's rolling sounds play on its own audio source, through its low-pass filter.
 		Child(root, "Ball").gameObject.AddComponent<AudioSource>();
+		Child(root, "Ball").gameObject.AddComponent<AudioLowPassFilter>();
 		m_Ball = CreatePart<Ball>(root, "Ball");
 		Child(root, "Weight/WeightShadow").gameObject.AddComponent<MeshRenderer>();
 		m_Weight = CreatePart<Weight>(root, "Weight");
@@ -294,9 +302,12 @@ public class Roulette : ChipSceneTable
 		SoundStore = CreatePart<RouletteSoundStore>(root, "SoundStore");
 		m_GUIResult = CreatePart<GUIResult>(root, "GUIResult");
 		m_History = CreateHistory(root);
-		// The camera's engine camera comes first: GUICamera.Awake takes it.
+		// The camera's engine camera and its view animations come first: GUICamera.Awake takes them.
 		if (Child(root, "Camera").GetComponent<Camera>() == null)
+		{
 			Child(root, "Camera").gameObject.AddComponent<Camera>();
+			Child(root, "Camera").gameObject.AddComponent<Animation>();
+		}
 		m_GUICamera = CreatePart<GUICameraRoulette>(root, "Camera");
 		base.GUICamera = m_GUICamera;
 		m_GUICamera.transform.position = new Vector3(0f, 2f, 0f);
@@ -311,9 +322,15 @@ public class Roulette : ChipSceneTable
 			GameObject model = new GameObject("Ball" + type);
 			model.transform.parent = m_Ball.transform;
 			model.AddComponent<MeshRenderer>();
+			// The ball's sounds: one blank clip of each kind.
+			BallSoundStore sounds = model.AddComponent<BallSoundStore>();
+			sounds.m_BallStrike1 = sounds.m_BallStrike2 = sounds.m_BallStrike3 = sounds.m_BallStrikeOut = sounds.m_BallStrikeDot
+				= sounds.m_BallLoopWood = sounds.m_BallLoopPlastic = sounds.m_BallLoopOut = sounds.m_BallLaunch = new AudioClip[] { new AudioClip() };
 			model.SetActive(false);
 			m_BallModels[type] = model;
 		}
+		// The ball takes the model of its kind and listens from the table's camera.
+		m_Ball.ValidateView();
 
 		GameObject plane = CreatePart<Transform>(root, "TablePlane").gameObject;
 		plane.layer = LayerTablePlane;
@@ -338,6 +355,8 @@ public class Roulette : ChipSceneTable
 		history.m_RepeatBlack_Horizontal = Child(board, "RepeatBlack_Horizontal").gameObject;
 		history.m_RepeatRed_Horizontal = Child(board, "RepeatRed_Horizontal").gameObject;
 		history.m_Dots = CreatePart<GUIDots>(board, "Dots");
+		// The dots take the swipes on the board (GUIDots.SetVisibility turns them on and off).
+		history.m_Dots.gameObject.AddComponent<CollisionObject>();
 		history.m_Dots.m_Dots = new GameObject[] { Child(board, "Dots/0").gameObject, Child(board, "Dots/1").gameObject };
 		foreach (GameObject dot in history.m_Dots.m_Dots)
 			dot.AddComponent<MeshRenderer>();
@@ -479,6 +498,27 @@ public class Roulette : ChipSceneTable
 			AddCell(root, new CellType[] { CellType.Number0, CellType.Number1, CellType.Number2, CellType.Number3 }, GridPos(-0.5f, -0.5f, y), small, 1);
 	}
 
+	/// <summary>
+	/// The racetrack below the layout: one sector per number in the wheel's order, each on its
+	/// number's cell; AnonceTrackList holds them by CellType (slot 0, Unknown, stays empty).
+	/// </summary>
+	private void CreateAnonceTrack(Transform _Root)
+	{
+		CellType[] wheel = Wheel.GetCells(TableType);
+		Anonce[] track = new Anonce[(int)CellType.Number00 + 1];
+		float width = CELL_WIDTH * 12f / wheel.Length;
+		for (int i = 0; i < wheel.Length; ++i)
+		{
+			Transform sector = Child(_Root, "AnonceTrack/" + Cell.TypeToString(wheel[i]));
+			sector.position = GridPos(i * 12f / wheel.Length, -4f, ChipAnimatorBase.GetBaseY());
+			sector.localScale = new Vector3(width, 0.001f, CELL_DEPTH);
+			Anonce anonce = sector.gameObject.AddComponent<Anonce>();
+			anonce.Initialize(this, new ulong[] { Cell.GetHashForCellTypes(wheel[i]) });
+			track[(int)wheel[i]] = anonce;
+		}
+		m_AnonceTrackList.AddRange(track);
+	}
+
 	private static Vector3 GridPos(float _Column, float _Row, float _Y)
 	{
 		return new Vector3(_Column * CELL_WIDTH, _Y, (_Row - 1f) * CELL_DEPTH);
@@ -517,6 +557,8 @@ public class Roulette : ChipSceneTable
 		go.layer = LayerCell;
 		go.AddComponent<MeshRenderer>();
 		Cell cell = go.AddComponent<Cell>();
+		// The cell's tap view, where the payout's weight and the tutorial's finger point.
+		cell.m_TapView = Child(go.transform, "TapView").gameObject;
 		cell.m_SmallPos = _Pos;
 		cell.m_EnlargedPos = _Pos;
 		cell.Init(this, _Types, _Priority, GetBetMinMax(_Types.Length));
@@ -540,6 +582,8 @@ public class Roulette : ChipSceneTable
 		m_UIRootForMenu = UINode.Create(this, "UIRootForMenu", RectInLCS, false);
 		m_GUIPlayersAnim = GUIPlayersAnimator.Instantiate(this);
 		m_GUIControlBar = GUIControlBar.Instantiate(this);
+		// The bar's buttons (spin, clear, undo, repeat, chat) and the chat come with its Init.
+		m_GUIControlBar.Init();
 		m_GUIInfoBar = GUIInfoBar.Instantiate(this);
 		m_GUITutorial = GUITutorial.Instantiate(this);
 	}
@@ -626,9 +670,7 @@ public class Roulette : ChipSceneTable
 		PlayerBase player = GetPlayerByID(_Args.PlayerID);
 		if (player == null)
 			return;
-		player.Leave = true;
-		if (m_ChipAnimator != null && player is PlayerRoulette)
-			m_ChipAnimator.RemoveChipsForPlayer(player as PlayerRoulette);
+		// Unitialize marks the player gone once its tray has faded (the tray is found while it is not).
 		player.Unitialize();
 		RemovePlayer(player);
 	}
@@ -721,6 +763,7 @@ public class Roulette : ChipSceneTable
 		{
 			m_TrackBallType = _Ball;
 			m_TrackListStore = new TrackListStore(TableType, _Ball);
+			m_Ball.ValidateView();
 		}
 		m_TrackReverse = _BallDirection != 0;
 		TrackListStore.TrackDesc track = m_TrackListStore.GetTrack(Math.Abs(_Magic), _Min, _Max);

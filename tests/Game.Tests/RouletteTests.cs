@@ -28,28 +28,18 @@ public class RouletteTests
 		long id = (long)Account.instance.ID;
 		UserAccount account = m_Session.Server.Accounts.Find(id);
 		long chips = account.Chips;
-		// What the lobby's game selector commits when roulette is chosen.
-		Account.instance.CurrentGame = GameID.ROULETTE;
+		RouletteTable table;
+		PlayerManual manual;
+		Roulette roulette = PlayNow(out table, out manual);
 		try
 		{
-			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("lobby_roulette_table_button") != null, 10f));
-			((UIButton)UIRender.HostFindNode("button_playnow")).Press();
-			RouletteTable table = null;
-			Roulette roulette = null;
-			Assert.True(EngineHost.RunUntil(() => (table = RouletteHandlers.Tables(m_Session.Server).FirstOrDefault(t => t.FindSeat(id) != null)) != null
-				&& (roulette = UnityEngine.Object.FindObjectOfType<Roulette>()) != null && roulette.Session != null, 15f));
 			Assert.Equal((ulong)table.ID, roulette.Session.Table.ID);
 			Assert.Equal(chips - (long)table.FindSeat(id).TableChips, account.Chips);
 			// The table seats the player with the chips it joined with.
-			Assert.True(EngineHost.RunUntil(() => roulette.Players.OfType<PlayerManual>().Any(), 5f));
-			Assert.Equal(table.FindSeat(id).TableChips, roulette.Players.OfType<PlayerManual>().Single().Money);
+			Assert.Equal(table.FindSeat(id).TableChips, manual.Money);
 			// One bet tapped on the cell of 17 with the selected chip (PlayerManual.Select hit-tests the cell), confirmed: the
 			// stand-in spins and pays it, the seat's chips change by the result.
-			Assert.True(EngineHost.RunUntil(() => roulette.IsBetstate(), 15f));
-			PlayerManual manual = roulette.Players.OfType<PlayerManual>().Single();
-			Cell cell = roulette.FindCellByTypes(CellType.Number17);
-			Vector3 screen = roulette.GUICamera.Camera.WorldToScreenPoint(cell.transform.position);
-			manual.Select(new UIEvent(UIEventType.TouchUp, UICamera.Camera.ScreenToWorldPoint(screen)));
+			TapCell(roulette, manual, CellType.Number17);
 			Assert.True(manual.TotalBet > 0);
 			double stake = manual.TotalBet, before = manual.Money + stake;
 			long spin = table.SpinID;
@@ -58,16 +48,104 @@ public class RouletteTests
 			double won = table.LastNumber == 17 ? stake * 36 : 0;
 			Assert.Equal(before - stake + won, table.FindSeat(id).TableChips);
 			Assert.True(EngineHost.RunUntil(() => manual.Money == before - stake + won, 20f));
+			chips += (long)(won - stake);
+		}
+		finally
+		{
+			Leave(roulette, table);
+		}
+		Assert.Equal(chips, account.Chips);
+	}
 
-			roulette.QuitToMenu();
-			Assert.True(EngineHost.RunUntil(() => table.FindSeat(id) == null && UnityEngine.Object.FindObjectOfType<Roulette>() == null
-				&& UIRender.HostFindNode("button_playnow") != null, 10f));
-			Assert.Equal(chips - stake + won, account.Chips);
+	/// <summary>
+	/// Clear-last and clear from the control bar (J8): undo takes the last bet back (ROULETTE_CANCELBETS with its
+	/// negated amount), clear all the rest (-a1); the seat at the stand-in holds what the client shows.
+	/// </summary>
+	[Fact]
+	public void ClearLastAndClearAllFromTheControlBar()
+	{
+		RouletteTable table;
+		PlayerManual manual;
+		Roulette roulette = PlayNow(out table, out manual);
+		try
+		{
+			RouletteTable.Seat seat = table.FindSeat((long)Account.instance.ID);
+			double money = manual.Money;
+			TapCell(roulette, manual, CellType.Number17);
+			TapCell(roulette, manual, CellType.Number18);
+			TapCell(roulette, manual, CellType.Number20);
+			double stake = manual.TotalBet / 3;
+			Assert.True(EngineHost.RunUntil(() => seat.Bets.Count == 3, 5f));
+
+			Assert.True(EngineHost.RunUntil(() => PressBar("cancel"), 5f));
+			Assert.Equal(2 * stake, manual.TotalBet);
+			Assert.True(EngineHost.RunUntil(() => seat.Bets.Count == 2 && !seat.Bets.ContainsKey(Cell.GetHashForCellTypes(CellType.Number20)), 5f));
+
+			Assert.True(PressBar("clearall"));
+			Assert.Equal(0.0, manual.TotalBet);
+			Assert.Equal(money, manual.Money);
+			Assert.True(EngineHost.RunUntil(() => seat.Bets.Count == 0 && seat.TableChips == money, 5f));
+			// With nothing placed both buttons stand inactive.
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("ControlBar/clearall/root_for_button/active") == null
+				&& UIRender.HostFindNode("ControlBar/cancel/root_for_button/active") == null, 5f));
+		}
+		finally
+		{
+			Leave(roulette, table);
+		}
+	}
+
+	/// <summary>Play now from the roulette lobby, up to the seated player's first betting time.</summary>
+	private Roulette PlayNow(out RouletteTable _Table, out PlayerManual _Manual)
+	{
+		long id = (long)Account.instance.ID;
+		// What the lobby's game selector commits when roulette is chosen.
+		Account.instance.CurrentGame = GameID.ROULETTE;
+		RouletteTable table = null;
+		Roulette roulette = null;
+		try
+		{
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("lobby_roulette_table_button") != null, 10f));
+			((UIButton)UIRender.HostFindNode("button_playnow")).Press();
+			Assert.True(EngineHost.RunUntil(() => (table = RouletteHandlers.Tables(m_Session.Server).FirstOrDefault(t => t.FindSeat(id) != null)) != null
+				&& (roulette = UnityEngine.Object.FindObjectOfType<Roulette>()) != null && roulette.Session != null, 15f));
+			// A table joined near the end of its spin closes the betting at once (EndPlay): the test bets in the next one.
+			Assert.True(EngineHost.RunUntil(() => roulette.IsBetstate() && roulette.Players.OfType<PlayerManual>().Any(p => p.CanMakeBets())
+				&& roulette.Timer.Timeout > 8f, 50f));
 		}
 		finally
 		{
 			Account.instance.CurrentGame = GameID.POKER;
 		}
+		_Table = table;
+		_Manual = roulette.Players.OfType<PlayerManual>().Single();
+		return roulette;
+	}
+
+	/// <summary>A tap on the cell of _Type with the selected chip, as the table hands it to PlayerManual.Select.</summary>
+	private static void TapCell(Roulette _Roulette, PlayerManual _Manual, CellType _Type)
+	{
+		Vector3 screen = _Roulette.GUICamera.Camera.WorldToScreenPoint(_Roulette.FindCellByTypes(_Type).transform.position);
+		_Manual.Select(new UIEvent(UIEventType.TouchUp, UICamera.Camera.ScreenToWorldPoint(screen)));
+	}
+
+	/// <summary>Presses the control bar's button _Name when it is active; false when it is not.</summary>
+	private static bool PressBar(string _Name)
+	{
+		UIButton button = UIRender.HostFindNode("ControlBar/" + _Name + "/root_for_button/active") as UIButton;
+		if (button == null)
+			return false;
+		button.Press();
+		return true;
+	}
+
+	/// <summary>Leaves the table from its menu and waits for the lobby.</summary>
+	private void Leave(Roulette _Roulette, RouletteTable _Table)
+	{
+		long id = (long)Account.instance.ID;
+		_Roulette.QuitToMenu();
+		Assert.True(EngineHost.RunUntil(() => _Table.FindSeat(id) == null && UnityEngine.Object.FindObjectOfType<Roulette>() == null
+			&& UIRender.HostFindNode("button_playnow") != null, 10f));
 	}
 
 	/// <summary>
