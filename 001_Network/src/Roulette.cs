@@ -586,6 +586,8 @@ public class Roulette : ChipSceneTable
 		m_GUIControlBar.Init();
 		m_GUIInfoBar = GUIInfoBar.Instantiate(this);
 		m_GUITutorial = GUITutorial.Instantiate(this);
+		// The tutorial's balloons (bet errors, hints) and its guided round start with its Init.
+		m_GUITutorial.Init();
 	}
 	#endregion
 

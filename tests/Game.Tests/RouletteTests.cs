@@ -95,6 +95,50 @@ public class RouletteTests
 		}
 	}
 
+	/// <summary>
+	/// The bet limits (Roulette.BetErrorCode, PlayerManual's checks) at the play-now table (category 2: straight bets
+	/// 10..1000, dozens from 50; buy-in 1000): a chip past the room left on a cell bets the rest, a full cell takes
+	/// MAX_CELL_LIMIT, a chip under the cell's minimum MIN_CELL_LIMIT (both shown by the tutorial's balloon), a chip past
+	/// the chips left PLAYER_MONEY_LIMIT (the add-chips dialog); the refused bets reach neither the seat nor the stand-in.
+	/// </summary>
+	[Fact]
+	public void BetLimitsTakeTheCodesRefusals()
+	{
+		RouletteTable table;
+		PlayerManual manual;
+		Roulette roulette = PlayNow(out table, out manual);
+		try
+		{
+			RouletteTable.Seat seat = table.FindSeat((long)Account.instance.ID);
+			// The 10 chip on the first dozen (from 50).
+			roulette.GUIControlBar.SelectedChipType = ChipType.Red;
+			TapCell(roulette, manual, Enumerable.Range(1, 12).Select(n => Cell.IntToType(n)).ToArray());
+			AssertBalloon("GAME_TUTORIAL_MIN_CELL_BET", 50);
+			roulette.GUIControlBar.SelectedChipType = ChipType.Blue;
+			for (int i = 0; i < 3; ++i)
+				TapCell(roulette, manual, CellType.Number17);
+			Assert.Equal(750.0, manual.TotalBet);
+			// The 1000 chip on the 250 left on the cell bets 250, then the cell is full.
+			roulette.GUIControlBar.SelectedChipType = ChipType.Yellow;
+			TapCell(roulette, manual, CellType.Number17);
+			Assert.Equal(1000.0, manual.TotalBet);
+			TapCell(roulette, manual, CellType.Number17);
+			AssertBalloon("GAME_TUTORIAL_MAX_CELL_BET", 1000);
+			// No chips left: the dialog to add chips to the table.
+			roulette.GUIControlBar.SelectedChipType = ChipType.Blue;
+			TapCell(roulette, manual, CellType.Number18);
+			Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIChipsBuyInGame>() != null, 5f));
+			Assert.True(UIRender.HostTap("Window_NotificationDialog/button_close"));
+			Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIChipsBuyInGame>() == null, 5f));
+			Assert.Equal(1000.0, manual.TotalBet);
+			Assert.True(EngineHost.RunUntil(() => seat.Bets.Count == 1 && seat.Bets[Cell.GetHashForCellTypes(CellType.Number17)] == 1000, 5f));
+		}
+		finally
+		{
+			Leave(roulette, table);
+		}
+	}
+
 	/// <summary>Play now from the roulette lobby, up to the seated player's first betting time.</summary>
 	private Roulette PlayNow(out RouletteTable _Table, out PlayerManual _Manual)
 	{
@@ -122,11 +166,19 @@ public class RouletteTests
 		return roulette;
 	}
 
-	/// <summary>A tap on the cell of _Type with the selected chip, as the table hands it to PlayerManual.Select.</summary>
-	private static void TapCell(Roulette _Roulette, PlayerManual _Manual, CellType _Type)
+	/// <summary>A tap on the cell of _Types with the selected chip, as the table hands it to PlayerManual.Select.</summary>
+	private static void TapCell(Roulette _Roulette, PlayerManual _Manual, params CellType[] _Types)
 	{
-		Vector3 screen = _Roulette.GUICamera.Camera.WorldToScreenPoint(_Roulette.FindCellByTypes(_Type).transform.position);
+		Vector3 screen = _Roulette.GUICamera.Camera.WorldToScreenPoint(_Roulette.FindCellByTypes(_Types).transform.position);
 		_Manual.Select(new UIEvent(UIEventType.TouchUp, UICamera.Camera.ScreenToWorldPoint(screen)));
+	}
+
+	/// <summary>The tutorial's balloon shows the bet error _Key with the limit _Amount.</summary>
+	private static void AssertBalloon(string _Key, double _Amount)
+	{
+		string text = Utility.StringFormat(Language.Get(_Key), _Amount.ToString("C", Utility.CurrencyFormatInfo));
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("Tutorial/tutorial_window/text") is UIText
+			&& ((UIText)UIRender.HostFindNode("Tutorial/tutorial_window/text")).Text == text, 5f), text);
 	}
 
 	/// <summary>Presses the control bar's button _Name when it is active; false when it is not.</summary>
