@@ -41,7 +41,6 @@ public class Blackjack : ChipSceneTable
 	private BlackjackCardStore m_CardStore;
 	private ChipStoreBlackjack m_ChipStore;
 
-	private Round m_CurrRound;
 	private BlackjackStateResultEventArgs m_LastResult;
 	private bool m_Inited;
 	private float m_SceneStartTime;
@@ -395,14 +394,6 @@ public class Blackjack : ChipSceneTable
 		UpdateControlBar();
 	}
 
-	/// <summary>Leaving the slot sends BLACKJACK_LEAVE when a leave was asked for (as Poker does).</summary>
-	public override void OnDetachView()
-	{
-		if (LeaveRequest)
-			TableManager.instance.Leave(Session.Table, null);
-		base.OnDetachView();
-	}
-
 	protected override void DoDestroy()
 	{
 		UnsubscribeEvents();
@@ -588,28 +579,6 @@ public class Blackjack : ChipSceneTable
 	private void OnSpectateChanged(bool _Spectate)
 	{
 		UpdateCamera();
-	}
-
-	#endregion
-
-	#region Rounds
-
-	private void StartRound(Round _Round)
-	{
-		StopRound();
-		m_CurrRound = _Round;
-		_Round.MarkStarted();
-		_Round.Start();
-	}
-
-	private void StopRound()
-	{
-		if (m_CurrRound != null)
-		{
-			Round round = m_CurrRound;
-			m_CurrRound = null;
-			round.Stop();
-		}
 	}
 
 	#endregion

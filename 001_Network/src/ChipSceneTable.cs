@@ -2,13 +2,47 @@ using System;
 
 /// <summary>
 /// A table scene played with chips (roulette, blackjack): its chip denominations, 1, 5, 25, 100
-/// and 500 times the table's smallest bet, as the chips' IChipInfoProvider.
+/// and 500 times the table's smallest bet, as the chips' IChipInfoProvider; its rounds, one at a
+/// time; the leave sent when its view closes.
 /// </summary>
 public abstract class ChipSceneTable : SceneTable, IChipInfoProvider
 {
 	private static readonly long[] DEFAULT_CHIPS = new long[] { 1, 5, 25, 100, 500 };
 
 	protected long[] m_ChipCategories = DEFAULT_CHIPS;
+
+	/// <summary>The round running now.</summary>
+	protected Round m_CurrRound;
+
+	/// <summary>Closing the table view sends the table's leave when one was asked for, as Poker does.</summary>
+	public override void OnDetachView()
+	{
+		if (LeaveRequest)
+			TableManager.instance.Leave(Session.Table, null);
+		base.OnDetachView();
+	}
+
+	#region Rounds
+	/// <summary>Stops the running round, then starts _Round.</summary>
+	protected void StartRound(Round _Round)
+	{
+		StopRound();
+		m_CurrRound = _Round;
+		_Round.MarkStarted();
+		_Round.Start();
+	}
+
+	/// <summary>Stops the running round (it is no longer the current one while it stops).</summary>
+	protected void StopRound()
+	{
+		if (m_CurrRound != null)
+		{
+			Round round = m_CurrRound;
+			m_CurrRound = null;
+			round.Stop();
+		}
+	}
+	#endregion
 
 	/// <summary>The denominations for a table whose smallest bet is _MinBet (1 when below 1).</summary>
 	protected static long[] ScaleChips(double _MinBet)

@@ -75,7 +75,6 @@ public class Roulette : ChipSceneTable
 	private List<Anonce> m_AnonceTrackList = new List<Anonce>();
 	private Dictionary<BallType, GameObject> m_BallModels = new Dictionary<BallType, GameObject>();
 
-	private Round m_CurrRound;
 	private CellType m_Result = CellType.Unknown;
 	private ulong m_SpinID;
 	private bool m_FirstSpin = true;
@@ -611,14 +610,6 @@ public class Roulette : ChipSceneTable
 		}
 	}
 
-	/// <summary>Closing the table view sends the leave (ROULETTE_LEAVE) when one was asked for, as Poker does.</summary>
-	public override void OnDetachView()
-	{
-		if (LeaveRequest)
-			TableManager.instance.Leave(Session.Table, null);
-		base.OnDetachView();
-	}
-
 	protected override void DoDestroy()
 	{
 		UnsubscribeEvents();
@@ -722,23 +713,6 @@ public class Roulette : ChipSceneTable
 		m_FirstSpin = false;
 	}
 
-	private void StartRound(Round _Round)
-	{
-		StopRound();
-		m_CurrRound = _Round;
-		_Round.MarkStarted();
-		_Round.Start();
-	}
-
-	private void StopRound()
-	{
-		if (m_CurrRound != null)
-		{
-			Round round = m_CurrRound;
-			m_CurrRound = null;
-			round.Stop();
-		}
-	}
 
 	/// <summary>Single play: a spin decided here, betting open until the player spins.</summary>
 	public void NewFreeState()
