@@ -28,10 +28,7 @@ public class RouletteTests
 		long id = (long)Account.instance.ID;
 		UserAccount account = m_Session.Server.Accounts.Find(id);
 		long chips = account.Chips;
-		RouletteTable table;
-		PlayerManual manual;
-		Roulette roulette = PlayNow(out table, out manual);
-		try
+		AtTable((roulette, table, manual) =>
 		{
 			Assert.Equal((ulong)table.ID, roulette.Session.Table.ID);
 			Assert.Equal(chips - (long)table.FindSeat(id).TableChips, account.Chips);
@@ -49,11 +46,7 @@ public class RouletteTests
 			Assert.Equal(before - stake + won, table.FindSeat(id).TableChips);
 			Assert.True(EngineHost.RunUntil(() => manual.Money == before - stake + won, 20f));
 			chips += (long)(won - stake);
-		}
-		finally
-		{
-			Leave(roulette, table);
-		}
+		});
 		Assert.Equal(chips, account.Chips);
 	}
 
@@ -64,10 +57,7 @@ public class RouletteTests
 	[Fact]
 	public void ClearLastAndClearAllFromTheControlBar()
 	{
-		RouletteTable table;
-		PlayerManual manual;
-		Roulette roulette = PlayNow(out table, out manual);
-		try
+		AtTable((roulette, table, manual) =>
 		{
 			RouletteTable.Seat seat = table.FindSeat((long)Account.instance.ID);
 			double money = manual.Money;
@@ -88,11 +78,7 @@ public class RouletteTests
 			// With nothing placed both buttons stand inactive.
 			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("ControlBar/clearall/root_for_button/active") == null
 				&& UIRender.HostFindNode("ControlBar/cancel/root_for_button/active") == null, 5f));
-		}
-		finally
-		{
-			Leave(roulette, table);
-		}
+		});
 	}
 
 	/// <summary>
@@ -104,10 +90,7 @@ public class RouletteTests
 	[Fact]
 	public void BetLimitsTakeTheCodesRefusals()
 	{
-		RouletteTable table;
-		PlayerManual manual;
-		Roulette roulette = PlayNow(out table, out manual);
-		try
+		AtTable((roulette, table, manual) =>
 		{
 			RouletteTable.Seat seat = table.FindSeat((long)Account.instance.ID);
 			// The 10 chip on the first dozen (from 50).
@@ -132,6 +115,18 @@ public class RouletteTests
 			Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIChipsBuyInGame>() == null, 5f));
 			Assert.Equal(1000.0, manual.TotalBet);
 			Assert.True(EngineHost.RunUntil(() => seat.Bets.Count == 1 && seat.Bets[Cell.GetHashForCellTypes(CellType.Number17)] == 1000, 5f));
+		});
+	}
+
+	/// <summary>_Play at the play-now table, then leave it.</summary>
+	private void AtTable(Action<Roulette, RouletteTable, PlayerManual> _Play)
+	{
+		RouletteTable table;
+		PlayerManual manual;
+		Roulette roulette = PlayNow(out table, out manual);
+		try
+		{
+			_Play(roulette, table, manual);
 		}
 		finally
 		{
