@@ -2,7 +2,8 @@ using System;
 
 /// <summary>
 /// The betting countdown of a roulette round: BetsState sets its length when betting opens and
-/// samples it every frame; the info bar draws Timeout / Duration as a progress bar.
+/// samples it every frame; the info bar draws 1 - Timeout / Duration as the countdown's bar, the
+/// tutorial starts when more than 20 seconds (Duration - Timeout) are left.
 /// </summary>
 public class RouletteTimer
 {
@@ -14,8 +15,8 @@ public class RouletteTimer
 	#region Properties
 	/// <summary>The length of the betting phase in seconds; 0 when there is no countdown (single play).</summary>
 	public float Duration { get { return m_Duration; } }
-	/// <summary>Seconds left.</summary>
-	public float Timeout { get { return Math.Max(0f, m_Duration - m_Elapsed); } }
+	/// <summary>Seconds passed, up to Duration.</summary>
+	public float Timeout { get { return Math.Min(m_Elapsed, m_Duration); } }
 	/// <summary>True while a countdown runs and has time left.</summary>
 	public bool IsRunning { get { return m_Duration > 0f && m_Elapsed < m_Duration; } }
 	#endregion

@@ -10,6 +10,8 @@ using Xunit;
 [Collection("Session")]
 public class RouletteTests
 {
+	/// <summary>Where GUITutorial keeps the player's tutorial step.</summary>
+	private const string TUTORIAL_STEP = "TUTORIAL_CURRENT_ACTION_KEY";
 	private readonly NetworkSession m_Session;
 
 	public RouletteTests(NetworkSession _Session)
@@ -119,8 +121,11 @@ public class RouletteTests
 	}
 
 	/// <summary>_Play at the play-now table, then leave it.</summary>
-	private void AtTable(Action<Roulette, RouletteTable, PlayerManual> _Play)
+	private void AtTable(Action<Roulette, RouletteTable, PlayerManual> _Play, bool _TutorialDone = true)
 	{
+		// A player who has done the tutorial (TutorialRunsItsGuidedRound runs it).
+		if (_TutorialDone)
+			PlayerPrefsController.SetInt(TUTORIAL_STEP, (int)GUITutorial.TutorialAction.FINISH);
 		RouletteTable table;
 		PlayerManual manual;
 		Roulette roulette = PlayNow(out table, out manual);
@@ -132,6 +137,28 @@ public class RouletteTests
 		{
 			Leave(roulette, table);
 		}
+	}
+
+	/// <summary>
+	/// The roulette tutorial (J34) where the code starts it: at the first table of a new player with more than 20 s of
+	/// betting left, GUITutorial's guided round takes over (TutorialMode), its finger picks a chip, places the sample
+	/// bets and spins: the spin confirms the table's round at the stand-in and ends the guided part.
+	/// </summary>
+	[Fact]
+	public void TutorialRunsItsGuidedRound()
+	{
+		PlayerPrefsController.SetInt(TUTORIAL_STEP, (int)GUITutorial.TutorialAction.TUTORIAL_ENTRY);
+		AtTable((roulette, table, manual) =>
+		{
+			long spin = table.SpinID;
+			Assert.True(EngineHost.RunUntil(() => roulette.TutorialMode && UIRender.HostFindNode("tutorial_logo/tutorial_text") != null, 5f));
+			Assert.Equal(Language.Get("MAIN_FLOATING_TUTORIAL"), ((UIText)UIRender.HostFindNode("tutorial_logo/tutorial_text")).Text);
+			// The finger plays the steps by itself: about half a minute of sample bets, then the spin.
+			Assert.True(EngineHost.RunUntil(() => !roulette.TutorialMode, 60f));
+			Assert.Equal(GUITutorial.TutorialAction.REPEAT, roulette.GUITutorial.CurrentAction);
+			Assert.True(EngineHost.RunUntil(() => table.SpinID != spin, 5f));
+			Assert.Equal(0.0, manual.TotalBet);
+		}, false);
 	}
 
 	/// <summary>Play now from the roulette lobby, up to the seated player's first betting time.</summary>
@@ -150,7 +177,8 @@ public class RouletteTests
 				&& (roulette = UnityEngine.Object.FindObjectOfType<Roulette>()) != null && roulette.Session != null, 15f));
 			// A table joined near the end of its spin closes the betting at once (EndPlay): the test bets in the next one.
 			Assert.True(EngineHost.RunUntil(() => roulette.IsBetstate() && roulette.Players.OfType<PlayerManual>().Any(p => p.CanMakeBets())
-				&& roulette.Timer.Timeout > 8f, 50f));
+				&& roulette.Timer.Duration - roulette.Timer.Timeout > 8f, 50f));
+
 		}
 		finally
 		{
