@@ -164,19 +164,16 @@ public class EventManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Holds back the events of these types. Calls nest: each type is released when every
-	/// StartDelayEvents has had its StopDelayEvents.
+	/// Holds back the events of these types until StopDelayEvents. A hold, not a count: the
+	/// roulette's round states hold again while held (loop, spin, result, payout) and betting
+	/// releases once.
 	/// </summary>
 	public void StartDelayEvents(ServerEventType[] _Types)
 	{
 		if (_Types == null)
 			return;
 		foreach (ServerEventType type in _Types)
-		{
-			int count;
-			m_Delays.TryGetValue(type, out count);
-			m_Delays[type] = count + 1;
-		}
+			m_Delays[type] = 1;
 	}
 
 	/// <summary>
@@ -187,16 +184,7 @@ public class EventManager : MonoBehaviour
 		if (_Types == null)
 			return;
 		foreach (ServerEventType type in _Types)
-		{
-			int count;
-			if (m_Delays.TryGetValue(type, out count))
-			{
-				if (count > 1)
-					m_Delays[type] = count - 1;
-				else
-					m_Delays.Remove(type);
-			}
-		}
+			m_Delays.Remove(type);
 	}
 
 	/// <summary>

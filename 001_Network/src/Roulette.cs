@@ -614,6 +614,9 @@ public class Roulette : ChipSceneTable
 	{
 		UnsubscribeEvents();
 		StopRound();
+		// What the round's states held back (events, dialogs) is let go with the table, as betting does.
+		DialogManager.instance.Show();
+		EventManager.instance.StopDelayEvents(EventManager.GameEventTypes);
 		if (Session != null && Session.Table != null)
 			EventBuffer.FinishListenTable(Session.Table.ID);
 		base.DoDestroy();
