@@ -190,6 +190,8 @@ public class Roulette : ChipSceneTable
 	{
 		SceneFileName = _SceneFileName;
 		Session = _Info;
+		// The scene's 3D objects sit under the scene's own object.
+		typeof(SceneTable).GetField("m_3DObjectsRoot", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(this, transform);
 		RouletteTableInfo table = _Info != null ? _Info.Table as RouletteTableInfo : null;
 		m_ChipCategories = ReadChipCategories(table);
 		Report(_LoadProgressUpdate, 0.1f);
@@ -583,6 +585,14 @@ public class Roulette : ChipSceneTable
 		m_GUIControlBar = GUIControlBar.Instantiate(this);
 		// The bar's buttons (spin, clear, undo, repeat, chat) and the chat come with its Init.
 		m_GUIControlBar.Init();
+		// The HD table's chip buttons beside the layout ("choose_<chip>", where GetChooseChipRect finds them).
+		ChipType[] chips = { ChipType.Red, ChipType.Green, ChipType.Blue, ChipType.Yellow, ChipType.Purple };
+		for (int i = 0; i < chips.Length; ++i)
+		{
+			GUIChipButton button = CreatePart<GUIChipButton>(Child(transform, "ChipButtons"), "choose_" + chips[i].ToString().ToLowerInvariant());
+			typeof(GUIChipButton).GetField("m_ChipType", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(button, chips[i]);
+			button.transform.position = GridPos(2f * i + 1.5f, -5f, ChipAnimatorBase.GetBaseY());
+		}
 		m_GUIInfoBar = GUIInfoBar.Instantiate(this);
 		m_GUITutorial = GUITutorial.Instantiate(this);
 		// The tutorial's balloons (bet errors, hints) and its guided round start with its Init.
