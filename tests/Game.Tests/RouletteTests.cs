@@ -10,6 +10,8 @@ using Xunit;
 [Collection("Session")]
 public class RouletteTests
 {
+	/// <summary>Where GUITutorial keeps the player's tutorial step.</summary>
+	private const string TUTORIAL_STEP = "TUTORIAL_CURRENT_ACTION_KEY";
 	private readonly NetworkSession m_Session;
 
 	public RouletteTests(NetworkSession _Session)
@@ -28,28 +30,15 @@ public class RouletteTests
 		long id = (long)Account.instance.ID;
 		UserAccount account = m_Session.Server.Accounts.Find(id);
 		long chips = account.Chips;
-		// What the lobby's game selector commits when roulette is chosen.
-		Account.instance.CurrentGame = GameID.ROULETTE;
-		try
+		AtTable((roulette, table, manual) =>
 		{
-			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("lobby_roulette_table_button") != null, 10f));
-			((UIButton)UIRender.HostFindNode("button_playnow")).Press();
-			RouletteTable table = null;
-			Roulette roulette = null;
-			Assert.True(EngineHost.RunUntil(() => (table = RouletteHandlers.Tables(m_Session.Server).FirstOrDefault(t => t.FindSeat(id) != null)) != null
-				&& (roulette = UnityEngine.Object.FindObjectOfType<Roulette>()) != null && roulette.Session != null, 15f));
 			Assert.Equal((ulong)table.ID, roulette.Session.Table.ID);
 			Assert.Equal(chips - (long)table.FindSeat(id).TableChips, account.Chips);
 			// The table seats the player with the chips it joined with.
-			Assert.True(EngineHost.RunUntil(() => roulette.Players.OfType<PlayerManual>().Any(), 5f));
-			Assert.Equal(table.FindSeat(id).TableChips, roulette.Players.OfType<PlayerManual>().Single().Money);
+			Assert.Equal(table.FindSeat(id).TableChips, manual.Money);
 			// One bet tapped on the cell of 17 with the selected chip (PlayerManual.Select hit-tests the cell), confirmed: the
 			// stand-in spins and pays it, the seat's chips change by the result.
-			Assert.True(EngineHost.RunUntil(() => roulette.IsBetstate(), 15f));
-			PlayerManual manual = roulette.Players.OfType<PlayerManual>().Single();
-			Cell cell = roulette.FindCellByTypes(CellType.Number17);
-			Vector3 screen = roulette.GUICamera.Camera.WorldToScreenPoint(cell.transform.position);
-			manual.Select(new UIEvent(UIEventType.TouchUp, UICamera.Camera.ScreenToWorldPoint(screen)));
+			TapCell(roulette, manual, CellType.Number17);
 			Assert.True(manual.TotalBet > 0);
 			double stake = manual.TotalBet, before = manual.Money + stake;
 			long spin = table.SpinID;
@@ -58,16 +47,180 @@ public class RouletteTests
 			double won = table.LastNumber == 17 ? stake * 36 : 0;
 			Assert.Equal(before - stake + won, table.FindSeat(id).TableChips);
 			Assert.True(EngineHost.RunUntil(() => manual.Money == before - stake + won, 20f));
+			chips += (long)(won - stake);
+		});
+		Assert.Equal(chips, account.Chips);
+	}
 
-			roulette.QuitToMenu();
-			Assert.True(EngineHost.RunUntil(() => table.FindSeat(id) == null && UnityEngine.Object.FindObjectOfType<Roulette>() == null
-				&& UIRender.HostFindNode("button_playnow") != null, 10f));
-			Assert.Equal(chips - stake + won, account.Chips);
+	/// <summary>
+	/// Clear-last and clear from the control bar (J8): undo takes the last bet back (ROULETTE_CANCELBETS with its
+	/// negated amount), clear all the rest (-a1); the seat at the stand-in holds what the client shows.
+	/// </summary>
+	[Fact]
+	public void ClearLastAndClearAllFromTheControlBar()
+	{
+		AtTable((roulette, table, manual) =>
+		{
+			RouletteTable.Seat seat = table.FindSeat((long)Account.instance.ID);
+			double money = manual.Money;
+			TapCell(roulette, manual, CellType.Number17);
+			TapCell(roulette, manual, CellType.Number18);
+			TapCell(roulette, manual, CellType.Number20);
+			double stake = manual.TotalBet / 3;
+			Assert.True(EngineHost.RunUntil(() => seat.Bets.Count == 3, 5f));
+
+			Assert.True(EngineHost.RunUntil(() => PressBar("cancel"), 5f));
+			Assert.Equal(2 * stake, manual.TotalBet);
+			Assert.True(EngineHost.RunUntil(() => seat.Bets.Count == 2 && !seat.Bets.ContainsKey(Cell.GetHashForCellTypes(CellType.Number20)), 5f));
+
+			Assert.True(PressBar("clearall"));
+			Assert.Equal(0.0, manual.TotalBet);
+			Assert.Equal(money, manual.Money);
+			Assert.True(EngineHost.RunUntil(() => seat.Bets.Count == 0 && seat.TableChips == money, 5f));
+			// With nothing placed both buttons stand inactive.
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("ControlBar/clearall/root_for_button/active") == null
+				&& UIRender.HostFindNode("ControlBar/cancel/root_for_button/active") == null, 5f));
+		});
+	}
+
+	/// <summary>
+	/// The bet limits (Roulette.BetErrorCode, PlayerManual's checks) at the play-now table (category 2: straight bets
+	/// 10..1000, dozens from 50; buy-in 1000): a chip past the room left on a cell bets the rest, a full cell takes
+	/// MAX_CELL_LIMIT, a chip under the cell's minimum MIN_CELL_LIMIT (both shown by the tutorial's balloon), a chip past
+	/// the chips left PLAYER_MONEY_LIMIT (the add-chips dialog); the refused bets reach neither the seat nor the stand-in.
+	/// </summary>
+	[Fact]
+	public void BetLimitsTakeTheCodesRefusals()
+	{
+		AtTable((roulette, table, manual) =>
+		{
+			RouletteTable.Seat seat = table.FindSeat((long)Account.instance.ID);
+			// The 10 chip on the first dozen (from 50).
+			roulette.GUIControlBar.SelectedChipType = ChipType.Red;
+			TapCell(roulette, manual, Enumerable.Range(1, 12).Select(n => Cell.IntToType(n)).ToArray());
+			AssertBalloon("GAME_TUTORIAL_MIN_CELL_BET", 50);
+			roulette.GUIControlBar.SelectedChipType = ChipType.Blue;
+			for (int i = 0; i < 3; ++i)
+				TapCell(roulette, manual, CellType.Number17);
+			Assert.Equal(750.0, manual.TotalBet);
+			// The 1000 chip on the 250 left on the cell bets 250, then the cell is full.
+			roulette.GUIControlBar.SelectedChipType = ChipType.Yellow;
+			TapCell(roulette, manual, CellType.Number17);
+			Assert.Equal(1000.0, manual.TotalBet);
+			TapCell(roulette, manual, CellType.Number17);
+			AssertBalloon("GAME_TUTORIAL_MAX_CELL_BET", 1000);
+			// No chips left: the dialog to add chips to the table.
+			roulette.GUIControlBar.SelectedChipType = ChipType.Blue;
+			TapCell(roulette, manual, CellType.Number18);
+			Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIChipsBuyInGame>() != null, 5f));
+			Assert.True(UIRender.HostTap("Window_NotificationDialog/button_close"));
+			Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIChipsBuyInGame>() == null, 5f));
+			Assert.Equal(1000.0, manual.TotalBet);
+			Assert.True(EngineHost.RunUntil(() => seat.Bets.Count == 1 && seat.Bets[Cell.GetHashForCellTypes(CellType.Number17)] == 1000, 5f));
+		});
+	}
+
+	/// <summary>_Play at the play-now table, then leave it.</summary>
+	private void AtTable(Action<Roulette, RouletteTable, PlayerManual> _Play, bool _TutorialDone = true)
+	{
+		// A player who has done the tutorial (TutorialRunsItsGuidedRound runs it).
+		if (_TutorialDone)
+			PlayerPrefsController.SetInt(TUTORIAL_STEP, (int)GUITutorial.TutorialAction.FINISH);
+		RouletteTable table;
+		PlayerManual manual;
+		Roulette roulette = PlayNow(out table, out manual);
+		try
+		{
+			_Play(roulette, table, manual);
+		}
+		finally
+		{
+			Leave(roulette, table);
+		}
+	}
+
+	/// <summary>
+	/// The roulette tutorial (J34) where the code starts it: at the first table of a new player with more than 20 s of
+	/// betting left, GUITutorial's guided round takes over (TutorialMode), its finger picks a chip, places the sample
+	/// bets and spins: the spin confirms the table's round at the stand-in and ends the guided part.
+	/// </summary>
+	[Fact]
+	public void TutorialRunsItsGuidedRound()
+	{
+		PlayerPrefsController.SetInt(TUTORIAL_STEP, (int)GUITutorial.TutorialAction.TUTORIAL_ENTRY);
+		AtTable((roulette, table, manual) =>
+		{
+			long spin = table.SpinID;
+			Assert.True(EngineHost.RunUntil(() => roulette.TutorialMode && UIRender.HostFindNode("tutorial_logo/tutorial_text") != null, 5f));
+			Assert.Equal(Language.Get("MAIN_FLOATING_TUTORIAL"), ((UIText)UIRender.HostFindNode("tutorial_logo/tutorial_text")).Text);
+			// The finger plays the steps by itself: about half a minute of sample bets, then the spin.
+			Assert.True(EngineHost.RunUntil(() => !roulette.TutorialMode, 60f));
+			Assert.Equal(GUITutorial.TutorialAction.REPEAT, roulette.GUITutorial.CurrentAction);
+			Assert.True(EngineHost.RunUntil(() => table.SpinID != spin, 5f));
+			Assert.Equal(0.0, manual.TotalBet);
+		}, false);
+	}
+
+	/// <summary>Play now from the roulette lobby, up to the seated player's first betting time.</summary>
+	private Roulette PlayNow(out RouletteTable _Table, out PlayerManual _Manual)
+	{
+		long id = (long)Account.instance.ID;
+		// What the lobby's game selector commits when roulette is chosen.
+		Account.instance.CurrentGame = GameID.ROULETTE;
+		RouletteTable table = null;
+		Roulette roulette = null;
+		try
+		{
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("lobby_roulette_table_button") != null, 10f));
+			((UIButton)UIRender.HostFindNode("button_playnow")).Press();
+			Assert.True(EngineHost.RunUntil(() => (table = RouletteHandlers.Tables(m_Session.Server).FirstOrDefault(t => t.FindSeat(id) != null)) != null
+				&& (roulette = UnityEngine.Object.FindObjectOfType<Roulette>()) != null && roulette.Session != null, 15f));
+			// A table joined near the end of its spin closes the betting at once (EndPlay): the test bets in the next one.
+			Assert.True(EngineHost.RunUntil(() => roulette.IsBetstate() && roulette.Players.OfType<PlayerManual>().Any(p => p.CanMakeBets())
+				&& roulette.Timer.Duration - roulette.Timer.Timeout > 8f, 50f));
+
 		}
 		finally
 		{
 			Account.instance.CurrentGame = GameID.POKER;
 		}
+		_Table = table;
+		_Manual = roulette.Players.OfType<PlayerManual>().Single();
+		return roulette;
+	}
+
+	/// <summary>A tap on the cell of _Types with the selected chip, as the table hands it to PlayerManual.Select.</summary>
+	private static void TapCell(Roulette _Roulette, PlayerManual _Manual, params CellType[] _Types)
+	{
+		Vector3 screen = _Roulette.GUICamera.Camera.WorldToScreenPoint(_Roulette.FindCellByTypes(_Types).transform.position);
+		_Manual.Select(new UIEvent(UIEventType.TouchUp, UICamera.Camera.ScreenToWorldPoint(screen)));
+	}
+
+	/// <summary>The tutorial's balloon shows the bet error _Key with the limit _Amount.</summary>
+	private static void AssertBalloon(string _Key, double _Amount)
+	{
+		string text = Utility.StringFormat(Language.Get(_Key), _Amount.ToString("C", Utility.CurrencyFormatInfo));
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("Tutorial/tutorial_window/text") is UIText
+			&& ((UIText)UIRender.HostFindNode("Tutorial/tutorial_window/text")).Text == text, 5f), text);
+	}
+
+	/// <summary>Presses the control bar's button _Name when it is active; false when it is not.</summary>
+	private static bool PressBar(string _Name)
+	{
+		UIButton button = UIRender.HostFindNode("ControlBar/" + _Name + "/root_for_button/active") as UIButton;
+		if (button == null)
+			return false;
+		button.Press();
+		return true;
+	}
+
+	/// <summary>Leaves the table from its menu and waits for the lobby.</summary>
+	private void Leave(Roulette _Roulette, RouletteTable _Table)
+	{
+		long id = (long)Account.instance.ID;
+		_Roulette.QuitToMenu();
+		Assert.True(EngineHost.RunUntil(() => _Table.FindSeat(id) == null && UnityEngine.Object.FindObjectOfType<Roulette>() == null
+			&& UIRender.HostFindNode("button_playnow") != null, 10f));
 	}
 
 	/// <summary>
