@@ -1388,6 +1388,7 @@ public class Account {
 	{
 
 		Print.Log(string.Format("Logged player with ID={0} to server ID={1}", _Response.Player.ID, _Response.ServerID));
+		GameClient.instance.ConnectedServerID = _Response.ServerID;
 		// Device tracking info is sent only when a different player logs in than the last one on
 		// this device.
 		if (Account.LastUID != _Response.Player.ID)

@@ -148,6 +148,7 @@ public class MultiviewManager : MonoBehaviour
 	{
 		MultiviewNode view = GetViewInSlot(_Slot);
 		m_Views.Remove(_Slot);
+		if (m_WarningViewSlot == _Slot) m_WarningViewSlot = null;
 		if (view.IsNotNULL())
 		{
 			view.SetViewEnabled(false);
@@ -156,10 +157,11 @@ public class MultiviewManager : MonoBehaviour
 		return view;
 	}
 
-	/// <summary>Shows the slot: its group becomes active, the others inactive.</summary>
+	/// <summary>Shows the slot: its group becomes active, the others inactive; a warning of the slot is seen.</summary>
 	public void SwitchToView(MultiviewSlot _Slot)
 	{
 		m_CurrentSlot = _Slot;
+		if (m_WarningViewSlot == _Slot) m_WarningViewSlot = null;
 		foreach (KeyValuePair<MultiviewSlot, UINode> pair in m_Buckets)
 		{
 			if (pair.Value.IsNotNULL()) pair.Value.gameObject.SetActive(pair.Key == _Slot);
@@ -179,9 +181,10 @@ public class MultiviewManager : MonoBehaviour
 		SwitchToView(m_WarningViewSlot ?? MultiviewSlot.TopLeft);
 	}
 
-	/// <summary>A slot asks for the player's attention.</summary>
+	/// <summary>A slot not shown asks for the player's attention.</summary>
 	public void Warn(MultiviewSlot _Slot)
 	{
+		if (_Slot == m_CurrentSlot) return;
 		m_WarningViewSlot = _Slot;
 		if (OnMultiviewWarning != null) OnMultiviewWarning(_Slot);
 	}

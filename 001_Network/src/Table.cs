@@ -185,11 +185,12 @@ public abstract class Table : MultiviewNode
 
 	/// <summary>
 	/// True when the event is for this table: same table ID, and a replay event only for a replay
-	/// table (a live table ignores replayed events and the other way round).
+	/// table (a live table ignores replayed events and the other way round). A removed table takes
+	/// none (its players' handlers stay subscribed until a leave event they no longer get).
 	/// </summary>
 	public virtual bool CheckEvent(GameEventArgs _Event)
 	{
-		if (_Event == null || Session == null || Session.Table == null)
+		if (_Event == null || this.IsNULL() || Session == null || Session.Table == null)
 			return false;
 		if (_Event.Replay != Replay)
 			return false;

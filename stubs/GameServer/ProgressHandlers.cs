@@ -161,6 +161,14 @@ namespace GameServer
 		{
 			return Get(_AccountID).Status;
 		}
+
+		/// <summary>
+		/// How many avatars a player saved (SAVEAVATAR; call under Accounts.Sync).
+		/// </summary>
+		public static int GetAvatarVersion(long _AccountID)
+		{
+			return Get(_AccountID).AvatarVersion;
+		}
 		#endregion
 
 		#region Daily bonus

@@ -94,6 +94,22 @@ public class ProfileTests
 		Close();
 	}
 
+	/// <summary>
+	/// J28: a stock avatar chosen in the avatar dialog (as the profile setup's button opens it) is the player's and is
+	/// saved on the server (SAVEAVATAR, which names no avatar: the server takes the avatar uploaded).
+	/// </summary>
+	[Fact]
+	public void AvatarChosenIsSavedOnTheServer()
+	{
+		int saved = ProgressHandlers.GetAvatarVersion(Me.ID);
+		UIDialogAvatar.Instantiate();
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode(UIDefaultAvatar.ID + "/window") != null, 5f));
+		Assert.True(UIRender.HostTap("avatar_3"));
+		Assert.True(EngineHost.RunUntil(() => ProgressHandlers.GetAvatarVersion(Me.ID) == saved + 1, 5f));
+		Assert.Null(UIRender.HostFindNode(UIDefaultAvatar.ID));
+		Assert.Equal(UIDefaultAvatar.GetAvatarName(3), Account.instance.Info.Avatar);
+	}
+
 	/// <summary>J36: the lobby's online counter shows the players the server counts (GETONLINECOUNT).</summary>
 	[Fact]
 	public void OnlineCounterShowsTheServersCount()
@@ -115,6 +131,24 @@ public class ProfileTests
 		Assert.Equal(was ? 0 : 1, MutualPlayerPrefs.GetEnableGifts(-1));
 		gifts.Press();
 		Assert.Equal(was ? 1 : 0, MutualPlayerPrefs.GetEnableGifts(-1));
+		Close();
+	}
+
+	/// <summary>
+	/// J29: the language list of the settings offers the languages that have a sheet (English only); a language
+	/// without a sheet is refused and the texts stay in the language loaded.
+	/// </summary>
+	[Fact]
+	public void LanguageWithoutSheetIsRefused()
+	{
+		Open("menu_bar_button_settings", "settings");
+		UINode list = Open("button_language", UILanguageList.ID);
+		Assert.Equal(new[] { "English" }, list.GetComponentsInChildren<UIText>().Where(_Text => _Text.name == "name").Select(_Text => _Text.Text));
+		string text = Language.Get("LANGUAGE_SELECT");
+		Assert.False(Language.SwitchLanguage("fr"));
+		Assert.Equal("en", Language.Current);
+		Assert.Equal(text, Language.Get("LANGUAGE_SELECT"));
+		Close(UILanguageList.ID);
 		Close();
 	}
 
@@ -186,6 +220,20 @@ public class ProfileTests
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("playnow_tutorial") != null, 8f));
 		Assert.False(UIPlayNowTutorial.NeedToShow);
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("playnow_tutorial") == null, 10f));
+	}
+
+	/// <summary>
+	/// J36: the server drops the connection: the client connects again and logs in (Connector) at once, so the
+	/// disconnected dialog, kept for failing reconnects, does not show.
+	/// </summary>
+	[Fact]
+	public void DroppedConnectionIsRestored()
+	{
+		Func<Connection, bool> mine = _Connection => _Connection.Account != null && _Connection.Account.ID == Me.ID;
+		Connection dropped = m_Session.Server.Connections.First(mine);
+		dropped.Close();
+		Assert.True(EngineHost.RunUntil(() => m_Session.Server.Connections.Any(_Connection => _Connection != dropped && mine(_Connection)) && GameClient.instance.IsConnected, 15f));
+		Assert.Null(UIRender.HostFindNode("UNABLE_TO_CONNECT"));
 	}
 
 	/// <summary>J36: the menu bar's clock shows the time of day in the language's short time pattern.</summary>
@@ -272,6 +320,46 @@ public class ProfileTests
 		Assert.Equal(Me.ID.ToString(), post.Fields["userId"]);
 		Assert.Contains(screenshot.Url, UIRender.HostPrintTree());
 		Close(UIDialogScreenshot.ID);
+	}
+
+	/// <summary>Plays a poker desk as the lobby's table card does on a double tap (UIPokerTableView.DoPlay); waits for its table shown.</summary>
+	private static Poker PlayDesk(ulong _Desk)
+	{
+		Func<Poker> shown = () => MultiviewManager.instance.CurrentView as Poker;
+		UIBaseTableView view = UnityEngine.Object.FindObjectsOfType<UIBaseTableView>().First(_View => _View.TableInfo != null && _View.TableInfo.ID == _Desk);
+		TableManager.instance.Play(view.TableInfo, view.Controller.Return, ExternalApp.Location.TABLES, false);
+		// The loader, which takes every key while in front, fades out after the table shows.
+		Assert.True(EngineHost.RunUntil(() => shown() != null && shown().Session != null && shown().Session.Table.ID == _Desk && UIBlurredLoader.instance.IsNULL(), 20f), UIRender.HostPrintTree());
+		return shown();
+	}
+
+	/// <summary>
+	/// J34 multiview: a table, the screens button back to the lobby, a second table in another slot; both stand, a
+	/// hidden table's turn is shown once by the screens button, playing an open table again switches to it; both are left.
+	/// </summary>
+	[Fact]
+	public void TwoTablesStandInMultiview()
+	{
+		Poker first = PlayDesk(101);
+		Assert.True(UIRender.HostTap("menu_bar_button_screens"));
+		Assert.Equal(MultiviewSlot.TopLeft, MultiviewManager.instance.CurrentSlot);
+		Poker second = PlayDesk(102);
+		Assert.NotEqual(first.Slot, second.Slot);
+		Assert.True(first.IsNotNULL() && first.Session != null);
+		Assert.Equal(2, MultiviewManager.instance.Views.OfType<Poker>().Count());
+
+		// The hidden table's turn came (Poker.EventSink_PlayerStake): the screens button shows it once, then the lobby.
+		MultiviewManager.instance.WarningViewSlot(first);
+		Assert.True(UIRender.HostTap("menu_bar_button_screens"));
+		Assert.Same(first, MultiviewManager.instance.CurrentView);
+		Assert.True(UIRender.HostTap("menu_bar_button_screens"));
+		Assert.Equal(MultiviewSlot.TopLeft, MultiviewManager.instance.CurrentSlot);
+		Assert.Same(first, PlayDesk(101));
+		Assert.False(second.ViewEnabled);
+
+		first.QuitToMenu();
+		second.QuitToMenu();
+		Assert.True(EngineHost.RunUntil(() => !MultiviewManager.instance.Views.OfType<Poker>().Any() && MultiviewManager.instance.CurrentSlot == MultiviewSlot.TopLeft && UIBlurredLoader.instance.IsNULL() && UIRender.HostFindNode("tile_101") != null, 15f), UIRender.HostPrintTree());
 	}
 
 	/// <summary>J38: the statistics events (the launch, sent at once) reach the statistics host.</summary>
