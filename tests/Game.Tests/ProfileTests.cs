@@ -94,6 +94,22 @@ public class ProfileTests
 		Close();
 	}
 
+	/// <summary>
+	/// J28: a stock avatar chosen in the avatar dialog (as the profile setup's button opens it) is the player's and is
+	/// saved on the server (SAVEAVATAR, which names no avatar: the server takes the avatar uploaded).
+	/// </summary>
+	[Fact]
+	public void AvatarChosenIsSavedOnTheServer()
+	{
+		int saved = ProgressHandlers.GetAvatarVersion(Me.ID);
+		UIDialogAvatar.Instantiate();
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode(UIDefaultAvatar.ID + "/window") != null, 5f));
+		Assert.True(UIRender.HostTap("avatar_3"));
+		Assert.True(EngineHost.RunUntil(() => ProgressHandlers.GetAvatarVersion(Me.ID) == saved + 1, 5f));
+		Assert.Null(UIRender.HostFindNode(UIDefaultAvatar.ID));
+		Assert.Equal(UIDefaultAvatar.GetAvatarName(3), Account.instance.Info.Avatar);
+	}
+
 	/// <summary>J36: the lobby's online counter shows the players the server counts (GETONLINECOUNT).</summary>
 	[Fact]
 	public void OnlineCounterShowsTheServersCount()
@@ -115,6 +131,24 @@ public class ProfileTests
 		Assert.Equal(was ? 0 : 1, MutualPlayerPrefs.GetEnableGifts(-1));
 		gifts.Press();
 		Assert.Equal(was ? 1 : 0, MutualPlayerPrefs.GetEnableGifts(-1));
+		Close();
+	}
+
+	/// <summary>
+	/// J29: the language list of the settings offers the languages that have a sheet (English only); a language
+	/// without a sheet is refused and the texts stay in the language loaded.
+	/// </summary>
+	[Fact]
+	public void LanguageWithoutSheetIsRefused()
+	{
+		Open("menu_bar_button_settings", "settings");
+		UINode list = Open("button_language", UILanguageList.ID);
+		Assert.Equal(new[] { "English" }, list.GetComponentsInChildren<UIText>().Where(_Text => _Text.name == "name").Select(_Text => _Text.Text));
+		string text = Language.Get("LANGUAGE_SELECT");
+		Assert.False(Language.SwitchLanguage("fr"));
+		Assert.Equal("en", Language.Current);
+		Assert.Equal(text, Language.Get("LANGUAGE_SELECT"));
+		Close(UILanguageList.ID);
 		Close();
 	}
 
