@@ -582,6 +582,12 @@ namespace GameServer
 				return;
 			m_BlindPending = false;
 			CancelTimer();
+			// A blind's seat left (STANDUP, LEAVEDESK) while the blinds were asked for: the hand is dealt again without it.
+			if (new[] { m_SmallBlindPlace, m_BigBlindPlace }.Any(p => m_Seats[p] == null || !m_Seats[p].InHand))
+			{
+				StartHand();
+				return;
+			}
 
 			Bet(m_Seats[m_SmallBlindPlace], Type.SmallBlind);
 			PushAction("SBLIND", m_Seats[m_SmallBlindPlace], (int)Math.Min(Type.SmallBlind, m_Seats[m_SmallBlindPlace].RoundBet));

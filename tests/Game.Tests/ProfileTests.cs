@@ -222,6 +222,20 @@ public class ProfileTests
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("playnow_tutorial") == null, 10f));
 	}
 
+	/// <summary>
+	/// J36: the server drops the connection: the client connects again and logs in (Connector) at once, so the
+	/// disconnected dialog, kept for failing reconnects, does not show.
+	/// </summary>
+	[Fact]
+	public void DroppedConnectionIsRestored()
+	{
+		Func<Connection, bool> mine = _Connection => _Connection.Account != null && _Connection.Account.ID == Me.ID;
+		Connection dropped = m_Session.Server.Connections.First(mine);
+		dropped.Close();
+		Assert.True(EngineHost.RunUntil(() => m_Session.Server.Connections.Any(_Connection => _Connection != dropped && mine(_Connection)) && GameClient.instance.IsConnected, 15f));
+		Assert.Null(UIRender.HostFindNode("UNABLE_TO_CONNECT"));
+	}
+
 	/// <summary>J36: the menu bar's clock shows the time of day in the language's short time pattern.</summary>
 	[Fact]
 	public void ClockIndicatorShowsTheTime()
@@ -306,6 +320,46 @@ public class ProfileTests
 		Assert.Equal(Me.ID.ToString(), post.Fields["userId"]);
 		Assert.Contains(screenshot.Url, UIRender.HostPrintTree());
 		Close(UIDialogScreenshot.ID);
+	}
+
+	/// <summary>Plays a poker desk as the lobby's table card does on a double tap (UIPokerTableView.DoPlay); waits for its table shown.</summary>
+	private static Poker PlayDesk(ulong _Desk)
+	{
+		Func<Poker> shown = () => MultiviewManager.instance.CurrentView as Poker;
+		UIBaseTableView view = UnityEngine.Object.FindObjectsOfType<UIBaseTableView>().First(_View => _View.TableInfo != null && _View.TableInfo.ID == _Desk);
+		TableManager.instance.Play(view.TableInfo, view.Controller.Return, ExternalApp.Location.TABLES, false);
+		// The loader, which takes every key while in front, fades out after the table shows.
+		Assert.True(EngineHost.RunUntil(() => shown() != null && shown().Session != null && shown().Session.Table.ID == _Desk && UIBlurredLoader.instance.IsNULL(), 20f), UIRender.HostPrintTree());
+		return shown();
+	}
+
+	/// <summary>
+	/// J34 multiview: a table, the screens button back to the lobby, a second table in another slot; both stand, a
+	/// hidden table's turn is shown once by the screens button, playing an open table again switches to it; both are left.
+	/// </summary>
+	[Fact]
+	public void TwoTablesStandInMultiview()
+	{
+		Poker first = PlayDesk(101);
+		Assert.True(UIRender.HostTap("menu_bar_button_screens"));
+		Assert.Equal(MultiviewSlot.TopLeft, MultiviewManager.instance.CurrentSlot);
+		Poker second = PlayDesk(102);
+		Assert.NotEqual(first.Slot, second.Slot);
+		Assert.True(first.IsNotNULL() && first.Session != null);
+		Assert.Equal(2, MultiviewManager.instance.Views.OfType<Poker>().Count());
+
+		// The hidden table's turn came (Poker.EventSink_PlayerStake): the screens button shows it once, then the lobby.
+		MultiviewManager.instance.WarningViewSlot(first);
+		Assert.True(UIRender.HostTap("menu_bar_button_screens"));
+		Assert.Same(first, MultiviewManager.instance.CurrentView);
+		Assert.True(UIRender.HostTap("menu_bar_button_screens"));
+		Assert.Equal(MultiviewSlot.TopLeft, MultiviewManager.instance.CurrentSlot);
+		Assert.Same(first, PlayDesk(101));
+		Assert.False(second.ViewEnabled);
+
+		first.QuitToMenu();
+		second.QuitToMenu();
+		Assert.True(EngineHost.RunUntil(() => !MultiviewManager.instance.Views.OfType<Poker>().Any() && MultiviewManager.instance.CurrentSlot == MultiviewSlot.TopLeft && UIBlurredLoader.instance.IsNULL() && UIRender.HostFindNode("tile_101") != null, 15f), UIRender.HostPrintTree());
 	}
 
 	/// <summary>J38: the statistics events (the launch, sent at once) reach the statistics host.</summary>
