@@ -78,8 +78,8 @@ public class RouletteTests
 			Assert.Equal(money, manual.Money);
 			Assert.True(EngineHost.RunUntil(() => seat.Bets.Count == 0 && seat.TableChips == money, 5f));
 			// With nothing placed both buttons stand inactive.
-			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("ControlBar/clearall/root_for_button/active") == null
-				&& UIRender.HostFindNode("ControlBar/cancel/root_for_button/active") == null, 5f));
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("ControlBar/clearall/active") == null
+				&& UIRender.HostFindNode("ControlBar/cancel/active") == null, 5f));
 		});
 	}
 
@@ -207,7 +207,7 @@ public class RouletteTests
 	/// <summary>Presses the control bar's button _Name when it is active; false when it is not.</summary>
 	private static bool PressBar(string _Name)
 	{
-		UIButton button = UIRender.HostFindNode("ControlBar/" + _Name + "/root_for_button/active") as UIButton;
+		UIButton button = UIRender.HostFindNode("ControlBar/" + _Name + "/active") as UIButton;
 		if (button == null)
 			return false;
 		button.Press();
