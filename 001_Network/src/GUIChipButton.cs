@@ -35,7 +35,7 @@ public class GUIChipButton : MonoBehaviour
 			}
 		}
 	}
-	public void Select(UIEvent _Event)
+	public void ProcessButton(UIEvent _Event)
 	{
 		if (m_Roulette.TutorialMode)
 		{

@@ -586,12 +586,15 @@ public class Roulette : ChipSceneTable
 		// The bar's buttons (spin, clear, undo, repeat, chat) and the chat come with its Init.
 		m_GUIControlBar.Init();
 		// The HD table's chip buttons beside the layout ("choose_<chip>", where GetChooseChipRect finds them).
+		// They take taps on the button layer (PlayerManual.Select); a button's scale (1, the chosen one 1.25) is in chip sizes.
 		ChipType[] chips = { ChipType.Red, ChipType.Green, ChipType.Blue, ChipType.Yellow, ChipType.Purple };
+		Child(transform, "ChipButtons").localScale = Vector3.one * CELL_WIDTH * 0.8f;
 		for (int i = 0; i < chips.Length; ++i)
 		{
 			GUIChipButton button = CreatePart<GUIChipButton>(Child(transform, "ChipButtons"), "choose_" + chips[i].ToString().ToLowerInvariant());
 			typeof(GUIChipButton).GetField("m_ChipType", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(button, chips[i]);
 			button.transform.position = GridPos(2f * i + 1.5f, -5f, ChipAnimatorBase.GetBaseY());
+			button.gameObject.layer = LayerButton;
 		}
 		m_GUIInfoBar = GUIInfoBar.Instantiate(this);
 		m_GUITutorial = GUITutorial.Instantiate(this);
@@ -618,6 +621,17 @@ public class Roulette : ChipSceneTable
 			if (roulettePlayer != null)
 				roulettePlayer.Process(Time.time);
 		}
+	}
+
+	/// <summary>The table takes the taps nothing in front of it used.</summary>
+	public override UIEventType SupportEvents { get { return base.SupportEvents | UIEventType.TouchUp; } }
+
+	/// <summary>A tap that no node in front used goes to the control round (the player's bet on the cell under it).</summary>
+	public override void OnProcessEvent(UIEvent _Event)
+	{
+		base.OnProcessEvent(_Event);
+		if (_Event != null && _Event.ClearType == UIEventType.TouchUp && CurrControlRound != null)
+			CurrControlRound.Select(_Event);
 	}
 
 	protected override void DoDestroy()

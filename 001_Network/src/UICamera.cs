@@ -67,7 +67,7 @@ public class UICamera : MonoBehaviour
 	/// <summary>How far the view is shifted up (for the keyboard).</summary>
 	public static float shift { get { return s_Shift; } }
 
-	/// <summary>The engine camera of the UI.</summary>
+	/// <summary>The engine camera of the UI: its world points are UI points (ScreenToUI, UIToScreen).</summary>
 	public static Camera Camera { get { return instance.EngineCamera; } }
 
 	/// <summary>The screen width in pixels.</summary>
@@ -106,7 +106,11 @@ public class UICamera : MonoBehaviour
 				m_Camera = GetComponent<Camera>();
 				if (m_Camera == null) m_Camera = gameObject.AddComponent<Camera>();
 				m_Camera.orthographic = true;
+				transform.rotation = Quaternion.Euler(180f, 0f, 0f);
 			}
+			// The world is in UI points as ScreenToUI maps them: y down from the top, shifted.
+			m_Camera.orthographicSize = halfHeight;
+			transform.position = new Vector3(halfWidth, halfHeight - s_Shift, 0f);
 			return m_Camera;
 		}
 	}

@@ -36,10 +36,13 @@ public class RouletteTests
 			Assert.Equal(chips - (long)table.FindSeat(id).TableChips, account.Chips);
 			// The table seats the player with the chips it joined with.
 			Assert.Equal(table.FindSeat(id).TableChips, manual.Money);
-			// One bet tapped on the cell of 17 with the selected chip (PlayerManual.Select hit-tests the cell), confirmed: the
-			// stand-in spins and pays it, the seat's chips change by the result.
-			TapCell(roulette, manual, CellType.Number17);
-			Assert.True(manual.TotalBet > 0);
+			// The green chip chosen by a tap on its button beside the layout, then one bet of it tapped on the cell of 17 (the
+			// table hands the taps to PlayerManual.Select, which hit-tests both), confirmed: the stand-in spins and pays it,
+			// the seat's chips change by the result.
+			TapAt(roulette, roulette.transform.Find("ChipButtons/choose_green").position);
+			Assert.Equal(ChipType.Green, roulette.GUIControlBar.SelectedChipType);
+			TapCell(roulette, CellType.Number17);
+			Assert.Equal(roulette.GetChipCostByType(ChipType.Green), manual.TotalBet);
 			double stake = manual.TotalBet, before = manual.Money + stake;
 			long spin = table.SpinID;
 			manual.EndPlay();
@@ -63,9 +66,9 @@ public class RouletteTests
 		{
 			RouletteTable.Seat seat = table.FindSeat((long)Account.instance.ID);
 			double money = manual.Money;
-			TapCell(roulette, manual, CellType.Number17);
-			TapCell(roulette, manual, CellType.Number18);
-			TapCell(roulette, manual, CellType.Number20);
+			TapCell(roulette, CellType.Number17);
+			TapCell(roulette, CellType.Number18);
+			TapCell(roulette, CellType.Number20);
 			double stake = manual.TotalBet / 3;
 			Assert.True(EngineHost.RunUntil(() => seat.Bets.Count == 3, 5f));
 
@@ -78,8 +81,8 @@ public class RouletteTests
 			Assert.Equal(money, manual.Money);
 			Assert.True(EngineHost.RunUntil(() => seat.Bets.Count == 0 && seat.TableChips == money, 5f));
 			// With nothing placed both buttons stand inactive.
-			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("ControlBar/clearall/root_for_button/active") == null
-				&& UIRender.HostFindNode("ControlBar/cancel/root_for_button/active") == null, 5f));
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("ControlBar/clearall/active") == null
+				&& UIRender.HostFindNode("ControlBar/cancel/active") == null, 5f));
 		});
 	}
 
@@ -97,21 +100,21 @@ public class RouletteTests
 			RouletteTable.Seat seat = table.FindSeat((long)Account.instance.ID);
 			// The 10 chip on the first dozen (from 50).
 			roulette.GUIControlBar.SelectedChipType = ChipType.Red;
-			TapCell(roulette, manual, Enumerable.Range(1, 12).Select(n => Cell.IntToType(n)).ToArray());
+			TapCell(roulette, Enumerable.Range(1, 12).Select(n => Cell.IntToType(n)).ToArray());
 			AssertBalloon("GAME_TUTORIAL_MIN_CELL_BET", 50);
 			roulette.GUIControlBar.SelectedChipType = ChipType.Blue;
 			for (int i = 0; i < 3; ++i)
-				TapCell(roulette, manual, CellType.Number17);
+				TapCell(roulette, CellType.Number17);
 			Assert.Equal(750.0, manual.TotalBet);
 			// The 1000 chip on the 250 left on the cell bets 250, then the cell is full.
 			roulette.GUIControlBar.SelectedChipType = ChipType.Yellow;
-			TapCell(roulette, manual, CellType.Number17);
+			TapCell(roulette, CellType.Number17);
 			Assert.Equal(1000.0, manual.TotalBet);
-			TapCell(roulette, manual, CellType.Number17);
+			TapCell(roulette, CellType.Number17);
 			AssertBalloon("GAME_TUTORIAL_MAX_CELL_BET", 1000);
 			// No chips left: the dialog to add chips to the table.
 			roulette.GUIControlBar.SelectedChipType = ChipType.Blue;
-			TapCell(roulette, manual, CellType.Number18);
+			TapCell(roulette, CellType.Number18);
 			Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIChipsBuyInGame>() != null, 5f));
 			Assert.True(UIRender.HostTap("Window_NotificationDialog/button_close"));
 			Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIChipsBuyInGame>() == null, 5f));
@@ -189,11 +192,16 @@ public class RouletteTests
 		return roulette;
 	}
 
-	/// <summary>A tap on the cell of _Types with the selected chip, as the table hands it to PlayerManual.Select.</summary>
-	private static void TapCell(Roulette _Roulette, PlayerManual _Manual, params CellType[] _Types)
+	/// <summary>A tap on the screen over the cell of _Types with the selected chip.</summary>
+	private static void TapCell(Roulette _Roulette, params CellType[] _Types)
 	{
-		Vector3 screen = _Roulette.GUICamera.Camera.WorldToScreenPoint(_Roulette.FindCellByTypes(_Types).transform.position);
-		_Manual.Select(new UIEvent(UIEventType.TouchUp, UICamera.Camera.ScreenToWorldPoint(screen)));
+		TapAt(_Roulette, _Roulette.FindCellByTypes(_Types).transform.position);
+	}
+
+	/// <summary>A tap on the screen where the table's camera shows the world point _Position.</summary>
+	private static void TapAt(Roulette _Roulette, Vector3 _Position)
+	{
+		UIRender.HostTapAt(UICamera.ScreenToUI(_Roulette.GUICamera.Camera.WorldToScreenPoint(_Position)));
 	}
 
 	/// <summary>The tutorial's balloon shows the bet error _Key with the limit _Amount.</summary>
@@ -207,7 +215,7 @@ public class RouletteTests
 	/// <summary>Presses the control bar's button _Name when it is active; false when it is not.</summary>
 	private static bool PressBar(string _Name)
 	{
-		UIButton button = UIRender.HostFindNode("ControlBar/" + _Name + "/root_for_button/active") as UIButton;
+		UIButton button = UIRender.HostFindNode("ControlBar/" + _Name + "/active") as UIButton;
 		if (button == null)
 			return false;
 		button.Press();
