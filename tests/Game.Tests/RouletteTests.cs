@@ -37,15 +37,15 @@ public class RouletteTests
 			// The table seats the player with the chips it joined with.
 			Assert.Equal(table.FindSeat(id).TableChips, manual.Money);
 			// The green chip chosen by a tap on its button beside the layout, then one bet of it tapped on the cell of 17 (the
-			// table hands the taps to PlayerManual.Select, which hit-tests both), confirmed: the stand-in spins and pays it,
-			// the seat's chips change by the result.
+			// table hands the taps to PlayerManual.Select, which hit-tests both), confirmed by the bar's spin: the stand-in
+			// spins and pays it, the seat's chips change by the result.
 			TapAt(roulette, roulette.transform.Find("ChipButtons/choose_green").position);
 			Assert.Equal(ChipType.Green, roulette.GUIControlBar.SelectedChipType);
 			TapCell(roulette, CellType.Number17);
 			Assert.Equal(roulette.GetChipCostByType(ChipType.Green), manual.TotalBet);
 			double stake = manual.TotalBet, before = manual.Money + stake;
 			long spin = table.SpinID;
-			manual.EndPlay();
+			Assert.True(PressBar("spin"));
 			Assert.True(EngineHost.RunUntil(() => table.SpinID != spin, 20f));
 			double won = table.LastNumber == 17 ? stake * 36 : 0;
 			Assert.Equal(before - stake + won, table.FindSeat(id).TableChips);
@@ -68,7 +68,8 @@ public class RouletteTests
 			double money = manual.Money;
 			TapCell(roulette, CellType.Number17);
 			TapCell(roulette, CellType.Number18);
-			TapCell(roulette, CellType.Number20);
+			// The last on the racetrack's sector of 20 (the announce branch of PlayerManual.Select).
+			TapAt(roulette, roulette.AnonceTrackList[(int)CellType.Number20].transform.position);
 			double stake = manual.TotalBet / 3;
 			Assert.True(EngineHost.RunUntil(() => seat.Bets.Count == 3, 5f));
 
