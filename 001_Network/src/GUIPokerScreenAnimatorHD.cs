@@ -119,7 +119,6 @@ public class GUIPokerScreenAnimatorHD : UINode
 		float width = UICamera.width;
 		float height = UICamera.height - KeyboardHeight;
 
-		bool chat = _Mode == PokerBase.ScreenModeType.LeftChat || _Mode == PokerBase.ScreenModeType.RightChat || _Mode == PokerBase.ScreenModeType.DownChat;
 		float left = _Mode == PokerBase.ScreenModeType.LeftChat ? CHAT_PANEL_WIDTH : 0f;
 		float right = _Mode == PokerBase.ScreenModeType.RightChat ? width - CHAT_PANEL_WIDTH : width;
 		// The HD menu bar stays over the table: the top buttons stand below it.
@@ -158,7 +157,15 @@ public class GUIPokerScreenAnimatorHD : UINode
 			case ButtonType.MainMenu:
 				return new Rect(left + MARGIN, top, SMALL_BUTTON, SMALL_BUTTON);
 			case ButtonType.Chat:
-				return chat ? (Rect?)null : new Rect(left + MARGIN, height - MARGIN - SMALL_BUTTON, SMALL_BUTTON, SMALL_BUTTON);
+				// The chat is a panel (its lines over its text field and send button): in the chat modes
+				// the column the actions leave free (down: the strip under them), up to the keyboard;
+				// else a strip at the bottom, away from the actions.
+				if (_Mode == PokerBase.ScreenModeType.LeftChat || _Mode == PokerBase.ScreenModeType.RightChat)
+					return new Rect((_Mode == PokerBase.ScreenModeType.LeftChat ? 0f : right) + MARGIN, top, CHAT_PANEL_WIDTH - 2f * MARGIN, height - top - MARGIN);
+				if (_Mode == PokerBase.ScreenModeType.DownChat)
+					return new Rect(MARGIN, height - 200f, width - 2f * MARGIN, 200f - MARGIN);
+				float chatHeight = 2f * ACTION_HEIGHT + ACTION_GAP;
+				return new Rect(_Mode == PokerBase.ScreenModeType.Left ? width - MARGIN - CHAT_PANEL_WIDTH : MARGIN, height - MARGIN - chatHeight, CHAT_PANEL_WIDTH, chatHeight);
 			case ButtonType.Collections:
 				return new Rect(right - MARGIN - SMALL_BUTTON, top, SMALL_BUTTON, SMALL_BUTTON);
 			case ButtonType.Screenshot:

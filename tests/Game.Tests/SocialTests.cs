@@ -338,7 +338,8 @@ public class SocialTests
 		Until(() => UIRender.HostFindNode("table_101") != null && !UnityEngine.Object.FindObjectOfType<UITablesLoader>().IsLoading, "the lobby's tables");
 		UIBaseTableView view = (UIBaseTableView)UIRender.HostFindNode("table_101");
 		TableManager.instance.Observe(view.TableInfo, view.Controller.Return, ExternalApp.Location.TABLES, false);
-		Until(() => UIRender.HostFindNode("chat/text_field/message_field") != null, "the table");
+		// The table's loader takes the keys until it is gone.
+		Until(() => UIRender.HostFindNode("chat/text_field/message_field") != null && UnityEngine.Object.FindObjectOfType<UIBlurredLoader>() == null, "the table");
 		return UnityEngine.Object.FindObjectOfType<PokerEventBased>();
 	}
 
@@ -349,15 +350,19 @@ public class SocialTests
 		Until(() => UnityEngine.Object.FindObjectOfType<PokerEventBased>() == null && UIRender.HostFindNode("table_101") != null, "back in the lobby");
 	}
 
-	/// <summary>J10, J11: a line typed in the chat of a table comes back from the server into the table's chat; with
-	/// the players muted (the mute panel's toggle) another player's line does not.</summary>
+	/// <summary>J10, J11: a line typed in the chat of a table (its field tapped) comes back from the server into the
+	/// table's chat; with the players muted (the mute panel's toggle) another player's line does not.</summary>
 	[Fact]
 	public void ChatLineAppearsAtTheTableAndMutedLinesDoNot()
 	{
 		Table table = Watch();
 		try
 		{
-			Type("chat/text_field/message_field", "Hi all");
+			// A tap on the chat's field focuses it; the typed line goes out with the return key.
+			Assert.True(UIRender.HostTap("chat/text_field/message_field"));
+			Assert.Same(UIRender.HostFindNode("chat/text_field/message_field"), UITextField.Focused);
+			Assert.True(UIRender.HostType("Hi all"));
+			UIRender.HostKey(KeyCode.Return);
 			Until(() => table.ChatHistory.OfType<ChatText>().Any(t => t.Text == "Hi all" && t.PlayerID == Account.instance.ID), "the line came back");
 			Until(() => Shows("Hi all"), "the chat shows it");
 
