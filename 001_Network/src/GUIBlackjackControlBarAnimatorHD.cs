@@ -44,13 +44,14 @@ public class GUIBlackjackControlBarAnimatorHD : UINode
 	private const float BUTTON = 110f;
 	private const float GAP = 10f;
 	private const float MISC = 60f;
+	private const BlackjackScreenMode FIRST_MODE = BlackjackScreenMode.LeftChat;
 
 	#endregion
 
 	#region Fields
 
 	private readonly Dictionary<ButtonType, List<UINode>> m_Controls = new Dictionary<ButtonType, List<UINode>>();
-	private BlackjackScreenMode m_Mode = BlackjackScreenMode.LeftChat;
+	private BlackjackScreenMode m_Mode = FIRST_MODE;
 
 	#endregion
 
@@ -127,7 +128,7 @@ public class GUIBlackjackControlBarAnimatorHD : UINode
 			case ButtonType.ControlButton2: return new Rect(rowX + (BUTTON + GAP), rowY, BUTTON, BUTTON);
 			case ButtonType.ControlButton3: return new Rect(rowX + 2f * (BUTTON + GAP), rowY, BUTTON, BUTTON);
 			case ButtonType.ControlButton4: return new Rect(rowX + 3f * (BUTTON + GAP), rowY, BUTTON, BUTTON);
-			case ButtonType.RaiseControl: return new Rect(rowX + (BUTTON + GAP), rowY - RaiseControlSize.height, RaiseControlSize.width, RaiseControlSize.height);
+			case ButtonType.RaiseControl: return RaiseNodeRect(r, _Mode);
 			case ButtonType.MenuButtons: return new Rect(r.x + GAP, r.y + GAP, 3f * MISC, MISC);
 			case ButtonType.Chat: return chatLeft ? new Rect(r.x + GAP, rowY, 2f * BUTTON, BUTTON) : new Rect(r.xMax - 2f * BUTTON - GAP, rowY, 2f * BUTTON, BUTTON);
 			case ButtonType.LeftMiscButtons: return new Rect(r.x + GAP, r.y + 2f * GAP + MISC, MISC, 3f * MISC);
@@ -144,6 +145,17 @@ public class GUIBlackjackControlBarAnimatorHD : UINode
 	#endregion
 
 	#region Private
+
+	/// <summary>
+	/// The raise control's node lies over the whole bar, its slider above the raise button's slot
+	/// (ControlButton3) as the bar made it in the first mode: the node moves as that slot moves.
+	/// </summary>
+	private Rect RaiseNodeRect(Rect _Bar, BlackjackScreenMode _Mode)
+	{
+		Rect slot = GetRect(ButtonType.ControlButton3, _Mode);
+		Rect made = GetRect(ButtonType.ControlButton3, FIRST_MODE);
+		return new Rect(_Bar.x + slot.x - made.x, _Bar.y + slot.y - made.y, _Bar.width, _Bar.height);
+	}
 
 	private void Place(ButtonType _Type, UINode _Node)
 	{

@@ -59,10 +59,18 @@ public abstract class GUIControlBarWithRaiseBase : UINode
 	/// <summary>The node the raise button is created under.</summary>
 	public virtual UINode RaiseButtonNode { get { return this; } }
 
-	/// <summary>The node the slider is created under (it moves with the buttons).</summary>
+	/// <summary>
+	/// The node the slider is created under (it moves with the buttons): unless one is set, the
+	/// slider's own node over RaiseButtonNode, so that a layout moving it moves the slider only.
+	/// </summary>
 	public virtual UINode RaiseMovingNode
 	{
-		get { return m_RaiseMovingNode.IsNotNULL() ? m_RaiseMovingNode : RaiseButtonNode; }
+		get
+		{
+			if (m_RaiseMovingNode.IsNULL() && RaiseButtonNode.IsNotNULL())
+				m_RaiseMovingNode = UINode.Create(RaiseButtonNode, "raise_moving", RaiseButtonNode.RectInLCS, false);
+			return m_RaiseMovingNode;
+		}
 		set { m_RaiseMovingNode = value; }
 	}
 

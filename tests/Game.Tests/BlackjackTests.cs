@@ -209,11 +209,13 @@ public class BlackjackTests
 		return BlackjackHandlers.Tables(m_Session.Server).First(t => t.ID == (long)_Table.TableInfo.ID);
 	}
 
-	/// <summary>The min bet once the bets round takes it.</summary>
+	/// <summary>The min bet once the bets round takes it, tapped on the bar's button (the front one named max), which lies inside the view.</summary>
 	private static void Bet(PlayerManualBlackjack _Player)
 	{
-		Assert.True(EngineHost.RunUntil(() => _Player.BetAvaible(_Player.MinBetValue()), 20f));
-		_Player.MakeMinBet();
+		Assert.True(EngineHost.RunUntil(() => _Player.BetAvaible(_Player.MinBetValue()) && UIRender.HostFindNode("bet_buttons_with_raise/max/active") != null, 20f));
+		Rect button = UIRender.HostFindNode("bet_buttons_with_raise/max/active").RectInWCS;
+		Assert.True(UICamera.viewPort.Contains(button.position) && UICamera.viewPort.Contains(button.position + button.size), button.ToString());
+		Assert.True(UIRender.HostTap("bet_buttons_with_raise/max/active"));
 		Assert.True(EngineHost.RunUntil(() => _Player.DealAvaible(), 5f));
 	}
 
