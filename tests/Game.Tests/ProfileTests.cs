@@ -135,19 +135,35 @@ public class ProfileTests
 	}
 
 	/// <summary>
-	/// J29: the language list of the settings offers the languages that have a sheet (English only); a language
-	/// without a sheet is refused and the texts stay in the language loaded.
+	/// J29: the language list of the settings offers the languages that have a sheet (Deutsch, English); a tap chooses one,
+	/// and the switch to it changes the texts; a language without a sheet is refused and the texts stay. The list's
+	/// confirm button also restarts the app (scene "Casino"), which the shared session does not survive: the switch is
+	/// made as that button makes it, through Language.SwitchLanguage, and back to English at the end.
 	/// </summary>
 	[Fact]
-	public void LanguageWithoutSheetIsRefused()
+	public void LanguageListSwitchesTheTexts()
 	{
 		Open("menu_bar_button_settings", "settings");
 		UINode list = Open("button_language", UILanguageList.ID);
-		Assert.Equal(new[] { "English" }, list.GetComponentsInChildren<UIText>().Where(_Text => _Text.name == "name").Select(_Text => _Text.Text));
-		string text = Language.Get("LANGUAGE_SELECT");
-		Assert.False(Language.SwitchLanguage("fr"));
-		Assert.Equal("en", Language.Current);
-		Assert.Equal(text, Language.Get("LANGUAGE_SELECT"));
+		UIText[] names = list.GetComponentsInChildren<UIText>().Where(_Text => _Text.name == "name").ToArray();
+		Assert.Equal(new[] { "Deutsch", "English" }, names.Select(_Text => _Text.Text));
+		UIImage[] toggles = list.GetComponentsInChildren<UIImage>().Where(_Image => _Image.name == "toggle").ToArray();
+		UIRender.HostTapAt(names[0].RectInWCS.center);
+		Assert.Equal(new[] { UIStyleStateType.Active, UIStyleStateType.Normal }, toggles.Select(_Toggle => _Toggle.State));
+		string select = Language.Get("LANGUAGE_SELECT");
+		try
+		{
+			Assert.True(Language.SwitchLanguage("de"));
+			Assert.Equal("Sprache wählen", Language.Get("LANGUAGE_SELECT"));
+			Assert.False(Language.SwitchLanguage("fr"));
+			Assert.Equal("de", Language.Current);
+			Assert.Equal("Sprache wählen", Language.Get("LANGUAGE_SELECT"));
+		}
+		finally
+		{
+			Language.SwitchLanguage("en");
+		}
+		Assert.Equal(select, Language.Get("LANGUAGE_SELECT"));
 		Close(UILanguageList.ID);
 		Close();
 	}
