@@ -3,7 +3,7 @@
 // standard input, one a line:
 //   wait <seconds>     run frames for that long before the next command
 //   print              print the screen: the active UI node tree with names, rects and texts
-//   tap <path>         tap a UI node by its name path (or the end of it), e.g. tap button_ok
+//   tap <path>         tap a UI node by its name path (or the end of it), e.g. tap button_ok, or by its text in quotes
 //   type <text>        type text into the focused text field
 //   key <KeyCode>      press a key (e.g. key Escape)
 //   quit               leave (also at the end of the input)

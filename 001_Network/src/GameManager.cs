@@ -36,10 +36,13 @@ public class GameManager : MonoBehaviour
 
 	#region Public methods
 	/// <summary>
-	/// Starts the app anew from scene "Casino", so every text and setting is read again.
+	/// Starts the app anew from scene "Casino", so every text and setting is read again. The Connector
+	/// goes too: the new start logs in itself and makes one after its login, as the first start does.
 	/// </summary>
 	public void RestartApp()
 	{
+		if (Connector.instance != null)
+			DestroyImmediate(Connector.instance.gameObject);
 		SceneManager.LoadScene("Casino", LoadSceneMode.Single);
 	}
 

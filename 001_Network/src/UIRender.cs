@@ -389,13 +389,16 @@ public class UIRender : MonoBehaviour
 
 	/// <summary>
 	/// HOST: the active node of that path: names from a root ("MenuMain/button_play"), or, when no
-	/// root starts it, the front-most node whose path ends with it.
+	/// root starts it, the front-most node whose path ends with it. A path in quotes ("Deutsch") is
+	/// the text shown: the front-most node showing it.
 	/// </summary>
 	public static UINode HostFindNode(string _Path)
 	{
 		if (string.IsNullOrEmpty(_Path)) return null;
 		string path = _Path.Trim().Trim('/');
 		List<UINode> nodes = GetNodesFrontToBack();
+		if (path.Length > 1 && path.StartsWith("\"") && path.EndsWith("\""))
+			return nodes.Find(_Node => _Node.DisplayText == path.Substring(1, path.Length - 2));
 		foreach (UINode node in nodes) if (node.NodePath == path) return node;
 		foreach (UINode node in nodes) if (node.NodePath.EndsWith("/" + path)) return node;
 		return null;

@@ -136,36 +136,39 @@ public class ProfileTests
 
 	/// <summary>
 	/// J29: the language list of the settings offers the languages that have a sheet (Deutsch, English); a tap chooses one,
-	/// and the switch to it changes the texts; a language without a sheet is refused and the texts stay. The list's
-	/// confirm button also restarts the app (scene "Casino"), which the shared session does not survive: the switch is
-	/// made as that button makes it, through Language.SwitchLanguage, and back to English at the end.
+	/// and its confirm switches to it and restarts the app (scene "Casino"), which logs in again with the stored token: the
+	/// lobby comes back with the texts of that language. A language without a sheet is refused. Back to English the same way.
 	/// </summary>
 	[Fact]
-	public void LanguageListSwitchesTheTexts()
+	public void LanguageListSwitchesTheTextsAndRestarts()
 	{
-		Open("menu_bar_button_settings", "settings");
-		UINode list = Open("button_language", UILanguageList.ID);
-		UIText[] names = list.GetComponentsInChildren<UIText>().Where(_Text => _Text.name == "name").ToArray();
-		Assert.Equal(new[] { "Deutsch", "English" }, names.Select(_Text => _Text.Text));
-		UIImage[] toggles = list.GetComponentsInChildren<UIImage>().Where(_Image => _Image.name == "toggle").ToArray();
-		UIRender.HostTapAt(names[0].RectInWCS.center);
-		Assert.Equal(new[] { UIStyleStateType.Active, UIStyleStateType.Normal }, toggles.Select(_Toggle => _Toggle.State));
 		string select = Language.Get("LANGUAGE_SELECT");
+		Assert.False(Language.SwitchLanguage("fr"));
 		try
 		{
-			Assert.True(Language.SwitchLanguage("de"));
-			Assert.Equal("Sprache wählen", Language.Get("LANGUAGE_SELECT"));
-			Assert.False(Language.SwitchLanguage("fr"));
+			SwitchLanguageInTheList("Deutsch");
 			Assert.Equal("de", Language.Current);
 			Assert.Equal("Sprache wählen", Language.Get("LANGUAGE_SELECT"));
 		}
 		finally
 		{
-			Language.SwitchLanguage("en");
+			SwitchLanguageInTheList("English");
 		}
 		Assert.Equal(select, Language.Get("LANGUAGE_SELECT"));
-		Close(UILanguageList.ID);
-		Close();
+	}
+
+	/// <summary>Chooses that language in the settings' list and confirms; waits for the lobby after the restart's login.</summary>
+	private static void SwitchLanguageInTheList(string _Name)
+	{
+		Open("menu_bar_button_settings", "settings");
+		UINode list = Open("button_language", UILanguageList.ID);
+		UIText[] names = list.GetComponentsInChildren<UIText>().Where(_Text => _Text.name == "name").ToArray();
+		Assert.Equal(new[] { "Deutsch", "English" }, names.Select(_Text => _Text.Text));
+		Assert.True(UIRender.HostTap("\"" + _Name + "\""));
+		string token = Account.instance.AuthToken;
+		Assert.True(UIRender.HostTap("button_ok"));
+		Assert.True(EngineHost.RunUntil(() => Account.instance.AuthToken != token && Connector.instance != null, 30f), UIRender.HostPrintTree());
+		Assert.True(EngineHost.RunUntil(() => GameClient.instance.IsConnected && UIRender.HostFindNode("Processing") == null, 30f), UIRender.HostPrintTree());
 	}
 
 	/// <summary>J30: the push settings page loads them from the server (GETSETTINGS) and a switch saves one (UPDATESETTINGS).</summary>
