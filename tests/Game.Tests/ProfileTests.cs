@@ -255,6 +255,28 @@ public class ProfileTests
 		Assert.Null(UIRender.HostFindNode("UNABLE_TO_CONNECT"));
 	}
 
+	/// <summary>
+	/// J36: a dropped connection whose login then fails three times (a token the server does not know) shows the
+	/// disconnected dialog; its retry, with the token good again, connects and logs in.
+	/// </summary>
+	[Fact]
+	public void DisconnectedDialogRetriesAfterThreeFailedLogins()
+	{
+		string token = Account.instance.AuthToken;
+		Account.instance.SetAuthData("unknown", Account.instance.LoginType);
+		try
+		{
+			m_Session.Server.Connections.First(_Connection => _Connection.Account != null && _Connection.Account.ID == Me.ID).Close();
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("dialog/window/content/text_page/button_0") != null, 30f));
+		}
+		finally
+		{
+			Account.instance.SetAuthData(token, Account.instance.LoginType);
+		}
+		Assert.True(UIRender.HostTap("dialog/window/content/text_page/button_0"));
+		Assert.True(EngineHost.RunUntil(() => GameClient.instance.IsConnected && UIRender.HostFindNode("UNABLE_TO_CONNECT") == null && UIRender.HostFindNode("Processing") == null, 30f));
+	}
+
 	/// <summary>J36: the menu bar's clock shows the time of day in the language's short time pattern.</summary>
 	[Fact]
 	public void ClockIndicatorShowsTheTime()
