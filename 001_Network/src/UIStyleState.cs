@@ -21,8 +21,8 @@ public class UIStyleState
 	/// <summary>Multiplied into the node colour.</summary>
 	public Color ColorMask = Color.white;
 
-	/// <summary>The size of the sprite in points (blank art: what the skin says, else zero).</summary>
-	public UISize SpriteSize = new UISize(0f, 0f);
+	/// <summary>The size of the sprite in points (blank art: what the skin says, else one point square).</summary>
+	public UISize SpriteSize = new UISize(1f, 1f);
 
 	/// <summary>The text colour in this state (null: the style's).</summary>
 	public Color? TextColor = null;
