@@ -1,9 +1,12 @@
 // The start: plays the host's part. It builds what the scenes hold (the engine scenes themselves are
-// not written), loads the first scene, runs frames in real time and carries out the commands read on
+// not written), loads the first scene (Scenes.FIRST, or the scene its first argument names, e.g.
+// Physics for the track recorder), runs frames in real time and carries out the commands read on
 // standard input, one a line:
 //   wait <seconds>     run frames for that long before the next command
-//   print              print the screen: the active UI node tree with names, rects and texts
-//   tap <path>         tap a UI node by its name path (or the end of it), e.g. tap button_ok, or by its text in quotes
+//   print              print the screen: the active UI node tree with names, rects and texts, then
+//                      the immediate-mode controls (OnGUI) of the last frame under [GUI]
+//   tap <path>         tap a UI node by its name path (or the end of it), e.g. tap button_ok, or by its text in quotes;
+//                      else click the immediate-mode button with that text, e.g. tap Launch
 //   type <text>        type text into the focused text field
 //   key <KeyCode>      press a key (e.g. key Escape)
 //   quit               leave (also at the end of the input)
@@ -22,7 +25,7 @@ public static class Program
 	{
 		EngineHost.Paced = true;
 		Scenes.Register();
-		SceneManager.LoadScene(Scenes.FIRST);
+		SceneManager.LoadScene(_Args.Length > 0 ? _Args[0] : Scenes.FIRST);
 
 		BlockingCollection<string> commands = new BlockingCollection<string>();
 		Thread reader = new Thread(() => {
@@ -68,9 +71,13 @@ public static class Program
 			break;
 		case "print":
 			Console.Write(UIRender.HostPrintTree());
+			if (EngineHost.GUIControls.Count > 0)
+				Console.WriteLine("[GUI]");
+			foreach (GUIControl control in EngineHost.GUIControls)
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} \"{1}\" ({2}, {3}, {4}, {5})", control.Kind, control.Text, control.Rect.x, control.Rect.y, control.Rect.width, control.Rect.height));
 			break;
 		case "tap":
-			if (!UIRender.HostTap(arg))
+			if (!UIRender.HostTap(arg) && !EngineHost.GUITap(arg.Trim('"')))
 				Console.WriteLine("no such node: " + arg);
 			break;
 		case "type":

@@ -14,6 +14,7 @@
 // much, however long it took. Set Paced to keep game time from running ahead of the wall clock (for real sockets).
 // Frames run on the caller's thread, which is the "main thread" of the scripts.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -73,6 +74,23 @@ namespace UnityEngine {
 			Resources.RegisterPrefab(path, build);
 		}
 
+		/// <summary>A click at <paramref name="point"/> (GUI space: pixels, origin top-left): in the next OnGUI pass the
+		/// first GUI.Button whose rect holds it returns true, then the click is used up.</summary>
+		public static void GUIClick(Vector2 point) { GUI.s_Click = point; }
+
+		/// <summary>The controls the last OnGUI pass drew (Label, Box, Button), in drawing order.</summary>
+		public static IList<GUIControl> GUIControls { get { return GUI.s_Drawn.AsReadOnly(); } }
+
+		/// <summary>Clicks the middle of the button with this text that the last OnGUI pass drew; false if there is none.</summary>
+		public static bool GUITap(string text) {
+			foreach (GUIControl control in GUI.s_Drawn) {
+				if (control.Kind != "Button" || control.Text != text) continue;
+				GUIClick(control.Rect.center);
+				return true;
+			}
+			return false;
+		}
+
 		/// <summary>Runs OnApplicationQuit on all live behaviours (once) and sets QuitRequested; Application.Quit calls it.</summary>
 		public static void Quit() {
 			if (QuitRequested) return;
@@ -88,12 +106,15 @@ namespace UnityEngine {
 
 		/// <summary>
 		/// Destroys every object at once (OnDisable/OnDestroy run) and clears all state: time, frame count, scenes, the
-		/// registry, coroutines, invokes, input, screen size, reachability and the in-memory PlayerPrefs (read again from
-		/// PrefsPath on next use). PrefsPath, ResourcesPath, Paced and the Application.logMessageReceived handlers are kept.
+		/// registry, coroutines, invokes, input, the GUI's controls and click, screen size, reachability and the in-memory
+		/// PlayerPrefs (read again from PrefsPath on next use). PrefsPath, ResourcesPath, Paced and the
+		/// Application.logMessageReceived handlers are kept.
 		/// </summary>
 		public static void Reset() {
 			PlayerLoop.Reset();
 			Input.Reset();
+			GUI.BeginPass();
+			GUI.EndPass();
 			Screen.width = Screen.DefaultWidth;
 			Screen.height = Screen.DefaultHeight;
 			Application.Reset();

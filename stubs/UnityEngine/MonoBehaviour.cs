@@ -5,7 +5,7 @@ using System.Reflection;
 
 namespace UnityEngine {
 	/// <summary>
-	/// The base of the scripts. The player loop finds Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable,
+	/// The base of the scripts. The player loop finds Awake, OnEnable, Start, Update, LateUpdate, OnGUI, FixedUpdate, OnDisable,
 	/// OnDestroy, OnApplicationQuit and OnApplicationPause by reflection, whatever their visibility.
 	/// </summary>
 	public class MonoBehaviour : Behaviour {

@@ -10,10 +10,11 @@ namespace UnityEngine {
 	/// <summary>
 	/// The hidden registry of live objects and the frame loop that EngineHost.Frame drives. Each frame, in Unity's order:
 	/// pending scene loads, Start of new behaviours, FixedUpdate steps, Update, coroutines (null, WaitForSeconds, WWW),
-	/// Invoke timers, LateUpdate, pending Destroys, WaitForEndOfFrame coroutines, then Destroys made by those.
+	/// Invoke timers, LateUpdate, OnGUI (one pass, as Unity's repaint), pending Destroys, WaitForEndOfFrame coroutines, then
+	/// Destroys made by those.
 	/// </summary>
 	internal static class PlayerLoop {
-		internal enum Phase { Idle, SceneLoad, Start, FixedUpdate, Update, Coroutines, LateUpdate, Destroy, EndOfFrame }
+		internal enum Phase { Idle, SceneLoad, Start, FixedUpdate, Update, Coroutines, LateUpdate, OnGUI, Destroy, EndOfFrame }
 
 		internal const string DontDestroyOnLoadScene = "DontDestroyOnLoad";
 		internal const string DefaultScene = "Default";
@@ -538,6 +539,10 @@ namespace UnityEngine {
 				RunInvokes();
 				s_Phase = Phase.LateUpdate;
 				RunUpdates(m => m.LateUpdate);
+				s_Phase = Phase.OnGUI;
+				GUI.BeginPass();
+				RunUpdates(m => m.OnGUI);
+				GUI.EndPass();
 				s_Phase = Phase.Destroy;
 				ProcessDestroys();
 				s_Phase = Phase.EndOfFrame;
@@ -597,7 +602,7 @@ namespace UnityEngine {
 	internal sealed class MagicMethods {
 		static readonly ConcurrentDictionary<Type, MagicMethods> s_Cache = new ConcurrentDictionary<Type, MagicMethods>();
 
-		internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause;
+		internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnGUI, FixedUpdate, OnDisable, OnDestroy, OnApplicationQuit, OnApplicationPause;
 
 		internal static MagicMethods Of(Type type) { return s_Cache.GetOrAdd(type, t => new MagicMethods(t)); }
 
@@ -607,6 +612,7 @@ namespace UnityEngine {
 			Start = Find(type, "Start", Type.EmptyTypes);
 			Update = Find(type, "Update", Type.EmptyTypes);
 			LateUpdate = Find(type, "LateUpdate", Type.EmptyTypes);
+			OnGUI = Find(type, "OnGUI", Type.EmptyTypes);
 			FixedUpdate = Find(type, "FixedUpdate", Type.EmptyTypes);
 			OnDisable = Find(type, "OnDisable", Type.EmptyTypes);
 			OnDestroy = Find(type, "OnDestroy", Type.EmptyTypes);
