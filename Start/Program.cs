@@ -6,7 +6,7 @@
 //   print              print the screen: the active UI node tree with names, rects and texts, then
 //                      the immediate-mode controls (OnGUI) of the last frame under [GUI]
 //   tap <path>         tap a UI node by its name path (or the end of it), e.g. tap button_ok, or by its text in quotes;
-//                      else click the immediate-mode button with that text, e.g. tap Launch
+//                      else click the immediate-mode button with that text, e.g. tap Launch; or tap a UI point, e.g. tap 349,516
 //   type <text>        type text into the focused text field
 //   key <KeyCode>      press a key (e.g. key Escape)
 //   quit               leave (also at the end of the input)
@@ -77,7 +77,11 @@ public static class Program
 				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} \"{1}\" ({2}, {3}, {4}, {5})", control.Kind, control.Text, control.Rect.x, control.Rect.y, control.Rect.width, control.Rect.height));
 			break;
 		case "tap":
-			if (!UIRender.HostTap(arg) && !EngineHost.GUITap(arg.Trim('"')))
+			string[] point = arg.Split(',');
+			float x, y;
+			if (point.Length == 2 && float.TryParse(point[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(point[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+				UIRender.HostTapAt(new Vector2(x, y));
+			else if (!UIRender.HostTap(arg) && !EngineHost.GUITap(arg.Trim('"')))
 				Console.WriteLine("no such node: " + arg);
 			break;
 		case "type":
