@@ -77,7 +77,7 @@ public class UIDailyQuest : UINode
 			reward,
 			"reward_text",
 			new Rect(rewardIcon + 6f, 0f, rewardRect.width - rewardIcon - 6f, rewardRect.height),
-			Language.Format("DAILY_QUESTS_DIALOG_REWARD", Utility.ToDisplayCurrencyString(m_Quest.Reward, true)),
+			Language.Get("DAILY_QUESTS_DIALOG_REWARD") + " " + Utility.ToDisplayCurrencyString(m_Quest.Reward, true),
 			UIRender.GetStyle("dialog_quests_reward_text"),
 			false);
 

@@ -106,7 +106,7 @@ public class UITopAchievements : UINode
                         UIDialogAchievementGroup.Instantiate(m_Player, group, m_Achievements);
                 });
 			
-			bool playerHaveUnclaimedTickets =   (m_Player.IsAccount && !achievement.Claimed);
+			bool playerHaveUnclaimedTickets =   (m_Player.IsAccount && achievement.Achieved && !achievement.Claimed);
 			
 			string lTextLabel = playerHaveUnclaimedTickets ? Language.Get("WITHDRAW_TICKETS").ToUpperInvariant() : group.Name;
             UIText.Create(item, "claim_reward", new Rect(0, item.RectInLCS.yMax - TextSize.height, TextSize.width, TextSize.height),

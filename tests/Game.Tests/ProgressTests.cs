@@ -90,7 +90,7 @@ public class ProgressTests
 		Close("LotteriDialog");
 	}
 
-	/// <summary>J24: the achievements dialog lists the groups; an achievement is refused until poker hands played reach it, then claimed once.</summary>
+	/// <summary>J24: the achievements dialog lists the groups; an achievement is refused (and not offered in the profile) until poker hands played reach it, then claimed once.</summary>
 	[Fact]
 	public void AchievementReachedByPlayIsClaimedOnce()
 	{
@@ -102,6 +102,12 @@ public class ProgressTests
 		AchievementManager.instance.ClaimReward(id);
 		EngineHost.Run(0.5f);
 		Assert.Equal(before, Chips);
+		// The profile's top achievements offer no reward for it yet.
+		MenuProfile.Instantiate(UIProfile.PageType.Achievements);
+		UIText label = null;
+		Assert.True(EngineHost.RunUntil(() => (label = UnityEngine.Object.FindObjectsOfType<UIAchievementIcon>().Where(_Icon => _Icon.Achievement != null && _Icon.Achievement.ID == id).Select(_Icon => _Icon.Parent.GetComponentsInChildren<UIText>().FirstOrDefault(_Text => _Text.name == "claim_reward")).FirstOrDefault()) != null, 5f));
+		Assert.NotEqual(Language.Get("WITHDRAW_TICKETS").ToUpperInvariant(), label.Text);
+		MenuProfile.DestroyDialog();
 
 		lock (m_Session.Server.Accounts.Sync)
 			for (int hand = 0; hand < 5; hand++)

@@ -108,6 +108,7 @@ public class TournamentTests
 		Play<UITournamentButtonWeekly>(null);
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("place_content/nick") != null, 5f));
 		Assert.Equal(Guest.Nick, ((UIText)UIRender.HostFindNode("place_content/nick")).Text);
+		Assert.DoesNotContain("{0}", UIRender.HostFindNode("header/rewards").DisplayText);
 		CloseDialogs();
 	}
 
