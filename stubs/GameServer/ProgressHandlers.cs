@@ -451,7 +451,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Runs a change of the collection (null: done, else the error) and replies the collection.
+		/// Runs a change of the collection (null: done, else the error), replies the collection and pushes the chips and coins.
 		/// </summary>
 		private static void CollectionCommand(Connection _Connection, Command _Command, Func<UserAccount, State, string> _Change)
 		{
@@ -476,6 +476,7 @@ namespace GameServer
 			{
 				_Connection.Reply(_Command, collection);
 				LobbyHandlers.PushBalance(_Connection.Server, account);
+				TournamentHandlers.PushProfile(_Connection.Server, account);
 			}
 		}
 

@@ -221,7 +221,7 @@ namespace GameServer
 		}
 
 		/// <summary>Pushes the player's PROFILE (coins, shootout level, weekly points).</summary>
-		private static void PushProfile(Server _Server, UserAccount _Account)
+		public static void PushProfile(Server _Server, UserAccount _Account)
 		{
 			XElement player;
 			lock (_Server.Accounts.Sync)

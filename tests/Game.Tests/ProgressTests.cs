@@ -124,7 +124,7 @@ public class ProgressTests
 		Assert.Equal(claimed, Chips);
 	}
 
-	/// <summary>J25: a collection started, built at once and claimed credits its reward.</summary>
+	/// <summary>J25: a collection started, built at once (its coins go) and claimed credits its reward.</summary>
 	[Fact]
 	public void CollectionStartedBuiltAndClaimedCreditsItsReward()
 	{
@@ -136,6 +136,7 @@ public class ProgressTests
 		Assert.True(EngineHost.RunUntil(() => collection != null && collection.State == CollectionState.Building, 5f));
 		CollectionManager.instance.BuildCollection(_Shown => failed = true);
 		Assert.True(EngineHost.RunUntil(() => collection.State == CollectionState.Built, 5f));
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Gold == Me.Gold, 3f));
 		long before = Chips;
 		CollectionManager.instance.ClaimReward(null, () => failed = true);
 		Assert.True(EngineHost.RunUntil(() => Chips > before && Account.instance.Info.Amount == Chips, 5f));
