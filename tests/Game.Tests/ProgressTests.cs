@@ -90,7 +90,7 @@ public class ProgressTests
 		Close("LotteriDialog");
 	}
 
-	/// <summary>J24: the achievements dialog lists the groups; an achievement is refused until poker hands played reach it, then claimed once.</summary>
+	/// <summary>J24: the achievements dialog lists the groups; an achievement is refused (and not offered in the profile) until poker hands played reach it, then claimed once.</summary>
 	[Fact]
 	public void AchievementReachedByPlayIsClaimedOnce()
 	{
@@ -102,6 +102,12 @@ public class ProgressTests
 		AchievementManager.instance.ClaimReward(id);
 		EngineHost.Run(0.5f);
 		Assert.Equal(before, Chips);
+		// The profile's top achievements offer no reward for it yet.
+		MenuProfile.Instantiate(UIProfile.PageType.Achievements);
+		UIText label = null;
+		Assert.True(EngineHost.RunUntil(() => (label = UnityEngine.Object.FindObjectsOfType<UIAchievementIcon>().Where(_Icon => _Icon.Achievement != null && _Icon.Achievement.ID == id).Select(_Icon => _Icon.Parent.GetComponentsInChildren<UIText>().FirstOrDefault(_Text => _Text.name == "claim_reward")).FirstOrDefault()) != null, 5f));
+		Assert.NotEqual(Language.Get("WITHDRAW_TICKETS").ToUpperInvariant(), label.Text);
+		MenuProfile.DestroyDialog();
 
 		lock (m_Session.Server.Accounts.Sync)
 			for (int hand = 0; hand < 5; hand++)
@@ -118,7 +124,7 @@ public class ProgressTests
 		Assert.Equal(claimed, Chips);
 	}
 
-	/// <summary>J25: a collection started, built at once and claimed credits its reward.</summary>
+	/// <summary>J25: a collection started, built at once (its coins go) and claimed credits its reward.</summary>
 	[Fact]
 	public void CollectionStartedBuiltAndClaimedCreditsItsReward()
 	{
@@ -130,6 +136,7 @@ public class ProgressTests
 		Assert.True(EngineHost.RunUntil(() => collection != null && collection.State == CollectionState.Building, 5f));
 		CollectionManager.instance.BuildCollection(_Shown => failed = true);
 		Assert.True(EngineHost.RunUntil(() => collection.State == CollectionState.Built, 5f));
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Gold == Me.Gold, 3f));
 		long before = Chips;
 		CollectionManager.instance.ClaimReward(null, () => failed = true);
 		Assert.True(EngineHost.RunUntil(() => Chips > before && Account.instance.Info.Amount == Chips, 5f));
