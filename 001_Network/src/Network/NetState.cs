@@ -340,6 +340,10 @@ namespace Network
             {
                 m_Secret = _Secret;
                 m_OnReceive = new AsyncCallback(OnReceive);
+                // Set before the connect starts: its callback (OnConnect, Running) may come at once.
+                CurrentStatus = Status.Connecting;
+                m_LastSendedTime = DateTime.Now.Ticks;
+                m_LastReceivedTime = DateTime.Now.Ticks;
 
                 IPAddress Address;
                 if (IPAddress.TryParse(_EndPoint.Host, out Address))
@@ -350,10 +354,6 @@ namespace Network
                 {
                     Dns.BeginGetHostAddresses(_EndPoint.Host, new AsyncCallback(OnDnsResolve), _EndPoint.Port);
                 }
-
-                CurrentStatus = Status.Connecting;
-                m_LastSendedTime = DateTime.Now.Ticks;
-                m_LastReceivedTime = DateTime.Now.Ticks;
             }
             catch (Exception _e)
             {
