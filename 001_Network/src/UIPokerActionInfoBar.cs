@@ -53,7 +53,7 @@ public class UIPokerActionInfoBar : UINode
 	{
 		string first = _CanCheck || _Call <= 0
 			? Language.Get("POKER_PANEL_CHECK")
-			: Language.Get("POKER_PANEL_CALL") + " " + _Call.ToDisplayCurrencyString(true);
+			: Language.Format("POKER_PANEL_CALL", _Call.ToDisplayCurrencyString(true));
 		string text = _Raise > 0
 			? first + " / " + Language.Get("POKER_PANEL_RAISE_DEFAULT") + " " + _Raise.ToDisplayCurrencyString(true)
 			: first;

@@ -111,8 +111,9 @@ public class PokerTests
 		bool raised = false;
 		Assert.True(PlayUntil(manual, m =>
 		{
-			// The player's cards show open in the print.
+			// The player's cards show open in the print; the action bar's texts show no format placeholder.
 			Assert.True(EngineHost.RunUntil(() => m.Cards.All(c => UIRender.HostPrintTree().Contains("\"" + c + "\"")), 5f));
+			Assert.DoesNotContain("{0}", UIRender.HostPrintTree());
 			// The first raise offered goes through the control bar: a tap opens the slider, a second tap confirms.
 			if (!raised && m.StakeConfig.Raise > 0 && m.Money > m.StakeConfig.Raise)
 			{
