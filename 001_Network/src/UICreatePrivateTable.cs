@@ -80,7 +80,7 @@ public class UICreatePrivateTable : UINode
 
 		if (poker != null)
 		{
-			lines.Add(new KeyValuePair<string, string>(Language.Get("LOBBY_POKER_TABLE_PRO_STAKES", false, "Blinds") + ":",
+			lines.Add(new KeyValuePair<string, string>(Language.Get("CREATE_PRIVATE_PRO_TABLE_STAKES", false, "Blinds") + ":",
 				string.Format("{0}/{1}", poker.MinBet.ToDisplayCurrencyString(false, false, true, true), poker.MaxBet.ToDisplayCurrencyString(false, false, true, true))));
 		}
 		else if (roulette != null)
@@ -90,7 +90,7 @@ public class UICreatePrivateTable : UINode
 
 		if (_Table.Buyin != null)
 		{
-			lines.Add(new KeyValuePair<string, string>(Language.Get("LOBBY_POKER_TABLE_PRO_BUYINS", false, "Buy-in") + ":",
+			lines.Add(new KeyValuePair<string, string>(Language.Get("CREATE_PRIVATE_PRO_TABLE_BUYINS", false, "Buy-in") + ":",
 				string.Format("{0} - {1}", _Table.Buyin.MinBuyin.ToDisplayCurrencyString(false, false, true, true), _Table.Buyin.MaxBuyin.ToDisplayCurrencyString(false, false, true, true))));
 		}
 

@@ -120,6 +120,8 @@ public class LobbyTests
 		AtTable(() =>
 		{
 			Lobby.CreatePrivateTable();
+			// The dialog's captions show as words, no format placeholder.
+			Assert.DoesNotContain("{0}", UIRender.HostPrintTree());
 			Assert.True(UIRender.HostTap("button_create"));
 			Assert.True(EngineHost.RunUntil(() => PokerView != null && PokerView.Session != null, 10f));
 			id = PokerView.Session.Table.ID;
