@@ -200,6 +200,9 @@ public class UIDraggable : UINode {
         m_Movable.OnChangeSize += UpdateRects;
 
         m_Movable.EnableAttribute(UIAttributeMoving.ID);
+        // As the Movable setter does: with no child yet the centres box is empty (infinite), so
+        // the first bounds check springs nowhere instead of towards a zero box.
+        UpdateRects();
     }
 
     public void Reset() {

@@ -54,6 +54,8 @@ public class LobbyTests
 	public void TableListAndSpeedFilter()
 	{
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("table_101") != null, 10f));
+		// The card stands in the strip, not half below it over the grid's tiles.
+		Assert.Equal(UIRender.HostFindNode("table_list/table_list").RectInWCS.y, UIRender.HostFindNode("table_101").RectInWCS.y);
 		try
 		{
 			Lobby.UpdateSpeed(PokerTableSpeed.Fast);
