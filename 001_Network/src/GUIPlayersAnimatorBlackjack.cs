@@ -390,8 +390,8 @@ public class GUIPlayersAnimatorBlackjack : UINode
 			m_ChairsSit[count].gameObject.SetActive(freePlace && m_Blackjack.Spectate);
 			m_ChairsInv[count].gameObject.SetActive(freePlace && !m_Blackjack.Spectate);
 			Rect scRect = CalcRectForPlace(count);
-			m_ChairsSit[count].Offset = new Vector2(scRect.x, scRect.y);
-			m_ChairsInv[count].Offset = new Vector2(scRect.x, scRect.y);
+			m_ChairsSit[count].Rect = scRect;
+			m_ChairsInv[count].Rect = scRect;
 		}
 	}
 

@@ -152,6 +152,26 @@ public class BlackjackTests
 		Assert.Equal(Language.Get("BLACKJACK_BANNER_BJ"), natural.GetLocalizedValueStr());
 	}
 
+	/// <summary>J12 at the table: a free seat's invite button stands at its seat inside the view; a tap on it opens the invitation to the table.</summary>
+	[Fact]
+	public void FreeSeatsInviteButtonOpensTheInvitation()
+	{
+		Blackjack table = Open();
+		try
+		{
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("invite_button") != null, 5f));
+			Assert.True(UICamera.viewPort.Contains(UIRender.HostFindNode("invite_button").RectInWCS.center));
+			Assert.True(UIRender.HostTap("invite_button"));
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("frame_invite") is UITableInvite, 5f));
+			Assert.True(UIRender.HostTap("window_invite/button_close"));
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("frame_invite") == null, 5f));
+		}
+		finally
+		{
+			Leave(table);
+		}
+	}
+
 	#region Helpers
 	/// <summary>Opens a table, stacks the shoe (in dealing order), bets the min and deals; _Decide plays the hand (with the seat's chips before the bet); leaves.</summary>
 	private void Round(int[] _Shoe, Action<PlayerManualBlackjack, double> _Decide)
