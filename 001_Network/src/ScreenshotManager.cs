@@ -93,7 +93,7 @@ public class ScreenshotManager : UINode
 			try
 			{
 				Print.LogError("Screenshot response " + _Response);
-				// Takes the first quoted value after "url", e.g. {"url":"abc"} gives abc; any
+				// Takes the first quoted value after "url", e.g. {url:"abc"} gives abc; any
 				// parse failure or empty value fails the promise.
 				var idx = _Response.IndexOf("url");
 				idx = _Response.IndexOf("\"", idx);

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The help centre: one tab with the rules of each game the application offers, then the FAQ and
-/// the terms of use. Each tab shows the page of the help site (AppConfig.HELP_FAQ_TERMS_DOMAIN) in
+/// the terms of use. Each tab shows the page of the help site (RemoteConfig.HelpFaqTermsDomain) in
 /// the player's language, loaded the first time the tab is opened.
 /// </summary>
 public class UIHelp : UITabbedNode
@@ -88,7 +88,7 @@ public class UIHelp : UITabbedNode
 				path = "common/faq";
 				break;
 		}
-		return string.Format("{0}/{1}/?lang={2}&{3}", AppConfig.HELP_FAQ_TERMS_DOMAIN, path, Language.Current, Utility.GetRequestParams(false));
+		return string.Format("{0}/{1}/?lang={2}&{3}", RemoteConfig.HelpFaqTermsDomain, path, Language.Current, Utility.GetRequestParams(false));
 	}
 	#endregion
 

@@ -14,6 +14,8 @@ public class UIScreenshot : UINode
 	private const float BUTTON_HEIGHT = 64f;
 	private const float BUTTON_WIDTH = 260f;
 	private const float PADDING = 12f;
+	private const float WIDTH = 640f;
+	private const float HEIGHT = 450f;
 	#endregion
 
 	#region Fields
@@ -60,6 +62,9 @@ public class UIScreenshot : UINode
 	#region Public
 	public void Create(Rect _Rect, Texture2D _Screenshot, Action _Close)
 	{
+		// The screenshot dialog gives no size (its content sizes itself): an empty area takes the content's own.
+		if (_Rect.width <= 0f || _Rect.height <= 0f)
+			_Rect = new Rect(_Rect.x, _Rect.y, WIDTH, HEIGHT);
 		base.Create(_Rect);
 
 		m_Screenshot = _Screenshot;

@@ -49,7 +49,7 @@ public class UISettingsPush : UINode {
     void CreateView(Rect _Area) {
         // Created without a parent; it is linked further down to either the scroll view or this
         // node, depending on its final height.
-        UINode panel = UILinkedList.Create(null, "settings_list", new Rect(0, 0, 740, 0));
+        UINode panel = UILinkedList.Create(null, "settings_list", new Rect(0, 0, 740, 0), UILinkedList.Direction.Vertical);
 
         Rect rLabel = new Rect(0, 10, 260, 68);
         // Columns: label 0–260, a 30 gap, switch 290–434, another gap, then the description from

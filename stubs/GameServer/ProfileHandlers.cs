@@ -35,6 +35,8 @@ namespace GameServer
 		private static readonly Dictionary<long, string> m_PushTokens = new Dictionary<long, string>();
 		private static readonly List<Post> m_Posts = new List<Post>();
 		private static readonly string[] REPORT_TOPICS = { "avatar", "status", "chat", "trade" };
+		/// <summary>The help site's pages (the help centre's tabs, the store's terms, the lottery's rules).</summary>
+		private static readonly string[] HELP_PAGES = { "poker/rules", "roulette/rules", "blackjack/rules", "common/faq", "common/terms-of-use", "common/lottery" };
 		#endregion
 
 		public static void Register(Server _Server)
@@ -61,13 +63,16 @@ namespace GameServer
 		/// The reply body of a page of this family, or null when the request is not one of them:
 		/// "client/form" (a support request: ok with a ticket number), "client/report/{topic}" (a
 		/// complaint about a player who exists), "poker/content_upload.php" (a screenshot: the url it
-		/// is kept under when the checksum holds) and "logs" (statistics events, one a line).
+		/// is kept under when the checksum holds), "logs" (statistics events, one a line) and, on GET, a
+		/// help site's page (a plain page naming the page and the language asked).
 		/// </summary>
 		public static string Page(Server _Server, string _Method, string _Path, string _Target, byte[] _Body)
 		{
+			Dictionary<string, string> query = Form(_Target.Contains('?') ? _Target.Substring(_Target.IndexOf('?') + 1) : string.Empty);
+			if (_Method == "GET" && HELP_PAGES.Contains(_Path))
+				return "<html><body><h1>" + _Path + "</h1><p>" + (query.ContainsKey("lang") ? query["lang"] : string.Empty) + "</p></body></html>";
 			if (_Method != "POST")
 				return null;
-			Dictionary<string, string> query = Form(_Target.Contains('?') ? _Target.Substring(_Target.IndexOf('?') + 1) : string.Empty);
 			if (_Path == "logs")
 				return Keep(_Path, query, _Body, null);
 			if (_Path == "poker/content_upload.php")
@@ -126,7 +131,8 @@ namespace GameServer
 
 		#region Private
 		/// <summary>
-		/// The screenshot: the JPEG is the body; chksumm is MD5(MD5(image)[8..32] + userId + token).
+		/// The screenshot: the JPEG is the body; chksumm is MD5(MD5(image)[8..32] + userId + token). The
+		/// reply names the url unquoted: the client takes the first quoted value after "url".
 		/// </summary>
 		private static string Upload(Server _Server, Dictionary<string, string> _Query, byte[] _Body)
 		{
@@ -137,7 +143,7 @@ namespace GameServer
 			string image = MD5Hex(_Body);
 			if (_Body.Length == 0 || !_Query.ContainsKey("chksumm") || _Query["chksumm"] != MD5Hex(Encoding.UTF8.GetBytes(image.Substring(8, 24) + userID + token)))
 				return "{\"error\":\"BAD_CHECKSUM\"}";
-			return Keep("poker/content_upload.php", _Query, _Body, "{\"url\":\"http://base.localhost:" + _Server.Options.HttpPort + "/poker/content/" + image + ".jpg\"}");
+			return Keep("poker/content_upload.php", _Query, _Body, "{url:\"http://base.localhost:" + _Server.Options.HttpPort + "/poker/content/" + image + ".jpg\"}");
 		}
 
 		private static string Keep(string _Path, Dictionary<string, string> _Fields, byte[] _Body, string _Reply)

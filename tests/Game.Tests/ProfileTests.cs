@@ -180,6 +180,8 @@ public class ProfileTests
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("messages/toggle") != null, 5f));
 		UIToggle messages = (UIToggle)UIRender.HostFindNode("messages/toggle");
 		Assert.True(messages.Toggled);
+		// The rows stand one under another (the list is a vertical linked list).
+		Assert.True(UIRender.HostFindNode("settings_list/messages").RectInWCS.y > UIRender.HostFindNode("settings_list/daily_bonus").RectInWCS.y);
 		messages.Press();
 		Assert.False(ServerPushes().ReceiveMessages);
 		messages.Press();
@@ -277,6 +279,15 @@ public class ProfileTests
 		Assert.True(EngineHost.RunUntil(() => GameClient.instance.IsConnected && UIRender.HostFindNode("UNABLE_TO_CONNECT") == null && UIRender.HostFindNode("Processing") == null, 30f));
 	}
 
+	/// <summary>J36: the help centre of the menu bar shows the help site's page of the game's rules.</summary>
+	[Fact]
+	public void HelpShowsTheRulesPage()
+	{
+		UIText first = (UIText)Open("menu_bar_button_help", "help_poker/html_view/html_content/html_0");
+		Assert.Equal("poker/rules", first.Text);
+		Close();
+	}
+
 	/// <summary>J36: the menu bar's clock shows the time of day in the language's short time pattern.</summary>
 	[Fact]
 	public void ClockIndicatorShowsTheTime()
@@ -353,12 +364,15 @@ public class ProfileTests
 		Assert.True(UIScreenshot.IsSupport);
 		ScreenshotManager.instance.TakeScreenshot(_Screenshot => UIDialogScreenshot.Instantiate(_Screenshot));
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("share_button") != null, 5f));
+		// The dialog gives no size: the content takes its own, and the window holds the share button.
+		Assert.True(UIRender.HostFindNode("window_screenshot").RectInWCS.Contains(UIRender.HostFindNode("share_button").RectInWCS.center));
 		int before = ProfileHandlers.Posts.Count;
 		UIScreenshot screenshot = (UIScreenshot)UIRender.HostFindNode("share_button").Parent;
 		screenshot.Share();
 		Assert.True(EngineHost.RunUntil(() => !string.IsNullOrEmpty(screenshot.Url), 5f), UIRender.HostPrintTree());
 		ProfileHandlers.Post post = PostTo("poker/content_upload.php", before);
 		Assert.Equal(Me.ID.ToString(), post.Fields["userId"]);
+		Assert.StartsWith("http://", screenshot.Url);
 		Assert.Contains(screenshot.Url, UIRender.HostPrintTree());
 		Close(UIDialogScreenshot.ID);
 	}
