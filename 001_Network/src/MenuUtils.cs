@@ -72,9 +72,9 @@ public static class MenuUtils
 		});
 	}
 
-	/// <summary>Asks to leave the game (back to the main page).</summary>
+	/// <summary>Leaves the game for the login screen (the sign in / sign out buttons): the account is logged out first.</summary>
 	public static void TryExitFromGame()
 	{
-		TryExitFromApp();
+		MenuLogin.Instantiate(true, false);
 	}
 }

@@ -35,6 +35,25 @@ public class NetworkTests
 		Assert.Equal(guest.Token, Account.instance.AuthToken);
 	}
 
+	/// <summary>
+	/// J1: the lobby's sign-in button logs the guest out to the login screen (the connection closed), and the guest
+	/// button there logs the same guest in again.
+	/// </summary>
+	[Fact]
+	public void SignInButtonLogsOutToTheLoginScreen()
+	{
+		ulong id = Account.instance.Info.ID;
+		if (UIRender.HostTap("game_selector/close"))
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("game_selector/close") == null, 5f));
+		Assert.True(UIRender.HostTap("\"" + Language.Get("MENU_BASE_SIGNIN").ToUpperInvariant() + "\""));
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("button_guest") != null, 5f));
+		Assert.Null(Account.instance.Info);
+		Assert.False(GameClient.instance.IsConnected);
+		Assert.True(UIRender.HostTap("button_guest"));
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info != null && UIRender.HostFindNode("button_playnow") != null, 20f));
+		Assert.Equal(id, Account.instance.Info.ID);
+	}
+
 	/// <summary>A request whose reply payload /R/P/ECHO@V is read by its parser, as the program's packets do.</summary>
 	private sealed class Echo : Packet
 	{
