@@ -233,6 +233,7 @@ namespace GameServer
 			{
 				_Connection.Reply(_Command, bonus);
 				LobbyHandlers.PushBalance(_Connection.Server, account);
+				TournamentHandlers.PushProfile(_Connection.Server, account);
 			}
 		}
 
