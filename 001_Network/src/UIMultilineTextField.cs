@@ -80,7 +80,7 @@ public class UIMultilineTextField : UITextField
 		RectInLCS = new Rect(rect.x, rect.y, m_MaxArea.width > 0f ? m_MaxArea.width : rect.width, height);
 	}
 
-	/// <summary>The text label and the clear button follow the field's size.</summary>
+	/// <summary>The text label and the clear button (at the top right) follow the field's size.</summary>
 	protected override void UpdateSizes(Rect _Prev, Rect _New)
 	{
 		base.UpdateSizes(_Prev, _New);
@@ -90,7 +90,8 @@ public class UIMultilineTextField : UITextField
 			labelNode.RectInLCS = TextStyle.Padding.Remove(_New);
 		if (ClearButton.IsNotNULL())
 		{
-			float size = ClearButton.RectInLCS.width;
+			// Square, no higher than the field (it was made as high as the field's first area).
+			float size = Mathf.Min(ClearButton.RectInLCS.width, _New.height);
 			ClearButton.Rect = new Rect(_New.xMax - size, _New.y, size, size);
 		}
 	}

@@ -333,7 +333,7 @@ public class ProfileTests
 		EngineHost.Run(0.5f);
 		field.StartEditing();
 		Assert.True(UIRender.HostType("My chips are gone"));
-		send.Press();
+		Assert.True(UIRender.HostTap("content_node/send_button"));	// a tap while the field is edited
 		Assert.True(EngineHost.RunUntil(() => PostTo("client/form", before) != null, 5f));
 		ProfileHandlers.Post post = PostTo("client/form", before);
 		Assert.Equal("My chips are gone", post.Fields["comment"]);
