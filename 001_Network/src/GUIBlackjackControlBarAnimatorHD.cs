@@ -122,6 +122,8 @@ public class GUIBlackjackControlBarAnimatorHD : UINode
 			rowX = r.x + (r.width - 4f * (BUTTON + GAP)) * 0.5f;
 		if (open)
 			rowY = r.yMax + GAP;
+		// The HD menu bar stays over the table: the top controls stand below it.
+		float top = r.y + UIMenuBarHD.ViewHeight + GAP;
 		switch (_Type)
 		{
 			case ButtonType.ControlButton1: return new Rect(rowX, rowY, BUTTON, BUTTON);
@@ -129,15 +131,17 @@ public class GUIBlackjackControlBarAnimatorHD : UINode
 			case ButtonType.ControlButton3: return new Rect(rowX + 2f * (BUTTON + GAP), rowY, BUTTON, BUTTON);
 			case ButtonType.ControlButton4: return new Rect(rowX + 3f * (BUTTON + GAP), rowY, BUTTON, BUTTON);
 			case ButtonType.RaiseControl: return RaiseNodeRect(r, _Mode);
-			case ButtonType.MenuButtons: return new Rect(r.x + GAP, r.y + GAP, 3f * MISC, MISC);
+			// The stand-up and leave buttons, one under the other.
+			case ButtonType.MenuButtons: return new Rect(r.x + GAP, top, 3f * MISC, 2f * MISC);
 			case ButtonType.Chat: return chatLeft ? new Rect(r.x + GAP, rowY, 2f * BUTTON, BUTTON) : new Rect(r.xMax - 2f * BUTTON - GAP, rowY, 2f * BUTTON, BUTTON);
-			case ButtonType.LeftMiscButtons: return new Rect(r.x + GAP, r.y + 2f * GAP + MISC, MISC, 3f * MISC);
-			case ButtonType.RightMiscButtons: return new Rect(r.xMax - MISC - GAP, r.y + 2f * GAP + MISC, MISC, 3f * MISC);
-			case ButtonType.AutoSplitToggle: return new Rect(r.xMax - 4f * MISC, r.y + GAP, MISC, MISC);
-			case ButtonType.AutoInsuranceToggle: return new Rect(r.xMax - 3f * MISC, r.y + GAP, MISC, MISC);
-			case ButtonType.AutoBetToggle: return new Rect(r.xMax - 2f * MISC, r.y + GAP, MISC, MISC);
-			case ButtonType.CameraAnimationToggle: return new Rect(r.xMax - MISC, r.y + GAP, MISC, MISC);
-			case ButtonType.DeferedActionsButtons: return new Rect(r.xMax - 4f * MISC, r.y + GAP, 4f * MISC, MISC);
+			case ButtonType.LeftMiscButtons: return new Rect(r.x + GAP, top + 2f * MISC + GAP, MISC, 3f * MISC);
+			case ButtonType.RightMiscButtons: return new Rect(r.xMax - MISC - GAP, top + MISC + GAP, MISC, 3f * MISC);
+			// The toggles stand in the deferred actions' node (the bar makes them there), side by side.
+			case ButtonType.AutoSplitToggle: return new Rect(0f, 0f, MISC, MISC);
+			case ButtonType.AutoInsuranceToggle: return new Rect(MISC, 0f, MISC, MISC);
+			case ButtonType.AutoBetToggle: return new Rect(2f * MISC, 0f, MISC, MISC);
+			case ButtonType.CameraAnimationToggle: return new Rect(3f * MISC, 0f, MISC, MISC);
+			case ButtonType.DeferedActionsButtons: return new Rect(r.xMax - 4f * MISC, top, 4f * MISC, MISC);
 		}
 		return new Rect(rowX, rowY, BUTTON, BUTTON);
 	}
