@@ -399,11 +399,13 @@ public abstract class Table : MultiviewNode
 	#region Leaving
 
 	/// <summary>
-	/// Leaves the table for the menu. With exitWithConfirmation the account is asked first. With
-	/// sendLeave the table tells the server (LEAVEDESK) when its view closes. onQuit runs after the
-	/// table has gone.
+	/// Leaves the table for the menu. With exitWithConfirmation the account is asked first. The
+	/// table tells the server (LEAVEDESK) when its view closes, so the seat is freed and its chips
+	/// go back to the balance: the callers' first flag does not decide that (the poker and roulette
+	/// menus pass true, the HD blackjack bar and the leave-and-join dialog false, for a leave the
+	/// player chose alike). onQuit runs after the table has gone.
 	/// </summary>
-	public void QuitToMenu(bool sendLeave = true, bool exitWithConfirmation = false, string titleKey = "DIALOG_LEAVE_TABLE_TITLE", string textKey = "DIALOG_LEAVE_TABLE_TEXT", Action onQuit = null, bool enableCancelButton = true)
+	public void QuitToMenu(bool toMenu = true, bool exitWithConfirmation = false, string titleKey = "DIALOG_LEAVE_TABLE_TITLE", string textKey = "DIALOG_LEAVE_TABLE_TEXT", Action onQuit = null, bool enableCancelButton = true)
 	{
 		if (m_Quitting)
 			return;
@@ -418,7 +420,7 @@ public abstract class Table : MultiviewNode
 				{
 					if (dialog.IsNotNULL())
 						dialog.Remove();
-					Quit(sendLeave, onQuit);
+					Quit(true, onQuit);
 				}, () =>
 				{
 					if (dialog.IsNotNULL())
@@ -428,7 +430,7 @@ public abstract class Table : MultiviewNode
 			return;
 		}
 
-		Quit(sendLeave, onQuit);
+		Quit(true, onQuit);
 	}
 
 	/// <summary>Leaves the table at once and tells the account why.</summary>

@@ -235,7 +235,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Seats the account at _Place (0-based; another free seat when taken) with _Amount
-		/// chips taken from its balance. Returns the seat, or null with _Error set.
+		/// chips taken from its balance (BALANCE pushed). Returns the seat, or null with _Error set.
 		/// </summary>
 		public Seat Join(Connection _Connection, UserAccount _Account, int _Place, double _Amount, bool _AutoRebuy, out string _Error)
 		{
@@ -268,6 +268,7 @@ namespace GameServer
 				seat.Hands.Add(new Hand());
 				m_Seats[_Place] = seat;
 				Send("join", new XElement("PLAYER", PlayerContent(seat, false)));
+				LobbyHandlers.PushBalance(m_Server, _Account);
 				if (Round == RoundType.None)
 					StartBets();
 				else if (Round == RoundType.Bets)
@@ -277,7 +278,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Adds chips to the account's seat (PAYINTABLE).</summary>
+		/// <summary>Adds chips to the account's seat from its balance (PAYINTABLE, BALANCE pushed).</summary>
 		public bool PayIn(UserAccount _Account, double _Amount)
 		{
 			lock (m_Sync)
@@ -293,11 +294,12 @@ namespace GameServer
 					_Account.Chips -= (long)amount;
 					seat.TableChips += (long)amount;
 				}
+				LobbyHandlers.PushBalance(m_Server, _Account);
 				return true;
 			}
 		}
 
-		/// <summary>The account leaves its seat (its chips go back); _Leave also stops watching.</summary>
+		/// <summary>The account leaves its seat (its chips go back to the balance, BALANCE pushed); _Leave also stops watching.</summary>
 		public void Standup(Connection _Connection, UserAccount _Account, bool _Leave)
 		{
 			lock (m_Sync)
@@ -311,6 +313,7 @@ namespace GameServer
 						_Account.Chips += (long)back;
 					m_Seats[seat.Place] = null;
 					Send(_Leave ? "leave" : "standup", new XElement("PLAYER", PlayerContent(seat, false)));
+					LobbyHandlers.PushBalance(m_Server, _Account);
 					if (Round == RoundType.Decisions && m_TurnPlace == seat.Place)
 						NextTurn();
 					else if (Round == RoundType.Bets)

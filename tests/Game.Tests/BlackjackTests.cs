@@ -246,13 +246,23 @@ public class BlackjackTests
 		return node != null ? ((UIText)node).Text : null;
 	}
 
-	/// <summary>Leaves the table back to the lobby.</summary>
+	/// <summary>
+	/// Leaves the table back to the lobby by the table's own leave button (a seated player confirms): the seat is freed
+	/// and its chips are back in the balance the lobby shows.
+	/// </summary>
 	private void Leave(Blackjack _Table)
 	{
 		BlackjackTable server = Server(_Table);
-		_Table.QuitToMenu();
+		UserAccount account = m_Session.Server.Accounts.Find((long)Account.instance.ID);
+		long balance = account.Chips + (long)(_Table.ManualPlayer != null ? _Table.ManualPlayer.Money : 0);
+		Assert.True(UIRender.HostTap("leave_button/active"));
+		if (!_Table.Spectate)
+			Tap("leave_table_question/yes_button");
 		Assert.True(EngineHost.RunUntil(() => server.SeatedCount == 0, 5f));
 		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<Blackjack>() == null && UIRender.HostFindNode("button_playnow") != null, 10f));
+		Assert.Equal(balance, account.Chips);
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Amount == balance, 5f));
+		Assert.Equal(balance.ToString("N0"), ((UIText)UIRender.HostFindNode("main_profile_avatar_node/data/data/amount")).Text);
 		Account.instance.CurrentGame = m_Game;
 	}
 	#endregion
