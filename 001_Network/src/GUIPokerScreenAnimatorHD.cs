@@ -90,6 +90,8 @@ public class GUIPokerScreenAnimatorHD : UINode
 		GUIPokerScreenAnimatorHD animator = UITools.CreateObject<GUIPokerScreenAnimatorHD>(_Table, "GUIPokerScreenAnimatorHD");
 		animator.Create(new Rect(0f, 0f, 0f, 0f));
 		animator.IgnoreEvents = true;
+		// The board's parts are laid out about its centre (seats, table, cards, pot), which its HD scale keeps in place.
+		_Table.Board.CentreOrigin();
 		animator.m_Table = _Table;
 		animator.m_Mode = _Table.ScreenMode;
 		_Table.ScreenModeChanged += animator.OnScreenModeChanged;

@@ -42,7 +42,9 @@ public class PlacePositionConfig
 	/// </summary>
 	public UIPokerPlace CreatePlace(UINode _Root, int[] _SeatPlaces, int _VisualIndex, Table _Table, bool _ButtonDisabled = false)
 	{
-		UIPokerPlace place = UIPokerPlace.Create(_Root, "PokerPlace_" + LocalIndex, new Rect(Position.x, Position.y, 0f, 0f), _Table, _ButtonDisabled);
+		// The seat stands at the board's origin moved by its position: the player's view takes the place's Offset.
+		UIPokerPlace place = UIPokerPlace.Create(_Root, "PokerPlace_" + LocalIndex, new Rect(0f, 0f, 0f, 0f), _Table, _ButtonDisabled);
+		place.Offset = Position;
 
 		PlacePositionConfig config = Clone();
 		config.PlaceIndex = _SeatPlaces != null && _VisualIndex >= 0 && _VisualIndex < _SeatPlaces.Length ? _SeatPlaces[_VisualIndex] : _VisualIndex;

@@ -1821,6 +1821,7 @@ public class PokerTutorial : PokerBase
 		// The root sits at the button's centre. The child rect is offset by half its size (-115,
 		// -25 for 230×50) so scaling pops from the centre.
 		UINode playNowRoot = UINode.Create(m_Balloon, "PlayNowRoot", new Rect(m_Balloon.RectInLCS.x + 27, m_Balloon.RectInLCS.y + 150, 230, 50));
+		playNowRoot.CentreOrigin();
 		UIButton.Create(playNowRoot, "PlayNowButton", new Rect(-115, -25, playNowRoot.RectInLCS.width, playNowRoot.RectInLCS.height),
             true,
             true,

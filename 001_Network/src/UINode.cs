@@ -327,6 +327,20 @@ public class UINode : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Puts the node's origin at the centre of its rect, which stays in place (a node laid out and scaled
+	/// about its middle, e.g. a board); children made with storeRectUpdater keep their places, and those
+	/// over the whole rect share the new origin.
+	/// </summary>
+	public void CentreOrigin()
+	{
+		Rect rect = Rect;
+		RectInLCS = new Rect(-rect.width / 2f, -rect.height / 2f, rect.width, rect.height);
+		Rect = rect;
+		foreach (UINode child in GetChilds())
+			if (child.Rect == RectInLCS) child.CentreOrigin();
+	}
+
 	/// <summary>Extra margins around the rect where touches still count.</summary>
 	public RectOffs TouchOffset
 	{

@@ -79,6 +79,24 @@ public class PokerTests
 		return OpenTable();
 	}
 
+	/// <summary>Whether the rect lies inside the view.</summary>
+	private static bool InView(Rect _Rect)
+	{
+		return _Rect.xMin >= 0f && _Rect.yMin >= 0f && _Rect.xMax <= UICamera.width && _Rect.yMax <= UICamera.height;
+	}
+
+	/// <summary>
+	/// Taps a free seat at its point as the player sees it: the seats, their buttons and the board's cards stand
+	/// inside the view (the board is laid out about its centre).
+	/// </summary>
+	private static void TapFreeSeat(PokerEventBased _Table)
+	{
+		UINode sit = UIRender.HostFindNode("sit_button_root/SitButton");
+		foreach (UINode node in UnityEngine.Object.FindObjectsOfType<UIPokerPlace>().Concat(new UINode[] { sit, _Table.BoardCards }))
+			Assert.True(InView(node.RectInWCS), node.NodePath + " " + node.RectInWCS);
+		UIRender.HostTapAt(sit.RectInWCS.center);
+	}
+
 	/// <summary>Runs the table until _Done, acting on each turn of the player with _Act.</summary>
 	private static bool PlayUntil(PlayerManualPoker _Manual, Action<PlayerManualPoker> _Act, Func<bool> _Done)
 	{
@@ -184,7 +202,7 @@ public class PokerTests
 	}
 
 	/// <summary>
-	/// J6, watching desk 101 then tapping a free seat: with less than the buy-in IsEnoughChips refuses
+	/// J6, watching desk 101 then tapping a free seat at its point: with less than the buy-in IsEnoughChips refuses
 	/// (UIDialogChipsBuyInGame) and no seat is taken; with the balance the buy-in dialog (UIChipsBuyInGame)
 	/// buys in for its maximum.
 	/// </summary>
@@ -200,7 +218,7 @@ public class PokerTests
 		Account.instance.Info.Amount = Account.instance.Info.RealAmount = view.TableInfo.Buyin.MinBuyin - 1;
 		try
 		{
-			Assert.True(UIRender.HostTap("sit_button_root/SitButton"));
+			TapFreeSeat(table);
 			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("text_page/title") != null, 5f));
 			Assert.Equal(Language.Get("NOT_ENOUGH_CHIPS_TITLE_FOR_PLAY"), ((UIText)UIRender.HostFindNode("text_page/title")).Text);
 			Assert.True(UIRender.HostTap("text_page/button_0"));
@@ -214,7 +232,7 @@ public class PokerTests
 		Assert.True(table.Session.Spectate);
 		Assert.DoesNotContain(server.Seats, s => s != null && s.AccountID == (long)Account.instance.Info.ID);
 
-		Assert.True(UIRender.HostTap("sit_button_root/SitButton"));
+		TapFreeSeat(table);
 		UIChipsBuyInGame buyIn = null;
 		Assert.True(EngineHost.RunUntil(() => (buyIn = UnityEngine.Object.FindObjectOfType<UIChipsBuyInGame>()) != null, 5f));
 		Assert.True(UIRender.HostTap(buyIn.NodePath + "/max"));
@@ -253,6 +271,8 @@ public class PokerTests
 			EngineHost.Paced = true;
 		}
 		Assert.Contains("Tutorial tip 46", UIRender.HostPrintTree());
+		// Its play-now button stands inside the view.
+		Assert.True(InView(UIRender.HostFindNode("PlayNowButton").RectInWCS));
 		tutorial.QuitToMenu(false);
 		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<PokerTutorial>() == null && UIRender.HostFindNode("lobby_poker_table") != null, 15f));
 	}
