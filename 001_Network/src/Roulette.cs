@@ -234,7 +234,11 @@ public class Roulette : ChipSceneTable
 
 	private long[] ReadChipCategories(RouletteTableInfo _Table)
 	{
-		// Chips from the table's smallest allowed straight bet up: 1, 5, 25, 100, 500 times it.
+		// The chips of the table's category (CATEGORY/CHIPS, sorted), one for each chip type; an unknown
+		// category's placeholder holds a single chip of 0.
+		if (_Table != null && _Table.Category != null && _Table.Category.Chips.Length > 0 && _Table.Category.Chips[0] > 0)
+			return _Table.Category.Chips;
+		// Else chips from the table's smallest allowed straight bet up: 1, 5, 25, 100, 500 times it.
 		double min = 0;
 		if (_Table != null && _Table.Category != null && _Table.Category.Bets != null)
 		{
@@ -597,6 +601,8 @@ public class Roulette : ChipSceneTable
 			button.gameObject.layer = LayerButton;
 		}
 		m_GUIInfoBar = GUIInfoBar.Instantiate(this);
+		// The bar's labels (balance, total bet, win, limits), its timer and the game menu come with its Init.
+		m_GUIInfoBar.Init(this);
 		m_GUITutorial = GUITutorial.Instantiate(this);
 		// The tutorial's balloons (bet errors, hints) and its guided round start with its Init.
 		m_GUITutorial.Init();

@@ -20,9 +20,9 @@ public class RouletteTests
 	}
 
 	/// <summary>
-	/// J8 (and J4 for roulette), as far as it runs: with roulette chosen in the lobby, play now asks for a table
-	/// (ROULETTE_PLAYNOW), joins it with the table's buy-in from the balance (ROULETTE_JOIN) and opens the table
-	/// scene with the player seated; leaving gives the seat's chips back.
+	/// J8 (and J4 for roulette): with roulette chosen in the lobby, play now asks for a table (ROULETTE_PLAYNOW), joins it
+	/// with the table's buy-in from the balance (ROULETTE_JOIN) and opens the table scene with the player seated, its chips
+	/// those of the table's category; a round won through its payout into the next round; leaving gives the seat's chips back.
 	/// </summary>
 	[Fact]
 	public void PlayNowJoinsATableFromTheLobby()
@@ -32,25 +32,37 @@ public class RouletteTests
 		long chips = account.Chips;
 		AtTable((roulette, table, manual) =>
 		{
+			RouletteTable.Seat seat = table.FindSeat(id);
 			Assert.Equal((ulong)table.ID, roulette.Session.Table.ID);
-			Assert.Equal(chips - (long)table.FindSeat(id).TableChips, account.Chips);
+			Assert.Equal(chips - (long)seat.TableChips, account.Chips);
 			// The table seats the player with the chips it joined with.
-			Assert.Equal(table.FindSeat(id).TableChips, manual.Money);
-			// The green chip chosen by a tap on its button beside the layout, then one bet of it tapped on the cell of 17 (the
-			// table hands the taps to PlayerManual.Select, which hit-tests both), confirmed by the bar's spin: the stand-in
-			// spins and pays it, the seat's chips change by the result.
+			Assert.Equal(seat.TableChips, manual.Money);
+			Assert.Equal(table.Category.Chips, roulette.ChipCategories());
+			// The green chip chosen by a tap on its button beside the layout, then one bet of it tapped on 0 and on each dozen
+			// (the table hands the taps to PlayerManual.Select, which hit-tests both): whatever is drawn, the spin wins.
 			TapAt(roulette, roulette.transform.Find("ChipButtons/choose_green").position);
 			Assert.Equal(ChipType.Green, roulette.GUIControlBar.SelectedChipType);
-			TapCell(roulette, CellType.Number17);
-			Assert.Equal(roulette.GetChipCostByType(ChipType.Green), manual.TotalBet);
-			double stake = manual.TotalBet, before = manual.Money + stake;
+			double chip = roulette.GetChipCostByType(ChipType.Green);
+			TapCell(roulette, CellType.Number0);
+			for (int dozen = 0; dozen < 3; ++dozen)
+				TapCell(roulette, Enumerable.Range(12 * dozen + 1, 12).Select(n => Cell.IntToType(n)).ToArray());
+			Assert.Equal(4 * chip, manual.TotalBet);
+			double before = manual.Money + manual.TotalBet;
 			long spin = table.SpinID;
+			// The bar's spin confirms the bets: the stand-in spins and pays them.
 			Assert.True(PressBar("spin"));
 			Assert.True(EngineHost.RunUntil(() => table.SpinID != spin, 20f));
-			double won = table.LastNumber == 17 ? stake * 36 : 0;
-			Assert.Equal(before - stake + won, table.FindSeat(id).TableChips);
-			Assert.True(EngineHost.RunUntil(() => manual.Money == before - stake + won, 20f));
-			chips += (long)(won - stake);
+			double won = table.LastNumber == 0 ? chip * 36 : chip * 3;
+			Assert.Equal(before - 4 * chip + won, seat.TableChips);
+			// The payout shows the number on the board, the win and, its counter run, the stand-in's balance on the info bar.
+			string win = Utility.StringFormat(Language.Get("GAME_TOTAL_WIN"), won).ToUpper();
+			string balance = Utility.StringFormat(Language.Get("GAME_BALANCE"), seat.TableChips.ToString("C", Utility.CurrencyFormatInfo)).ToUpper();
+			Assert.True(EngineHost.RunUntil(() => manual.Money == seat.TableChips && roulette.TabloNum.Number == Cell.IntToType(table.LastNumber) && InfoBarText("TotalWin") == win && InfoBarText("Balance") == balance, 30f));
+			// The next round takes bets again.
+			Assert.True(EngineHost.RunUntil(() => roulette.IsBetstate() && manual.CanMakeBets(), 30f));
+			TapCell(roulette, CellType.Number17);
+			Assert.True(EngineHost.RunUntil(() => seat.Bets.ContainsKey(Cell.GetHashForCellTypes(CellType.Number17)), 5f));
+			chips += (long)(won - 4 * chip);
 		});
 		Assert.Equal(chips, account.Chips);
 	}
@@ -106,9 +118,9 @@ public class RouletteTests
 			roulette.GUIControlBar.SelectedChipType = ChipType.Blue;
 			for (int i = 0; i < 3; ++i)
 				TapCell(roulette, CellType.Number17);
-			Assert.Equal(750.0, manual.TotalBet);
-			// The 1000 chip on the 250 left on the cell bets 250, then the cell is full.
-			roulette.GUIControlBar.SelectedChipType = ChipType.Yellow;
+			Assert.Equal(300.0, manual.TotalBet);
+			// The 1000 chip on the 700 left on the cell bets 700, then the cell is full.
+			roulette.GUIControlBar.SelectedChipType = ChipType.Purple;
 			TapCell(roulette, CellType.Number17);
 			Assert.Equal(1000.0, manual.TotalBet);
 			TapCell(roulette, CellType.Number17);
@@ -211,6 +223,13 @@ public class RouletteTests
 		string text = Utility.StringFormat(Language.Get(_Key), _Amount.ToString("C", Utility.CurrencyFormatInfo));
 		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("Tutorial/tutorial_window/text") is UIText
 			&& ((UIText)UIRender.HostFindNode("Tutorial/tutorial_window/text")).Text == text, 5f), text);
+	}
+
+	/// <summary>The text of the info bar's label _Name; null when the bar shows none.</summary>
+	private static string InfoBarText(string _Name)
+	{
+		UIText label = UIRender.HostFindNode("InfoBar/info_bar/" + _Name) as UIText;
+		return label != null ? label.Text : null;
 	}
 
 	/// <summary>Presses the control bar's button _Name when it is active; false when it is not.</summary>
