@@ -111,7 +111,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Seats the account with _Amount chips (within the category's buy-in) taken from its
-		/// balance. Returns the seat, or null with _Error set.
+		/// balance (BALANCE pushed). Returns the seat, or null with _Error set.
 		/// </summary>
 		public Seat Join(Connection _Connection, UserAccount _Account, double _Amount, out string _Error)
 		{
@@ -140,13 +140,14 @@ namespace GameServer
 					seat = new Seat { AccountID = _Account.ID, Nick = _Account.Nick, Level = _Account.Level, TableChips = amount };
 					m_Seats.Add(seat);
 					Send(m_Watchers, Event("join", PlayerXml(seat)));
+					LobbyHandlers.PushBalance(m_Server, _Account);
 				}
 				Watch(_Connection);
 				return seat;
 			}
 		}
 
-		/// <summary>Adds chips from the balance to the seat (PAYINTABLE).</summary>
+		/// <summary>Adds chips from the balance to the seat (PAYINTABLE, BALANCE pushed).</summary>
 		public bool PayIn(UserAccount _Account, double _Amount)
 		{
 			lock (m_Sync)
@@ -160,6 +161,7 @@ namespace GameServer
 					_Account.Chips -= amount;
 					seat.TableChips += amount;
 				}
+				LobbyHandlers.PushBalance(m_Server, _Account);
 				return true;
 			}
 		}
@@ -210,7 +212,7 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>The account stands up (its bets and chips go back to the balance); _Leave also stops watching.</summary>
+		/// <summary>The account stands up (its bets and chips go back to the balance, BALANCE pushed); _Leave also stops watching.</summary>
 		public void Standup(Connection _Connection, long _AccountID, bool _Leave)
 		{
 			lock (m_Sync)
@@ -222,8 +224,11 @@ namespace GameServer
 					m_Seats.Remove(seat);
 					UserAccount account = m_Server.Accounts.Find(_AccountID);
 					if (account != null)
+					{
 						lock (m_Server.Accounts.Sync)
 							account.Chips += (long)chips;
+						LobbyHandlers.PushBalance(m_Server, account);
+					}
 					Send(m_Watchers, Event("leave", new XAttribute("PLAYER_ID", _AccountID)));
 				}
 				if (_Leave)
