@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// An editable text field. A tap starts editing (the field takes the focus); typed text goes to the
 /// focused field (UIRender.HostType, or Input events that carry text); Return confirms, Escape
-/// reverts, Tab asks to switch to the next field, Backspace deletes the last character.
+/// reverts, Tab asks to switch to the next field, Backspace deletes the last character. Editing
+/// that ends otherwise (another field or a touch elsewhere) ends unconfirmed and keeps the text.
 /// </summary>
 [AddComponentMenu("UI/Text Field")]
 public class UITextField : UINode
@@ -33,7 +34,7 @@ public class UITextField : UINode
 	public event Action<Rect> KeyboardRectChanged;
 	/// <summary>Called with the text when editing ends with Return (confirmed).</summary>
 	public event Action<string> EditingEndedChangesConfirmed;
-	/// <summary>Called with the text when editing ends with Escape (reverted to the text at the start).</summary>
+	/// <summary>Called with the text when editing ends unconfirmed (Escape puts back the text of the start first).</summary>
 	public event Action<string> EditingEndedChangesReverted;
 	/// <summary>Called when Tab asks to move to the next field.</summary>
 	public event Action ControlSwitchRequested;
@@ -131,11 +132,11 @@ public class UITextField : UINode
 	#region Editing
 	// -------------------------------------------------------------------------
 
-	/// <summary>Starts editing: the field takes the focus (another edited field stops, confirmed).</summary>
+	/// <summary>Starts editing: the field takes the focus (another edited field stops, unconfirmed, as UIKeyboard.Show does).</summary>
 	public void StartEditing()
 	{
 		if (m_Editing) return;
-		if (s_Focused.IsNotNULL() && !ReferenceEquals(s_Focused, this)) s_Focused.StopEditing(true);
+		if (s_Focused.IsNotNULL() && !ReferenceEquals(s_Focused, this)) s_Focused.StopEditing(false);
 		s_Focused = this;
 		m_Editing = true;
 		m_TextOnStart = m_Text;
@@ -144,20 +145,23 @@ public class UITextField : UINode
 		if (EditingStarted != null) EditingStarted();
 	}
 
-	/// <summary>Stops editing; confirmed keeps the text, else it goes back to the text at the start.</summary>
+	/// <summary>Stops editing, keeping the text (UIMessageTextField sends it after StopEditing(false)); _Confirm tells which event goes out.</summary>
 	public void StopEditing(bool _Confirm)
 	{
 		if (!EndEditing()) return;
+		UpdateLabel();
 		if (_Confirm)
 		{
-			UpdateLabel();
 			if (EditingEndedChangesConfirmed != null) EditingEndedChangesConfirmed(m_Text);
 		}
-		else
-		{
-			SetText(m_TextOnStart, true);
-			if (EditingEndedChangesReverted != null) EditingEndedChangesReverted(m_Text);
-		}
+		else if (EditingEndedChangesReverted != null) EditingEndedChangesReverted(m_Text);
+	}
+
+	/// <summary>Escape: the text goes back to the text at the start, and editing stops unconfirmed.</summary>
+	private void Revert()
+	{
+		if (m_Editing) SetText(m_TextOnStart, true);
+		StopEditing(false);
 	}
 
 	/// <summary>The keyboard reports new text; returns the text the field took (cut to the maximum length).</summary>
@@ -174,7 +178,7 @@ public class UITextField : UINode
 		switch (Convert.ToInt32(_Key))
 		{
 			case 0: StopEditing(true); break;
-			case 1: StopEditing(false); break;
+			case 1: Revert(); break;
 			case 2: RequestSwitch(); break;
 		}
 	}
@@ -240,8 +244,8 @@ public class UITextField : UINode
 				}
 				else if (m_Editing && !DontCheckFocus)
 				{
-					// A touch elsewhere ends editing, keeping the text.
-					StopEditing(true);
+					// A touch elsewhere ends editing unconfirmed (a form's confirm would run its submit).
+					StopEditing(false);
 				}
 				break;
 
@@ -270,7 +274,7 @@ public class UITextField : UINode
 				else if (_Event.KeyCode == KeyCode.Escape)
 				{
 					UseEvent(_Event);
-					StopEditing(false);
+					Revert();
 				}
 				else if (_Event.KeyCode == KeyCode.Tab)
 				{

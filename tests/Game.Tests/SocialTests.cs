@@ -350,8 +350,9 @@ public class SocialTests
 		Until(() => UnityEngine.Object.FindObjectOfType<PokerEventBased>() == null && UIRender.HostFindNode("table_101") != null, "back in the lobby");
 	}
 
-	/// <summary>J10, J11: a line typed in the chat of a table (its field tapped) comes back from the server into the
-	/// table's chat; with the players muted (the mute panel's toggle) another player's line does not.</summary>
+	/// <summary>J10, J11: a line typed in the chat of a table (its field tapped) and sent by the return key or the send
+	/// button comes back from the server into the table's chat; with the players muted (the mute panel's toggle)
+	/// another player's line does not.</summary>
 	[Fact]
 	public void ChatLineAppearsAtTheTableAndMutedLinesDoNot()
 	{
@@ -365,6 +366,11 @@ public class SocialTests
 			UIRender.HostKey(KeyCode.Return);
 			Until(() => table.ChatHistory.OfType<ChatText>().Any(t => t.Text == "Hi all" && t.PlayerID == Account.instance.ID), "the line came back");
 			Until(() => Shows("Hi all"), "the chat shows it");
+			// A line typed and sent by the send button (the field still edited) goes out too.
+			Assert.True(UIRender.HostTap("chat/text_field/message_field"));
+			Assert.True(UIRender.HostType("second try"));
+			Assert.True(UIRender.HostTap("chat/text_field/send_button"));
+			Until(() => table.ChatHistory.OfType<ChatText>().Any(t => t.Text == "second try" && t.PlayerID == Account.instance.ID), "the button's line came back");
 
 			UserAccount other = Other("Chatty");
 			Tap("block");
