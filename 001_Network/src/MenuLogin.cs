@@ -37,9 +37,9 @@ public class MenuLogin : MultiviewNode
 				GameClient.instance.Disconnect(false, false);
 		}
 
+		// The login screen stands alone, as at the first start: the lobby's menu bar goes.
+		UIMenuBarHD.DestroyInstance();
 		MenuLogin menu = MenuUtils.DetachAllAndAttachNew<MenuLogin>(MultiviewSlot.TopLeft);
-		if (Account.instance.Login != null)
-			menu.m_Login = Account.instance.Login;
 		if (_AutoLogin)
 			menu.Run(LoginManager.Instance.AutoLogin());
 		return menu;
@@ -73,6 +73,10 @@ public class MenuLogin : MultiviewNode
 		float left = RectInLCS.width * 0.5f - 242f;
 
 		UIText.Create(m_MoveGroup, "title", new Rect(0f, 12f, RectInLCS.width, 80f), Language.Get("LOGIN_TITLE"), UIRender.GetStyle("menu_login_title"));
+
+		// The field shows the stored e-mail that a login sends.
+		if (Account.instance.Login != null)
+			m_Login = Account.instance.Login;
 
 		UITextField loginField = UITextField.Create(m_MoveGroup, "login", new Rect(left, 225f, 480f, 53f), m_Login, Language.Get("LOGIN_EMAIL"), UIRender.GetStyle("textfield_email"), 255, true, UIKeyboardType.Email, true);
 		loginField.TextChanged += (string _Text) => { m_Login = _Text; UpdateLoginCondition(); };

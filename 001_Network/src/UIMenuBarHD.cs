@@ -105,6 +105,15 @@ public abstract class UIMenuBarHD : UIMenuBar
 		return bar;
 	}
 
+	/// <summary>Removes the bar, if there is one (the login screen stands alone); the next use makes it again.</summary>
+	public static void DestroyInstance()
+	{
+		if (s_Instance.IsNotNULL())
+		{
+			s_Instance.Remove(-1f);
+		}
+	}
+
 	public override void Create(Rect _Rect)
 	{
 		base.Create(_Rect);

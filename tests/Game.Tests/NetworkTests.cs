@@ -36,22 +36,57 @@ public class NetworkTests
 	}
 
 	/// <summary>
-	/// J1: the lobby's sign-in button logs the guest out to the login screen (the connection closed), and the guest
-	/// button there logs the same guest in again.
+	/// J1: the lobby's sign-in button logs the guest out to the login screen (the connection closed, no menu bar),
+	/// where a player logs in with his e-mail; after his sign-out the login field shows his stored e-mail, and the
+	/// password alone logs him in with it. The guest button then logs the same guest in again.
 	/// </summary>
 	[Fact]
 	public void SignInButtonLogsOutToTheLoginScreen()
 	{
 		ulong id = Account.instance.Info.ID;
-		if (UIRender.HostTap("game_selector/close"))
-			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("game_selector/close") == null, 5f));
-		Assert.True(UIRender.HostTap("\"" + Language.Get("MENU_BASE_SIGNIN").ToUpperInvariant() + "\""));
-		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("button_guest") != null, 5f));
+		string nick = "Walker" + Guid.NewGuid().ToString("N").Substring(0, 6);
+		UserAccount walker = m_Session.Server.Accounts.Create(nick + "@example.com", "secret", nick);
+		SignOut("MENU_BASE_SIGNIN");
 		Assert.Null(Account.instance.Info);
 		Assert.False(GameClient.instance.IsConnected);
+		Assert.Null(UIRender.HostFindNode("menu_bar_button_store"));
+		Type("move_group/login", walker.Login);
+		LogIn("secret", walker.ID);
+
+		SignOut("MENU_BASE_SIGNOUT");
+		Assert.Equal(walker.Login, ((UITextField)UIRender.HostFindNode("move_group/login")).Text);
+		LogIn("secret", walker.ID);
+
+		SignOut("MENU_BASE_SIGNOUT");
 		Assert.True(UIRender.HostTap("button_guest"));
 		Assert.True(EngineHost.RunUntil(() => Account.instance.Info != null && UIRender.HostFindNode("button_playnow") != null, 20f));
 		Assert.Equal(id, Account.instance.Info.ID);
+	}
+
+	/// <summary>Taps the mini button of that text (the game selector of a first lobby closed first) and waits for the login screen.</summary>
+	private static void SignOut(string _Key)
+	{
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("button_playnow") != null, 10f));
+		if (UIRender.HostTap("game_selector/close"))
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("game_selector/close") == null, 5f));
+		Assert.True(UIRender.HostTap("\"" + Language.Get(_Key).ToUpperInvariant() + "\""));
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("button_guest") != null, 5f));
+	}
+
+	/// <summary>Taps the field and types into it.</summary>
+	private static void Type(string _Field, string _Text)
+	{
+		Assert.True(UIRender.HostTap(_Field));
+		Assert.True(UIRender.HostType(_Text));
+	}
+
+	/// <summary>Types the password and taps the login button: the lobby opens for the player.</summary>
+	private static void LogIn(string _Password, long _ID)
+	{
+		Type("move_group/password", _Password);
+		Assert.True(UIRender.HostTap("button_login"));
+		Assert.True(EngineHost.RunUntil(() => Account.instance.Info != null && UIRender.HostFindNode("button_playnow") != null, 20f));
+		Assert.Equal((ulong)_ID, Account.instance.Info.ID);
 	}
 
 	/// <summary>A request whose reply payload /R/P/ECHO@V is read by its parser, as the program's packets do.</summary>
