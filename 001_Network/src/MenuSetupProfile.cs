@@ -88,7 +88,7 @@ public class MenuSetupProfile : MultiviewNode
 			{
 				UIProcessing.DestroyInstance();
 				if (m_ErrorText.IsNotNULL())
-					m_ErrorText.Text = _Error ?? string.Empty;
+					m_ErrorText.Text = Language.Get("LOGIN_ERROR_BAD_NICK");
 			},
 			() => UIProcessing.DestroyInstance()));
 	}
