@@ -2,6 +2,7 @@
 // scripts, since engine scenes are not written; likewise each prefab the code loads from Resources.
 using System;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public static class Scenes
@@ -74,7 +75,7 @@ public static class Scenes
 	{
 		new GameObject("Main", typeof(ThreadDispatcher), typeof(GameClient), typeof(StatisticManager), typeof(AssetBundleManager), typeof(GameManager));
 		new GameObject("Screenshot", typeof(ScreenshotManager));
-		// The table manager with its games' loaders, which take the play-now events from the start.
-		PluginUtility.CreateSinglton<TableManager>();
+		// The table manager with its games' loaders, which take the play-now events from the start: its static constructor makes the one.
+		RuntimeHelpers.RunClassConstructor(typeof(TableManager).TypeHandle);
 	}
 }
