@@ -92,6 +92,9 @@ namespace GameServer
 		/// </summary>
 		private static readonly Dictionary<long, KeyValuePair<DateTime, long>> m_Sent = new Dictionary<long, KeyValuePair<DateTime, long>>();
 		private static readonly List<InboxThread> m_Threads = new List<InboxThread>();
+		/// <summary>
+		/// The gifts each player keeps (under its own lock: PLAYER reads them under Accounts.Sync).
+		/// </summary>
 		private static readonly Dictionary<long, Dictionary<string, int[]>> m_Gifts = new Dictionary<long, Dictionary<string, int[]>>();
 		private static long m_NextTableID = 5001;
 		private static long m_NextThreadID = 1;
@@ -646,7 +649,7 @@ namespace GameServer
 					me.Chips -= total;
 			}
 
-			lock (m_Lock)
+			lock (m_Gifts)
 			{
 				foreach (long id in receivers)
 				{
@@ -665,6 +668,8 @@ namespace GameServer
 					new XAttribute("FROM_ID", me.ID), new XAttribute("NICK", me.Nick), new XAttribute("TYPEID", type), new XAttribute("PROPERTY", property ? 1 : 0)));
 			}
 			PushBalance(server, me);
+			foreach (long id in receivers)
+				TournamentHandlers.PushProfile(server, server.Accounts.Find(id));
 			_Connection.Reply(_Command, new XElement("GIFT", new XAttribute("TYPEID", type), new XAttribute("DAILY_BONUS", 0)));
 		}
 
@@ -679,7 +684,7 @@ namespace GameServer
 
 			long id = _Command.GetLong('u', _Connection.Account.ID);
 			XElement gifts = new XElement("GIFTS");
-			lock (m_Lock)
+			lock (m_Gifts)
 			{
 				Dictionary<string, int[]> owned;
 				if (m_Gifts.TryGetValue(id, out owned))
@@ -689,11 +694,31 @@ namespace GameServer
 						gifts.Add(new XElement("GIFT", new XAttribute("TYPEID", pair.Key), new XAttribute("COUNT", pair.Value[0]),
 							new XAttribute("BOUGHT", pair.Value[1]), new XAttribute("GIVEN", pair.Value[2])));
 					}
-					if (owned.Count > 0)
-						gifts.SetAttributeValue("TOP", owned.OrderByDescending(p => p.Value[0]).First().Key);
+					gifts.SetAttributeValue("TOP", TopGift(id));
 				}
 			}
 			_Connection.Reply(_Command, gifts);
+		}
+
+		/// <summary>
+		/// PLAYER's TOPITEMS, whose PROPERTY the profile's property tile reads: GETGIFTS' TOP. Null
+		/// while the player keeps nothing.
+		/// </summary>
+		public static XElement TopItems(long _AccountID)
+		{
+			string top;
+			lock (m_Gifts)
+				top = TopGift(_AccountID);
+			return top == null ? null : new XElement("TOPITEMS", new XAttribute("PROPERTY", top));
+		}
+
+		/// <summary>The type the player keeps most of, or null (call under m_Gifts).</summary>
+		private static string TopGift(long _AccountID)
+		{
+			Dictionary<string, int[]> owned;
+			if (!m_Gifts.TryGetValue(_AccountID, out owned))
+				return null;
+			return owned.Where(p => p.Value[0] > 0).OrderByDescending(p => p.Value[0]).Select(p => p.Key).FirstOrDefault();
 		}
 
 		/// <summary>
@@ -710,7 +735,7 @@ namespace GameServer
 			XElement item = ShopItem(_Command.Get('g', string.Empty) ?? string.Empty);
 			string type = item != null ? (string)item.Attribute("TYPEID") : string.Empty;
 			bool sell = _Command.GetInt('s', 0) == 1;
-			lock (m_Lock)
+			lock (m_Gifts)
 			{
 				Dictionary<string, int[]> owned;
 				int[] counts;
@@ -728,6 +753,7 @@ namespace GameServer
 					me.Chips += ParseLong((string)item.Attribute("VALUE"));
 				PushBalance(server, me);
 			}
+			TournamentHandlers.PushProfile(server, me);
 			_Connection.Reply(_Command);
 		}
 

@@ -170,7 +170,8 @@ namespace GameServer
 				new XAttribute("REGDATE", new DateTimeOffset(_Account.RegDate).ToUnixTimeSeconds()),
 				new XAttribute("LASTLOGIN", new DateTimeOffset(_Account.LastLogin).ToUnixTimeSeconds()),
 				new XAttribute("ONLINE", 1), new XAttribute("SHOOTOUTLEVEL", TournamentHandlers.ShootoutLevel(_Account.ID)),
-				new XAttribute("WEEKLY_POINTS_AMOUNT", TournamentHandlers.WeeklyPoints(_Account.ID)));
+				new XAttribute("WEEKLY_POINTS_AMOUNT", TournamentHandlers.WeeklyPoints(_Account.ID)),
+				LobbyHandlers.TopItems(_Account.ID));
 		}
 		#endregion
 	}

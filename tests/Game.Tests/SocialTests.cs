@@ -95,6 +95,12 @@ public class SocialTests
 		return UIRender.HostPrintTree().Contains(_Text);
 	}
 
+	/// <summary>A top tile of the profile (experience, achievements, property, ...) shows _Text.</summary>
+	private static bool TileShows(string _Text)
+	{
+		return UIRender.GetNodesFrontToBack().OfType<UIText>().Any(t => t.NodePath.Contains("profile_icons/") && t.DisplayText == _Text);
+	}
+
 	/// <summary>Closes the menu window (friends, signals) and what it opened.</summary>
 	private static void CloseMenu()
 	{
@@ -290,10 +296,12 @@ public class SocialTests
 				Tap("property_grid/property/buy_button");
 			TapText("frame_buy/button_buy", Language.Get("SHOP_BUY_BUTTON"));
 			Until(() => Me.Chips == 12000 && Account.instance.Info.RealAmount == 12000, "the yacht is paid");
+			Until(() => TileShows("YACHT"), "the profile's property tile shows the yacht");
 			Tap("property_grid/group/button");
 			Tap("property_grid/property/buy_button");
 			TapText("frame_buy/button_buy", Language.Get("PROPERTY_SELL_BUTTON").Split('{')[0]);
 			Until(() => Me.Chips == 20000 && Account.instance.Info.RealAmount == 20000, "the yacht is sold");
+			Until(() => !TileShows("YACHT"), "the property tile lets the yacht go");
 		}
 		finally
 		{
