@@ -35,7 +35,7 @@ namespace GameServer
 			new Item { List = "buy_gold_actions", ID = "gold_50", Name = "50 coins", Usd = 4.99, Amount = 50, Event = "BOUGHT_GOLD" },
 			new Item { List = "buy_gold_actions", ID = "gold_300", Name = "300 coins", Usd = 19.99, Amount = 300, Event = "BOUGHT_GOLD", Bonus = 1, Badge = 3, SaleSeconds = 86400 },
 			new Item { List = "buy_vip_actions", ID = "vip_30", Name = "VIP for 30 days", Usd = 9.99, Amount = 30, Event = "BOUGHT_VIP" },
-			new Item { List = "lottery", ID = "tickets_5_coins", Name = "5 lottery tickets", Coins = 8, Amount = 5, Event = "BOUGHT_LOTTERY_TICKETS" },
+			new Item { List = "lottery", ID = "tickets_20", Name = "20 lottery tickets", Usd = 2.99, Amount = 20, Event = "BOUGHT_LOTTERY_TICKETS" },
 		};
 
 		private const string PATH = "poker/automation/";

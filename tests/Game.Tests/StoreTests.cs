@@ -156,6 +156,31 @@ public class StoreTests : IDisposable
 		}
 	}
 
+	/// <summary>J16, J19: with no ticket left, the lottery's buy-more buys its tier at the billing stand-in, which answers
+	/// unpaid: the connecting overlay ends, no ticket comes, and the lottery stays open.</summary>
+	[Fact]
+	public void LotteryBuyMoreUnpaidEnds()
+	{
+		lock (m_Session.Server.Accounts.Sync)
+			Me.LotteryTickets = 0;
+		UIDialogLottery.Instantiate(true);
+		try
+		{
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("Lottery/title") != null, 5f));
+			Assert.True(UIRender.HostTap("buymore_button"));
+			Assert.NotNull(UIProcessing.instance);
+			Assert.True(EngineHost.RunUntil(() => UIProcessing.instance == null, 8f), UIRender.HostPrintTree());
+			Assert.Equal(0, Me.LotteryTickets);
+			Assert.NotNull(UIDialogModal.Find("LotteriDialog"));
+		}
+		finally
+		{
+			UIDialogModal dialog = UIDialogModal.Find("LotteriDialog");
+			if (dialog != null)
+				dialog.Remove(false);
+		}
+	}
+
 	/// <summary>J17: the free chips entry's video banner says that no video is available.</summary>
 	[Fact]
 	public void FreeChipsShowNoVideoAvailable()
