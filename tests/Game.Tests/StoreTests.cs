@@ -161,6 +161,7 @@ public class StoreTests : IDisposable
 	[Fact]
 	public void LotteryBuyMoreUnpaidEnds()
 	{
+		int tickets = Me.LotteryTickets;
 		lock (m_Session.Server.Accounts.Sync)
 			Me.LotteryTickets = 0;
 		UIDialogLottery.Instantiate(true);
@@ -175,9 +176,10 @@ public class StoreTests : IDisposable
 		}
 		finally
 		{
-			UIDialogModal dialog = UIDialogModal.Find("LotteriDialog");
-			if (dialog != null)
-				dialog.Remove(false);
+			UIRender.HostTap("LotteriDialog/dialog_pivot/window/button_close");
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("LotteriDialog") == null, 3f));
+			lock (m_Session.Server.Accounts.Sync)
+				Me.LotteryTickets = tickets;
 		}
 	}
 
