@@ -436,19 +436,28 @@ namespace GameServer
 
 		/// <summary>
 		/// "CLAIMCOLLECTIONREWARD": pays the REWARD chips of a built collection; the next kind of
-		/// collection follows.
+		/// collection follows, replied as collecting (the order of the client's states). The stand-in
+		/// deals no cards, so it is collected at once after, and COLLECTION_STATE tells the client to fetch it.
 		/// </summary>
 		private static void ClaimCollectionReward(Connection _Connection, Command _Command)
 		{
+			bool claimed = false;
 			CollectionCommand(_Connection, _Command, delegate(UserAccount _Account, State _State)
 			{
 				if (_State.CollectionState != COLLECTION_BUILT)
 					return "COLLECTION_NOT_BUILT";
 				_Account.Chips += Catalogue.CollectionKinds[_State.CollectionIndex].Reward;
 				_State.CollectionIndex = (_State.CollectionIndex + 1) % Catalogue.CollectionKinds.Length;
-				_State.CollectionState = COLLECTION_COLLECTED;
+				_State.CollectionState = COLLECTION_COLLECTING;
+				claimed = true;
 				return null;
 			});
+			if (claimed)
+			{
+				lock (_Connection.Server.Accounts.Sync)
+					Get(_Connection.Account.ID).CollectionState = COLLECTION_COLLECTED;
+				_Connection.Server.Push(_Connection.Account.ID, LobbyHandlers.Notify("COLLECTION_STATE", new XElement("M", new XAttribute("INSTANT", 0))));
+			}
 		}
 
 		/// <summary>

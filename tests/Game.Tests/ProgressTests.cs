@@ -27,6 +27,8 @@ public class ProgressTests
 	{
 		m_Session = _Session;
 		Assert.True(EngineHost.RunUntil(() => GameClient.instance.IsConnected, 10f));
+		if (UIRender.HostTap("game_selector/close"))
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("game_selector/close") == null, 5f));
 	}
 
 	/// <summary>Closes the dialog of that root name with its own close button.</summary>
@@ -124,23 +126,35 @@ public class ProgressTests
 		Assert.Equal(claimed, Chips);
 	}
 
-	/// <summary>J25: a collection started, built at once (its coins go) and claimed credits its reward.</summary>
+	/// <summary>J25: the profile's collections page starts a collection, builds it at once (its coins go) and claims it,
+	/// which credits its reward; the page then follows the client's states (claimed, collecting, collected) to the next
+	/// collection, ready to start.</summary>
 	[Fact]
 	public void CollectionStartedBuiltAndClaimedCreditsItsReward()
 	{
 		Collection collection = null;
 		CollectionManager.instance.OnUpdateCollection += (_Collection, _State) => collection = _Collection;
-		Assert.True(EngineHost.RunUntil(() => collection != null, 5f));
-		bool failed = false;
-		CollectionManager.instance.CreateCollection(() => failed = true);
-		Assert.True(EngineHost.RunUntil(() => collection != null && collection.State == CollectionState.Building, 5f));
-		CollectionManager.instance.BuildCollection(_Shown => failed = true);
-		Assert.True(EngineHost.RunUntil(() => collection.State == CollectionState.Built, 5f));
+		MenuProfile.Instantiate(UIProfile.PageType.Collection);
+		string collected = Language.Get("COLLECTION_COLLECTED_INFO").ToUpperInvariant();
+		Assert.True(EngineHost.RunUntil(() => collection != null && Info() == collected, 5f));
+		ulong first = collection.TypeID;
+		Assert.True(UIRender.HostTap("profile_collections/root/bottom_area/button"));
+		Assert.True(EngineHost.RunUntil(() => collection.State == CollectionState.Building && Info() != null && Info() != collected, 5f));
+		Assert.True(UIRender.HostTap("profile_collections/root/bottom_area/button"));
+		Assert.True(EngineHost.RunUntil(() => collection.State == CollectionState.Built && Info() == Language.Get("COLLECTION_BUILT_INFO").ToUpperInvariant(), 5f));
 		Assert.True(EngineHost.RunUntil(() => Account.instance.Info.Gold == Me.Gold, 3f));
 		long before = Chips;
-		CollectionManager.instance.ClaimReward(null, () => failed = true);
+		Assert.True(UIRender.HostTap("profile_collections/root/bottom_area/button"));
 		Assert.True(EngineHost.RunUntil(() => Chips > before && Account.instance.Info.Amount == Chips, 5f));
-		Assert.False(failed);
+		Assert.True(EngineHost.RunUntil(() => collection.State == CollectionState.Collected && collection.TypeID != first && Info() == collected, 5f));
+		MenuProfile.DestroyDialog();
+	}
+
+	/// <summary>The info text of the collections page's button area (null: none shown).</summary>
+	private static string Info()
+	{
+		UIText info = UIRender.HostFindNode("profile_collections/root/bottom_area/info") as UIText;
+		return info != null ? info.Text : null;
 	}
 
 	/// <summary>J26: the profile's cups page lists the cups the player won.</summary>
