@@ -261,7 +261,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Ends the week's tournament: each player with points gets the reward of the rank his place
-		/// falls in (chips and gold, paid here once) and the WEEKLY_TOURNAMENT_FINISHED user event
+		/// falls in (chips, gold and its CUP, if any, paid here once) and the WEEKLY_TOURNAMENT_FINISHED user event
 		/// with his POINTS, PLACE and the RANK; the points start again from none.
 		/// </summary>
 		public static void FinishWeeklyTournament(Server _Server)
@@ -280,6 +280,8 @@ namespace GameServer
 					{
 						account.Chips += (long)rank.Attribute("CHIPS");
 						account.Gold += (long)rank.Attribute("GOLD");
+						if ((int)rank.Attribute("CUP") != 0)
+							CupHandlers.Award(account.ID, (int)rank.Attribute("CUP"));
 					}
 				EventHandlers.Add(_Server, account.ID, new XElement("EVENT", new XAttribute("TYPE", "WEEKLY_TOURNAMENT_FINISHED"),
 					new XAttribute("TOURNAMENT_ID", Catalogue.WEEKLY_TOURNAMENT_ID), new XAttribute("POINTS", points[account.ID]),

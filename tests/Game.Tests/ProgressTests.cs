@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Bonuses and progress (J18, J19, J24-J27) through the screens' and managers' own code against the server's stand-in:
-/// the daily bonus, the lottery ticket, achievements, the card collection, cups and daily quests.
+/// Bonuses and progress (J18, J19, J24, J25, J27) through the screens' and managers' own code against the server's stand-in:
+/// the daily bonus, the lottery ticket, achievements, the card collection and daily quests (cups: TournamentTests).
 /// </summary>
 [Collection("Session")]
 public class ProgressTests
@@ -155,17 +155,6 @@ public class ProgressTests
 	{
 		UIText info = UIRender.HostFindNode("profile_collections/root/bottom_area/info") as UIText;
 		return info != null ? info.Text : null;
-	}
-
-	/// <summary>J26: the profile's cups page lists the cups the player won.</summary>
-	[Fact]
-	public void CupsOfThePlayerList()
-	{
-		lock (m_Session.Server.Accounts.Sync)
-			CupHandlers.Award(Me.ID, 1);
-		MenuProfile.Instantiate(UIProfile.PageType.Cups);
-		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("profile_cups") != null && UIRender.HostFindNode("profile_cups").GetComponentsInChildren<UICup>().Length > 0, 5f));
-		MenuProfile.DestroyDialog();
 	}
 
 	/// <summary>J27: poker hands played finish the hands quest; the list the next login brings (a reconnect) lets the dialog claim it.</summary>

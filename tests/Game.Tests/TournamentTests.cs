@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// The tournament jobs from the lobby of the guest session: the hub (J20), sit-n-go (J21), shootout (J22) and the
-/// weekly tournament rating (J23), against the server's stand-in.
+/// weekly tournament rating (J23) with its cup (J26), against the server's stand-in.
 /// </summary>
 [Collection("Session")]
 public class TournamentTests
@@ -141,7 +141,7 @@ public class TournamentTests
 	}
 
 	/// <summary>J23: the end of the week pays the reward of the guest's place once and shows it (WEEKLY_TOURNAMENT_FINISHED);
-	/// the tournaments count it as unread until the rating is opened.</summary>
+	/// the tournaments count it as unread until the rating is opened; the place's cup is on the profile's cups page.</summary>
 	[Fact]
 	public void WeeklyTournamentEndPaysThePlace()
 	{
@@ -165,6 +165,10 @@ public class TournamentTests
 		Play<UITournamentButtonWeekly>(null);
 		Assert.Equal(0, TournamentManager.instance.GetUnreadCount());
 		CloseDialogs();
+		// The first place's rank gives its cup (J26), which the profile's cups page shows.
+		MenuProfile.Instantiate(UIProfile.PageType.Cups);
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("profile_cups") != null && UIRender.HostFindNode("profile_cups").GetComponentsInChildren<UICup>().Length > 0, 5f));
+		MenuProfile.DestroyDialog();
 	}
 
 	/// <summary>The refusals before TN_PLAYNOW: a sit-n-go without the chips of its buy-in offers the chips store; shootout
