@@ -157,7 +157,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// PLAYER as PlayerInfo(XElement) reads it; dates are Unix seconds.
+		/// PLAYER as PlayerInfo(XElement) reads it (call under Accounts.Sync); dates are Unix seconds.
 		/// </summary>
 		public static XElement Player(UserAccount _Account)
 		{
@@ -170,7 +170,8 @@ namespace GameServer
 				new XAttribute("REGDATE", new DateTimeOffset(_Account.RegDate).ToUnixTimeSeconds()),
 				new XAttribute("LASTLOGIN", new DateTimeOffset(_Account.LastLogin).ToUnixTimeSeconds()),
 				new XAttribute("ONLINE", 1), new XAttribute("SHOOTOUTLEVEL", TournamentHandlers.ShootoutLevel(_Account.ID)),
-				new XAttribute("WEEKLY_POINTS_AMOUNT", TournamentHandlers.WeeklyPoints(_Account.ID)));
+				new XAttribute("WEEKLY_POINTS_AMOUNT", TournamentHandlers.WeeklyPoints(_Account.ID)),
+				new XAttribute("STATUS", ProgressHandlers.GetStatus(_Account.ID)));
 		}
 		#endregion
 	}
