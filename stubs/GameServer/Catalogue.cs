@@ -514,8 +514,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// GAMES/GAME (GameInfo): GID, NAME, TITLE, ICON_ID, PRIORITY, NEW, ENABLED, APP_ENABLED, and
-		/// empty APP_URL and LAUNCH_URL, so that the client never offers to open a store or another app.
+		/// GAMES/GAME (GameInfo): GID, NAME, TITLE, ICON_ID, PRIORITY, NEW, ENABLED, APP_ENABLED, APP_URL
+		/// (the game's store link, which ExternalApp opens, e.g. from the more-games list) and an empty
+		/// LAUNCH_URL (no other app is installed).
 		/// </summary>
 		public static XElement GameList()
 		{
@@ -523,7 +524,7 @@ namespace GameServer
 				new XAttribute("GID", g.GID), new XAttribute("NAME", g.Name), new XAttribute("TITLE", g.Title),
 				new XAttribute("ICON_ID", g.Icon), new XAttribute("PRIORITY", g.Priority), new XAttribute("NEW", 0),
 				new XAttribute("ENABLED", 1), new XAttribute("APP_ENABLED", 1),
-				new XAttribute("APP_URL", string.Empty), new XAttribute("LAUNCH_URL", string.Empty))));
+				new XAttribute("APP_URL", "market://details?id=com.casino." + g.Name), new XAttribute("LAUNCH_URL", string.Empty))));
 		}
 		#endregion
 
