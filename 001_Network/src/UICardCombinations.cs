@@ -88,7 +88,8 @@ public class UICardCombinations : UINode
 	private void Create(Rect _Rect, PokerBase _Table)
 	{
 		List<PokerCombination> combinations = Combinations;
-		float rowHeight = AppConfig.IS_HD ? ROW_HEIGHT_HD : ROW_HEIGHT_SD;
+		// The rows share the height they are given (the panel of the table's layout), each at most its own height.
+		float rowHeight = Mathf.Min(AppConfig.IS_HD ? ROW_HEIGHT_HD : ROW_HEIGHT_SD, _Rect.height / combinations.Count - ROW_GAP);
 		base.Create(new Rect(_Rect.x, _Rect.y, _Rect.width, combinations.Count * (rowHeight + ROW_GAP)));
 
 		for (int i = 0; i < combinations.Count; i++)
