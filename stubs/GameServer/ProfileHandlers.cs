@@ -63,14 +63,17 @@ namespace GameServer
 		/// The reply body of a page of this family, or null when the request is not one of them:
 		/// "client/form" (a support request: ok with a ticket number), "client/report/{topic}" (a
 		/// complaint about a player who exists), "poker/content_upload.php" (a screenshot: the url it
-		/// is kept under when the checksum holds), "logs" (statistics events, one a line) and, on GET, a
-		/// help site's page (a plain page naming the page and the language asked).
+		/// is kept under when the checksum holds), "logs" (statistics events, one a line) and, on GET, the
+		/// "metrics" events (kept with their query, as the logs) and a help site's page (a plain page
+		/// naming the page and the language asked).
 		/// </summary>
 		public static string Page(Server _Server, string _Method, string _Path, string _Target, byte[] _Body)
 		{
 			Dictionary<string, string> query = Form(_Target.Contains('?') ? _Target.Substring(_Target.IndexOf('?') + 1) : string.Empty);
 			if (_Method == "GET" && HELP_PAGES.Contains(_Path))
 				return "<html><body><h1>" + _Path + "</h1><p>" + (query.ContainsKey("lang") ? query["lang"] : string.Empty) + "</p></body></html>";
+			if (_Method == "GET" && _Path == "metrics")
+				return Keep(_Path, query, _Body, null);
 			if (_Method != "POST")
 				return null;
 			if (_Path == "logs")
