@@ -459,9 +459,9 @@ namespace GameServer
 
 		/// <summary>
 		/// "ADDBUDDY -u{id}": makes the friendship at once (the client builds no ACCEPTBUDDY and
-		/// reads no FRIENDSHIP_REQUEST, so nobody could answer a request); the player gets an
-		/// ACCEPTED_AS_BUDDY user event. Replies /R/P/CODE VALUE 1; an unknown player or the caller
-		/// himself is an error with ERROR_ID.
+		/// reads no FRIENDSHIP_REQUEST, so nobody could answer a request), with no user event (it
+		/// reads no ACCEPTED_AS_BUDDY either). Replies /R/P/CODE VALUE 1; an unknown player or the
+		/// caller himself is an error with ERROR_ID.
 		/// </summary>
 		private static void AddBuddy(Connection _Connection, Command _Command)
 		{
@@ -483,8 +483,6 @@ namespace GameServer
 				Requests(me.ID).Remove(id);
 				MakeFriends(server, me.ID, id);
 			}
-			EventHandlers.Add(server, id, new XElement("EVENT", new XAttribute("TYPE", "ACCEPTED_AS_BUDDY"),
-				new XAttribute("FROM_ID", me.ID), new XAttribute("NICK", me.Nick)));
 			_Connection.Reply(_Command, new XElement("CODE", new XAttribute("VALUE", 1)));
 		}
 
@@ -511,8 +509,6 @@ namespace GameServer
 				_Connection.Fail(_Command, "NO_REQUEST");
 				return;
 			}
-			EventHandlers.Add(server, id, new XElement("EVENT", new XAttribute("TYPE", "ACCEPTED_AS_BUDDY"),
-				new XAttribute("FROM_ID", me.ID), new XAttribute("NICK", me.Nick)));
 			_Connection.Reply(_Command);
 		}
 
@@ -602,8 +598,8 @@ namespace GameServer
 		/// <summary>
 		/// "GIFT -g{type} -u{ids}" (and "BUYGIFT"): buys the shop item for each player (the caller
 		/// when none is given) at its price in chips (coins for VIP items); a property item is kept
-		/// by each receiver (GETGIFTS). Replies /R/P/GIFT TYPEID; each other receiver gets a
-		/// GIFT_RECEIVED user event.
+		/// by each receiver (GETGIFTS). Replies /R/P/GIFT TYPEID; no user event tells the receivers
+		/// (the client reads no GIFT_RECEIVED).
 		/// </summary>
 		private static void Gift(Connection _Connection, Command _Command)
 		{
@@ -621,7 +617,6 @@ namespace GameServer
 			}
 			long price = ParseLong((string)item.Attribute("VALUE"));
 			bool coins = (string)item.Attribute("VIP") == "1";
-			bool property = (string)item.Attribute("PROPERTY") == "1";
 
 			List<long> receivers = Ids(_Command.Raw('u', string.Empty)).Distinct().ToList();
 			if (receivers.Count == 0)
@@ -659,11 +654,6 @@ namespace GameServer
 				}
 			}
 
-			foreach (long id in receivers.Where(r => r != me.ID))
-			{
-				EventHandlers.Add(server, id, new XElement("EVENT", new XAttribute("TYPE", "GIFT_RECEIVED"),
-					new XAttribute("FROM_ID", me.ID), new XAttribute("NICK", me.Nick), new XAttribute("TYPEID", type), new XAttribute("PROPERTY", property ? 1 : 0)));
-			}
 			PushBalance(server, me);
 			_Connection.Reply(_Command, new XElement("GIFT", new XAttribute("TYPEID", type), new XAttribute("DAILY_BONUS", 0)));
 		}
