@@ -905,7 +905,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// "REMOVEMESSAGE -t{message}": marks the caller's own message deleted.
+		/// "REMOVEMESSAGE -t{message}": marks the caller's own message deleted and tells him with a
+		/// MESSAGE user event carrying it (the client leaves the removal to the server).
 		/// </summary>
 		private static void RemoveMessage(Connection _Connection, Command _Command)
 		{
@@ -913,15 +914,21 @@ namespace GameServer
 				return;
 			long me = _Connection.Account.ID;
 			long id = _Command.GetLong('t', 0);
+			List<XElement> removed = new List<XElement>();
 			lock (m_Lock)
 			{
 				foreach (InboxThread thread in m_Threads)
 				{
 					InboxMessage message = thread.Messages.FirstOrDefault(m => m.ID == id && m.From == me);
 					if (message != null)
+					{
 						message.Deleted = true;
+						removed.Add(MessageNode(message, thread.ID));
+					}
 				}
 			}
+			foreach (XElement message in removed)
+				EventHandlers.Add(_Connection.Server, me, new XElement("EVENT", new XAttribute("TYPE", "MESSAGE"), message));
 			if (_Command.IsRequest)
 				_Connection.Reply(_Command);
 		}

@@ -328,9 +328,9 @@ public class SocialTests
 			Assert.Single(UIRender.GetNodesFrontToBack().OfType<UIMessageView>());
 			Type("text_field/message_field", "See you");
 			Until(() => Shows("\"See you\"") && Shows("\"Hello there\""), "the answer is in the thread");
+			EngineHost.Run(2f);	// the reload after the answer is done: the removal alone drops the message
 			UIRender.GetNodesFrontToBack().OfType<UIButton>().First(b => b.Parent is UIMessageView && b.Text == "Hello there").Deferred();
 			TapText("baloon/copy", Language.Get("POPUP_MENU_DELETE"));
-			MenuSignals.Instantiate(UISignals.PageType.Messages, null);
 			Until(() => Shows("\"See you\"") && !Shows("\"Hello there\""), "the message is removed");
 		}
 		finally
