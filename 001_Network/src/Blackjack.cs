@@ -585,6 +585,16 @@ public class Blackjack : ChipSceneTable
 
 	#region Players
 
+	public override bool GetRectForPlayer(PlayerBase _Player, ref Rect _Rect)
+	{
+		return m_GUIPlayersAnim.IsNotNULL() && m_GUIPlayersAnim.GetRectForPlayer(_Player, ref _Rect);
+	}
+
+	public override UINode GetGiftView(ulong _PlayerID)
+	{
+		return m_GUIPlayersAnim.IsNotNULL() ? m_GUIPlayersAnim.GetGiftView(_PlayerID) : null;
+	}
+
 	private void AddBlackjackPlayer(PlayerInfo _Info, bool _Created)
 	{
 		BlackjackPlayerInfo info = _Info as BlackjackPlayerInfo;

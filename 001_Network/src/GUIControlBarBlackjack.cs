@@ -329,6 +329,14 @@ public abstract class GUIControlBarBlackjack : GUIControlBarWithRaiseBase
         }
     }
 
+    /// <summary>
+    /// The slider opens at the bet built so far, so a confirm deals it.
+    /// </summary>
+    protected override double DefaultAmount
+    {
+        get { return (m_Player == null || m_Player.CurrentBet <= 0) ? Min : m_Player.CurrentBet; }
+    }
+
     protected override GameID GameIdentify { get { return GameID.BLACKJACK; } }
 
     public override Rect RaiseControlRect
@@ -522,6 +530,9 @@ public abstract class GUIControlBarBlackjack : GUIControlBarWithRaiseBase
                 m_PrevRaiseIsAvaible = !m_PrevRaiseIsAvaible;
                 EnableRaiseButton(m_PrevRaiseIsAvaible);
             }
+            // Double takes max's place while the bet built can be doubled.
+            if (ButtonDoubleBetWithRaise.gameObject.activeSelf != DoubleResolver())
+                EnableDoubleBet(DoubleResolver());
         }
     }
 

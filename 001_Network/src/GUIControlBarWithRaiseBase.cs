@@ -4,10 +4,10 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the control bars that have a raise (or bet) button with a slider: the poker bar and
-/// the blackjack bar. The first tap on the raise button opens the slider between Min and Max; the
-/// slider's confirm (the same button, now labelled with the amount) calls RaiseOrBet. The first
-/// time the slider opens a short tutorial shows how to use it, and the game is asked for more time
-/// meanwhile.
+/// the blackjack bar. The first tap on the raise button opens the slider between Min and Max, at
+/// DefaultAmount; the slider's confirm (the same button, now labelled with the amount) calls
+/// RaiseOrBet. The first time the slider opens a short tutorial shows how to use it, and the game
+/// is asked for more time meanwhile.
 /// </summary>
 public abstract class GUIControlBarWithRaiseBase : UINode
 {
@@ -41,8 +41,11 @@ public abstract class GUIControlBarWithRaiseBase : UINode
 	/// <summary>The largest amount the slider offers.</summary>
 	protected abstract double Max { get; }
 
-	/// <summary>Max is all the player's money (the slider says all-in at the top).</summary>
-	protected virtual bool MaxIsAllMoney { get { return true; } }
+	/// <summary>The amount the slider opens at.</summary>
+	protected virtual double DefaultAmount { get { return Min; } }
+
+	/// <summary>Max is all the player's money (the slider says all-in at the top); else the top shows its amount.</summary>
+	protected virtual bool MaxIsAllMoney { get { return false; } }
 
 	/// <summary>The bar shows the slider tutorial the first time.</summary>
 	protected virtual bool HasTutorial { get { return true; } }
@@ -153,7 +156,7 @@ public abstract class GUIControlBarWithRaiseBase : UINode
 			return false;
 		}
 
-		RaiseControlSlider.Show(min, max, min, MaxIsAllMoney);
+		RaiseControlSlider.Show(min, max, Math.Min(max, Math.Max(min, DefaultAmount)), MaxIsAllMoney);
 
 		string key = RAISE_TUTORIAL_SHOWN_KEY + GameIdentify;
 		if (HasTutorial && PlayerPrefs.GetInt(key, 0) == 0)

@@ -851,6 +851,16 @@ public class Roulette : ChipSceneTable
 	#endregion
 
 	#region Players
+	public override bool GetRectForPlayer(PlayerBase _Player, ref Rect _Rect)
+	{
+		return m_GUIPlayersAnim.IsNotNULL() && m_GUIPlayersAnim.GetRectForPlayer(_Player, ref _Rect);
+	}
+
+	public override UINode GetGiftView(ulong _PlayerID)
+	{
+		return m_GUIPlayersAnim.IsNotNULL() ? m_GUIPlayersAnim.GetGiftView(_PlayerID) : null;
+	}
+
 	private void AddRoulettePlayer(PlayerInfo _Info, bool _Created)
 	{
 		if (_Info == null)

@@ -80,27 +80,39 @@ public class BlackjackTests
 		});
 	}
 
-	/// <summary>The bet buttons' rules: min, double, remove all (no deal then), max (the table's limit, no double beyond it); repeat offers the last confirmed bet next round.</summary>
+	/// <summary>
+	/// The bets built on the bar are the bets dealt: min then double (which takes max's place) deals 10; remove all
+	/// gives max back, and max deals the table's limit, its label over the seat; repeat offers the last bet.
+	/// </summary>
 	[Fact]
-	public void BetMinDoubleRemoveMaxRepeat()
+	public void BetsBuiltOnTheBarAreDealt()
 	{
 		Blackjack table = Open();
 		try
 		{
 			PlayerManualBlackjack player = table.ManualPlayer;
-			Server(table).StackShoe(new[] { 10, 10, 10, 7 }.Select(v => new SCard(3, v)));
+			Server(table).StackShoe(new[] { 10, 10, 10, 7, 10, 10, 10, 7 }.Select(v => new SCard(3, v)));
 			Bet(player);
-			Assert.False(player.RepeatBetAvaible());
-			player.DoubleBet();
+			Tap("bet_buttons_with_raise/double/active");
 			Assert.Equal(10d, player.CurrentBet);
+			Confirm(player);
+			player.Stand();
+			Assert.True(EngineHost.RunUntil(() => player.RepeatBetAvaible(), 20f));
+			Assert.Equal(10d, player.LastBet);
+			Bet(player);
 			player.RemoveAll();
 			Assert.False(player.DealAvaible());
-			player.MakeMaxBet();
+			double chips = player.Money;
+			Tap("\"" + Language.Get("BLACKJACK_BET_MAX") + "\n500\"");
 			Assert.Equal(500d, player.CurrentBet);
 			Assert.False(player.DoubleBetAvaible());
-			player.Deal();
-			Assert.True(EngineHost.RunUntil(() => (player.Actions & BlackjackPlayerAction.Stand) != 0, 10f));
-			Assert.Equal(500d, player.BjInfo.Hands[0].Amount);
+			Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("stack_values/stack_" + player.PlaceIndex + "_1") != null, 5f));
+			Rect seat = new Rect(), label = UIRender.HostFindNode("stack_values/stack_" + player.PlaceIndex + "_1").RectInWCS;
+			Assert.True(table.GetRectForPlayer(player, ref seat));
+			Assert.True(UICamera.viewPort.Contains(label.position) && UICamera.viewPort.Contains(label.position + label.size) && label.yMax <= seat.yMin, label + " " + seat);
+			Assert.Equal(seat.center.x, label.center.x, 1);
+			Confirm(player);
+			Assert.True(EngineHost.RunUntil(() => player.Money == chips - 500, 5f));
 			player.Stand();
 			Assert.True(EngineHost.RunUntil(() => player.RepeatBetAvaible(), 20f));
 			player.RepeatBet();
@@ -183,7 +195,7 @@ public class BlackjackTests
 			double chips = player.Money;
 			Server(table).StackShoe(_Shoe.Select(v => new SCard(1, v)));
 			Bet(player);
-			player.Deal();
+			Confirm(player);
 			_Decide(player, chips);
 		}
 		finally
@@ -232,11 +244,26 @@ public class BlackjackTests
 	/// <summary>The min bet once the bets round takes it, tapped on the bar's button (the front one named max), which lies inside the view.</summary>
 	private static void Bet(PlayerManualBlackjack _Player)
 	{
-		Assert.True(EngineHost.RunUntil(() => _Player.BetAvaible(_Player.MinBetValue()) && UIRender.HostFindNode("bet_buttons_with_raise/max/active") != null, 20f));
-		Rect button = UIRender.HostFindNode("bet_buttons_with_raise/max/active").RectInWCS;
-		Assert.True(UICamera.viewPort.Contains(button.position) && UICamera.viewPort.Contains(button.position + button.size), button.ToString());
+		Rect button = new Rect();
+		Assert.True(EngineHost.RunUntil(() => _Player.BetAvaible(_Player.MinBetValue()) && UIRender.HostFindNode("bet_buttons_with_raise/max/active") != null
+			&& UICamera.viewPort.Contains((button = UIRender.HostFindNode("bet_buttons_with_raise/max/active").RectInWCS).position) && UICamera.viewPort.Contains(button.position + button.size), 20f), button.ToString());
 		Assert.True(UIRender.HostTap("bet_buttons_with_raise/max/active"));
 		Assert.True(EngineHost.RunUntil(() => _Player.DealAvaible(), 5f));
+	}
+
+	/// <summary>
+	/// Confirms the bet built as the player does: the raise button opens the slider at it, showing its amount; a second
+	/// tap confirms it, and the hand is dealt for it.
+	/// </summary>
+	private static void Confirm(PlayerManualBlackjack _Player)
+	{
+		double bet = _Player.CurrentBet;
+		Tap("bet_buttons_with_raise/active");
+		Assert.True(EngineHost.RunUntil(() => UIRender.HostFindNode("raise_control/transfer_value_unpressed/button_confirm") != null, 5f));
+		Assert.Equal(Utility.StringFormat(Language.Get("BLACKJACK_PANEL_BET"), Utility.ToDisplayCurrencyString(bet, _ShortenedM: true)), ((UIButton)UIRender.HostFindNode("raise_control/transfer_value_unpressed/button_confirm")).Text);
+		Tap("bet_buttons_with_raise/active");
+		Assert.True(EngineHost.RunUntil(() => (_Player.Actions & BlackjackPlayerAction.Stand) != 0 || (_Player.Actions & BlackjackPlayerAction.Insurance) != 0, 10f));
+		Assert.Equal(bet, _Player.BjInfo.Hands[0].Amount);
 	}
 
 	/// <summary>The status text the screen shows for a hand ("dealer", "place 0 hand 1" ...).</summary>
