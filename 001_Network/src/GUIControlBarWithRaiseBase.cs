@@ -156,7 +156,7 @@ public abstract class GUIControlBarWithRaiseBase : UINode
 			return false;
 		}
 
-		RaiseControlSlider.Show(min, max, Math.Min(max, Math.Max(min, DefaultAmount)), MaxIsAllMoney);
+		RaiseControlSlider.Show(min, max, DefaultAmount, MaxIsAllMoney);
 
 		string key = RAISE_TUTORIAL_SHOWN_KEY + GameIdentify;
 		if (HasTutorial && PlayerPrefs.GetInt(key, 0) == 0)
