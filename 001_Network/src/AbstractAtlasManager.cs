@@ -59,7 +59,7 @@ public class AbstractAtlasManager : UIRuntimeAtlas, IUIRepackagingAtlas
         SpriteRequest request = new SpriteRequest(_UpdateCallback);
         m_Registry[key].SpriteRequestList.Add(request);
         // One callback maps to one list only; registering the same callback under another key
-        // replaces that mapping, so Unregister then cleans only the latest list.
+        // replaces that mapping, and Unregister cleans every list that holds the callback.
         m_CallbacksMap[_UpdateCallback] = m_Registry[key].SpriteRequestList;
         UIAtlasRect sprite = GetSprite(key, _ScaleMode);
         // An already baked sprite, or a sprite not on screen when no size is asked for, is handed
@@ -77,6 +77,8 @@ public class AbstractAtlasManager : UIRuntimeAtlas, IUIRepackagingAtlas
             if (m_CallbacksMap[_UpdateCallback] != null)
                 m_CallbacksMap[_UpdateCallback].RemoveAll(_SpriteRequest => _SpriteRequest.CompareCallbacks(_UpdateCallback));
             m_CallbacksMap.Remove(_UpdateCallback);
+            foreach (var registerRequest in m_Registry.Values)
+                registerRequest.SpriteRequestList.RemoveAll(_SpriteRequest => _SpriteRequest.CompareCallbacks(_UpdateCallback));
         }
     }
 
@@ -274,7 +276,7 @@ public class AbstractAtlasManager : UIRuntimeAtlas, IUIRepackagingAtlas
         // Asking about an unknown key creates an empty entry, so this call also adds to
         // m_Registry.
         if (!m_Registry.ContainsKey(_SpriteKey))
-            m_Registry[_SpriteKey] = new RegisterRequest();
+            m_Registry[_SpriteKey] = new RegisterRequest { SpriteName = _SpriteKey };
         // A copy is returned so callbacks can register or unregister while the requests are being
         // fulfilled.
         return new List<SpriteRequest>(m_Registry[_SpriteKey].SpriteRequestList);
