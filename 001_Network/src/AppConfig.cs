@@ -803,20 +803,20 @@ public class AppConfig
     }
 
     /// <summary>
-    /// Reads the field directly instead of going through Instance, so it throws unless some other
-    /// setting has already loaded the project.
+    /// Reads through Instance, so the project is loaded on first access if no other setting has
+    /// loaded it yet.
     /// </summary>
     public static int MULTIVIEW_LEVEL_RESTRICTION
     {
         get {
-            return m_Instance.MULTIVIEW_LEVEL_RESTRICTION;
+            return Instance.MULTIVIEW_LEVEL_RESTRICTION;
         }
     }
 
     public static bool MULTIVIEW_DEFAULT_STATE
     {
         get {
-            return m_Instance.MULTIVIEW_DEFAULT_STATE;
+            return Instance.MULTIVIEW_DEFAULT_STATE;
         }
     }
 
