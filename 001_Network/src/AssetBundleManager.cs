@@ -305,8 +305,8 @@ public class AssetBundleManager : MonoBehaviour
     {
         foreach (AssetBundle bundle in m_BundleMap.Values)
         {
-            // This assumes no stored bundle is null. A null entry in the map would throw here.
-            if (bundle.Contains(_Path))
+            // A null entry in the map is skipped.
+            if (bundle != null && bundle.Contains(_Path))
             {
                 return bundle;
             }
