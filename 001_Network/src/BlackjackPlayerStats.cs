@@ -9,10 +9,10 @@ public class BlackjackPlayerStats : PlayerStats
     public BlackjackPlayerStats(XElement _PlayerStats) 
         : base(_PlayerStats)
     {
-        XElement bestHands = _PlayerStats.SelectSingleElement("/COST");
+        XElement bestHands = _PlayerStats.SelectSingleElement("COST");
         if (bestHands != null)
         {
-            BestHand = CardInfo.ParseAll(bestHands.SelectElements("/CARD"));
+            BestHand = CardInfo.ParseAll(bestHands.SelectElements("CARD"));
         }
     }
     
