@@ -115,7 +115,7 @@ public class BlackjackRoundCheckInsurance : Round
         {
             PlayerBlackjack p = this.m_Blackjack.GetPlayerByPlace<PlayerBlackjack>(player.Place);
 
-            if (!p.InGame() || player.Hands == null)
+            if (p == null || !p.InGame() || player.Hands == null)
             {
                 continue;
             }
