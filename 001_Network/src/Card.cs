@@ -236,6 +236,8 @@ public class Card : MonoBehaviour
     /// </summary>
     private void OnDestroy()
     {
+        m_Sprite.OnDestroy();
+
         if (AnimationCard != null)
         {
             CardStore.UtilizeCard(AnimationCard);
