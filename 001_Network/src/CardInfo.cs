@@ -70,12 +70,14 @@ public class CardInfo : System.ICloneable
     }
     
     /// <summary>
-    /// Equals compares by value, but this hash is the reference hash, so equal cards can hash
-    /// differently. They will not match as dictionary or hash set keys.
+    /// The hash is built from suit and value, matching Equals, so equal cards hash the same.
     /// </summary>
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        unchecked
+        {
+            return Suite.GetHashCode() * 31 + Value.GetHashCode();
+        }
     }
     
     public override string ToString()
