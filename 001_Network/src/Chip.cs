@@ -291,7 +291,7 @@ public class Chip : MonoBehaviour {
 	}
 
 	public void SetText(string _Text) {
-		Label.GetComponent<TextMesh>().text = string.Format("<color={0}>{1}</color>", Color.white, _Text);
+		Label.GetComponent<TextMesh>().text = string.Format("<color={0}>{1}</color>", "white", _Text);
 	}
 
 	public void SetLabelRotation(Quaternion _Quaternion) {
