@@ -2445,7 +2445,7 @@ public class ChipAnimator : ChipAnimatorBase
                 {
                     List<ChipType> newChips = new List<ChipType>(_Chips);
                     newChips.AddRange(res);
-                    List<ChipType> finalRes = ClampChipsStack(newChips, _MaxStackNum);
+                    List<ChipType> finalRes = ClampChipsStack(newChips, _MaxStackNum, _ManualLimit);
                     return finalRes;
 
                 }
