@@ -139,7 +139,7 @@ public class GUIChair : MonoBehaviour
 	{
 		get
 		{
-			return m_Target - new Vector3(0, 0, Offset);
+			return m_Target;
 		}
 	}
 	public bool IsMoving
