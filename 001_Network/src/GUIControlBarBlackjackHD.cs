@@ -335,6 +335,11 @@ public class GUIControlBarBlackjackHD : GUIControlBarBlackjack
         // Saved so the chat's close callback returns to the layout chosen here. The cycle is
         // LeftChat, RightChat, CenterChat, CenterChatReflect and back to LeftChat; any other mode,
         // such as OpenChat, leaves the layout unchanged.
+        if (m_ScreenAnimator.CurrentMode == BlackjackScreenMode.OpenChat)
+        {
+            return;
+        }
+
         m_PrevScreenMode = m_ScreenAnimator.CurrentMode;
         
         switch (m_PrevScreenMode)
