@@ -40,6 +40,7 @@ public class GUIControlBarBlackjackSD : GUIControlBarBlackjack
     private Rect                            m_LockChatRect;
     private List<AnimationClip>             m_MiscClips;
     private UIImage                         m_DailyQuestIconActive;
+    private Coroutine                       m_BlinkRoutine;
     #endregion
 
     #region Protected Properties
@@ -436,7 +437,10 @@ public class GUIControlBarBlackjackSD : GUIControlBarBlackjack
     /// </summary>
     private void OnQuestUpdated(QuestUpdatedEventArgs _args)
     {
-        StopCoroutine("BlinkButton");
+        if (m_BlinkRoutine != null)
+        {
+            StopCoroutine(m_BlinkRoutine);
+        }
 
         float _OnSec = 0f;
         float _OffSec = 3.75f;
@@ -448,7 +452,7 @@ public class GUIControlBarBlackjackSD : GUIControlBarBlackjack
         else if (DailyQuestManager.GetUnclaimedQuests() > 0)
             _OffSec = 3.5f;
 
-        StartCoroutine(DailyQuestManager.BlinkButton(m_DailyQuestIconActive, _OnSec, _OffSec));
+        m_BlinkRoutine = StartCoroutine(DailyQuestManager.BlinkButton(m_DailyQuestIconActive, _OnSec, _OffSec));
     }
     #endregion
 
