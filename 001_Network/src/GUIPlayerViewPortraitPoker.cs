@@ -661,7 +661,7 @@ public class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		// label is made.
 		if (m_MoneyChangedLabel.IsNotNULL())
 		{
-			iTween.Stop(m_MoneyChangedLabel.gameObject);
+			iTween.StopByName(gameObject, "money_changed");
 			m_MoneyChangedLabel.Remove();
 		}
 
@@ -681,6 +681,7 @@ public class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		iTween.ValueTo(
 				gameObject,
 				iTween.Hash(
+						"name", "money_changed",
 						"easetype", iTween.EaseType.easeInQuad,
 						"time", 2.4f,
 						"onupdate", "UpdateMoneyPosition",
@@ -694,6 +695,7 @@ public class GUIPlayerViewPortraitPoker : GUIPlayerViewPortrait
 		iTween.ValueTo(
 				gameObject,
 				iTween.Hash(
+						"name", "money_changed",
 						"easetype", iTween.EaseType.easeInQuint,
 						"from", 1.0f,
 						"to", 0.4f,
