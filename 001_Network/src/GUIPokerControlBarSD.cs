@@ -453,9 +453,9 @@ public class GUIPokerControlBarSD : GUIPokerControlBar
         var BetweenButtonSpace = ELEMENTS_OFFSET - FramePadding.left - 2;
         var TotalsSpace = ActionsRect.width - 2 * BetweenButtonSpace * 2;
         var WidthPart = TotalsSpace / 5.8f;
-        // Slots 1 and 3 are narrow: 1.4/5.8 of a wide slot. For example, with WidthPart 100,
-        // AdditionalPart is about 24.
-        var AdditionalPart = WidthPart / 5.8f * 1.4f;
+        // Slots 1 and 3 take 1.4 parts each, so the five slots add up to 5.8 parts. For example,
+        // with WidthPart 100, AdditionalPart is 140.
+        var AdditionalPart = WidthPart * 1.4f;
 
         m_ButtonRects.Clear();
         m_ButtonRectsInWCS.Clear();
