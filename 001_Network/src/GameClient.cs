@@ -698,6 +698,7 @@ public class GameClient : MonoBehaviour
 public class HttpClient
 {
     private byte[] m_Buffer = new byte[512];
+    private List<byte> m_Received = new List<byte>();
     private TcpClient m_Tcp;
     private string m_Text;
     private string m_Error;
@@ -755,6 +756,7 @@ public class HttpClient
         m_Text = string.Empty;
         m_Error = string.Empty;
         m_ResponseHeaders.Clear();
+        m_Received.Clear();
 
         string requestHeader = string.Format("GET {0} HTTP/1.0\r\n\r\n", _Request);
         byte[] requestData = Encoding.UTF8.GetBytes(requestHeader);
@@ -778,7 +780,21 @@ public class HttpClient
 
         if (count > 0)
         {
-            string response = Encoding.UTF8.GetString(m_Buffer, 0, count);
+            m_Received.AddRange(m_Buffer.Take(count));
+            try
+            {
+                socket.BeginReceive(m_Buffer, 0, m_Buffer.Length, SocketFlags.None, OnReceive, socket);
+                return;
+            }
+            catch (Exception e)
+            {
+                Print.LogError("[HttpClient] Exception: " + e.Message);
+            }
+        }
+
+        if (m_Received.Count > 0)
+        {
+            string response = Encoding.UTF8.GetString(m_Received.ToArray());
             ParseResponse(response);
             ValidateResponse();
         }
@@ -820,8 +836,8 @@ public class HttpClient
             {
                 var line = lines[0].Split(new char[] { ' ' }, 3);
                 var protocol = line[0];
-                var errorCode = line[1];
-                var errorMessage = line[2];
+                var errorCode = line.Length > 1 ? line[1] : string.Empty;
+                var errorMessage = line.Length > 2 ? line[2] : string.Empty;
                 if (errorCode != "200" || errorMessage != "OK")
                 {
                     m_Error = string.Format("[HttpClient] Protocol: '{0}' ErrorCode: '{1}' ErrorMessage: '{2}'", protocol, errorCode, errorMessage);
@@ -832,7 +848,8 @@ public class HttpClient
                 for (int i = 1; i < lines.Length; i++)
                 {
                     var line = lines[i].Split(new char[] { ':' });
-                    m_ResponseHeaders[line[0]] = line[1].Trim();
+                    if (line.Length > 1)
+                        m_ResponseHeaders[line[0]] = line[1].Trim();
                 }
             }
         }
