@@ -66,7 +66,7 @@ public class JSON:MonoBehaviour {
                 }
                 onArray = true;
             } else if (chr == ']' || chr == '}') {
-                if (wasInQuote || tokenStr != null) {
+                if (wasInQuote || tokenStr.Trim().Length > 0) {
                     if (onArray)
                         childArray.Add(tokenStr);
                     else {
@@ -92,7 +92,7 @@ public class JSON:MonoBehaviour {
                 wasInQuote = false;
                 tokenStr = string.Empty;
             } else if (chr == ',') {
-                if (wasInQuote || tokenStr != null) {
+                if (wasInQuote || tokenStr.Trim().Length > 0) {
                     if (onArray)
                         childArray.Add(tokenStr);
                     else {
@@ -109,7 +109,7 @@ public class JSON:MonoBehaviour {
             }
         }
         // This flushes the last pending value, because the closing root brace is never visited.
-        if (wasInQuote || tokenStr != null) {
+        if (wasInQuote || tokenStr.Trim().Length > 0) {
             if (onArray)
                 childArray.Add(tokenStr);
             else {
