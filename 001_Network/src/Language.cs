@@ -310,7 +310,7 @@ public class Language : MonoBehaviour
             return (_Default == null) ? ("MISSING SHEET:" + _SheetTitle) : _Default;
         }
 
-        if (!m_CurrentEntrySheets[_SheetTitle].ContainsKey(_Key))
+        if (m_CurrentEntrySheets[_SheetTitle] == null || !m_CurrentEntrySheets[_SheetTitle].ContainsKey(_Key))
         {
             if (!_Verbose)
             {
