@@ -258,9 +258,9 @@ public class LoginManager : MonoBehaviour
 		Print.Log("LoginManager.WaitForLogin");
 
 		var gameClientLoginAttempt = _SendLoginPacket();
-		m_GameLoginCommon.OnCancel(() => gameClientLoginAttempt.Cancel());
-        
 		var isDisconnected = false;
+		m_GameLoginCommon.OnCancel(() => { isDisconnected = true; gameClientLoginAttempt.Cancel(); });
+        
 		DisconnectedFromServerEventHandler dcHandler = null;
 		dcHandler = () =>
 		{
