@@ -285,11 +285,11 @@ public class MenuLobbyPoker : MenuLobby, IUIPokerTableFilter
             // Rake is shown as a percentage: a rake of 0.05 becomes 5.
             m_Rule.Text = Language.Format ("POKER_LOBBY_RULE_PRO", new object[]{ table.Rake * 100d }).ToUpperInvariant ();
         }
-        if (m_DeskSelectionType == PokerDeskSelectionType.Simple && m_SimpleTypeLabel.IsNotNULL () && table != null)
+        if (m_DeskSelectionType == PokerDeskSelectionType.Simple && m_SimpleTypeLabel.IsNotNULL () && table != null && table.Available)
         {
             m_SimpleTypeLabel.Text = Utility.StringFormat (Language.Get ("LOBBY_POKER_BUYIN"), table.Buyin);
         }
-        else if (m_DeskSelectionType == PokerDeskSelectionType.Simple && m_SimpleTypeLabel.IsNotNULL () && table != null && table.Available)
+        else if (m_DeskSelectionType == PokerDeskSelectionType.Simple && m_SimpleTypeLabel.IsNotNULL () && table != null && !table.Available)
         {
             m_SimpleTypeLabel.Text = Language.Get ("LOBBY_TABLE_IS_NOT_AVAILABLE");
         }
