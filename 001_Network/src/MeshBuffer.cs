@@ -88,13 +88,12 @@ public class MeshBuffer : MonoBehaviour {
 	
 	public MeshCombiner.MeshPiece AddMesh(Mesh _Mesh, Vector3 _Pos, bool _NewMesh = false, bool _CustomTangents = false) {
 		// Fills the last combiner first. When it is full, or _NewMesh is set, a new combiner is
-		// added and the call is retried once. A mesh too big for an empty combiner would repeat
-		// this without end.
+		// added and the call is retried once. A mesh too big for an empty combiner yields null.
 		MeshCombiner.MeshPiece newPiece = (!_NewMesh && m_Combiners.Count > 0) ? m_Combiners[m_Combiners.Count-1].AddMesh(_Mesh, _Pos, _CustomTangents) : null;
 		if (newPiece == null) {
 			m_Combiners.Add(MeshCombiner.Instantiate(m_Material));
 			m_Combiners[m_Combiners.Count-1].transform.parent = transform;
-			return AddMesh(_Mesh, _Pos, false, _CustomTangents);
+			return m_Combiners[m_Combiners.Count-1].AddMesh(_Mesh, _Pos, _CustomTangents);
 		}
 		return newPiece;
 	}
