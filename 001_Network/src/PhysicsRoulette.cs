@@ -383,19 +383,20 @@ public class PhysicsRoulette : MonoBehaviour
 			_trackRangesByType.Add(_minMaxRanges);
 
 			var _rangeBaseOnTimings = new List<List<float>>();
+			var _sortedDurations = new List<float>(_durationInType);
 			for (int i = 0; i < _numRanges; i++)
 			{
 				// Integer division happens before CeilToInt, so with 10 durations each step is 10
 				// / 3 = 3 and the cut indices are 3, 6 and then the last index, 9.
-				int _index = (i + 1) * Mathf.CeilToInt(_durationInType.Count / _numRanges);
+				int _index = (i + 1) * Mathf.CeilToInt(_sortedDurations.Count / _numRanges);
 				if (i == (_numRanges - 1))
 				{
 					// The last range always ends at the longest duration, so every remaining track
 					// lands in some range.
-					_index = _durationInType.Count - 1;
+					_index = _sortedDurations.Count - 1;
 				}
 				// With no tracks the threshold is 0 and every range reports "no tracks".
-				var _threshold = _durationInType.Count > 0 ? _durationInType[_index] : 0;
+				var _threshold = _sortedDurations.Count > 0 ? _sortedDurations[_index] : 0;
 
 				var _durationInTypeCopy = new List<float>(_durationInType);
 
