@@ -239,7 +239,7 @@ public class PlayerInfo
 
 	public override int GetHashCode()
 	{
-		return base.GetHashCode();
+		return this.ID.GetHashCode();
 	}
 
 	public override string ToString()
@@ -276,6 +276,7 @@ public class PlayerInfo
 		this.RealAmount = _From.RealAmount;
 		this.DAmount = _From.DAmount;
 		this.Avatar = _From.Avatar;
+		this.AvatarTag = _From.AvatarTag;
 		this.Gold = _From.Gold;
 		this.Level = _From.Level;
 		this.Progress = _From.Progress;
