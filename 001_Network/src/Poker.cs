@@ -529,9 +529,11 @@ public class Poker : PokerEventBased
                     }, (_Error) => 
                     {
                         LogError(_Error);
+                        this.QuitWithError(Language.Get("ERROR_CANT_RETURN_TO_TABLE"));
                     },() => 
                     {
                         LogError("Sit canceled");
+                        this.QuitToMenu(false, false);
                     }));
                 }, (string _Error) =>
                 {
