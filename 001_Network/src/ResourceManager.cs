@@ -109,6 +109,7 @@ public class ResourceManager : MonoBehaviour
     private Thread m_CacheThread;
     private CacheQueueItem m_CacheItem;
     private Dictionary<UInt128, CacheQueueItem> m_CacheQueue = new Dictionary<UInt128, CacheQueueItem>();
+    private bool m_ErasingAfterLoadError;
 
     private List<UIStyle> m_PersistentList = new List<UIStyle>();
     private HashSet<string> m_PersistentSet = new HashSet<string>();
@@ -397,8 +398,16 @@ public class ResourceManager : MonoBehaviour
         } catch (Exception e) {
             Print.LogError("[ResourceManager] Init cache error! (" + e.Message + ")");
             // EraseCache calls LoadCacheInfo again on the instance, so after a failure the index
-            // restarts empty with freshly created directories.
-            ResourceManager.EraseCache();
+            // restarts empty with freshly created directories. A failure during that reload keeps
+            // the empty index.
+            if (!m_ErasingAfterLoadError) {
+                m_ErasingAfterLoadError = true;
+                try {
+                    ResourceManager.EraseCache();
+                } finally {
+                    m_ErasingAfterLoadError = false;
+                }
+            }
         }
     }
 
