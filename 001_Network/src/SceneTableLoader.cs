@@ -43,7 +43,7 @@ public abstract class SceneTableLoader : TableLoader
 		{
 			Print.Log("Not using asset bundles for scene");
 		}
-		SceneManager.LoadScene(SceneFileName, LoadSceneMode.Additive);
+		yield return SceneManager.LoadSceneAsync(SceneFileName, LoadSceneMode.Additive);
 		// Loads additively and makes the table the active scene so new objects are created in it.
 		SceneManager.SetActiveScene(SceneManager.GetSceneByName(SceneFileName));
 		

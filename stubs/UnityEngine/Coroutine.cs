@@ -18,11 +18,20 @@ namespace UnityEngine {
 	public sealed class WaitForEndOfFrame : YieldInstruction {
 	}
 
+	/// <summary>A scene load started by SceneManager.LoadSceneAsync; yielding it waits until the scene is loaded.</summary>
+	public sealed class AsyncOperation : YieldInstruction {
+		readonly string m_SceneName;
+
+		internal AsyncOperation(string sceneName) { m_SceneName = sceneName; }
+
+		public bool isDone { get { return !SceneManagement.Scene.IsPending(m_SceneName); } }
+	}
+
 	/// <summary>
 	/// A running coroutine, as returned by StartCoroutine. Yielding it makes the caller wait until it finishes.
 	/// </summary>
 	public sealed class Coroutine : YieldInstruction {
-		internal enum Wait { None, NextFrame, Seconds, EndOfFrame, Nested, Web }
+		internal enum Wait { None, NextFrame, Seconds, EndOfFrame, Nested, Web, Async }
 
 		internal readonly MonoBehaviour m_Owner;
 		internal readonly IEnumerator m_Routine;
@@ -35,6 +44,7 @@ namespace UnityEngine {
 		/// <summary>The child was started from a yielded IEnumerator, so it stops with this coroutine.</summary>
 		internal bool m_OwnsChild;
 		internal WWW m_Web;
+		internal AsyncOperation m_Async;
 		/// <summary>The coroutine that yielded this one and waits for it to finish.</summary>
 		internal Coroutine m_Waiter;
 
@@ -87,6 +97,9 @@ namespace UnityEngine {
 			} else if (yielded is WWW) {
 				m_Wait = Wait.Web;
 				m_Web = (WWW)yielded;
+			} else if (yielded is AsyncOperation) {
+				m_Wait = Wait.Async;
+				m_Async = (AsyncOperation)yielded;
 			} else {
 				m_Wait = Wait.NextFrame;
 				m_ResumeFrame = frame + 1;
@@ -122,6 +135,7 @@ namespace UnityEngine {
 				case Wait.Seconds: return !endOfFrame && frame >= m_ResumeFrame && PlayerLoop.s_Time >= m_ResumeTime;
 				case Wait.EndOfFrame: return endOfFrame && frame >= m_ResumeFrame;
 				case Wait.Web: return !endOfFrame && (m_Web == null || m_Web.isDone);
+				case Wait.Async: return !endOfFrame && m_Async.isDone;
 				default: return false;
 			}
 		}

@@ -43,6 +43,12 @@ namespace UnityEngine.SceneManagement {
 			PlayerLoop.s_PendingLoads.Add(new KeyValuePair<string, LoadSceneMode>(sceneName, mode));
 		}
 
+		/// <summary>Queues the load like LoadScene; yielding the operation waits until the scene is loaded.</summary>
+		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) {
+			LoadScene(sceneName, mode);
+			return new AsyncOperation(sceneName);
+		}
+
 		/// <summary>Destroys at once the root objects of that scene; false if it was not loaded.</summary>
 		public static bool UnloadScene(string sceneName) { return PlayerLoop.UnloadScene(sceneName); }
 
@@ -52,9 +58,10 @@ namespace UnityEngine.SceneManagement {
 			return new Scene(null);
 		}
 
-		/// <summary>Makes new objects go to that scene; false when the scene is neither loaded nor loading.</summary>
+		/// <summary>Makes new objects go to that scene; like Unity, it throws for a scene that is still loading.</summary>
 		public static bool SetActiveScene(Scene scene) {
 			if (!scene.IsValid()) return false;
+			if (!scene.isLoaded) throw new System.ArgumentException("SceneManager.SetActiveScene failed; scene '" + scene.name + "' is not loaded and therefore cannot be set active");
 			PlayerLoop.s_ActiveScene = scene.name;
 			return true;
 		}
