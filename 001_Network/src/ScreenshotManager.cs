@@ -307,8 +307,8 @@ public class ScreenshotManager : UINode
 			// Caller gets null when no size fits in memory.
 			m_CompeteDelegate(null);
 		}
-		if (!GameManager.CheckMemoryAvailable(textureSize, "SCREENSHOT_LOW_MEMORY_TITLE", "SCREENSHOT_LOW_MEMORY_MESSAGE", m_ShowError))
-            m_ScreenshotInProgress = false;
+		GameManager.CheckMemoryAvailable(textureSize, "SCREENSHOT_LOW_MEMORY_TITLE", "SCREENSHOT_LOW_MEMORY_MESSAGE", m_ShowError);
+		m_ScreenshotInProgress = false;
     }
 
 	IEnumerator AnimateScreenshot(Action<Texture2D> _Complete, Texture2D _Screenshot)
