@@ -576,6 +576,13 @@ public class StatisticManager : MonoBehaviour {
 						Print.Log(string.Format("[StatisticManager] Log event failed. Error: '{0}' Host: '{1}' Message: '{2}'", request.error, host, message));
 					}
 
+					if (index == statisticHosts.Length - 1) {
+						// No host accepted this batch, so its messages stay queued for a later send.
+						foreach (string m in message.Split('\n')) {
+							_Messages.Remove(m);
+						}
+					}
+
 					if (_Fail != null) { 
 						_Fail(); 
 					}
@@ -583,8 +590,8 @@ public class StatisticManager : MonoBehaviour {
 			}
 		}
 		
-		// Success runs even if every host failed for some batch, so ClearCache then drops those
-		// messages from the queue and the cache.
+		// Success runs after all batches; messages of a batch that every host rejected were taken
+		// out of _Messages above, so ClearCache keeps them in the queue and the cache.
 		if (_Success != null) {
 			_Success();
 		}
