@@ -136,9 +136,12 @@ public static class SupportedGamesPrebuild
 			if (__BaseTypeByKey.IsSubclassOf(_BaseType))
 			{
 				Dictionary<GameID, Type> __ExistingTypeGames = SupportedGames[__BaseTypeByKey];
-				// Removes the child from its old parent's games. A key default is passed if the
+				// Removes the child from its old parent's games. Nothing is removed if the
 				// child is not found there.
-				__ExistingTypeGames.Remove(__ExistingTypeGames.Where((_Pair) => _Pair.Value == _Type).FirstOrDefault().Key);
+				foreach (GameID __Key in __ExistingTypeGames.Where((_Pair) => _Pair.Value == _Type).Select((_Pair) => _Pair.Key).ToList())
+				{
+					__ExistingTypeGames.Remove(__Key);
+				}
 
 				if (__ExistingTypeGames.Count <= 0)
 				{
