@@ -65,10 +65,9 @@ public class TableAnimationManager : MonoBehaviour
 
             AnimationState animationState = GetAnimationState(Actor);
 
-            // _PlayBack flips the sign of the speed; the clip's own speed magnitude is kept and
-            // multiplied by the factor.
+            // _PlayBack flips the sign of the speed, and the factor sets its magnitude.
             SpeedScale = _PlayBack ? -1f * _SpeedScaleFactor : 1f * _SpeedScaleFactor;
-            animationState.speed = SpeedScale * Mathf.Abs(animationState.speed);
+            animationState.speed = SpeedScale;
             StartTime = SpeedScale > 0 ? (Offset) : 0.0f;
             FinishTime = animationState.length;
             // Playback starts at the end of the clip, and the Offset is then applied in the
