@@ -133,7 +133,7 @@ public class Track
     {
         get
         {
-            return Mathf.Max(BallKeys.Count - 1, WheelKeys.Count - 1);
+            return Mathf.Min(BallKeys.Count - 1, WheelKeys.Count - 1);
         }
     }
     
@@ -273,15 +273,17 @@ public class Track
         // Taken before resampling, since LastKeyIndex changes once the lists are replaced.
         float startRelative = ((float)TrackEdit.StartKey / (float)LastKeyIndex);
         float endRelative   = ((float)TrackEdit.EndKey / (float)LastKeyIndex);
+        TrackEdit.StartKey  = 0;
 
         if (BallKeys != null && BallKeys.Count > 0)
         {
             List<BallAnimKey> optBallKeys = new List<BallAnimKey>();
+            TrackEdit.EndKey = BallKeys.Count - 1;
             float frameTime = 1.0f / FPS;
 
             // The loop samples while still in raw mode (Optimized is false), so the approximations
-            // search the original keys. Times pass through FixBallTime, so sampling is offset by
-            // the start key's time.
+            // search the original keys. Times pass through FixBallTime, so the window is first
+            // widened to cover every key.
             for (float t = 0; t <= BallKeys[BallKeys.Count - 1].Time; t += frameTime)
             {
                 optBallKeys.Add(new BallAnimKey(t, ApproximateBallPosition(t), ApproximateBallRotation(t), GetBallSound(t), ApproximateBallVolume(t)));
@@ -293,6 +295,7 @@ public class Track
         if (WheelKeys != null && WheelKeys.Count > 0)
         {
             List<WheelAnimKey> optWheelKeys = new List<WheelAnimKey>();
+            TrackEdit.EndKey = WheelKeys.Count - 1;
 
             float frameTime = 1.0f / FPS;
 
