@@ -154,8 +154,8 @@ public class UIAndroidKeyboard : UIKeyboard
         } 
         SetText(_Text);
 
-        RectOffset padding = _TextField.TextStyle.Padding;
-        float scale = _TextField.transform.lossyScale.x * UICamera.pixelSize; 
+        RectOffset padding = ExtensionUINode.IsNotNULL(_TextField) ? _TextField.TextStyle.Padding : new RectOffset();
+        float scale = ExtensionUINode.IsNotNULL(_TextField) ? _TextField.transform.lossyScale.x * UICamera.pixelSize : 0; 
         m_Instance.Call("show", fontSize, (int)_KeyboardType, StringToBytes(_Text ?? string.Empty), "#" + fontColor.r.ToString("X2") + fontColor.g.ToString("X2") + fontColor.b.ToString("X2"), new SpecialKeyListener(InvokeSpecialkeyEntered), _MaxLen, (int)(padding.left * scale), (int)(padding.top * scale), (int)(padding.right * scale), (int)(padding.bottom * scale), new TextChangedListener(OnTextChanged), (int)(textFieldRect.x * UICamera.pixelSize), (int)(textFieldRect.y * UICamera.pixelSize), (int)(textFieldRect.width * UICamera.pixelSize), (int)(textFieldRect.height * UICamera.pixelSize), clearButton);
     }
 
