@@ -20,6 +20,7 @@ public class UIBlurredLoader : UINode {
     /// </summary>
     private Stack<Action> m_Finished = new Stack<Action>();
     private Action m_Process;
+    private bool m_DestroyRequested;
 
     private float m_BornTime;
 
@@ -40,6 +41,7 @@ public class UIBlurredLoader : UINode {
         }
         UIBlurredLoader.instance.m_Process = _Process;
         UIBlurredLoader.instance.m_Text = _Text;
+        UIBlurredLoader.instance.m_DestroyRequested = false;
 
         if (UIBlurredLoader.instance.m_State == State.FadeOut) {
             UIBlurredLoader.instance.ProcessFinishedAction();
@@ -64,6 +66,8 @@ public class UIBlurredLoader : UINode {
                 UIBlurredLoader.instance.SwitchToFadeOutFromRunningState();
             } else if (UIBlurredLoader.instance.m_State == State.FadeIn) {
                 UIBlurredLoader.instance.SwitchToFadeOutFromFadeInState();
+            } else if (UIBlurredLoader.instance.m_State == State.Request) {
+                UIBlurredLoader.instance.m_DestroyRequested = true;
             }
         } else {
             if (_Finished != null) {
@@ -131,7 +135,9 @@ public class UIBlurredLoader : UINode {
 
                     if (Mathf.Approximately(t, 1)) {
                         this.ProcessFinishedAction();
-                        Remove(-1f);
+                        if (this.m_State == State.FadeOut) {
+                            Remove(-1f);
+                        }
                     }
 
                 } break;
@@ -185,11 +191,9 @@ public class UIBlurredLoader : UINode {
     }
 
     private void ProcessFinishedAction() {
-        foreach (Action action in this.m_Finished) {
-            action();
+        while (this.m_Finished.Count > 0) {
+            this.m_Finished.Pop()();
         }
-
-        this.m_Finished.Clear();
     }
 
     private void ProcessCallback() {
@@ -277,6 +281,11 @@ public class UIBlurredLoader : UINode {
 
         // The fade timer starts after the nodes exist, not when the screenshot was requested.
         this.m_BornTime = Time.time;
+
+        if (this.m_DestroyRequested) {
+            this.m_DestroyRequested = false;
+            this.SwitchToFadeOutFromFadeInState();
+        }
     }
 
     private enum State {
