@@ -24,7 +24,7 @@ public class UIBuyInWheelProCategories : UIBuyInWheel
 
 		var labels = Draggable.Movable.GetChilds();
 		// Clamps the default category to the last label. If there are no labels, the index becomes
-		// -1 and the lookup throws.
+		// -1 and no label is centred.
 		var initialPosition = DeskType.FindDefaultCategory(Account.instance.PokerProDeskTypes);
 
 		if (initialPosition >= labels.Count)
@@ -32,7 +32,10 @@ public class UIBuyInWheelProCategories : UIBuyInWheel
 			initialPosition = labels.Count - 1;
 		}
 
-		Draggable.Recenter(labels[initialPosition], true);
+		if (labels.Count > 0)
+		{
+			Draggable.Recenter(labels[initialPosition], true);
+		}
 
 	}
 
