@@ -347,7 +347,12 @@ public class UICreatePrivateProTable : UIDialogNotificationContent
                 {
                     // This assumes a category has already been chosen. The index is read at press
                     // time.
-                    DeskType lInfo = Account.instance.PokerProDeskTypes[m_Category];
+                    DeskType[] lTypes = Account.instance.PokerProDeskTypes;
+
+                    if (lTypes == null || m_Category < 0 || m_Category >= lTypes.Length)
+                        return;
+
+                    DeskType lInfo = lTypes[m_Category];
 
                     if (lInfo == null)
                         return;
