@@ -57,7 +57,7 @@ public class UICreateThread : UINode, UIObjectsList.ISelector {
 					_Close();
 				}
 			}, list);				
-			finder.Rect = RectInLCS;		
+			finder.Rect = new Rect(RectInLCS.x, RectInLCS.y, RectInLCS.width, 50);		
 			UIUtils.CreateHelp(this, new Rect(0, RectInLCS.height - 50, RectInLCS.width - 20, 40), Language.Get("CHOOSE_FRIEND_HELP_TEXT"));
 			// The list is filled only once the frame callback has built both the list and the
 			// finder, so the first results have somewhere to show.
