@@ -77,6 +77,7 @@ public class UIDialogShop : INodeObservable
 				}, close );
 			} );
 		m_Instance.m_Dialog = dialog;
+		m_Instance.SetHolder( _Holder );
 		if ( _IsOnlyInitializing )
 		{
 			close();
