@@ -153,10 +153,11 @@ public class UIDraggable : UINode {
             if (ExtensionUINode.IsNotNULL(m_Movable)) {
                 m_Movable.OnChangeSize -= UpdateRects;
                 m_Movable.Remove();
+                m_Movable = null;
             }
             if (ExtensionUINode.IsNotNULL(value)) {
-                // A movable that is not a direct child is rejected and m_Movable keeps its
-                // previous value.
+                // A movable that is not a direct child is rejected and m_Movable stays
+                // null.
                 if (value.transform.parent != transform) {
                     Print.LogError("Linked movable node must be child as this draggable node");
                     return;
@@ -171,10 +172,11 @@ public class UIDraggable : UINode {
             m_MovableRect = Rect.MinMaxRect(float.MaxValue, float.MaxValue, float.MinValue, float.MinValue);
             m_LastChangeTime = Time.time;
 
-            // Also runs when null is assigned, in which case m_Movable is whatever remained and
-            // may be null.
-            m_Movable.EnableAttribute(UIAttributeMoving.ID);
-            UpdateRects();
+            // Skipped when null is assigned, in which case no movable remains.
+            if (ExtensionUINode.IsNotNULL(m_Movable)) {
+                m_Movable.EnableAttribute(UIAttributeMoving.ID);
+                UpdateRects();
+            }
         }
     }
 
