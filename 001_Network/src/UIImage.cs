@@ -358,7 +358,7 @@ public class UIImage : UINode, IImage
         }
         if(vert && m_Bones != null )
         {
-            for (int i = 0; i < m_Bones.Length; i++) DestroyImmediate(m_Bones[i].gameObject);
+            for (int i = 0; i < m_Bones.Length; i++) if (m_Bones[i] != null) DestroyImmediate(m_Bones[i].gameObject);
             m_Bones = null;
         }
         if (vert)
