@@ -186,14 +186,14 @@ public abstract class UIItemBase : UINode
             }
             a = num1 + num2;
         }
-        // Row height is the smallest measured height over all cells plus the larger vertical
+        // Row height is the largest measured height over all cells plus the larger vertical
         // padding, so every row has the same height.
-        float num5 = float.MaxValue;
+        float num5 = 0.0f;
         foreach (KeyValuePair<string, string> keyValuePair in this.m_GiftDesc)
         {
             float val1_1 = descriptionTitleStyle.CalcHeight(keyValuePair.Key, num1, true);
             float val1_2 = descriptionLabelStyle.CalcHeight(keyValuePair.Value, num2, true);
-            num5 = Mathf.Min(new float[3] { val1_1, val1_2, num5 });
+            num5 = Mathf.Max(new float[3] { val1_1, val1_2, num5 });
         }
         float num6 = num5 + Mathf.Max(descriptionTitleStyle.Padding.vertical, descriptionLabelStyle.Padding.vertical);
         float _X = _Recenter ? _Rect.x + (_Rect.width - a) * 0.5f : _Rect.x;

@@ -28,6 +28,12 @@ namespace UnityEngine {
 		}
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static float Max(params float[] values) {
+			if (values.Length == 0) return 0f;
+			float m = values[0];
+			for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
+			return m;
+		}
 
 		/// <summary>1 for zero and positive values, -1 for negative ones.</summary>
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
