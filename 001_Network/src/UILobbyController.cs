@@ -78,9 +78,8 @@ public abstract class UILobbyController : MonoBehaviour
     {
         SelectedPlayer = _Friend;
         TableInfo currentTable = null;
-        // m_TableCollection is null until the first friends response arrives, so calling this
-        // before then throws.
-        if ( m_TableCollection.Count > 0 )
+        // m_TableCollection is null until the first friends response arrives.
+        if ( m_TableCollection != null && m_TableCollection.Count > 0 )
         {
             if ( m_TableCollection.ContainsKey ( _Friend ) ) 
             {
@@ -101,7 +100,9 @@ public abstract class UILobbyController : MonoBehaviour
                 {
                     // The filters are refreshed even when no table was found, so the highlighted
                     // friend always follows the selection.
-                    friendFilter.DisplayFriends( m_TableCollection.Keys.ToArray(),
+                    friendFilter.DisplayFriends( m_TableCollection != null
+                                                     ? m_TableCollection.Keys.ToArray()
+                                                     : new PlayerInfo[0],
                                                  _Friend );
                 }
             }
