@@ -1518,20 +1518,26 @@ public class UILottery : UIFancyWindow {
 
 	private void TakeScreenshot(bool _ShowAfterTaken = true, System.Action _Callback = null) {
 		if (m_ScreenshotBusy) {
+			if(_Callback != null) {
+				_Callback();
+			}
 			return;
 		}
 		m_ScreenshotBusy = true;
 		ScreenshotManager.instance.TakeScreenshot(_Screenshot => {
-			// A null result leaves m_ScreenshotBusy set, so later screenshot requests are ignored.
-			if(ExtensionUINode.IsNotNULL(this) && _Screenshot != null) {
-				m_ScreenshotBusy = false;
+			// A null result clears m_ScreenshotBusy and still runs the callback, but shows nothing.
+			if(ExtensionUINode.IsNULL(this)) {
+				return;
+			}
+			m_ScreenshotBusy = false;
+			if(_Screenshot != null) {
 				m_Screenshot = _Screenshot;
 				if(_ShowAfterTaken) {
 					ShowScreenshot();
 				}
-				if(_Callback != null) {
-					_Callback();
-				}
+			}
+			if(_Callback != null) {
+				_Callback();
 			}
 		}, _ShowAfterTaken ? m_ScreenshotCameraNode.RectInWCS.center : Vector2.zero, true, 0f, true);
 	}
