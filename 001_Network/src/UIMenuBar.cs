@@ -210,10 +210,10 @@ public abstract class UIMenuBar : UINode
     {
         StatisticManager.LogUIButtonClick("menu_bar_button_quests");
 
-        // When the quests view is current this reopens quests instead of returning to main.
+        // When the quests view is current this returns to main.
         if (MultiviewManager.instance.CurrentView is MenuQuests)
         {
-            MenuQuests.Instantiate(false);
+            MenuMain.Instantiate();
         }
         else if (MenuQuests.HasDialog())
         {
