@@ -223,6 +223,10 @@ public class UIMenuFriendListPage {
 		}
 		else {
 			_Page.m_Friends.RemoveAt(i);
+			if (_Page.m_Items != null && i < _Page.m_Items.Count) {
+				_Page.m_Items[i].Remove(-1);
+				_Page.m_Items.RemoveAt(i);
+			}
 		}
 	}
 
