@@ -129,7 +129,7 @@ public class UINotificationUtility
 		{
 			_Style = UIRender.GetStyle("support_avatar");
 		}
-		else if (RemoteConfig.PendingAndBannedAvatarsEnabled)
+		else if (RemoteConfig.PendingAndBannedAvatarsEnabled && (_Player.Avatar.Equals("banned", StringComparison.InvariantCultureIgnoreCase) || _Player.Avatar.Equals("pending", StringComparison.InvariantCultureIgnoreCase)))
 		{
 			StringComparison stringComparison = StringComparison.InvariantCultureIgnoreCase;
 			if (_Player.Avatar.Equals("banned", stringComparison))
