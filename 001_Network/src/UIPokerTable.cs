@@ -163,8 +163,9 @@ public class UIPokerTable			: UINode
 		Mesh loaded_mesh = game_object.GetComponent<MeshFilter>().mesh;
 		// Centres the mesh bounds on the rect and scales them to fill it; y is negated to flip the
 		// mesh into UI coordinates.
-		game_object.transform.localPosition = game_object.transform.localPosition.SetXY(RectInLCS.center.ToVector3(0) - loaded_mesh.bounds.center);
-		game_object.transform.localScale = game_object.transform.localScale.SetXY(new Vector3(RectInLCS.width/loaded_mesh.bounds.size.x, -RectInLCS.height/loaded_mesh.bounds.size.y, 1));
+		Vector3 mesh_scale = new Vector3(RectInLCS.width/loaded_mesh.bounds.size.x, -RectInLCS.height/loaded_mesh.bounds.size.y, 1);
+		game_object.transform.localPosition = game_object.transform.localPosition.SetXY(RectInLCS.center.ToVector3(0) - Vector3.Scale(loaded_mesh.bounds.center, mesh_scale));
+		game_object.transform.localScale = game_object.transform.localScale.SetXY(mesh_scale);
 
 		m_MeshRenderer = game_object.GetComponent<Renderer>();
 
