@@ -549,7 +549,7 @@ public abstract class UIRaiseBet : UINode
 		// In Normal state, a touch-down outside the acceptable area or on the external confirm
 		// button is not handled here. Any other event takes the base path, and in Normal state a
 		// captured touch-down followed by touch-up hides the control.
-		if (m_State != State.Normal || _Event.Type != UIEventType.TouchDown || (IsPositionAcceptable(_Event.Position) && !m_ConfirmButton.RectInWCS.Contains(_Event.Position)))
+		if (m_State != State.Normal || _Event.Type != UIEventType.TouchDown || (IsPositionAcceptable(_Event.Position) && (m_ConfirmButton.IsNULL() || !m_ConfirmButton.RectInWCS.Contains(_Event.Position))))
 		{
 			base.OnProcessEvent(_Event);
 			if (m_State != State.Normal)
