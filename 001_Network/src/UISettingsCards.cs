@@ -77,9 +77,9 @@ public class UISettingsCards : UINode {
 			CreateDarkCard("TwoClubs", new Rect(horisontal_offset + 180f, vertical_offset, 84f, 112f), UIRender.GetStyle("TwoClubs"));
 			CreateHighlightedCard("FourHearts", new Rect(horisontal_offset + 270f, vertical_offset, 84f, 112f), UIRender.GetStyle("FourHearts"));
 			CreateDarkCard("KingClubs", new Rect(horisontal_offset + 360f, vertical_offset, 84f, 112f), UIRender.GetStyle("KingClubs"));
-			// This card gets an extra 45 units of spacing, so it sits apart from the card before
-			// it.
-			CreateHighlightedCard("FourDiamonds", new Rect(horisontal_offset + 450f + 45f, vertical_offset, 84f, 112f), UIRender.GetStyle("FourDiamonds"));
+			// This card keeps the same 90-unit spacing as the others, so the row stays evenly
+			// spaced.
+			CreateHighlightedCard("FourDiamonds", new Rect(horisontal_offset + 450f, vertical_offset, 84f, 112f), UIRender.GetStyle("FourDiamonds"));
 			CreateDarkCard("AceClubs", new Rect(horisontal_offset + 540f, vertical_offset, 84f, 112f), UIRender.GetStyle("AceClubs"));
 		} else {
 			CreateDarkCard("EightSpades", new Rect(horisontal_offset, vertical_offset, 84f, 112f), UIRender.GetStyle("EightSpades"));
@@ -87,7 +87,7 @@ public class UISettingsCards : UINode {
 			CreateDarkCard("TwoClubs", new Rect(horisontal_offset + 180f, vertical_offset, 84f, 112f), UIRender.GetStyle("TwoClubs"));
 			UIImage.Create(m_Container, "FourHearts", new Rect(horisontal_offset + 270f, vertical_offset, 84f, 112f), UIRender.GetStyle("FourHearts"));
 			UIImage.Create(m_Container, "KingClubs", new Rect(horisontal_offset + 360f, vertical_offset, 84f, 112f), UIRender.GetStyle("KingClubs"));
-			UIImage.Create(m_Container, "FourDiamonds", new Rect(horisontal_offset + 450f + 45f, vertical_offset, 84f, 112f), UIRender.GetStyle("FourDiamonds"));
+			UIImage.Create(m_Container, "FourDiamonds", new Rect(horisontal_offset + 450f, vertical_offset, 84f, 112f), UIRender.GetStyle("FourDiamonds"));
 			UIImage.Create(m_Container, "AceClubs", new Rect(horisontal_offset + 540f, vertical_offset, 84f, 112f), UIRender.GetStyle("AceClubs"));
 		}
 	}
