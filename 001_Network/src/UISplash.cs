@@ -41,7 +41,7 @@ public abstract class UISplash : UINode
     {
         Print.Log("LoginSplash Instantiate");
         // Only one splash exists at a time; a new call first removes the previous one.
-        if (instance.IsNotNULL()) { DestroyInstance(); }
+        if (instance.IsNotNULL()) { instance.m_Finishing = false; DestroyInstance(); }
 
 		GameObject cObj = new GameObject("Processing");
         instance = cObj.AddComponent(AppConfig.SPLASH_TYPE) as UISplash;
@@ -77,10 +77,11 @@ public abstract class UISplash : UINode
 
         if (!instance.m_Finishing)
         {
-            // The callbacks run before removal, enumerated in stack order, so the most recently
+            // The callbacks run before removal, popped in stack order, so the most recently
             // added runs first.
-            foreach (Action cFinallyFinished in instance.m_Finished) { cFinallyFinished(); }
-            instance.Remove(-1f);
+            UISplash cInstance = instance;
+            while (cInstance.m_Finished.Count > 0) { cInstance.m_Finished.Pop()(); }
+            cInstance.Remove(-1f);
         }
         else
         {
@@ -92,7 +93,7 @@ public abstract class UISplash : UINode
 
     public static void UpdateProgress(float _Progress)
     {
-        if (instance.IsNULL()) { return; }
+        if (instance.IsNULL() || instance.m_Finishing) { return; }
         instance.m_Progress = _Progress;
         // A direct progress set cancels any running animation.
         instance.m_TargetProgress = -1f;
