@@ -88,6 +88,7 @@ public class UISplineMesh : UISpline
             // directions and not along a perpendicular, so the first and last nodes of a closed
             // band get a corner-shaped end.
             Vector3 biNormal = (inVec + outVec).normalized * Width;
+            if (Vector3.Cross(inVec, outVec).z < 0.0f) { biNormal *= -1; }
             Vector3 biNormalInv = biNormal * -1;
 
             vertices[0] = nodes[0].Position + biNormal;
@@ -188,6 +189,7 @@ public class UISplineMesh : UISpline
             Vector3 outVec = (nodes[0].Position - nodes[nodes.Length - 1].Position).normalized;
 
             Vector3 biNormal = (inVec + outVec).normalized * Width;
+            if (Vector3.Cross(inVec, outVec).z < 0.0f) { biNormal *= -1; }
             Vector3 biNormalInv = biNormal * -1;
 
             vertices[c1 - 2] = nodes[nodes.Length - 1].Position + biNormal;
