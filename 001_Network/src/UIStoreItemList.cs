@@ -54,7 +54,8 @@ public class UIStoreItemList : UIDraggable
             {
                 if (dif > itemWidth * 0.75f) 
                 {
-                    // This branch can divide by i - 1 = 0, and it reads index -1 when i is 0.
+                    // With fewer than two items before the cut there is no gap to share out, so the default gap stays.
+                    if (i < 2) break;
                     offset = Mathf.FloorToInt((RectInLCS.width + itemWidth + 0.25f * _GetWidth(i - 1) - width) / (i - 1));
                     break;
                 }
