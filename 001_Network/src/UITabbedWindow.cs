@@ -184,6 +184,9 @@ public class UITabbedWindow : UINode {
 		
 		if(OnPageChanged != null)
 			OnPageChanged(m_Inactive, m_Active);
+
+		if(m_Inactive == m_Active)
+			m_Inactive = null;
 	}
 
 	private IEnumerator SwitchToPageCoroutine() {
