@@ -57,7 +57,7 @@ public class UITimer : UINode
         for (int i = 0; i < m_Chars.Length; ++i)
         {
             m_Chars[i] = UITimerChar.Create(this, "char_" + i, new Rect(RectInLCS.x + offset, RectInLCS.y, (int)_CharSize.width, (int)_CharSize.height),
-                topStylesList, bottomStylesList, 0);
+                bottomStylesList, topStylesList, 0);
             offset += (int)_CharSize.width;
             // A dots image follows the 2nd and 4th digits only, giving HH:MM:SS; the -1 and -2
             // pull the dots one pixel under each neighbour so the separators overlap.
