@@ -76,8 +76,8 @@ public class UITopAchievements : UINode
         int lCount = 0;
         float lStartY = lRect.yMax + 6;
         // Spacing spreads the leftover width across the gaps between columns; e.g. width 700, 5
-        // items of 130 gives floor(50 / 4) = 12. With one column the divisor is zero.
-        float lSpace = Mathf.Floor((_Rect.width - m_RowsCount * ItemSize.width) / (m_RowsCount - 1));
+        // items of 130 gives floor(50 / 4) = 12. With one column the divisor is kept at one.
+        float lSpace = Mathf.Floor((_Rect.width - m_RowsCount * ItemSize.width) / Mathf.Max(m_RowsCount - 1, 1));
         lRect = new Rect();
 
         Achievement[] lAchievements = Achievement.GetTopAchievements(m_Player, _GameID, m_Achievements);
