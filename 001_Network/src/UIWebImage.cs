@@ -112,7 +112,7 @@ public class UIWebImage : UINode
         {
             if(RealImage.IsNotNULL())
             {
-                m_RealImage.SpriteOnScreen = UICamera.IsVisible(Utility.TransformBounds(new Bounds(RealImage.RectInLCS.center, new Vector2(RealImage.RectInLCS.x, RealImage.RectInLCS.y)), RealImage.transform));
+                m_RealImage.SpriteOnScreen = UICamera.IsVisible(Utility.TransformBounds(new Bounds(RealImage.RectInLCS.center, new Vector2(RealImage.RectInLCS.width, RealImage.RectInLCS.height)), RealImage.transform));
                 m_HasChanged = false;
                 this.transform.hasChanged = false;
             }
