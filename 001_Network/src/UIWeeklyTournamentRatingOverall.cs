@@ -615,9 +615,9 @@ public class UIWeeklyTournamentRatingOverall : UINode
         }
         else
         {
-            // Seeded with the tier's first place, so a gap before the first listed player also
-            // gets a skip label. Example: tier 1 to 10 with first listed place 4 gives "3 more".
-            int previousPlaceNumber = _Rank.FirstPlace;
+            // Seeded with the place before the tier's first place, so a gap before the first listed
+            // player also gets a skip label. Example: tier 1 to 10 with first listed place 4 gives "3 more".
+            int previousPlaceNumber = _Rank.FirstPlace - 1;
             for (int i = 0; i < _Places.Length; ++i)
             {
                 WeeklyTournamentPlace place = _Places[i];
