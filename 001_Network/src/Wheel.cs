@@ -56,9 +56,9 @@ public class Wheel : MonoBehaviour, IWheelSampler, ISample
 
     private void UpdateW()
     {
-        // Difference of raw Euler angles, so a wrap from 359 to 1 degree gives a jump of about
-        // -358 for one frame.
-        float dY = transform.eulerAngles.y - m_PrevRotationY;
+        // Shortest signed difference of the Euler angles, so a wrap from 359 to 1 degree gives
+        // +2 rather than a jump.
+        float dY = Mathf.DeltaAngle(m_PrevRotationY, transform.eulerAngles.y);
         m_PrevRotationY = transform.eulerAngles.y;
         // Degrees per second; a zero deltaTime on the first frame would divide by zero.
         WorldAngularVelocity = dY / Time.deltaTime;

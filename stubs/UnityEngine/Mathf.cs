@@ -82,6 +82,11 @@ namespace UnityEngine {
 
 		/// <summary>Loops t into [0, length].</summary>
 		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
+		/// <summary>The shortest signed difference from current to target, in degrees (-180..180).</summary>
+		public static float DeltaAngle(float current, float target) {
+			float delta = Repeat(target - current, 360f);
+			return delta > 180f ? delta - 360f : delta;
+		}
 		/// <summary>Moves t back and forth between 0 and length.</summary>
 		public static float PingPong(float t, float length) {
 			t = Repeat(t, length * 2f);
