@@ -100,7 +100,7 @@ public class PokerPlayerStats : PlayerStats
         Tournaments = _PlayerStats.GetIntAttr("TOURNAMENTS");
         TournamentsWon = _PlayerStats.GetIntAttr("TOURNAMENTSWON");
 
-        var bh = _PlayerStats.SelectSingleElement("/COST");
+        var bh = _PlayerStats.SelectSingleElement("COST");
         // BestHand stays null when the element has no COST child, as in the sample STAT shown
         // above.
         if (bh != null)
