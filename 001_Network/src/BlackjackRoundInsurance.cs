@@ -43,7 +43,7 @@ public class BlackjackRoundInsurance : Round
             foreach (BlackjackPlayerInfo player in this.m_Args.Players)
             {
                 PlayerBlackjack p = this.m_Blackjack.GetPlayerByPlace<PlayerBlackjack>(player.Place);
-                if (p.InGame())
+                if (p != null && p.InGame())
                 {
                     foreach (BlackjackHandInfo hand in player.Hands)
                     {
