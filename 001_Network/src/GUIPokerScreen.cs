@@ -73,19 +73,18 @@ public abstract class GUIPokerScreen : UINode
 
         ScreenshotManager.instance.TakeScreenshot((_Screenshot) =>
         {
-            // The lock button is restored only when a screenshot came back; on null it stays
-            // hidden.
+            // The lock button is restored whether or not a screenshot came back.
             if (_Screenshot != null)
             {
                 if (this.IsNotNULL())
                 {
                     UIDialogScreenshot.Instantiate(_Screenshot);
                 }
+            }
 
-                if (lockButtonWasVisible && Account.instance.EnableMultiview && MultiviewManager.instance.LockButton.IsNotNULL())
-                {
-                    MultiviewManager.instance.LockButton.Visible = lockButtonWasVisible;
-                }
+            if (lockButtonWasVisible && Account.instance.EnableMultiview && MultiviewManager.instance.LockButton.IsNotNULL())
+            {
+                MultiviewManager.instance.LockButton.Visible = lockButtonWasVisible;
             }
         }, new Vector2(ScreenshotButton.Rect.center.x, ScreenshotButton.Rect.center.y),
             (int)MultiviewManager.instance.CurrentSlot == 0 ? MultiviewManager.instance.GetBucketRect(Table) : MultiviewManager.instance.Rect);
