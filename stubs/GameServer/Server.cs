@@ -289,9 +289,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Reads one HTTP/1.x request (GameClient's HttpClient sends "GET /Casino?server=..&amp;.. HTTP/1.0"
-		/// and a blank line) and answers it in one send, then closes. The client reads a single
-		/// receive of 512 bytes and splits each header line on ':', so the reply is short and its
-		/// header values hold no colon.
+		/// and a blank line) and answers it in one send, then closes. The client reads until the close
+		/// and splits each header line on ':', so its header values hold no colon.
 		/// </summary>
 		private async Task ServeHttp(TcpClient _Client)
 		{
