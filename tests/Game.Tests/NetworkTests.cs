@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using GameServer;
@@ -176,5 +178,32 @@ public class NetworkTests
 		Assert.True(EngineHost.RunUntil(() => answered, 15f));
 		Assert.Equal(2, SeenCount("HOLD -x" + hold.ID));
 		Assert.True(GameClient.instance.IsConnected);
+	}
+
+	/// <summary>J1: the server resolution's HTTP reply is read whole, past one 512-byte receive, until the server closes.</summary>
+	[Fact]
+	public void HttpReplyIsReadWholeUntilTheClose()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		string body = new string('s', 2000);
+		listener.AcceptTcpClientAsync().ContinueWith(_Accept =>
+		{
+			using (TcpClient client = _Accept.Result)
+			{
+				NetworkStream stream = client.GetStream();
+				stream.Read(new byte[1024], 0, 1024);
+				byte[] reply = System.Text.Encoding.UTF8.GetBytes("HTTP/1.0 200 OK\r\nP-Magic-Token: i-am-here\r\n\r\n" + body);
+				stream.Write(reply, 0, reply.Length);
+				client.Client.Shutdown(SocketShutdown.Send);
+				while (stream.Read(new byte[64], 0, 64) > 0) { }
+			}
+		});
+		HttpClient result = null;
+		HttpClient.GET("resolve test", "127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, "/Casino", _Client => result = _Client);
+		Assert.True(EngineHost.RunUntil(() => result != null, 5f));
+		listener.Stop();
+		Assert.Equal(string.Empty, result.error);
+		Assert.Equal(body, result.text);
 	}
 }

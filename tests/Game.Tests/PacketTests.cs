@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml.Linq;
 using Network;
 using Xunit;
@@ -39,5 +40,21 @@ public class PacketTests
 		error.ResponseHandler();
 		Assert.True(succeeded);
 		Assert.Equal("WRONG_PASSWORD", failure);
+	}
+
+	/// <summary>J6: SETMONEY (add chips at the poker table) writes its amount with a point in any culture, as the server reads it.</summary>
+	[Fact]
+	public void SetMoneyAmountIsWrittenWithAPointInAnyCulture()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Assert.StartsWith("SETMONEY -d5 -m1.5 -r1", new Network.Packets.SetPokerMoney(5, 1.5, true, null, null, null).Data);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 }

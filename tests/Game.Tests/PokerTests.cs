@@ -277,7 +277,7 @@ public class PokerTests
 		Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<PokerTutorial>() == null && UIRender.HostFindNode("lobby_poker_table") != null, 15f));
 	}
 
-	/// <summary>The raise slider (UIRaiseBet): its amount stays between Min and Max and rounds to two digits between them.</summary>
+	/// <summary>The raise slider (UIRaiseBet): its amount stays between Min and Max and rounds to two digits between them; a touch on it is taken.</summary>
 	[Fact]
 	public void RaiseSliderKeepsItsAmountBetweenMinAndMax()
 	{
@@ -300,6 +300,11 @@ public class PokerTests
 			Assert.Equal(160, raise.RoundedAmount);
 			raise.UpdateVal(189);
 			Assert.Equal(190, raise.RoundedAmount);
+			// Without a confirm button (as the tutorial's slider), a touch on the slider is taken.
+			raise.CurrentState = UIRaiseBet.State.Normal;
+			UIRender.HotControl = 0;
+			raise.OnProcessEvent(new UIEvent(UIEventType.TouchDown, raise.RectInWCS.center));
+			Assert.NotEqual(0, UIRender.HotControl);
 		}
 		finally
 		{

@@ -81,6 +81,18 @@ public class ProfileTests
 	}
 
 	/// <summary>J28: a status typed in the profile is saved on the server (SETSTATUS).</summary>
+	/// <summary>J28: the best hands the profile shows are read from the stats in a player's reply.</summary>
+	[Fact]
+	public void BestHandsAreReadFromThePlayersStats()
+	{
+		PlayerInfo player = new PlayerInfo(XElement.Parse("<PLAYER ID=\"7\"><GAMESTATS>"
+			+ "<STAT GID=\"0\"><COST COMBINATION=\"5\"><CARD SUITE=\"1\" VALUE=\"14\"/></COST></STAT>"
+			+ "<STAT GID=\"2\"><COST><CARD SUITE=\"1\" VALUE=\"14\"/><CARD SUITE=\"2\" VALUE=\"13\"/></COST></STAT>"
+			+ "</GAMESTATS></PLAYER>"));
+		Assert.Equal(CardCombination.FullHouse, ((PokerPlayerStats)player.GetStatsByGameID(GameID.POKER)).BestHand.Combination);
+		Assert.Equal(2, ((BlackjackPlayerStats)player.GetStatsByGameID(GameID.BLACKJACK)).BestHand.Length);
+	}
+
 	[Fact]
 	public void ProfileStatusIsSavedOnTheServer()
 	{
