@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using AltLinq;
+using System.Linq;
 using Object = UnityEngine.Object;
 using UnityEngine;
 

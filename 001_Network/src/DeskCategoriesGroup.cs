@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using AltLinq;
+using System.Linq;
 
 public class DeskCategoriesGroup
 {

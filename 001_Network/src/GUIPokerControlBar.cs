@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using AltLinq;
+using System.Linq;
 
 using UnityEngine;
 

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
 
-using AltLinq;
+using System.Linq;
 
 public abstract class PaymentManager : MonoBehaviour
 {

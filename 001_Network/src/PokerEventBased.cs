@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using AltLinq;
+using System.Linq;
 using UnityEngine;
 
 public abstract class PokerEventBased : PokerBase

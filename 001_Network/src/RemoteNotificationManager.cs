@@ -3,7 +3,7 @@ using System.Collections;
 using System;
 using Prime31;
 using System.Collections.Generic;
-using AltLinq;
+using System.Linq;
 using Network.Packets;
 
 public class RemoteNotificationManager : MonoBehaviour

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System;
-using AltLinq;
+using System.Linq;
 
 [AddComponentMenu("Scripts/Managers/StatisticManager")]
 public class StatisticManager : MonoBehaviour {	

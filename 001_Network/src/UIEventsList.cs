@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using AltLinq;
+using System.Linq;
 using UnityEngine;
 
 internal class UIEventsList : UINode

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using AltLinq;
+using System.Linq;
 
 /// <summary>
 /// Friend picker for invites: a searchable list where each tap toggles a friend, plus one button

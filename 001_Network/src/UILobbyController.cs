@@ -1,5 +1,5 @@
 using System;
-using AltLinq;
+using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using AltLinq;
+using System.Linq;
 
 /// <summary>
 /// Lobby controller for poker tables. Filter changes are stored on Account.instance and trigger a

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using AltLinq;
+using System.Linq;
 
 /// <summary>
 /// Left/right selector over parallel arrays: m_Types[i] is the value passed to the action,

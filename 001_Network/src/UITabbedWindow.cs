@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using AltLinq;
+using System.Linq;
 
 public class UITabbedWindow : UINode {
 	public enum ViewMode {
