@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The roulette track recorder (issue #7) from its start: TrackRecordMenu's immediate-mode menu loads a table, whose
+/// The roulette track recorder from its start: TrackRecordMenu's immediate-mode menu loads a table, whose
 /// PhysicsRoulette records a launched spin. It resets the engine itself, so it stays out of the session's collection.
 /// </summary>
 public class RecorderTests
