@@ -12,7 +12,7 @@ public class FriendStatusChangedEventArgs : EventArgs
 		this.ID = data.GetULongAttr("ID", 0UL);
 		this.Online = data.GetBoolAttr("ONLINE", false);
 		// A missing GID reads as uint.MaxValue, which is GameID.INVALID.
-		this.GameID = (GameID)((uint)data.GetULongAttr("GID", 4294967295UL));
+		this.GameID = (GameID)((uint)data.GetULongAttr("GID", uint.MaxValue));
 	}
 
 	public ulong ID { get; private set; }

@@ -43,7 +43,7 @@ public class PlayerInfo
 			foreach (XElement item in enumerable)
 			{
 				// A missing GID reads as uint.MaxValue before the cast.
-				GameID gameID = (GameID)((uint)item.GetULongAttr("GID", 4294967295UL));
+				GameID gameID = (GameID)((uint)item.GetULongAttr("GID", uint.MaxValue));
 				if (gameID != GameID.INVALID)
 				{
 					this.LaunchedApps.Add(gameID);
@@ -74,7 +74,7 @@ public class PlayerInfo
 		this.Online = _Player.GetBoolAttr("ONLINE", false);
 		// Missing dates default to now, so a missing LASTLOGIN reads as today.
 		this.Registration = _Player.GetDateTimeAttr("REGDATE", DateTime.Now);
-		this.OnlineAppID = (GameID)((uint)_Player.GetULongAttr("GID", 4294967295UL));
+		this.OnlineAppID = (GameID)((uint)_Player.GetULongAttr("GID", uint.MaxValue));
 		this.Inviteable = _Player.GetBoolAttr("INVITABLE", false);
 		this.Login = _Player.GetStrAttr("REAL_LOGIN", string.Empty);
 		this.Vip = _Player.GetBoolAttr("VIP", false);
