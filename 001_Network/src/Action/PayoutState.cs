@@ -132,41 +132,41 @@ namespace ActionNs
 			{
 				// During the last 0.2 s before m_StopSpellTime the highlight fades linearly from 1
 				// to 0. It resets only when _Time lands exactly on the stop time.
-				if (!Mathf.Approximately(this.m_StartSpellCellsTime, 0f) && _Time >= this.m_StopSpellTime - 0.2f)
+				if (!Mathf.Approximately(this.m_StartSpellCellsTime, 0f) && _Time >= this.m_StopSpellTime - SPELL_BLINK_RATE)
 				{
-					float num = (this.m_StopSpellTime - _Time) / 0.2f;
-					if (num == 0f)
+					float fadeLevel = (this.m_StopSpellTime - _Time) / SPELL_BLINK_RATE;
+					if (fadeLevel == 0f)
 					{
 						this.Roulette.Tablo.ResetActiveCells();
 					}
 					else
 					{
-						this.Roulette.Tablo.SpellChancesAndSingleCellWithType(this.Roulette.Result, num);
+						this.Roulette.Tablo.SpellChancesAndSingleCellWithType(this.Roulette.Result, fadeLevel);
 					}
 				}
 				else if (!Mathf.Approximately(this.m_StartSpellCellsTime, 0f))
 				{
 					// Before that, the highlight is a triangle wave with a 0.4 s period: up over
 					// 0.2 s, down over 0.2 s. After 2.5 periods (1 s) it holds at full.
-					float num2 = (_Time - this.m_StartSpellCellsTime) / 0.4f;
-					float num3 = Mathf.Repeat(_Time - this.m_StartSpellCellsTime, 0.4f);
-					float num4 = num3 / 0.2f;
-					num4 = ((num4 <= 1f) ? num4 : (2f - num4));
-					if (num2 >= 2.5f)
+					float blinkPeriods = (_Time - this.m_StartSpellCellsTime) / 0.4f;
+					float blinkTime = Mathf.Repeat(_Time - this.m_StartSpellCellsTime, 0.4f);
+					float blinkLevel = blinkTime / SPELL_BLINK_RATE;
+					blinkLevel = ((blinkLevel <= 1f) ? blinkLevel : (2f - blinkLevel));
+					if (blinkPeriods >= 2.5f)
 					{
-						num4 = 1f;
+						blinkLevel = 1f;
 					}
-					this.Roulette.Tablo.SpellChancesAndSingleCellWithType(this.Roulette.Result, num4);
+					this.Roulette.Tablo.SpellChancesAndSingleCellWithType(this.Roulette.Result, blinkLevel);
 				}
 			}
 
 			private void AnonceUpdate(float _Time)
 			{
-				float num = this.StartTime;
-				float num2 = num + 0.5f;
-				float num3 = (num2 != num) ? ((_Time - num) / (num2 - num)) : 1f;
-				this.UpdateWeight(num3, this.m_Weight.GetDefaultPos(), this.m_AnoncePos);
-				if (num3 >= 1f)
+				float moveStartTime = this.StartTime;
+				float moveStopTime = moveStartTime + MOVE_TIME;
+				float phase = (moveStopTime != moveStartTime) ? ((_Time - moveStartTime) / (moveStopTime - moveStartTime)) : 1f;
+				this.UpdateWeight(phase, this.m_Weight.GetDefaultPos(), this.m_AnoncePos);
+				if (phase >= 1f)
 				{
 					if (this.m_CurrTrack == PayoutState.WeightAnimationState.TrackMap.ANONCE)
 					{
@@ -180,12 +180,12 @@ namespace ActionNs
 			{
 				// With the announce track, the move to the result starts after the 0.5 s move to
 				// the announce spot plus a 0.5 s stay.
-				float num = (!this.m_AnonceTrack) ? this.StartTime : (this.StartTime + 0.5f + 0.5f);
-				float num2 = num + 0.5f;
-				float num3 = (num2 != num) ? ((_Time - num) / (num2 - num)) : 1f;
+				float moveStartTime = (!this.m_AnonceTrack) ? this.StartTime : (this.StartTime + MOVE_TIME + STAY_ANONCE_TIME);
+				float moveStopTime = moveStartTime + MOVE_TIME;
+				float phase = (moveStopTime != moveStartTime) ? ((_Time - moveStartTime) / (moveStopTime - moveStartTime)) : 1f;
 				Vector3 from = (!this.m_AnonceTrack) ? this.m_Weight.GetDefaultPos() : this.m_AnoncePos;
-				this.UpdateWeight(num3, from, this.m_ResultPos);
-				if (num3 >= 1f)
+				this.UpdateWeight(phase, from, this.m_ResultPos);
+				if (phase >= 1f)
 				{
 					if (this.m_CurrTrack == PayoutState.WeightAnimationState.TrackMap.RESULT)
 					{
@@ -213,9 +213,9 @@ namespace ActionNs
 
 			private void DefaultUpdate(float _Time)
 			{
-				float num = this.StopTime - 0.5f;
-				float num2 = this.StopTime;
-				float num3 = (num2 != num) ? ((_Time - num) / (num2 - num)) : 1f;
+				float moveStartTime = this.StopTime - MOVE_TIME;
+				float moveStopTime = this.StopTime;
+				float phase = (moveStopTime != moveStartTime) ? ((_Time - moveStartTime) / (moveStopTime - moveStartTime)) : 1f;
 				// This fires once, then is pushed past StopTime. The screenshot is taken only when
 				// the local player did not win; wins are captured by the chip cascade instead.
 				if (_Time >= this.m_ScreenshotTime)
@@ -223,8 +223,8 @@ namespace ActionNs
 					this.TakeScreenshotIfRequired(!this.m_IWin, 0f);
 					this.m_ScreenshotTime = this.StopTime + 1f;
 				}
-				this.UpdateWeight(num3, this.m_ResultPos, this.m_Weight.GetDefaultPos());
-				if (num3 >= 1f && !this.IsPlaying)
+				this.UpdateWeight(phase, this.m_ResultPos, this.m_Weight.GetDefaultPos());
+				if (phase >= 1f && !this.IsPlaying)
 				{
 					this.PLaySound();
 					this.IsPlaying = true;
@@ -337,39 +337,38 @@ namespace ActionNs
 			{
 				DialogManager.instance.Hide();
 				EventManager.instance.StartDelayEvents(EventManager.GameEventTypes);
-				foreach (Chip current in this.m_FakeChips)
+				foreach (Chip fakeChip in this.m_FakeChips)
 				{
 					// Only chips that have an owner and won are repeated. Every other fake chip is
 					// ignored.
-					bool flag = current.Owner == null || current.Wins == 0L;
-					if (!flag)
+					if (!(fakeChip.Owner == null || fakeChip.Wins == 0L))
 					{
-						this.m_RepeatChips.Add(current);
+						this.m_RepeatChips.Add(fakeChip);
 					}
 				}
-				foreach (PlayerRoulette current2 in this.Roulette.Players)
+				foreach (PlayerRoulette player in this.Roulette.Players)
 				{
-					if (current2 != null)
+					if (player != null)
 					{
 						// Bet totals are reset before the repeated chips are placed again.
-						current2.TotalBet = 0.0;
+						player.TotalBet = 0.0;
 					}
 				}
 			}
 
 			public void Stop()
 			{
-				foreach (Chip current in this.m_RepeatChips)
+				foreach (Chip repeatChip in this.m_RepeatChips)
 				{
 					// Winning chips are re-placed for owners still at the table. Chips of players
 					// who left are removed.
-					if (current != null && current.Owner != null && !current.Owner.Leave)
+					if (repeatChip != null && repeatChip.Owner != null && !repeatChip.Owner.Leave)
 					{
-						this.Roulette.ChipAnimator.RepeatChip(current, current.Owner as PlayerRoulette, current.Cell, current.Cost);
+						this.Roulette.ChipAnimator.RepeatChip(repeatChip, repeatChip.Owner as PlayerRoulette, repeatChip.Cell, repeatChip.Cost);
 					}
-					else if (current != null)
+					else if (repeatChip != null)
 					{
-						current.Remove();
+						repeatChip.Remove();
 					}
 				}
 			}
@@ -467,52 +466,52 @@ namespace ActionNs
 
 			private float CalcPayoutDuration()
 			{
-				float num = 1.5f;
-				List<List<ChipType>> list = this.Roulette.ChipAnimator.SeparateByStacks(this.m_WinChipsTypeList);
+				float duration = 1.5f;
+				List<List<ChipType>> chipTypeStacks = this.Roulette.ChipAnimator.SeparateByStacks(this.m_WinChipsTypeList);
 				// Only the local player's own group animates stack by stack, adding 0.5 s per
 				// stack. Other players count as a single stack. For example, 3 own stacks give 1.5
 				// + 1.5 + 1 = 4 s.
-				int num2 = (this.Group.Owner != null && this.Group.Owner.Info.ID == Account.instance.ID) ? list.Count : 1;
-				num += 0.5f * (float)num2;
-				num += 1f;
-				return num;
+				int animatedStackCount = (this.Group.Owner != null && this.Group.Owner.Info.ID == Account.instance.ID) ? chipTypeStacks.Count : 1;
+				duration += PayoutState.PushChipsCascadeState.ONE_STACK_ANIMATION_TIME_FULL * (float)animatedStackCount;
+				duration += FINISH_PAYOUT_DELAY;
+				return duration;
 			}
 
 			private void InitChipsCollections()
 			{
-				foreach (ChipAnimator.Stack current in this.Group.Stacks.Values)
+				foreach (ChipAnimator.Stack stack in this.Group.Stacks.Values)
 				{
-					if (current != null)
+					if (stack != null)
 					{
-						foreach (Chip current2 in current.Chips)
+						foreach (Chip chip in stack.Chips)
 						{
-							if (!(current2 == null) && !(current2.Cell == null))
+							if (!(chip == null) && !(chip.Cell == null))
 							{
-								if (!this.m_WinCells.ContainsKey(current2.Cell.Hash))
+								if (!this.m_WinCells.ContainsKey(chip.Cell.Hash))
 								{
-									PayoutState.PayoutWinChips.WinCell value = new PayoutState.PayoutWinChips.WinCell
+									PayoutState.PayoutWinChips.WinCell newWinCell = new PayoutState.PayoutWinChips.WinCell
 									{
-										TargetCell = current2.Cell
+										TargetCell = chip.Cell
 									};
-									this.m_WinCells[current2.Cell.Hash] = value;
+									this.m_WinCells[chip.Cell.Hash] = newWinCell;
 								}
-								(this.m_WinCells[current2.Cell.Hash] as PayoutState.PayoutWinChips.WinCell).Profit += (float)(current2.Wins - current2.Cost);
-								(this.m_WinCells[current2.Cell.Hash] as PayoutState.PayoutWinChips.WinCell).m_StayChips.Add(current2);
+								(this.m_WinCells[chip.Cell.Hash] as PayoutState.PayoutWinChips.WinCell).Profit += (float)(chip.Wins - chip.Cost);
+								(this.m_WinCells[chip.Cell.Hash] as PayoutState.PayoutWinChips.WinCell).m_StayChips.Add(chip);
 							}
 						}
 					}
 				}
-				List<ChipType> list = new List<ChipType>();
+				List<ChipType> winChipTypes = new List<ChipType>();
 				foreach (PayoutState.PayoutWinChips.WinCell winCell in this.m_WinCells.Values)
 				{
-					foreach (Chip current3 in winCell.m_StayChips)
+					foreach (Chip stayChip in winCell.m_StayChips)
 					{
 						// This is integer division, so each chip yields a whole number of winning
 						// chips. For example, Cost 10 and Wins 360 give 35 chips of its type.
-						long num = (current3.Wins - current3.Cost) / current3.Cost;
-						for (int i = 0; i < (int)num; i++)
+						long winChipCount = (stayChip.Wins - stayChip.Cost) / stayChip.Cost;
+						for (int i = 0; i < (int)winChipCount; i++)
 						{
-							list.Add(current3.Type);
+							winChipTypes.Add(stayChip.Type);
 						}
 					}
 				}
@@ -520,25 +519,24 @@ namespace ActionNs
 				{
 					// The local player's payout is limited to 10 stacks. If the stack count still
 					// goes over by 1 to 9, the limit is tightened by that overflow.
-					list = this.Roulette.ChipAnimator.ClampChipsStackFast(list, 10, true);
-					int num2 = this.Roulette.ChipAnimator.GetStackNumByTypes(list);
-					int num3 = num2 - 10;
-					if (num3 > 0 && num3 < 10)
+					winChipTypes = this.Roulette.ChipAnimator.ClampChipsStackFast(winChipTypes, MAX_STACKSNUM_FOR_WIN_CHIPS, true);
+					int stackOverflow = this.Roulette.ChipAnimator.GetStackNumByTypes(winChipTypes) - MAX_STACKSNUM_FOR_WIN_CHIPS;
+					if (stackOverflow > 0 && stackOverflow < MAX_STACKSNUM_FOR_WIN_CHIPS)
 					{
-						list = this.Roulette.ChipAnimator.ClampChipsStackFast(list, 10 - num3, true);
+						winChipTypes = this.Roulette.ChipAnimator.ClampChipsStackFast(winChipTypes, MAX_STACKSNUM_FOR_WIN_CHIPS - stackOverflow, true);
 					}
 				}
 				else
 				{
 					// Other players' winnings are converted to larger chips and capped at 20
 					// chips.
-					list = ChipMath.ChangeDownChips(this.Roulette, list, true, 2147483647);
-					if (list.Count > 20)
+					winChipTypes = ChipMath.ChangeDownChips(this.Roulette, winChipTypes, true, int.MaxValue);
+					if (winChipTypes.Count > 20)
 					{
-						list.RemoveRange(20, list.Count - 20);
+						winChipTypes.RemoveRange(20, winChipTypes.Count - 20);
 					}
 				}
-				this.m_WinChipsTypeList = list;
+				this.m_WinChipsTypeList = winChipTypes;
 			}
 
 			public void Start()
@@ -550,51 +548,51 @@ namespace ActionNs
 					winCell.ChipStackSpeed = ((winCell.m_WinChips.Count == 0) ? 0f : (Mathf.Floor(this.StopTime - this.StartTime) / (float)winCell.m_WinChips.Count));
 					winCell.ChipStackSpeed *= 0.5f;
 					winCell.PrevTime = this.StartTime;
-					foreach (ChipAnimator.Stack current in this.Group.Stacks.Values)
+					foreach (ChipAnimator.Stack stack in this.Group.Stacks.Values)
 					{
-						List<Chip> list = new List<Chip>();
-						foreach (Chip current2 in current.Chips)
+						List<Chip> chipsToRemove = new List<Chip>();
+						foreach (Chip stackChip in stack.Chips)
 						{
 							// The winning bet chips stay on their cell, so they are taken out of
 							// the animated stacks. Stacks left empty are cleared.
-							if (!(current2 == null) && !(current2.Cell == null) && winCell.m_StayChips.Contains(current2))
+							if (!(stackChip == null) && !(stackChip.Cell == null) && winCell.m_StayChips.Contains(stackChip))
 							{
-								list.Add(current2);
+								chipsToRemove.Add(stackChip);
 							}
 						}
-						foreach (Chip current3 in list)
+						foreach (Chip removedChip in chipsToRemove)
 						{
-							if (current3 != null)
+							if (removedChip != null)
 							{
-								current.Chips.Remove(current3);
+								stack.Chips.Remove(removedChip);
 							}
 						}
-						if (current.Chips.Count == 0)
+						if (stack.Chips.Count == 0)
 						{
-							current.Clear();
+							stack.Clear();
 						}
 					}
 				}
-				foreach (ChipType current4 in this.m_WinChipsTypeList)
+				foreach (ChipType chipType in this.m_WinChipsTypeList)
 				{
-					Chip chip = this.Roulette.ChipStore.CreateChip(this.Group.Owner, current4, false);
+					Chip chip = this.Roulette.ChipStore.CreateChip(this.Group.Owner, chipType, false);
 					this.Group.Link(this.Roulette, this.Roulette.ChipAnimator, chip.Cost, chip, true);
 				}
 				// Chips come from the bank during the first 1.5 s. The cascade to the tray runs
 				// from then until 1 s before StopTime.
-				float num2 = this.StartTime + 1.5f;
-				float num3 = num2;
-				float num4 = this.StopTime - 1f;
-				this.m_SubState.Add(new PayoutState.PayoutSubState(this.Roulette, this.StartTime, num2, this.Group, false, delegate(ChipAnimator.Group _Group)
+				float bankMoveStopTime = this.StartTime + 1.5f;
+				float cascadeStartTime = bankMoveStopTime;
+				float cascadeStopTime = this.StopTime - FINISH_PAYOUT_DELAY;
+				this.m_SubState.Add(new PayoutState.PayoutSubState(this.Roulette, this.StartTime, bankMoveStopTime, this.Group, false, delegate(ChipAnimator.Group _Group)
 				{
 					_Group.GetChipsFromBank();
 				}));
-				this.m_SubState.Add(new PayoutState.PushChipsCascadeState(this.Roulette, num3, num4, this.Group));
-				this.m_SpellWinnerTime = num3;
-				float num5 = 0.2f;
+				this.m_SubState.Add(new PayoutState.PushChipsCascadeState(this.Roulette, cascadeStartTime, cascadeStopTime, this.Group));
+				this.m_SpellWinnerTime = cascadeStartTime;
+				float winMoneyUpdatePhase = 0.2f;
 				// The displayed win updates 20% of the way into the cascade. For example, a start
 				// of 10 and stop of 14 give a cascade from 11.5 to 13 and the update at 11.8.
-				this.m_UpdateWinMoneyTime = num3 + (num4 - num3) * num5;
+				this.m_UpdateWinMoneyTime = cascadeStartTime + (cascadeStopTime - cascadeStartTime) * winMoneyUpdatePhase;
 				this.m_SubState.Start(this.StartTime);
 			}
 
@@ -674,14 +672,14 @@ namespace ActionNs
 
 			public void Start()
 			{
-				foreach (ChipAnimator.Stack current in this.Group.Stacks.Values)
+				foreach (ChipAnimator.Stack stack in this.Group.Stacks.Values)
 				{
-					foreach (Chip current2 in current.Chips)
+					foreach (Chip chip in stack.Chips)
 					{
-						if (!(current2 == null))
+						if (!(chip == null))
 						{
-							this.m_AnimChips.Add(current2);
-							current2.Source = current2.transform.position;
+							this.m_AnimChips.Add(chip);
+							chip.Source = chip.transform.position;
 						}
 					}
 				}
@@ -694,12 +692,11 @@ namespace ActionNs
 					this.m_Stacks = new List<List<Chip>>();
 					this.m_Stacks.Add(this.m_AnimChips);
 				}
-				using (List<List<Chip>>.Enumerator enumerator2 = this.m_Stacks.GetEnumerator())
+				using (List<List<Chip>>.Enumerator stackEnumerator = this.m_Stacks.GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (stackEnumerator.MoveNext())
 					{
-						List<Chip> current3 = enumerator2.Current;
-						current3.Sort(new Comparison<Chip>(this.CompareChips));
+						stackEnumerator.Current.Sort(new Comparison<Chip>(this.CompareChips));
 					}
 				}
 				if (this.Group.Owner != null && !this.Group.Owner.Leave)
@@ -768,58 +765,58 @@ namespace ActionNs
 					this.Finish();
 					return;
 				}
-				float num = (!Mathf.Approximately(0f, this.StopTime - this.StartTime)) ? ((_Time - this.StartTime) / (this.StopTime - this.StartTime)) : 1f;
-				int num2 = -1;
-				float num3 = 0f;
-				foreach (List<Chip> current in this.m_Stacks)
+				float progress = (!Mathf.Approximately(0f, this.StopTime - this.StartTime)) ? ((_Time - this.StartTime) / (this.StopTime - this.StartTime)) : 1f;
+				int stackIndex = -1;
+				float slotOffset = 0f;
+				foreach (List<Chip> stackChips in this.m_Stacks)
 				{
-					num2++;
+					stackIndex++;
 					// Each stack gets 0.025 s per chip in sequence. A single combined stack is
 					// always given a 20-chip slot, which is 0.5 s.
-					float target = 0.025f * (float)((this.m_Stacks.Count != 1) ? current.Count : 20);
-					float startTime = this.StartTime + num3;
-					num3 += target;
-					float num4 = 5f;
+					float slotDuration = 0.025f * (float)((this.m_Stacks.Count != 1) ? stackChips.Count : 20);
+					float slotStartTime = this.StartTime + slotOffset;
+					slotOffset += slotDuration;
+					float distanceScale = 5f;
 					// Later stacks get up to 0.2 more of their slot, so the cascade slows toward
 					// the end.
-					float num5 = (this.m_Stacks.Count > 1) ? ((float)num2 / (float)(this.m_Stacks.Count - 1)) : 0f;
-					num5 *= 0.2f;
-					float num6 = 0.35f + num5;
-					float num7 = 0.1f + num5;
-					for (int i = 0; i < current.Count; i++)
+					float slowdown = (this.m_Stacks.Count > 1) ? ((float)stackIndex / (float)(this.m_Stacks.Count - 1)) : 0f;
+					slowdown *= 0.2f;
+					float maxFlightFraction = 0.35f + slowdown;
+					float minFlightFraction = 0.1f + slowdown;
+					for (int i = 0; i < stackChips.Count; i++)
 					{
-						Chip chip = current[i];
+						Chip chip = stackChips[i];
 						if (!(chip == null))
 						{
-							Vector3 target2 = this.GetTarget(chip);
-							float magnitude = (chip.Source - target2).magnitude;
-							// Each chip's flight takes a fraction of the slot between num7 and
-							// num6, scaled by distance over 5. Starts are staggered across what is
+							Vector3 chipTarget = this.GetTarget(chip);
+							float distance = (chip.Source - chipTarget).magnitude;
+							// Each chip's flight takes a fraction of the slot between minFlightFraction and
+							// maxFlightFraction, scaled by distance over 5. Starts are staggered across what is
 							// left of the slot.
-							float num8 = num7 + magnitude / num4 * (num6 - num7);
-							float num9 = num8 * target;
-							float num10 = (target - num9) / (float)current.Count;
-							float num11 = startTime + (float)i * num10;
-							float num12 = num11 + num9;
-							float num13 = Mathf.Approximately(0f, num12 - num11) ? 1f : ((_Time - num11) / (num12 - num11));
+							float flightFraction = minFlightFraction + distance / distanceScale * (maxFlightFraction - minFlightFraction);
+							float flightDuration = flightFraction * slotDuration;
+							float startStagger = (slotDuration - flightDuration) / (float)stackChips.Count;
+							float flightStartTime = slotStartTime + (float)i * startStagger;
+							float flightStopTime = flightStartTime + flightDuration;
+							float flightPhase = Mathf.Approximately(0f, flightStopTime - flightStartTime) ? 1f : ((_Time - flightStartTime) / (flightStopTime - flightStartTime));
 							// Chips stay hidden until their flight begins, then are shown and
 							// taken off the active stacks.
-							if (num13 > 0f && chip.Invisible)
+							if (flightPhase > 0f && chip.Invisible)
 							{
 								chip.Enable(true);
 								chip.LabelDisabled = false;
 								chip.Invisible = false;
 								this.Group.RemoveChipFromActiveChipStacks();
 							}
-							num13 = Mathf.Clamp01(num13);
-							if (num13 > 0f)
+							flightPhase = Mathf.Clamp01(flightPhase);
+							if (flightPhase > 0f)
 							{
-								this.UpdateChip(chip, num13, target2);
+								this.UpdateChip(chip, flightPhase, chipTarget);
 							}
 						}
 					}
 				}
-				if (num >= 1f)
+				if (progress >= 1f)
 				{
 					this.Finish();
 				}
@@ -850,10 +847,10 @@ namespace ActionNs
 				if (_Phase >= 1f)
 				{
 					this.Roulette.PlayPlaceNextChipSfx();
-					GUIChipTray gUIChipTray = null;
-					if (this.Roulette.GUIPlayersAnim.GetChipTray(this.Group.Owner, ref gUIChipTray) && gUIChipTray != null)
+					GUIChipTray chipTray = null;
+					if (this.Roulette.GUIPlayersAnim.GetChipTray(this.Group.Owner, ref chipTray) && chipTray != null)
 					{
-						gUIChipTray.AddChipInTheEnd(_Chip.Owner, _Chip.Type, true, false);
+						chipTray.AddChipInTheEnd(_Chip.Owner, _Chip.Type, true, false);
 					}
 					_Chip.Remove();
 				}
@@ -865,23 +862,20 @@ namespace ActionNs
 				// input, or to the origin if there is no tray.
 				if (!this.BankChips())
 				{
-					GUIChipTray gUIChipTray = null;
-					if (!this.Roulette.GUIPlayersAnim.GetChipTray(this.Group.Owner, ref gUIChipTray))
+					GUIChipTray chipTray = null;
+					if (!this.Roulette.GUIPlayersAnim.GetChipTray(this.Group.Owner, ref chipTray))
 					{
 						return Vector3.zero;
 					}
-					if (gUIChipTray == null)
+					if (chipTray == null)
 					{
 						return Vector3.zero;
 					}
-					Vector3 inputPos = gUIChipTray.GetInputPos(this.Group.Owner, ChipType.Unknown);
-					return inputPos;
+					return chipTray.GetInputPos(this.Group.Owner, ChipType.Unknown);
 				}
 				else
 				{
-					Vector3 chipPosInLoseBank = this.Roulette.ChipAnimator.GetChipPosInLoseBank(_Chip);
-					Vector3 vector = chipPosInLoseBank + Vector3.up * PayoutState.MOVE_CHIPS_IN_BANK_TIME;
-					return vector;
+					return this.Roulette.ChipAnimator.GetChipPosInLoseBank(_Chip) + Vector3.up * PayoutState.MOVE_CHIPS_IN_BANK_TIME;
 				}
 			}
 
@@ -954,23 +948,23 @@ namespace ActionNs
 				{
 					this.m_GroupMoveMapDelegate(this.Group);
 				}
-				foreach (ChipAnimator.Stack current in this.Group.Stacks.Values)
+				foreach (ChipAnimator.Stack stack in this.Group.Stacks.Values)
 				{
-					foreach (Chip current2 in current.Chips)
+					foreach (Chip chip in stack.Chips)
 					{
-						if (current2.Cell != null)
+						if (chip.Cell != null)
 						{
-							current2.Cell.RemoveChip(current2);
+							chip.Cell.RemoveChip(chip);
 						}
 					}
 				}
-				foreach (ChipAnimator.Stack current3 in this.Group.Stacks.Values)
+				foreach (ChipAnimator.Stack stack in this.Group.Stacks.Values)
 				{
-					foreach (Chip current4 in current3.Chips)
+					foreach (Chip chip in stack.Chips)
 					{
-						if (!(current4 == null))
+						if (!(chip == null))
 						{
-							current4.transform.position = current4.Source;
+							chip.transform.position = chip.Source;
 						}
 					}
 				}
@@ -998,19 +992,19 @@ namespace ActionNs
 				}
 				// The duration is clamped to between 0.01 and 0.7 s, so long slots still finish
 				// the move within 0.7 s.
-				float num = (this.StopTime != this.StartTime) ? ((_Time - this.StartTime) / Mathf.Clamp(this.StopTime - this.StartTime, 0.01f, PayoutState.MOVE_CHIPS_IN_BANK_TIME)) : 1f;
+				float progress = (this.StopTime != this.StartTime) ? ((_Time - this.StartTime) / Mathf.Clamp(this.StopTime - this.StartTime, 0.01f, PayoutState.MOVE_CHIPS_IN_BANK_TIME)) : 1f;
 				// A leaving player's chips fade their alpha from 1 to 0 over the move.
 				if (this.Group.PlayerLeave)
 				{
-					foreach (ChipAnimator.Stack current in this.Group.Stacks.Values)
+					foreach (ChipAnimator.Stack stack in this.Group.Stacks.Values)
 					{
-						foreach (Chip current2 in current.Chips)
+						foreach (Chip chip in stack.Chips)
 						{
-							Color color = current2.GetComponent<Renderer>().sharedMaterial.color;
-							current2.GetComponent<Renderer>().material.color = new Color(color.r, color.g, color.b, 1f - num);
+							Color color = chip.GetComponent<Renderer>().sharedMaterial.color;
+							chip.GetComponent<Renderer>().material.color = new Color(color.r, color.g, color.b, 1f - progress);
 						}
 					}
-					if (num >= 1f)
+					if (progress >= 1f)
 					{
 						this.Group.Finish();
 					}
@@ -1027,12 +1021,12 @@ namespace ActionNs
 					}
 					this.IsPlaying = true;
 				}
-				this.Group.Update(num);
+				this.Group.Update(progress);
 				if (this.FadeOut)
 				{
-					this.Roulette.ChipAnimator.FadeOut(Mathf.Sqrt(num));
+					this.Roulette.ChipAnimator.FadeOut(Mathf.Sqrt(progress));
 				}
-				if (num >= 1f)
+				if (progress >= 1f)
 				{
 					this.Group.Finish();
 				}
@@ -1111,39 +1105,39 @@ namespace ActionNs
 			this.Roulette.ChipAnimator.Clear();
 			// Destroyed chips are dropped first so the loop below can read their fields.
 			this.m_BetChips.RemoveAll((Chip _Chip) => _Chip == null);
-			int num = 0;
-			foreach (Chip current in this.m_BetChips)
+			int straightUpWinCount = 0;
+			foreach (Chip betChip in this.m_BetChips)
 			{
 				// Wins includes the returned stake. A chip with no payout gets 0, so Link below
 				// sends it to the bank group, the one with a null owner.
-				current.Wins = ((current.Payout <= 0L) ? 0L : (long)(current.Cell.CountWin(current.Cost, this.Roulette.Result) + current.Cost));
-				PlayerRoulette playerRoulette = (current.Wins != 0L && current.Owner != null && !current.Owner.Leave) ? (current.Owner as PlayerRoulette) : null;
-				this.Roulette.ChipAnimator.Link(playerRoulette, current, playerRoulette == null);
-				if (current.Wins > 0L && current.Cell.Types.Length == 1 && this.Roulette.Result == current.Cell.Types[0])
+				betChip.Wins = ((betChip.Payout <= 0L) ? 0L : (long)(betChip.Cell.CountWin(betChip.Cost, this.Roulette.Result) + betChip.Cost));
+				PlayerRoulette playerRoulette = (betChip.Wins != 0L && betChip.Owner != null && !betChip.Owner.Leave) ? (betChip.Owner as PlayerRoulette) : null;
+				this.Roulette.ChipAnimator.Link(playerRoulette, betChip, playerRoulette == null);
+				if (betChip.Wins > 0L && betChip.Cell.Types.Length == 1 && this.Roulette.Result == betChip.Cell.Types[0])
 				{
-					num++;
+					straightUpWinCount++;
 				}
 			}
 			// The marker is raised 0.04 per winning straight-up chip so it rests above that stack.
 			// For example, three such chips give a height of 0.12.
-			this.m_WeightHeight = (float)num * 0.04f;
+			this.m_WeightHeight = (float)straightUpWinCount * 0.04f;
 			this.Roulette.ChipAnimator.Sort();
 			this.m_SubState.Add(new PauseState(this.StartTime, this.StartTime + 2f));
 			// Non-American tables get an extra second for the announce-track step. The 1.5 s added
 			// next is the marker's start offset, so losing chips only move once the marker has
 			// reached the result.
-			float num3 = ((this.Roulette.Session.Table as RouletteTableInfo).Type != RouletteType.American) ? 3f : 2f;
-			float num4 = 1.5f;
-			num3 += num4;
-			float num5 = 0f;
-			float num6 = this.StartTime + num3;
-			for (int j = 0; j < this.Roulette.ChipAnimator.Groups.Count; j++)
+			float leadInTime = ((this.Roulette.Session.Table as RouletteTableInfo).Type != RouletteType.American) ? 3f : 2f;
+			float weightStartDelay = 1.5f;
+			leadInTime += weightStartDelay;
+			float winPayoutDuration = 0f;
+			float loseMoveStartTime = this.StartTime + leadInTime;
+			for (int groupIndex = 0; groupIndex < this.Roulette.ChipAnimator.Groups.Count; groupIndex++)
 			{
-				if (this.Roulette.ChipAnimator.Groups[j].Owner == null)
+				if (this.Roulette.ChipAnimator.Groups[groupIndex].Owner == null)
 				{
-					this.Roulette.ChipAnimator.Groups[j].m_MaxRowCount = 2;
-					float num7 = num6 + 1f;
-					this.m_SubState.Add(new PayoutState.PayoutSubState(this.Roulette, num6, num7, this.Roulette.ChipAnimator.Groups[j], false, delegate(ChipAnimator.Group _Group)
+					this.Roulette.ChipAnimator.Groups[groupIndex].m_MaxRowCount = 2;
+					float loseMoveStopTime = loseMoveStartTime + 1f;
+					this.m_SubState.Add(new PayoutState.PayoutSubState(this.Roulette, loseMoveStartTime, loseMoveStopTime, this.Roulette.ChipAnimator.Groups[groupIndex], false, delegate(ChipAnimator.Group _Group)
 					{
 						_Group.MoveLoseChipsOut();
 					}));
@@ -1151,77 +1145,74 @@ namespace ActionNs
 				else
 				{
 					// Winning groups play one after another, starting 1 s after the losers leave.
-					// num5 adds up each group's duration, so each group starts when the one before
+					// winPayoutDuration adds up each group's duration, so each group starts when the one before
 					// it ends.
-					float num8 = this.StartTime + num3 + 1f + num5;
-					float num9;
-					this.m_SubState.Add(new PayoutState.PayoutWinChips(this.Roulette, num8, this.Roulette.ChipAnimator.Groups[j], out num9));
-					num5 += num9 - num8;
+					float winStartTime = this.StartTime + leadInTime + 1f + winPayoutDuration;
+					float winStopTime;
+					this.m_SubState.Add(new PayoutState.PayoutWinChips(this.Roulette, winStartTime, this.Roulette.ChipAnimator.Groups[groupIndex], out winStopTime));
+					winPayoutDuration += winStopTime - winStartTime;
 				}
 			}
 			// Total length is the announce and result lead-in, then the win cascades, then 0.5 s,
 			// 1 s and 0.7 s of padding, with a 4 s minimum. For example, a European table with no
-			// winners gives num3 = 4.5 and num10 = max(4, 0.5 + 0 + 1 + 4.5 + 0.7) = 6.7. The
+			// winners gives leadInTime = 4.5 and payoutDuration = max(4, 0.5 + 0 + 1 + 4.5 + 0.7) = 6.7. The
 			// extra second added after the bank cascades makes the round 7.7 s long.
-			float num10 = Mathf.Max(4f, 0.5f + num5 + 1f + num3 + 0.7f);
-			for (int k = 0; k < this.Roulette.ChipAnimator.Groups.Count; k++)
+			float payoutDuration = Mathf.Max(MIN_DURATION, 0.5f + winPayoutDuration + 1f + leadInTime + 0.7f);
+			for (int groupIndex = 0; groupIndex < this.Roulette.ChipAnimator.Groups.Count; groupIndex++)
 			{
-				bool flag = this.Roulette.ChipAnimator.Groups[k].Owner == null;
-				if (flag)
+				if (this.Roulette.ChipAnimator.Groups[groupIndex].Owner == null)
 				{
-					float num11 = this.StartTime + num10;
-					float num12 = num11 + 1f;
-					this.m_SubState.Add(new PayoutState.PushChipsCascadeState(this.Roulette, num11, num12, this.Roulette.ChipAnimator.Groups[k]));
+					float bankCascadeStartTime = this.StartTime + payoutDuration;
+					float bankCascadeStopTime = bankCascadeStartTime + 1f;
+					this.m_SubState.Add(new PayoutState.PushChipsCascadeState(this.Roulette, bankCascadeStartTime, bankCascadeStopTime, this.Roulette.ChipAnimator.Groups[groupIndex]));
 				}
 			}
-			num10 += 1f;
-			this.StopTime = this.StartTime + num10;
-			Dictionary<ulong, double> dictionary = new Dictionary<ulong, double>();
-			bool flag2 = false;
-			bool flag3 = false;
+			payoutDuration += 1f;
+			this.StopTime = this.StartTime + payoutDuration;
+			Dictionary<ulong, double> payoutByPlayer = new Dictionary<ulong, double>();
+			bool hasOwnWin = false;
+			bool hasOwnBet = false;
 			RouletteBetInfo[] bets = this.Bets;
-			for (int l = 0; l < bets.Length; l++)
+			for (int betIndex = 0; betIndex < bets.Length; betIndex++)
 			{
-				RouletteBetInfo rouletteBetInfo = bets[l];
-				if (!dictionary.ContainsKey(rouletteBetInfo.PlayerID))
+				RouletteBetInfo bet = bets[betIndex];
+				if (!payoutByPlayer.ContainsKey(bet.PlayerID))
 				{
-					dictionary.Add(rouletteBetInfo.PlayerID, 0.0);
+					payoutByPlayer.Add(bet.PlayerID, 0.0);
 				}
-				dictionary[rouletteBetInfo.PlayerID] += rouletteBetInfo.Payout;
-				bool flag4 = this.Roulette.Session.Spectate || rouletteBetInfo.PlayerID == Account.instance.ID;
-				if (flag4)
+				payoutByPlayer[bet.PlayerID] += bet.Payout;
+				if (this.Roulette.Session.Spectate || bet.PlayerID == Account.instance.ID)
 				{
-					flag3 = true;
-					if (rouletteBetInfo.Payout > 0.0)
+					hasOwnBet = true;
+					if (bet.Payout > 0.0)
 					{
-						flag2 = true;
+						hasOwnWin = true;
 					}
 				}
 			}
 			// Repeat chips are re-placed when this state stops, at the end of the round.
-			this.m_SubState.Add(new PayoutState.RepeatWinBetState(this.Roulette, this.StartTime + 1f + num5, this.StopTime, this.m_BetChips));
+			this.m_SubState.Add(new PayoutState.RepeatWinBetState(this.Roulette, this.StartTime + 1f + winPayoutDuration, this.StopTime, this.m_BetChips));
 			// The last argument is when the result-cell blink fades out: the moment losing chips
 			// leave, or 0.5 s before the end if no chip groups exist.
-			this.m_WeightState.Add(new PayoutState.WeightAnimationState(this.Roulette, this.StartTime + num4, this.StopTime, this.m_WeightHeight, this.Roulette.Weight, dictionary.ContainsKey(Account.instance.ID) && dictionary[Account.instance.ID] > 0.0, (this.Roulette.ChipAnimator.Groups.Count != 0) ? num6 : (this.StopTime - 0.5f)));
+			this.m_WeightState.Add(new PayoutState.WeightAnimationState(this.Roulette, this.StartTime + weightStartDelay, this.StopTime, this.m_WeightHeight, this.Roulette.Weight, payoutByPlayer.ContainsKey(Account.instance.ID) && payoutByPlayer[Account.instance.ID] > 0.0, (this.Roulette.ChipAnimator.Groups.Count != 0) ? loseMoveStartTime : (this.StopTime - 0.5f)));
 			this.m_SubState.Start(this.StartTime);
 			this.m_WeightState.Start(this.StartTime);
 			if (this.Bets != null)
 			{
-				if (dictionary.ContainsKey(Account.instance.ID) && dictionary[Account.instance.ID] > 0.0)
+				if (payoutByPlayer.ContainsKey(Account.instance.ID) && payoutByPlayer[Account.instance.ID] > 0.0)
 				{
-					this.Roulette.GUIInfoBar.EnableWinPanel(dictionary[Account.instance.ID]);
+					this.Roulette.GUIInfoBar.EnableWinPanel(payoutByPlayer[Account.instance.ID]);
 				}
-				foreach (KeyValuePair<ulong, double> current in dictionary)
+				foreach (KeyValuePair<ulong, double> playerPayout in payoutByPlayer)
 				{
-					PlayerRoulette playerRoulette = this.Roulette.GetPlayerByID(current.Key) as PlayerRoulette;
-					if (playerRoulette != null && current.Value > 0.0)
+					PlayerRoulette playerRoulette = this.Roulette.GetPlayerByID(playerPayout.Key) as PlayerRoulette;
+					if (playerRoulette != null && playerPayout.Value > 0.0)
 					{
 						ChatText chatText = new ChatText();
-						string format = Language.Get("HISTORY_PLAYERS_WIN", false, null);
-						chatText.Text = Utility.StringFormat(format, new object[]
+						chatText.Text = Utility.StringFormat(Language.Get("HISTORY_PLAYERS_WIN", false, null), new object[]
 						{
 							playerRoulette.Info.Nick,
-							current.Value.ToString("C", Utility.CurrencyFormatInfo)
+							playerPayout.Value.ToString("C", Utility.CurrencyFormatInfo)
 						});
 						chatText.Nick = Language.Get("DEALER", false, null);
 						this.Roulette.AddChatText(chatText, false);
@@ -1229,7 +1220,7 @@ namespace ActionNs
 				}
 				// "NoWin" is sent only when the local player (or any bettor, while spectating) had
 				// a bet and none of those bets paid.
-				if (flag3 && !flag2)
+				if (hasOwnBet && !hasOwnWin)
 				{
 					this.Roulette.SendDealerMessage("NoWin");
 				}
