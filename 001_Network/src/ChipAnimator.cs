@@ -250,9 +250,9 @@ public class ChipAnimator : ChipAnimatorBase
 		public int ChipsQty;
         public Roulette m_Roulette;
 		public ChipAnimator m_ChipAnimator;
-        public int m_MaxRowCount = 15;
+        public int m_MaxRowCount = STACK_ROWS_MAX;
 
-		private int[] m_StackChipsNumMap = new int[20];
+		private int[] m_StackChipsNumMap = new int[MAX_STACK_NUM];
 
 		private List<ChipStackAnimationDesc> ChipStacks = new List<ChipStackAnimationDesc>();
 
@@ -290,11 +290,11 @@ public class ChipAnimator : ChipAnimatorBase
 
 		public void Link(Roulette _Roulette, ChipAnimator _ChipAnimator, long _Cost, Chip _chip, bool _WinChip = false)
 		{
-			Stack value = null;
-			if (!Stacks.TryGetValue(_Cost, out value))
+			Stack stack = null;
+			if (!Stacks.TryGetValue(_Cost, out stack))
 			{
 				// A Stack is created per chip cost, so chips of equal cost share one Stack.
-				Stacks.Add(_Cost, value = ((!(m_Roulette != null)) ? new Stack() : new Stack
+				Stacks.Add(_Cost, stack = ((!(m_Roulette != null)) ? new Stack() : new Stack
 				{
 					m_Roulette = m_Roulette
 				}));
@@ -302,7 +302,7 @@ public class ChipAnimator : ChipAnimatorBase
 			_chip.Source = _chip.transform.position;
 			// The target slot is the current count of the cost's Stack, so chips are linked in
 			// stacking order.
-			_chip.Target = GetStackPos(_chip, _ChipAnimator.GetPlaceForChip(Owner, _chip.Type), value.Count);
+			_chip.Target = GetStackPos(_chip, _ChipAnimator.GetPlaceForChip(Owner, _chip.Type), stack.Count);
 			_chip.Enable(true);
 			// Chips stay hidden while moving. The ChipStack meshes stand in for them visually.
 			_chip.Invisible = true;
@@ -320,7 +320,7 @@ public class ChipAnimator : ChipAnimatorBase
 					Wins = int.MaxValue;
 				}
 			}
-			value.Add(_Roulette, _chip);
+			stack.Add(_Roulette, _chip);
 			ChipsQty++;
 			m_ChipAnimator = _ChipAnimator;
 		}
@@ -331,18 +331,18 @@ public class ChipAnimator : ChipAnimatorBase
 			RemoveChipStacks();
 			// Bank stacks are laid out 10 per row.
 			m_MaxRowCount = MAX_CHIPS_IN_STACK_NUM_IN_BANK;
-			foreach (Stack value in Stacks.Values)
+			foreach (Stack stack in Stacks.Values)
 			{
-				int num = 0;
-				foreach (Chip chip in value.Chips)
+				int chipIndex = 0;
+				foreach (Chip chip in stack.Chips)
 				{
 					if (chip == null)
 					{
 						continue;
 					}
 					chip.Source = m_ChipAnimator.GetChipPosInPayoutBank(chip.Type);
-					chip.Target = GetStackPos(chip, m_ChipAnimator.GetPlaceForChip(Owner, chip.Type), num);
-					num++;
+					chip.Target = GetStackPos(chip, m_ChipAnimator.GetPlaceForChip(Owner, chip.Type), chipIndex);
+					chipIndex++;
 				}
 			}
 			// The local player's chips are grouped by type. Other players' chips are packed
@@ -362,28 +362,28 @@ public class ChipAnimator : ChipAnimatorBase
 		{
 			Complete = false;
 			RemoveChipStacks();
-            Hashtable hashtable = new Hashtable();
-			hashtable[ChipType.Red] = 0;
-			hashtable[ChipType.Green] = 0;
-			hashtable[ChipType.Blue] = 0;
-			hashtable[ChipType.Yellow] = 0;
-			hashtable[ChipType.Purple] = 0;
-			hashtable[ChipType.Unknown] = 0;
-			foreach (Stack value in Stacks.Values)
+            Hashtable chipCountByType = new Hashtable();
+			chipCountByType[ChipType.Red] = 0;
+			chipCountByType[ChipType.Green] = 0;
+			chipCountByType[ChipType.Blue] = 0;
+			chipCountByType[ChipType.Yellow] = 0;
+			chipCountByType[ChipType.Purple] = 0;
+			chipCountByType[ChipType.Unknown] = 0;
+			foreach (Stack stack in Stacks.Values)
 			{
-				foreach (Chip chip in value.Chips)
+				foreach (Chip chip in stack.Chips)
 				{
                     if (chip == null)
                     {
                         continue;
                     }
-                    bool flag = false;
-					int num = (int)hashtable[(!flag) ? chip.Type : ChipType.Unknown];
+                    bool opponentChip = false;
+					int slot = (int)chipCountByType[(!opponentChip) ? chip.Type : ChipType.Unknown];
 					chip.Source = chip.transform.position;
 					// The vertical offset is capped: past 10 chips per type, the height stays at
 					// slot 9.
-					chip.Target = m_ChipAnimator.GetLoseChipPlace(chip.Type, flag) + ((num <= MAX_CHIPS_IN_STACK_NUM_IN_BANK) ? num : 9) * UnityEngine.Vector3.up * 0.04f;
-					hashtable[(!flag) ? chip.Type : ChipType.Unknown] = num + 1;
+					chip.Target = m_ChipAnimator.GetLoseChipPlace(chip.Type, opponentChip) + ((slot <= MAX_CHIPS_IN_STACK_NUM_IN_BANK) ? slot : 9) * UnityEngine.Vector3.up * 0.04f;
+					chipCountByType[(!opponentChip) ? chip.Type : ChipType.Unknown] = slot + 1;
 				}
 			}
 			MakeChipStacksFromChipsSource();
@@ -400,13 +400,13 @@ public class ChipAnimator : ChipAnimatorBase
                 }
 				if (csda.FinalHeight != 0)
 				{
-                    int field = MAX_CHIPS_IN_STACK_NUM_IN_BANK;
-                    actualChipsNumInStacs -= field;
+                    int stackHeight = MAX_CHIPS_IN_STACK_NUM_IN_BANK;
+                    actualChipsNumInStacs -= stackHeight;
 					if (actualChipsNumInStacs < 0)
 					{
-                           field += actualChipsNumInStacs;
+                           stackHeight += actualChipsNumInStacs;
 					}
-					csda.FinalHeight = field;
+					csda.FinalHeight = stackHeight;
 					if (actualChipsNumInStacs <= 0)
 					{
 						break;
@@ -440,10 +440,10 @@ public class ChipAnimator : ChipAnimatorBase
                         continue;
                     }
                     setStartedButNotFinished = true;
-                    foreach (var item in currentList)
+                    foreach (var duplicate in currentList)
                     {
-                        allChips.Remove(item);
-                        removeChipsList.Add(item);
+                        allChips.Remove(duplicate);
+                        removeChipsList.Add(duplicate);
                     }
 
                     break;
@@ -464,27 +464,27 @@ public class ChipAnimator : ChipAnimatorBase
 		{
 			Complete = false;
 			RemoveChipStacks();
-			Hashtable hashtable = new Hashtable();
-			hashtable[ChipType.Red] = 0;
-			hashtable[ChipType.Green] = 0;
-			hashtable[ChipType.Blue] = 0;
-			hashtable[ChipType.Yellow] = 0;
-			hashtable[ChipType.Purple] = 0;
-			hashtable[ChipType.Unknown] = 0;
-			foreach (Stack value in Stacks.Values)
+			Hashtable chipCountByType = new Hashtable();
+			chipCountByType[ChipType.Red] = 0;
+			chipCountByType[ChipType.Green] = 0;
+			chipCountByType[ChipType.Blue] = 0;
+			chipCountByType[ChipType.Yellow] = 0;
+			chipCountByType[ChipType.Purple] = 0;
+			chipCountByType[ChipType.Unknown] = 0;
+			foreach (Stack stack in Stacks.Values)
 			{
-				foreach (Chip chip in value.Chips)
+				foreach (Chip chip in stack.Chips)
 				{
                     if (chip == null)
                     {
                         continue;
                     }
-					int num = (int)hashtable[chip.Type];
+					int slot = (int)chipCountByType[chip.Type];
 					chip.Source = chip.transform.position;
 					// Each chip type stacks up at its own bank place. The height cap is the same
 					// as in MoveLoseChipsOut.
-					chip.Target = m_ChipAnimator.GetChipPosInLoseBank(chip) + ((num <= MAX_CHIPS_IN_STACK_NUM_IN_BANK) ? num : 9) * UnityEngine.Vector3.up * 0.04f;
-					hashtable[chip.Type] = num + 1;
+					chip.Target = m_ChipAnimator.GetChipPosInLoseBank(chip) + ((slot <= MAX_CHIPS_IN_STACK_NUM_IN_BANK) ? slot : 9) * UnityEngine.Vector3.up * 0.04f;
+					chipCountByType[chip.Type] = slot + 1;
 				}
 			}
 			MakeChipStacksFromChipsTarget();
@@ -497,13 +497,13 @@ public class ChipAnimator : ChipAnimatorBase
                 }
 				if (chipStack.FinalHeight != 0)
 				{
-					int num2 = MAX_CHIPS_IN_STACK_NUM_IN_BANK;
-					actualChipsNumInStacs -= num2;
+					int stackHeight = MAX_CHIPS_IN_STACK_NUM_IN_BANK;
+					actualChipsNumInStacs -= stackHeight;
 					if (actualChipsNumInStacs < 0)
 					{
-						num2 += actualChipsNumInStacs;
+						stackHeight += actualChipsNumInStacs;
 					}
-					chipStack.FinalHeight = num2;
+					chipStack.FinalHeight = stackHeight;
 					if (actualChipsNumInStacs <= 0)
 					{
 						break;
@@ -519,19 +519,19 @@ public class ChipAnimator : ChipAnimatorBase
                 // Player payouts use up to 15 stacks per row.
                 m_MaxRowCount = STACK_ROWS_MAX;
             }
-            foreach (Stack value in Stacks.Values)
+            foreach (Stack stack in Stacks.Values)
             {
-                int num = 0;
-                foreach (Chip chip in value.Chips)
+                int chipIndex = 0;
+                foreach (Chip chip in stack.Chips)
                 {
                     if (chip == null)
                     {
                         continue;
                     }
                     chip.Source = chip.transform.position;
-                    chip.Target = GetStackPos(chip, m_ChipAnimator.GetPlaceForChip(Owner, chip.Type), num);
+                    chip.Target = GetStackPos(chip, m_ChipAnimator.GetPlaceForChip(Owner, chip.Type), chipIndex);
 
-                    num++;
+                    chipIndex++;
                 }
             }
             if (Owner != null && Owner.Info.ID == Account.instance.ID)
@@ -591,9 +591,9 @@ public class ChipAnimator : ChipAnimatorBase
 			{
 				return;
 			}
-			foreach (Stack value in Stacks.Values)
+			foreach (Stack stack in Stacks.Values)
 			{
-				foreach (Chip chip in value.Chips)
+				foreach (Chip chip in stack.Chips)
 				{
 					if (!(chip == null))
 					{
@@ -620,9 +620,9 @@ public class ChipAnimator : ChipAnimatorBase
 
 		public void Clear()
 		{
-			foreach (Stack value in Stacks.Values)
+			foreach (Stack stack in Stacks.Values)
 			{
-				value.Clear();
+				stack.Clear();
 			}
 			Stacks.Clear();
 			RemoveChipStacks();
@@ -632,20 +632,20 @@ public class ChipAnimator : ChipAnimatorBase
 		public void Finish()
 		{
 			Complete = true;
-			foreach (Stack value in Stacks.Values)
+			foreach (Stack stack in Stacks.Values)
 			{
-				value.Finish();
+				stack.Finish();
 			}
 			foreach (ChipStackAnimationDesc chipStack in ChipStacks)
 			{
 				// Final meshes are rebuilt in a single color (the first chip's color) at their
 				// final height and destination.
-				int[] array = new int[chipStack.FinalHeight];
+				int[] colors = new int[chipStack.FinalHeight];
 				for (int i = 0; i < chipStack.FinalHeight; i++)
 				{
-					array[i] = chipStack.ChipColor;
+					colors[i] = chipStack.ChipColor;
 				}
-				chipStack.ChipStack.SetHeight(chipStack.FinalHeight, array);
+				chipStack.ChipStack.SetHeight(chipStack.FinalHeight, colors);
 				chipStack.ChipStack.SetPos(chipStack.Dst);
 			}
 			UpdateShadows();
@@ -653,9 +653,9 @@ public class ChipAnimator : ChipAnimatorBase
 
         public void Update(float _Phase)
         {
-            foreach (Stack value in Stacks.Values)
+            foreach (Stack stack in Stacks.Values)
             {
-                value.Update(_Phase);
+                stack.Update(_Phase);
             }
             foreach (ChipStackAnimationDesc chipStack in ChipStacks)
             {
@@ -666,9 +666,9 @@ public class ChipAnimator : ChipAnimatorBase
 
 		public void MoveToPlace(UnityEngine.Vector3 _Place)
 		{
-			foreach (Stack value in Stacks.Values)
+			foreach (Stack stack in Stacks.Values)
 			{
-				foreach (Chip chip in value.Chips)
+				foreach (Chip chip in stack.Chips)
 				{
 					if (chip != null)
 					{
@@ -682,9 +682,9 @@ public class ChipAnimator : ChipAnimatorBase
 		public void MoveToPlayersBank()
 		{
 			UnityEngine.Vector3 opponentsPayoutPlace = m_ChipAnimator.GetOpponentsPayoutPlace(Owner.PlaceIndex);
-			foreach (Stack value in Stacks.Values)
+			foreach (Stack stack in Stacks.Values)
 			{
-				foreach (Chip chip in value.Chips)
+				foreach (Chip chip in stack.Chips)
 				{
 					if (chip != null)
 					{
@@ -705,15 +705,15 @@ public class ChipAnimator : ChipAnimatorBase
 
 		private List<Chip> GetAllChips()
 		{
-			List<Chip> list = new List<Chip>();
-			foreach (Stack value in Stacks.Values)
+			List<Chip> chips = new List<Chip>();
+			foreach (Stack stack in Stacks.Values)
 			{
-				foreach (Chip chip in value.Chips)
+				foreach (Chip chip in stack.Chips)
 				{
-					list.Add(chip);
+					chips.Add(chip);
 				}
 			}
-			return list;
+			return chips;
 		}
 
 		private void UpdateShadows()
@@ -770,9 +770,9 @@ public class ChipAnimator : ChipAnimatorBase
 		/// </summary>
 		private void UpdateChipsNumInStacks(bool _RandomStacks)
 		{
-			for (int i = 0; i < 20; i++)
+			for (int i = 0; i < MAX_STACK_NUM; i++)
 			{
-				m_StackChipsNumMap[i] = ((!_RandomStacks) ? 20 : UnityEngine.Random.Range(20, 20));
+				m_StackChipsNumMap[i] = ((!_RandomStacks) ? MAX_CHIPS_IN_STACK_NUM : UnityEngine.Random.Range(MIN_CHIPS_IN_STACK_NUM, MAX_CHIPS_IN_STACK_NUM));
 			}
 		}
 
@@ -782,24 +782,24 @@ public class ChipAnimator : ChipAnimatorBase
 		/// </summary>
 		private void ReorderTargetByType(bool _InverseStacks = false, bool _RowsUp = false)
 		{
-            Hashtable hashtable = new Hashtable();
+            Hashtable slotByType = new Hashtable();
 			float baseY = GetBaseY();
-			foreach (Stack value in Stacks.Values)
+			foreach (Stack stack in Stacks.Values)
 			{
-				Chip chip = null;
-				foreach (Chip chip2 in value.Chips)
+				Chip firstChip = null;
+				foreach (Chip chip in stack.Chips)
 				{
-					if (chip == null)
+					if (firstChip == null)
 					{
-						chip = chip2;
+						firstChip = chip;
 					}
-					if (!hashtable.Contains(chip2.Type))
+					if (!slotByType.Contains(chip.Type))
 					{
-						hashtable[chip2.Type] = 0;
+						slotByType[chip.Type] = 0;
 					}
-					int num = (int)hashtable[chip2.Type];
-					chip2.Target = GetStackPos(chip2, new UnityEngine.Vector3(chip.Target.x, baseY, chip.Target.z), num, _InverseStacks, _RowsUp);
-					hashtable[chip2.Type] = num + 1;
+					int slot = (int)slotByType[chip.Type];
+					chip.Target = GetStackPos(chip, new UnityEngine.Vector3(firstChip.Target.x, baseY, firstChip.Target.z), slot, _InverseStacks, _RowsUp);
+					slotByType[chip.Type] = slot + 1;
 				}
 			}
 		}
@@ -880,10 +880,10 @@ public class ChipAnimator : ChipAnimatorBase
             // Sorting must happen before the anchor is read, so the anchor comes from the first
             // type present.
             SortStacksByChipType();
-            foreach (Stack value in Stacks.Values)
+            foreach (Stack stack in Stacks.Values)
             {
                 Chip defaultChip = null;
-                foreach (Chip chip in value.Chips)
+                foreach (Chip chip in stack.Chips)
                 {
                     if (chip != null)
                     {
@@ -897,9 +897,9 @@ public class ChipAnimator : ChipAnimatorBase
                     break;
                 }
             }
-            foreach (Stack value in Stacks.Values)
+            foreach (Stack stack in Stacks.Values)
             {
-                foreach (Chip chip in value.Chips)
+                foreach (Chip chip in stack.Chips)
                 {
                     // This expects no null chips in Stacks.
                     chip.Target = GetStackPos(chip, new UnityEngine.Vector3(stackPosition.x, baseY, stackPosition.z), i + index, _InverseStacks, _RowsUp);
@@ -911,15 +911,15 @@ public class ChipAnimator : ChipAnimatorBase
 
         private List<ChipType> GetChipsOfType(ChipType _TargetType, List<ChipType> _Chips)
         {
-            List<ChipType> list = new List<ChipType>();
+            List<ChipType> chipsOfType = new List<ChipType>();
             foreach (ChipType chip in _Chips)
             {
                 if (chip == _TargetType)
                 {
-                    list.Add(chip);
+                    chipsOfType.Add(chip);
                 }
             }
-            return list;
+            return chipsOfType;
         }
 
 		/// <summary>
@@ -931,9 +931,9 @@ public class ChipAnimator : ChipAnimatorBase
 			float baseY = GetBaseY();
             Chip defaultChip = null;
 			int index = 0;
-			foreach (Stack value in Stacks.Values)
+			foreach (Stack stack in Stacks.Values)
 			{
-				foreach (Chip chip in value.Chips)
+				foreach (Chip chip in stack.Chips)
 				{
 					if (defaultChip == null)
 					{
@@ -953,35 +953,34 @@ public class ChipAnimator : ChipAnimatorBase
         /// </summary>
         private UnityEngine.Vector3 GetStackPos(Chip _Chip, UnityEngine.Vector3 _Pos, int _Index, bool _Inverse = false, bool _RowsUp = false)
         {
-            int index = GetStackIndex(_Index);
-            int num = Mathf.FloorToInt((float)index / (float)m_MaxRowCount);
-            int num2 = index % m_MaxRowCount;
+            int stackIndex = GetStackIndex(_Index);
+            int row = Mathf.FloorToInt((float)stackIndex / m_MaxRowCount);
+            int column = stackIndex % m_MaxRowCount;
             // Inverse swaps row and column, so the stacks run along z instead of x.
             if (_Inverse)
             {
-                int num3 = num2;
-                num2 = num;
-                num = num3;
+                int oldColumn = column;
+                column = row;
+                row = oldColumn;
             }
             float stackSize = 0.4f;
             // _RowsUp sends later rows toward negative z instead of positive z.
-            return _Pos + (float)((_Index - GetChipsNumInPrevStacks(index)) % 20) * UnityEngine.Vector3.up * 0.04f + new UnityEngine.Vector3((float)num2 * stackSize, 0f, (!_RowsUp) ? ((float)num * stackSize) : (-(float)num * stackSize));
+            return _Pos + ((_Index - GetChipsNumInPrevStacks(stackIndex)) % MAX_CHIPS_IN_STACK_NUM) * UnityEngine.Vector3.up * 0.04f + new UnityEngine.Vector3(column * stackSize, 0f, (!_RowsUp) ? (row * stackSize) : (-(float)row * stackSize));
         }
 
 		private int GetChipsNumInStackForIndex(int _Index)
 		{
-			int index = GetStackIndex(_Index);
-			return _Index - GetChipsNumInPrevStacks(index);
+			return _Index - GetChipsNumInPrevStacks(GetStackIndex(_Index));
 		}
 
 		private int GetStackCapacityForIndex(int _Index)
 		{
-			int index = GetStackIndex(_Index);
-			if (index > 19)
+			int stackIndex = GetStackIndex(_Index);
+			if (stackIndex > 19)
 			{
-				return 20;
+				return MAX_CHIPS_IN_STACK_NUM;
 			}
-			return m_StackChipsNumMap[index];
+			return m_StackChipsNumMap[stackIndex];
 		}
 
 		/// <summary>
@@ -990,21 +989,20 @@ public class ChipAnimator : ChipAnimatorBase
 		/// </summary>
 		private int GetStackIndex(int _ChipIndex)
 		{
-			int num = 0;
-            for (int i = 0; i < 20; i++)
+			int stackIndex = 0;
+            for (int i = 0; i < MAX_STACK_NUM; i++)
             {
                 if (_ChipIndex < GetChipsNumInPrevStacks(i) + m_StackChipsNumMap[i])
                 {
                     break;
                 }
-                num++;
+                stackIndex++;
             }
-			if (num >= 20)
+			if (stackIndex >= MAX_STACK_NUM)
 			{
-				int chipsNumInPrevStacks = GetChipsNumInPrevStacks(20);
-				num += Mathf.FloorToInt((float)(_ChipIndex - chipsNumInPrevStacks) / 20f);
+				stackIndex += Mathf.FloorToInt((_ChipIndex - GetChipsNumInPrevStacks(MAX_STACK_NUM)) / 20f);
 			}
-			return num;
+			return stackIndex;
 		}
 
         /// <summary>
@@ -1013,43 +1011,43 @@ public class ChipAnimator : ChipAnimatorBase
         /// </summary>
         private int GetChipsNumInPrevStacks(int _StackIndex)
         {
-            if (_StackIndex < 20)
+            if (_StackIndex < MAX_STACK_NUM)
             {
-                int num2 = 0;
+                int chipsNum = 0;
                 for (int i = 0; i < _StackIndex; i++)
                 {
-                    num2 += m_StackChipsNumMap[i];
+                    chipsNum += m_StackChipsNumMap[i];
                 }
-                return num2;
+                return chipsNum;
             }
-            int num3 = 0;
-            for (int i = 0; i < 20; i++)
+            int mappedChipsNum = 0;
+            for (int i = 0; i < MAX_STACK_NUM; i++)
             {
-                num3 += m_StackChipsNumMap[i];
+                mappedChipsNum += m_StackChipsNumMap[i];
             }
-            return num3 + (_StackIndex - 20) * 20;
+            return mappedChipsNum + (_StackIndex - MAX_STACK_NUM) * MAX_CHIPS_IN_STACK_NUM;
         }
 
 		private int GetChipsNum()
 		{
-			int num = 0;
-			foreach (Stack value in Stacks.Values)
+			int chipsNum = 0;
+			foreach (Stack stack in Stacks.Values)
 			{
-				num += value.Chips.Count;
+				chipsNum += stack.Chips.Count;
 			}
-			return num;
+			return chipsNum;
 		}
 
 		private void MakeChipStacksFromChipsSource()
 		{
 			RemoveChipStacks();
-			foreach (List<Chip> item in GetChipsByStacksByItsSource())
+			foreach (List<Chip> stackChips in GetChipsByStacksByItsSource())
 			{
-				if (item.Count == 0)
+				if (stackChips.Count == 0)
 				{
 					continue;
 				}
-                Chip chip = item[0];
+                Chip chip = stackChips[0];
 				if (chip == null)
 				{
 					continue;
@@ -1063,50 +1061,50 @@ public class ChipAnimator : ChipAnimatorBase
                 {
                     chipStack = m_Roulette.ChipStore.CreateOwnStack(new UnityEngine.Vector3(chip.Source.x, GetBaseY(), chip.Source.z));
                 }
-                chipStack.SetHeight(item.Count, chipStack.ChipsToColors(item.ToArray()));
+                chipStack.SetHeight(stackChips.Count, chipStack.ChipsToColors(stackChips.ToArray()));
 				ChipStacks.Add(new ChipStackAnimationDesc
 				{
-					ChipColor = chipStack.ChipToColor(item[0]),
+					ChipColor = chipStack.ChipToColor(stackChips[0]),
 					ChipStack = chipStack,
 					Src = new UnityEngine.Vector3(chip.Source.x, GetBaseY(), chip.Source.z),
 					Dst = new UnityEngine.Vector3(chip.Target.x, GetBaseY(), chip.Target.z),
-					FinalHeight = item.Count,
+					FinalHeight = stackChips.Count,
 					Owner = Owner
 				});
 				chipStack.Label = m_Roulette.ChipStore.GetLabel(new List<Chip>
 				{
-					item[item.Count - 1]
+					stackChips[stackChips.Count - 1]
 				});
 			}
 			// Stacks whose destinations fall within one stack footprint merge. Only the first of
 			// each set keeps a final height, and the rest end at 0 so the chip count is not drawn
 			// twice.
-			List<List<ChipStackAnimationDesc>> list = new List<List<ChipStackAnimationDesc>>();
+			List<List<ChipStackAnimationDesc>> stackSets = new List<List<ChipStackAnimationDesc>>();
 			foreach (ChipStackAnimationDesc chipStack in ChipStacks)
 			{
-				List<ChipStackAnimationDesc> list2 = null;
-				foreach (List<ChipStackAnimationDesc> item2 in list)
+				List<ChipStackAnimationDesc> stackSet = null;
+				foreach (List<ChipStackAnimationDesc> existingSet in stackSets)
 				{
-					foreach (ChipStackAnimationDesc item3 in item2)
+					foreach (ChipStackAnimationDesc member in existingSet)
 					{
-						if (ChipsInOneStack(chipStack.Dst, item3.Dst))
+						if (ChipsInOneStack(chipStack.Dst, member.Dst))
 						{
-							list2 = item2;
+							stackSet = existingSet;
 							break;
 						}
 					}
-					if (list2 != null)
+					if (stackSet != null)
 					{
 						break;
 					}
 				}
-				if (list2 == null)
+				if (stackSet == null)
 				{
-					list2 = new List<ChipStackAnimationDesc>();
-					list.Add(list2);
+					stackSet = new List<ChipStackAnimationDesc>();
+					stackSets.Add(stackSet);
 				}
-				list2.Add(chipStack);
-				if (list2.Count > 1)
+				stackSet.Add(chipStack);
+				if (stackSet.Count > 1)
 				{
 					chipStack.FinalHeight = 0;
 				}
@@ -1117,18 +1115,17 @@ public class ChipAnimator : ChipAnimatorBase
 		private void MakeChipStacksFromChipsTarget()
 		{
 			RemoveChipStacks();
-            List<List<Chip>> chipsByStacks = GetChipsByStacksByItsTarget();
-			foreach (List<Chip> item in chipsByStacks)
+			foreach (List<Chip> stackChips in GetChipsByStacksByItsTarget())
 			{
-                if (item == null)
+                if (stackChips == null)
                 {
                     continue;
                 }
-				if (item.Count == 0)
+				if (stackChips.Count == 0)
 				{
 					continue;
 				}
-				Chip chip = item[0];
+				Chip chip = stackChips[0];
 				if (chip == null)
 				{
 					continue;
@@ -1142,19 +1139,19 @@ public class ChipAnimator : ChipAnimatorBase
                 {
                     chipStack = m_Roulette.ChipStore.CreateOwnStack(new UnityEngine.Vector3(chip.Source.x, GetBaseY(), chip.Source.z));
                 }
-                chipStack.SetHeight(item.Count, chipStack.ChipsToColors(item.ToArray()));
+                chipStack.SetHeight(stackChips.Count, chipStack.ChipsToColors(stackChips.ToArray()));
                 ChipStacks.Add(new ChipStackAnimationDesc
                 {
-                    ChipColor = chipStack.ChipToColor(item[0]),
+                    ChipColor = chipStack.ChipToColor(stackChips[0]),
                     ChipStack = chipStack,
                     Src = new UnityEngine.Vector3(chip.Source.x, GetBaseY(), chip.Source.z),
                     Dst = new UnityEngine.Vector3(chip.Target.x, GetBaseY(), chip.Target.z),
-                    FinalHeight = item.Count,
+                    FinalHeight = stackChips.Count,
                     Owner = Owner
                 });
                 chipStack.Label = m_Roulette.ChipStore.GetLabel(new List<Chip>
 				{
-					item[item.Count - 1]
+					stackChips[stackChips.Count - 1]
 				});
 			}
 			UpdateShadows();
@@ -1337,22 +1334,22 @@ public class ChipAnimator : ChipAnimatorBase
 		{
 			// These child names must exist under PayoutBankPlaces. A missing node leaves Place
 			// null and fails later on .position.
-			UnityEngine.Transform transform = base.transform.FindChild("PayoutBankPlaces");
-            List<BankPlaceDesc> list = new List<BankPlaceDesc>();
-			list.Add(new BankPlaceDesc(ChipType.Red, transform.FindChild("own_red")));
-			list.Add(new BankPlaceDesc(ChipType.Green, transform.FindChild("own_green")));
-			list.Add(new BankPlaceDesc(ChipType.Blue, transform.FindChild("own_blue")));
-			list.Add(new BankPlaceDesc(ChipType.Yellow, transform.FindChild("own_yellow")));
-			list.Add(new BankPlaceDesc(ChipType.Purple, transform.FindChild("own_purple")));
-			List<BankPlaceDesc> list2 = new List<BankPlaceDesc>();
+			UnityEngine.Transform payoutBankPlaces = base.transform.FindChild("PayoutBankPlaces");
+            List<BankPlaceDesc> ownPlaces = new List<BankPlaceDesc>();
+			ownPlaces.Add(new BankPlaceDesc(ChipType.Red, payoutBankPlaces.FindChild("own_red")));
+			ownPlaces.Add(new BankPlaceDesc(ChipType.Green, payoutBankPlaces.FindChild("own_green")));
+			ownPlaces.Add(new BankPlaceDesc(ChipType.Blue, payoutBankPlaces.FindChild("own_blue")));
+			ownPlaces.Add(new BankPlaceDesc(ChipType.Yellow, payoutBankPlaces.FindChild("own_yellow")));
+			ownPlaces.Add(new BankPlaceDesc(ChipType.Purple, payoutBankPlaces.FindChild("own_purple")));
+			List<BankPlaceDesc> opponentPlaces = new List<BankPlaceDesc>();
 			// Opponent bank places are indexed by Chip.OpponentsColor 0–4 in GetChipPosInLoseBank.
-			list2.Add(new BankPlaceDesc(ChipType.Unknown, transform.FindChild("opp_0")));
-			list2.Add(new BankPlaceDesc(ChipType.Unknown, transform.FindChild("opp_1")));
-			list2.Add(new BankPlaceDesc(ChipType.Unknown, transform.FindChild("opp_2")));
-			list2.Add(new BankPlaceDesc(ChipType.Unknown, transform.FindChild("opp_3")));
-			list2.Add(new BankPlaceDesc(ChipType.Unknown, transform.FindChild("opp_4")));
-			m_BankPayoutPlacesOwn = list.ToArray();
-			m_BankPayoutPlacesOpps = list2.ToArray();
+			opponentPlaces.Add(new BankPlaceDesc(ChipType.Unknown, payoutBankPlaces.FindChild("opp_0")));
+			opponentPlaces.Add(new BankPlaceDesc(ChipType.Unknown, payoutBankPlaces.FindChild("opp_1")));
+			opponentPlaces.Add(new BankPlaceDesc(ChipType.Unknown, payoutBankPlaces.FindChild("opp_2")));
+			opponentPlaces.Add(new BankPlaceDesc(ChipType.Unknown, payoutBankPlaces.FindChild("opp_3")));
+			opponentPlaces.Add(new BankPlaceDesc(ChipType.Unknown, payoutBankPlaces.FindChild("opp_4")));
+			m_BankPayoutPlacesOwn = ownPlaces.ToArray();
+			m_BankPayoutPlacesOpps = opponentPlaces.ToArray();
 		}
 
         private void Start()
@@ -1365,9 +1362,9 @@ public class ChipAnimator : ChipAnimatorBase
 		private void DebugList(List<ChipType> _Chips)
 		{
 			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-			foreach (ChipType item in _Chips)
+			foreach (ChipType chipType in _Chips)
 			{
-				stringBuilder.Append(item + ", ");
+				stringBuilder.Append(chipType + ", ");
 			}
 			Print.LogError(stringBuilder.ToString());
 		}
@@ -1423,8 +1420,7 @@ public class ChipAnimator : ChipAnimatorBase
 
 		public void Link(PlayerRoulette _Owner, ChipCreatorManager.ChipStack _ChipStack)
 		{
-			Group groupByPlayer = GetGroupByPlayer(_Owner);
-			groupByPlayer.Link(_ChipStack);
+			GetGroupByPlayer(_Owner).Link(_ChipStack);
 		}
 
 		public void Link(PlayerRoulette _Owner, Chip _chip, bool _LoseChipsGroup = false)
@@ -1441,9 +1437,9 @@ public class ChipAnimator : ChipAnimatorBase
 				group.Clear();
 			}
 			m_Groups.Clear();
-			foreach (Group item in m_Change)
+			foreach (Group changeGroup in m_Change)
 			{
-				item.Clear();
+				changeGroup.Clear();
 			}
 			m_Change.Clear();
             m_ChangeRequests.Clear();
@@ -1454,12 +1450,12 @@ public class ChipAnimator : ChipAnimatorBase
 		public void ClearGroup(PlayerInfo _Owner)
 		{
 			Group group = null;
-			foreach (Group groups in Groups)
+			foreach (Group candidate in Groups)
 			{
                 // If several groups match, the last one is cleared.
-                if (groups.Owner != null && groups.Owner.Info.ID == _Owner.ID)
+                if (candidate.Owner != null && candidate.Owner.Info.ID == _Owner.ID)
                 {
-					group = groups;
+					group = candidate;
 				}
 			}
 			if (group != null)
@@ -1524,41 +1520,41 @@ public class ChipAnimator : ChipAnimatorBase
 					return group;
 				}
 			}
-			Group group2 = new Group
+			Group newGroup = new Group
 			{
 				Owner = _Player,
 				Stacks = new Dictionary<long, Stack>(),
 				m_Roulette = m_Roulette
 			};
-			m_Groups.Add(group2);
-			return group2;
+			m_Groups.Add(newGroup);
+			return newGroup;
 		}
 
 		public Group GetBestNonCompleteGroup()
 		{
-			Group group = null;
-			foreach (Group group2 in m_Groups)
+			Group bestGroup = null;
+			foreach (Group group in m_Groups)
 			{
 				// Ties keep the earlier group in list order.
-				if (!group2.Complete && (group == null || group2.Wins > group.Wins))
+				if (!group.Complete && (bestGroup == null || group.Wins > bestGroup.Wins))
 				{
-					group = group2;
+					bestGroup = group;
 				}
 			}
-			return group;
+			return bestGroup;
 		}
 
 		public UnityEngine.Vector3 GetOpponentsSpawnChipPlace(PlayerRoulette _Player)
 		{
-			GUIChipTray gUIChipTray = null;
-			m_Roulette.GUIPlayersAnim.GetChipTray(_Player, ref gUIChipTray);
+			GUIChipTray chipTray = null;
+			m_Roulette.GUIPlayersAnim.GetChipTray(_Player, ref chipTray);
 			// Falls back to the seat payout place when no GUI tray exists for the player.
-			if (gUIChipTray == null)
+			if (chipTray == null)
 			{
 				return GetOpponentsPayoutPlace(_Player);
 			}
 
-            return gUIChipTray.GetInputPos(_Player, ChipType.Unknown);
+            return chipTray.GetInputPos(_Player, ChipType.Unknown);
 		}
 
 		public UnityEngine.Vector3 GetOpponentsPayoutPlace(PlayerRoulette _Player)
@@ -1711,7 +1707,7 @@ public class ChipAnimator : ChipAnimatorBase
 		/// </summary>
 		private void ReorderActiveCellChipsByOwnerInner(bool _ShowOpponentsChips)
 		{
-			bool flag = NeedToFadeChips();
+			bool needToFade = NeedToFadeChips();
 			foreach (Cell cellObjects in m_Roulette.CellObjectsList)
 			{
 				foreach (Chip chip in cellObjects.Chips)
@@ -1722,7 +1718,7 @@ public class ChipAnimator : ChipAnimatorBase
 					}
 					chip.Enable(_ShowOpponentsChips || chip.Owner.Info.ID == Account.instance.ID);
 				}
-				if (flag)
+				if (needToFade)
 				{
 					if (_ShowOpponentsChips)
 					{
@@ -1745,36 +1741,34 @@ public class ChipAnimator : ChipAnimatorBase
 					continue;
 				}
 				List<Chip> activeChips = cellObjects.GetActiveChips();
-				int num = activeChips.Count - chipsByOwner.Count;
-				int num2 = 0;
-				int num3 = num;
-				foreach (Chip item in activeChips)
+				int othersCount = activeChips.Count - chipsByOwner.Count;
+				int nextOtherHeight = 0;
+				int nextOwnHeight = othersCount;
+				foreach (Chip chip in activeChips)
 				{
-					if (item == null)
+					if (chip == null)
 					{
 						continue;
 					}
-					int num4;
-					if (chipsByOwner.Contains(item))
+					int height;
+					if (chipsByOwner.Contains(chip))
 					{
-						num4 = num3;
-						num3 = num4 + 1;
+						height = nextOwnHeight;
+						nextOwnHeight = height + 1;
 					}
 					else
 					{
-						num4 = num2;
-						num2 = num4 + 1;
+						height = nextOtherHeight;
+						nextOtherHeight = height + 1;
 					}
-					int num5 = num4;
-					item.SetPos(new UnityEngine.Vector3(item.transform.position.x, GetBaseY() + 0.04f * (float)num5, item.transform.position.z));
+					chip.SetPos(new UnityEngine.Vector3(chip.transform.position.x, GetBaseY() + 0.04f * height, chip.transform.position.z));
 				}
 			}
 		}
 
 		private UnityEngine.Vector3 GetLoseChipPlace(ChipType _Type, bool _OpponentChip)
 		{
-			BankPlaceDesc[] loseStacks = m_Roulette.TableConfig.ActiveConfig.LoseStacks;
-			foreach (BankPlaceDesc stackDesc in loseStacks)
+			foreach (BankPlaceDesc stackDesc in m_Roulette.TableConfig.ActiveConfig.LoseStacks)
 			{
 				if (_OpponentChip && stackDesc.Type == ChipType.Unknown)
 				{
@@ -1791,8 +1785,7 @@ public class ChipAnimator : ChipAnimatorBase
 
 		private UnityEngine.Vector3 GetChipPosInPayoutBank(ChipType _Type)
 		{
-			BankPlaceDesc[] array = m_BankPayoutPlacesOwn;
-			foreach (BankPlaceDesc bankPlaceDesc in array)
+			foreach (BankPlaceDesc bankPlaceDesc in m_BankPayoutPlacesOwn)
 			{
 				if (bankPlaceDesc.Type == _Type)
 				{
@@ -1843,8 +1836,8 @@ public class ChipAnimator : ChipAnimatorBase
 		/// </summary>
 		public bool NeedInversePlayerWinStack(PlayerInfo _Player)
 		{
-			int num = (!m_Roulette.Session.Spectate) ? 3 : 4;
-			int num2 = 0;
+			int inverseOpponentIndex = (!m_Roulette.Session.Spectate) ? 3 : 4;
+			int opponentsBefore = 0;
 			foreach (PlayerRoulette player in m_Roulette.Players)
 			{
 				if (player.Info.ID == _Player.ID)
@@ -1853,10 +1846,10 @@ public class ChipAnimator : ChipAnimatorBase
 				}
 				if (player.Info.ID != Account.instance.ID)
 				{
-					num2++;
+					opponentsBefore++;
 				}
 			}
-			return num2 == num;
+			return opponentsBefore == inverseOpponentIndex;
 		}
 
 		/// <summary>
@@ -1943,8 +1936,7 @@ public class ChipAnimator : ChipAnimatorBase
 			// select an opponent place. Anything else gives the origin.
 			if (_Chip.OpponentsColor == 5)
 			{
-				BankPlaceDesc[] array = m_BankPayoutPlacesOwn;
-				foreach (BankPlaceDesc bankPlaceDesc in array)
+				foreach (BankPlaceDesc bankPlaceDesc in m_BankPayoutPlacesOwn)
 				{
 					if (bankPlaceDesc.Type == _Chip.Type)
 					{
@@ -1954,8 +1946,8 @@ public class ChipAnimator : ChipAnimatorBase
 			}
 			else if (_Chip.OpponentsColor >= 0 && _Chip.OpponentsColor < m_BankPayoutPlacesOpps.Length)
 			{
-				BankPlaceDesc bankPlaceDesc2 = m_BankPayoutPlacesOpps[_Chip.OpponentsColor];
-				return new UnityEngine.Vector3(bankPlaceDesc2.Place.position.x, GetBaseY(), bankPlaceDesc2.Place.position.z);
+				BankPlaceDesc opponentPlace = m_BankPayoutPlacesOpps[_Chip.OpponentsColor];
+				return new UnityEngine.Vector3(opponentPlace.Place.position.x, GetBaseY(), opponentPlace.Place.position.z);
 			}
 			return UnityEngine.Vector3.zero;
 		}
@@ -1983,30 +1975,30 @@ public class ChipAnimator : ChipAnimatorBase
 				Stacks = new Dictionary<long, Stack>(),
 				m_Roulette = m_Roulette
 			};
-            List<ChipType> list = new List<ChipType>();
+            List<ChipType> changeChips = new List<ChipType>();
             if (animateBetInfo.CustomChips == null)
             {
                 // Change is split into at most 64 chips.
-                list = ChipMath.ChangeChips(m_Roulette, (long)animateBetInfo.BetAmount, true, 64);
+                changeChips = ChipMath.ChangeChips(m_Roulette, (long)animateBetInfo.BetAmount, true, 64);
             }
             else
             {
-                list = animateBetInfo.CustomChips;
+                changeChips = animateBetInfo.CustomChips;
             }
 			// When TopOfStack is set, change chips start above the chips already in the cell, at
 			// 0.04 per chip.
-			float num = (animateBetInfo.TargetCell == null || !animateBetInfo.TopOfStack) ? 0f : (float)animateBetInfo.TargetCell.Chips.Count * 0.04f;
-			int num2 = 0;
-			foreach (ChipType item in list)
+			float stackTopOffset = (animateBetInfo.TargetCell == null || !animateBetInfo.TopOfStack) ? 0f : animateBetInfo.TargetCell.Chips.Count * 0.04f;
+			int chipIndex = 0;
+			foreach (ChipType chipType in changeChips)
 			{
-				Chip chip = m_Roulette.ChipStore.CreateChip(group.Owner, item, false);
+				Chip chip = m_Roulette.ChipStore.CreateChip(group.Owner, chipType, false);
 				// Change chips are linked as win chips, so the group's Wins stays 0.
 				group.Link(m_Roulette, this, chip.Cost, chip, true);
-				chip.transform.position = ((!(animateBetInfo.TargetCell == null)) ? (animateBetInfo.TargetCell.transform.position + UnityEngine.Vector3.up * 0.04f * (float)num2 + new UnityEngine.Vector3(0f, num, 0f)) : animateBetInfo.ChangeSource);
+				chip.transform.position = ((!(animateBetInfo.TargetCell == null)) ? (animateBetInfo.TargetCell.transform.position + UnityEngine.Vector3.up * 0.04f * chipIndex + new UnityEngine.Vector3(0f, stackTopOffset, 0f)) : animateBetInfo.ChangeSource);
 				chip.Source = chip.transform.position;
 				chip.Target = chip.transform.position;
 				chip.transform.parent = m_Roulette.ChipAnimator.transform;
-				num2++;
+				chipIndex++;
 			}
 			return group;
 		}
@@ -2017,11 +2009,11 @@ public class ChipAnimator : ChipAnimatorBase
 			{
 				return false;
 			}
-			foreach (Chip item in _Chips)
+			foreach (Chip otherChip in _Chips)
 			{
 				// A chip shows its label only when no other chip in the same footprint lies above
 				// it.
-				if (!(item == null) && item != _Chip && ChipsInOneStack(_Chip.transform.position, item.transform.position) && Chip1IsTopOfChip2(item.transform, _Chip.transform))
+				if (!(otherChip == null) && otherChip != _Chip && ChipsInOneStack(_Chip.transform.position, otherChip.transform.position) && Chip1IsTopOfChip2(otherChip.transform, _Chip.transform))
 				{
 					return false;
 				}
@@ -2036,10 +2028,10 @@ public class ChipAnimator : ChipAnimatorBase
 
 		public static bool ChipsInOneStack(UnityEngine.Vector3 _Chip1, UnityEngine.Vector3 _Chip2)
 		{
-			UnityEngine.Vector2 vector = new UnityEngine.Vector2(_Chip1.x, _Chip1.z);
-			UnityEngine.Vector2 vector2 = new UnityEngine.Vector2(_Chip2.x, _Chip2.z);
+			UnityEngine.Vector2 horizontalPos1 = new UnityEngine.Vector2(_Chip1.x, _Chip1.z);
+			UnityEngine.Vector2 horizontalPos2 = new UnityEngine.Vector2(_Chip2.x, _Chip2.z);
 			// Chips share a stack when their horizontal distance is under 0.05. Height is ignored.
-			return (vector - vector2).magnitude < 0.05f;
+			return (horizontalPos1 - horizontalPos2).magnitude < 0.05f;
 		}
 
 		/// <summary>
@@ -2047,78 +2039,78 @@ public class ChipAnimator : ChipAnimatorBase
 		/// </summary>
 		public List<List<ChipType>> SeparateByStacks(List<ChipType> _Chips)
 		{
-			List<List<ChipType>> list = new List<List<ChipType>>();
-            List<ChipType> list2 = new List<ChipType>();
-            ChipType chipType = ChipType.Unknown;
-			int num = 0;
+			List<List<ChipType>> stacks = new List<List<ChipType>>();
+            List<ChipType> currentStack = new List<ChipType>();
+            ChipType lastType = ChipType.Unknown;
+			int stackChipCount = 0;
 			foreach (ChipType chip in _Chips)
 			{
-				num++;
+				stackChipCount++;
                 // A new stack starts when the chip type changes, or after every 20 chips of one
                 // type.
-                bool flag = chip != chipType && chipType != ChipType.Unknown;
-				bool flag2 = num % 20 == 0 || flag;
-				chipType = chip;
-				if (!flag)
+                bool typeChanged = chip != lastType && lastType != ChipType.Unknown;
+				bool closeStack = stackChipCount % MAX_CHIPS_IN_STACK_NUM == 0 || typeChanged;
+				lastType = chip;
+				if (!typeChanged)
 				{
-					list2.Add(chip);
+					currentStack.Add(chip);
 				}
-				if (flag2)
+				if (closeStack)
 				{
-					num = 0;
-					list.Add(list2);
-                    list2 = new List<ChipType>();
-					if (flag)
+					stackChipCount = 0;
+					stacks.Add(currentStack);
+                    currentStack = new List<ChipType>();
+					if (typeChanged)
 					{
-						list2.Add(chip);
+						currentStack.Add(chip);
 					}
 				}
 			}
-			if (list2.Count > 0)
+			if (currentStack.Count > 0)
 			{
-				list.Add(list2);
+				stacks.Add(currentStack);
 			}
-            list.RemoveAll(_Stack => _Stack.Count == 0);
-			return list;
+            stacks.RemoveAll(_Stack => _Stack.Count == 0);
+			return stacks;
 		}
 
         public List<List<Chip>> SeparateByStacks(List<Chip> _Chips)
         {
-            List<List<Chip>> list = new List<List<Chip>>();
-            List<Chip> list2 = new List<Chip>();
-            ChipType chipType = ChipType.Unknown;
-            int num = 0;
+            List<List<Chip>> stacks = new List<List<Chip>>();
+            List<Chip> currentStack = new List<Chip>();
+            ChipType lastType = ChipType.Unknown;
+            int stackChipCount = 0;
             foreach (Chip chip in _Chips)
             {
                 if (chip == null)
                 {
                     continue;
                 }
-                num++;
-                bool flag = chip.Type != chipType && chipType != ChipType.Unknown;
-                bool flag2 = num % 20 == 0 || flag;
-                chipType = chip.Type;
-                if (!flag)
+                stackChipCount++;
+                bool typeChanged = chip.Type != lastType && lastType != ChipType.Unknown;
+                bool closeStack = stackChipCount % MAX_CHIPS_IN_STACK_NUM == 0 || typeChanged;
+                lastType = chip.Type;
+                if (!typeChanged)
                 {
-                    list2.Add(chip);
+                    currentStack.Add(chip);
                 }
-                if (flag2)
+                if (closeStack)
                 {
-                    num = 0;
-                    list.Add(list2);
-                    list2 = new List<Chip>();
-                    if (flag)
+                    stackChipCount = 0;
+                    stacks.Add(currentStack);
+                    currentStack = new List<Chip>();
+                    if (typeChanged)
                     {
-                        list2.Add(chip);
+                        currentStack.Add(chip);
                     }
                 }
             }
-            if (list2.Count > 0)
+            if (currentStack.Count > 0)
             {
-                list.Add(list2);
+                stacks.Add(currentStack);
             }
-            list.RemoveAll(_Stack => _Stack.Count == 0);
-            return list;
+            stacks.RemoveAll(_Stack => _Stack.Count == 0);
+            return stacks;
         }
 
         /// <summary>
@@ -2129,13 +2121,13 @@ public class ChipAnimator : ChipAnimatorBase
         public List<ChipType> ChangeUpChips(List<ChipType> _Chips, int _MaxStackNum)
         {
             List<ChipType> result = new List<ChipType>(_Chips);
-            if (_Chips.Count > _MaxStackNum * 20)
+            if (_Chips.Count > _MaxStackNum * MAX_CHIPS_IN_STACK_NUM)
             {
                 return _Chips;
             }
             RouletteCategory category = (m_Roulette.Session.Table as RouletteTableInfo).Category;
 
-            while (result.Count < _MaxStackNum * 20)
+            while (result.Count < _MaxStackNum * MAX_CHIPS_IN_STACK_NUM)
             {
                 ChipType typeUp = ChipType.Unknown;
                 ChipType typeDown = ChipType.Unknown;
@@ -2193,12 +2185,12 @@ public class ChipAnimator : ChipAnimatorBase
         private List<int> GetAvaibleValuesForTheVar(double _Amount, int _VarIndex, List<long> _Vars, int _MaxChipsNum = -1)
         {
             List<int> result = new List<int>();
-            int IterationsNum = Mathf.FloorToInt((float)(_Amount / _Vars[_VarIndex]));
+            int iterationsNum = Mathf.FloorToInt((float)(_Amount / _Vars[_VarIndex]));
             if (_MaxChipsNum > 0)
             {
-                IterationsNum = Mathf.Min(IterationsNum, _MaxChipsNum);
+                iterationsNum = Mathf.Min(iterationsNum, _MaxChipsNum);
             }
-            for (int i = 0; i <= IterationsNum; i++)
+            for (int i = 0; i <= iterationsNum; i++)
             {
                 result.Add(i);
             }
@@ -2241,13 +2233,13 @@ public class ChipAnimator : ChipAnimatorBase
         {
             Dictionary<ChipType, Dictionary<ChipType, float>> result = new Dictionary<ChipType, Dictionary<ChipType, float>>();
             
-            List<long> list = new List<long>();
+            List<long> chipCosts = new List<long>();
             long[] chipList = (m_Roulette.Session.Table as RouletteTableInfo).Category.Chips;
             foreach(long chip in chipList)
             {
-                list.Add(chip);
+                chipCosts.Add(chip);
             }
-            list.Reverse();
+            chipCosts.Reverse();
             List<ChipType> currChips = GetChipTypesFromLow();
             foreach (ChipType currChip in currChips)
             {
@@ -2261,27 +2253,27 @@ public class ChipAnimator : ChipAnimatorBase
                     // Two chip costs can be exchanged one way only if the larger cost divides
                     // evenly by the smaller. Example: 25 and 5 give 5, a whole ratio.
                     bool isAvaible = Mathf.Approximately(0f, ((float)chipValNext / chipVal - Mathf.FloorToInt((float)chipValNext / chipVal)));
-                    float value = Mathf.FloorToInt((float)chipValNext / chipVal);
+                    float exchangeRate = Mathf.FloorToInt((float)chipValNext / chipVal);
                     // дробное отношение
                     if (!isAvaible)
                     {
-                        value = (float)chipValNext / chipVal;
-                        float val = ((float)chipValNext / chipVal - Mathf.FloorToInt((float)chipValNext / chipVal));
+                        exchangeRate = (float)chipValNext / chipVal;
+                        float fractionalPart = ((float)chipValNext / chipVal - Mathf.FloorToInt((float)chipValNext / chipVal));
                         // может ли быть разменено дробное в целое
-                        float valNext = 1f / val;
-                        bool canChange = Mathf.Approximately(0f, valNext - Mathf.FloorToInt(valNext));
+                        float inverseFraction = 1f / fractionalPart;
+                        bool canChange = Mathf.Approximately(0f, inverseFraction - Mathf.FloorToInt(inverseFraction));
                         if (!canChange)
                         {
-                            value = 0;
+                            exchangeRate = 0;
                         }
                     }
                     // A negative value means the target chip is cheaper than the source chip.
                     // ChangeDownChipsFast skips these entries.
                     if (chipCost2 < chipCost1)
                     {
-                        value *= -1;
+                        exchangeRate *= -1;
                     }
-                    result[currChip][chip] = value;
+                    result[currChip][chip] = exchangeRate;
                 }
             }
             return result;
@@ -2330,16 +2322,16 @@ public class ChipAnimator : ChipAnimatorBase
         private Dictionary<ChipType, int> ChangeDownChipsFast(Dictionary<ChipType, int> _Chips, Dictionary<ChipType, Dictionary<ChipType, float>> _ChangeMap)
         {
             Dictionary<ChipType, int> result = new Dictionary<ChipType, int>(_Chips);
-            List<ChipType> DownChips = GetChipTypesFromHigh();
-            List<ChipType> UpChips = GetChipTypesFromLow();
-            foreach (ChipType typeDown in UpChips)
+            List<ChipType> downChips = GetChipTypesFromHigh();
+            List<ChipType> upChips = GetChipTypesFromLow();
+            foreach (ChipType typeDown in upChips)
             {
                 if (!result.ContainsKey(typeDown))
                 {
                     continue;
                 }
                 int numDown = result[typeDown];
-                foreach (ChipType typeUp in DownChips)
+                foreach (ChipType typeUp in downChips)
                 {
                     float coef = _ChangeMap[typeDown][typeUp];
                     // A coefficient of 0 (no exchange), 1 (same cost), a negative one (cheaper
@@ -2396,8 +2388,7 @@ public class ChipAnimator : ChipAnimatorBase
                 {
                     continue;
                 }
-                int val = oldChipsMap[lowType];
-                int numToChange = Mathf.Min(val, removedChipsCount);
+                int numToChange = Mathf.Min(oldChipsMap[lowType], removedChipsCount);
                 oldChipsMap[lowType] -= numToChange;
                 removedChipsCount -= numToChange;
                 Dictionary<ChipType, int> toChange = new Dictionary<ChipType, int>();
@@ -2429,48 +2420,46 @@ public class ChipAnimator : ChipAnimatorBase
             {
                 return _Chips;
             }
-            ChipType chipType = _Chips[_Chips.Count - 1];
-            List<ChipType> _toClampChips = new List<ChipType>();
-            _toClampChips.Add(chipType);
+            ChipType lastChip = _Chips[_Chips.Count - 1];
+            List<ChipType> chipsToClamp = new List<ChipType>();
+            chipsToClamp.Add(lastChip);
             _Chips.RemoveAt(_Chips.Count - 1);
             List<ChipType> reverseChips = new List<ChipType>(_Chips);
             reverseChips.Reverse();
             foreach (ChipType chip in reverseChips)
             {
-                _toClampChips.Add(chip);
+                chipsToClamp.Add(chip);
                 _Chips.RemoveAt(_Chips.Count - 1);
-                List<ChipType> res = ChipMath.ChangeDownChips(m_Roulette, _toClampChips, true, _toClampChips.Count - 1);
-                if (ChipMath.GetChipsAmount(m_Roulette, res) == ChipMath.GetChipsAmount(m_Roulette, _toClampChips) &&
-                    res.Count < _toClampChips.Count)
+                List<ChipType> changedChips = ChipMath.ChangeDownChips(m_Roulette, chipsToClamp, true, chipsToClamp.Count - 1);
+                if (ChipMath.GetChipsAmount(m_Roulette, changedChips) == ChipMath.GetChipsAmount(m_Roulette, chipsToClamp) &&
+                    changedChips.Count < chipsToClamp.Count)
                 {
                     List<ChipType> newChips = new List<ChipType>(_Chips);
-                    newChips.AddRange(res);
-                    List<ChipType> finalRes = ClampChipsStack(newChips, _MaxStackNum, _ManualLimit);
-                    return finalRes;
+                    newChips.AddRange(changedChips);
+                    return ClampChipsStack(newChips, _MaxStackNum, _ManualLimit);
 
                 }
             }
             // This is reached only when no chip set could be reduced. The result then holds every
             // chip, taken from the end of the list backwards.
-            return _toClampChips;
+            return chipsToClamp;
 		}
 
         public int GetStackNum(List<ChipType> _Chips, int _ManualLimit = -1)
         {
             // Example: 41 chips with the default 20 per stack gives ceil(2.05) = 3 stacks.
-            return Mathf.CeilToInt((float)_Chips.Count / (_ManualLimit == -1 ? 20 : _ManualLimit));
+            return Mathf.CeilToInt((float)_Chips.Count / (_ManualLimit == -1 ? MAX_CHIPS_IN_STACK_NUM : _ManualLimit));
         }
 
         public int GetStackNumByTypes(List<ChipType> _Chips)
         {
-            Dictionary<ChipType, int> map = GetChipMap(_Chips);
-            int num = 0;
-            foreach (int i in map.Values)
+            int stackCount = 0;
+            foreach (int typeCount in GetChipMap(_Chips).Values)
             {
                 // Each chip type is counted as if it fills its own stacks. Example: 21 red and 3
                 // green give 2 + 1 = 3.
-                num += Mathf.CeilToInt(i / (float)20);
+                stackCount += Mathf.CeilToInt(typeCount / (float)MAX_CHIPS_IN_STACK_NUM);
             }
-            return num;
+            return stackCount;
         }
 }
