@@ -145,37 +145,37 @@ public class GUIHistory : MonoBehaviour
 	{
 		get
 		{
-			int num = 0;
-			int num2 = 0;
-			CellColor cellColor = CellColor.Unknown;
+			int historyIndex = 0;
+			int charCount = 0;
+			CellColor previousColor = CellColor.Unknown;
 			// Walks history from newest to oldest, adding each number's width until the character
 			// budget is passed; one-digit numbers (1..10) count 2 columns and others 3, minus 1
 			// when the colour changes because that number goes on a different row.
-			for (num = m_History.Count - 1; num2 <= MaxHorizontalChars && num >= 0; num--)
+			for (historyIndex = m_History.Count - 1; charCount <= MaxHorizontalChars && historyIndex >= 0; historyIndex--)
 			{
-				CellColor cellColor2 = Cell.GetCellColor(m_History[num]);
-				bool flag = cellColor == cellColor2;
-				if (m_History[num] >= CellType.Number1 && m_History[num] <= CellType.Number10)
+				CellColor currentColor = Cell.GetCellColor(m_History[historyIndex]);
+				bool sameColor = previousColor == currentColor;
+				if (m_History[historyIndex] >= CellType.Number1 && m_History[historyIndex] <= CellType.Number10)
 				{
-					num2 += 2;
-					if (!flag)
+					charCount += 2;
+					if (!sameColor)
 					{
-						num2--;
+						charCount--;
 					}
 				}
 				else
 				{
-					num2 += 3;
-					if (!flag)
+					charCount += 3;
+					if (!sameColor)
 					{
-						num2--;
+						charCount--;
 					}
 				}
-				cellColor = cellColor2;
+				previousColor = currentColor;
 			}
 			// Number of newest entries that fit; with an empty history the loop never runs and
 			// this returns 0.
-			return m_History.Count - num - 1;
+			return m_History.Count - historyIndex - 1;
 		}
 	}
 
@@ -185,51 +185,51 @@ public class GUIHistory : MonoBehaviour
 		{
 			// Splits history, newest first, into red and black lists; green entries are left out
 			// of both.
-			List<CellType> list = new List<CellType>();
-			List<CellType> list2 = new List<CellType>();
-			for (int num = m_History.Count - 1; num >= 0; num--)
+			List<CellType> redCells = new List<CellType>();
+			List<CellType> blackCells = new List<CellType>();
+			for (int historyIndex = m_History.Count - 1; historyIndex >= 0; historyIndex--)
 			{
-				CellColor cellColor = Cell.GetCellColor(m_History[num]);
+				CellColor cellColor = Cell.GetCellColor(m_History[historyIndex]);
 				if (cellColor == CellColor.Red)
 				{
-					list.Add(m_History[num]);
+					redCells.Add(m_History[historyIndex]);
 				}
 				if (cellColor == CellColor.Black)
 				{
-					list2.Add(m_History[num]);
+					blackCells.Add(m_History[historyIndex]);
 				}
 			}
-			string text = string.Empty;
-			int num2 = m_History.Count - 1;
-			for (int i = 0; i < list.Count; i++)
+			string redRow = string.Empty;
+			int redStopIndex = m_History.Count - 1;
+			for (int i = 0; i < redCells.Count; i++)
 			{
 				// Width is 2 only when both the red and black entries at this index are one-digit
 				// (or absent), so the two rows stay column-aligned; otherwise 3.
-				bool flag = list.Count <= i || (list.Count > i && list[i] >= CellType.Number1 && list[i] <= CellType.Number10);
-				bool flag2 = list2.Count <= i || (list2.Count > i && list2[i] >= CellType.Number1 && list2[i] <= CellType.Number10);
-				text += Cell.TypeToString(list[i]).PadRight((!flag || !flag2) ? 3 : 2);
-				if (text.Length >= MinHorizontalChars)
+				bool redIsNarrow = redCells.Count <= i || (redCells.Count > i && redCells[i] >= CellType.Number1 && redCells[i] <= CellType.Number10);
+				bool blackIsNarrow = blackCells.Count <= i || (blackCells.Count > i && blackCells[i] >= CellType.Number1 && blackCells[i] <= CellType.Number10);
+				redRow += Cell.TypeToString(redCells[i]).PadRight((!redIsNarrow || !blackIsNarrow) ? 3 : 2);
+				if (redRow.Length >= MinHorizontalChars)
 				{
-					num2 = i;
+					redStopIndex = i;
 					break;
 				}
 			}
-			string text2 = string.Empty;
-			int num3 = m_History.Count - 1;
-			for (int j = 0; j < list2.Count; j++)
+			string blackRow = string.Empty;
+			int blackStopIndex = m_History.Count - 1;
+			for (int j = 0; j < blackCells.Count; j++)
 			{
-				bool flag3 = list.Count <= j || (list.Count > j && list[j] >= CellType.Number1 && list[j] <= CellType.Number10);
-				bool flag4 = list2.Count <= j || (list2.Count > j && list2[j] >= CellType.Number1 && list2[j] <= CellType.Number10);
-				text2 += Cell.TypeToString(list2[j]).PadRight((!flag3 || !flag4) ? 3 : 2);
-				if (text2.Length >= MinHorizontalChars)
+				bool redIsNarrow = redCells.Count <= j || (redCells.Count > j && redCells[j] >= CellType.Number1 && redCells[j] <= CellType.Number10);
+				bool blackIsNarrow = blackCells.Count <= j || (blackCells.Count > j && blackCells[j] >= CellType.Number1 && blackCells[j] <= CellType.Number10);
+				blackRow += Cell.TypeToString(blackCells[j]).PadRight((!redIsNarrow || !blackIsNarrow) ? 3 : 2);
+				if (blackRow.Length >= MinHorizontalChars)
 				{
-					num3 = j;
+					blackStopIndex = j;
 					break;
 				}
 			}
 			// Returns the smaller stop index of the two rows; a row that never reaches the width
 			// limit keeps History.Count - 1, so the other row decides.
-			return Mathf.Min(num3, num2);
+			return Mathf.Min(blackStopIndex, redStopIndex);
 		}
 	}
 
@@ -286,8 +286,7 @@ public class GUIHistory : MonoBehaviour
 			{
 				dot.transform.position = new Vector3(dot.transform.position.x + -1.375f, dot.transform.position.y, dot.transform.position.z);
 			}
-			float num = 1.4f;
-			m_Dots.transform.position -= new Vector3(num, 0f, 0f);
+			m_Dots.transform.position -= new Vector3(1.4f, 0f, 0f);
 			m_Dots.transform.localScale = new Vector3(1.5f * m_Dots.transform.lossyScale.x, m_Dots.transform.lossyScale.y, m_Dots.transform.lossyScale.z);
 		}
 		// These are shared materials, so the render queue change applies to every renderer that
@@ -333,17 +332,17 @@ public class GUIHistory : MonoBehaviour
 		}
 		else
 		{
-			int num = Cell.TypeToInt(_Cell);
+			int cellNumber = Cell.TypeToInt(_Cell);
 			// 1..18 counts as low and 19..36 as high.
-			if (num <= 18)
+			if (cellNumber <= 18)
 			{
 				m_LowQty++;
 			}
-			else if (num > 18)
+			else if (cellNumber > 18)
 			{
 				m_HighQty++;
 			}
-			if (num % 2 == 0)
+			if (cellNumber % 2 == 0)
 			{
 				m_EvensQty++;
 			}
@@ -361,23 +360,23 @@ public class GUIHistory : MonoBehaviour
 	/// </summary>
 	public void RepeatBlack(UIEvent _Event)
 	{
-		List<CellType> _RedCells = null;
-		List<CellType> _BlkCells = null;
-		RetriveRedAndBlackForTotalMode(ref _RedCells, ref _BlkCells);
-		if (_BlkCells.Count > 0)
+		List<CellType> redCells = null;
+		List<CellType> blackCells = null;
+		RetriveRedAndBlackForTotalMode(ref redCells, ref blackCells);
+		if (blackCells.Count > 0)
 		{
 			// Removes duplicates and keeps the order, newest first.
-			List<CellType> list = new List<CellType>();
-			foreach (CellType item in _BlkCells)
+			List<CellType> distinctCells = new List<CellType>();
+			foreach (CellType item in blackCells)
 			{
-				if (!list.Contains(item))
+				if (!distinctCells.Contains(item))
 				{
-					list.Add(item);
+					distinctCells.Add(item);
 				}
 			}
 			if (m_Roulette.CurrControlRound != null)
 			{
-				m_Roulette.CurrControlRound.RepeatCells(list);
+				m_Roulette.CurrControlRound.RepeatCells(distinctCells);
 			}
 		}
 	}
@@ -387,22 +386,22 @@ public class GUIHistory : MonoBehaviour
 	/// </summary>
 	public void RepeatRed(UIEvent _Event)
 	{
-		List<CellType> _RedCells = null;
-		List<CellType> _BlkCells = null;
-		RetriveRedAndBlackForTotalMode(ref _RedCells, ref _BlkCells);
-		if (_RedCells.Count > 0)
+		List<CellType> redCells = null;
+		List<CellType> blackCells = null;
+		RetriveRedAndBlackForTotalMode(ref redCells, ref blackCells);
+		if (redCells.Count > 0)
 		{
-			List<CellType> list = new List<CellType>();
-			foreach (CellType item in _RedCells)
+			List<CellType> distinctCells = new List<CellType>();
+			foreach (CellType item in redCells)
 			{
-				if (!list.Contains(item))
+				if (!distinctCells.Contains(item))
 				{
-					list.Add(item);
+					distinctCells.Add(item);
 				}
 			}
 			if (m_Roulette.CurrControlRound != null)
 			{
-				m_Roulette.CurrControlRound.RepeatCells(list);
+				m_Roulette.CurrControlRound.RepeatCells(distinctCells);
 			}
 		}
 	}
@@ -421,9 +420,8 @@ public class GUIHistory : MonoBehaviour
 		bool isHorizontal = IsHorizontal;
 		// The auto-switch timer restarts only when the requested index differs from the current
 		// view; -1 always differs.
-		bool flag = _Index != (int)m_Type;
-		bool flag2 = _Index == -1;
-		if (flag2)
+		bool isDifferentType = _Index != (int)m_Type;
+		if (_Index == -1)
 		{
 			SwitchToType((ViewType)((int)(m_Type + 1) % 3), isHorizontal);
 		}
@@ -431,7 +429,7 @@ public class GUIHistory : MonoBehaviour
 		{
 			SwitchToType((ViewType)(_Index % 3), isHorizontal);
 		}
-		if (flag)
+		if (isDifferentType)
 		{
 			AutoSwitch(_Manual);
 		}
@@ -538,14 +536,12 @@ public class GUIHistory : MonoBehaviour
 	private void Awake()
 	{
 		m_Roulette = UnityEngine.Object.FindObjectOfType<Roulette>();
-		string text = ((!AppConfig.IS_TANGO) ? "ROULETTIST" : "ROULETTE");
-		string array = text;
-		foreach (char value in array)
+		string word = ((!AppConfig.IS_TANGO) ? "ROULETTIST" : "ROULETTE");
+		foreach (char letter in word)
 		{
-			GUIHistory gUIHistory = this;
-			gUIHistory.m_RoulettistText = gUIHistory.m_RoulettistText + "<color=\"red\">" + value + "</color>\n";
+			m_RoulettistText = m_RoulettistText + "<color=\"red\">" + letter + "</color>\n";
 		}
-		for (int j = 0; j < (14 - text.Length) / 2; j++)
+		for (int j = 0; j < (14 - word.Length) / 2; j++)
 		{
 			m_RoulettistText = "\n" + m_RoulettistText;
 		}
@@ -569,12 +565,12 @@ public class GUIHistory : MonoBehaviour
 	{
 		_RedCells = new List<CellType>();
 		_BlkCells = new List<CellType>();
-		int num = 0;
-		int num2 = 0;
+		int minLines = 0;
+		int maxLines = 0;
 		if (IsVertical)
 		{
-			num = MinLines_Vertical;
-			num2 = MaxLines_Vertical;
+			minLines = MinLines_Vertical;
+			maxLines = MaxLines_Vertical;
 		}
 		else
 		{
@@ -582,25 +578,25 @@ public class GUIHistory : MonoBehaviour
 			{
 				return;
 			}
-			num = MinLines_Horizontal;
-			num2 = MaxLines_Horizontal;
+			minLines = MinLines_Horizontal;
+			maxLines = MaxLines_Horizontal;
 		}
 		if (m_History.Count == 0)
 		{
 			return;
 		}
-		for (int num3 = m_History.Count - 1; num3 >= Mathf.Max(0, m_History.Count - num2); num3--)
+		for (int historyIndex = m_History.Count - 1; historyIndex >= Mathf.Max(0, m_History.Count - maxLines); historyIndex--)
 		{
-			CellColor cellColor = Cell.GetCellColor(m_History[num3]);
+			CellColor cellColor = Cell.GetCellColor(m_History[historyIndex]);
 			if (cellColor == CellColor.Red)
 			{
-				_RedCells.Add(m_History[num3]);
+				_RedCells.Add(m_History[historyIndex]);
 			}
 			if (cellColor == CellColor.Black)
 			{
-				_BlkCells.Add(m_History[num3]);
+				_BlkCells.Add(m_History[historyIndex]);
 			}
-			if (num <= _RedCells.Count || num <= _BlkCells.Count)
+			if (minLines <= _RedCells.Count || minLines <= _BlkCells.Count)
 			{
 				break;
 			}
@@ -612,132 +608,131 @@ public class GUIHistory : MonoBehaviour
 		// Normal view uses three rows (red, green, black); every number adds its text to its own
 		// row and the same number of spaces to the other two, so the columns stay aligned.
 		LinesHorizontal.text = string.Empty;
-		string text = string.Empty;
-		string text2 = string.Empty;
-		string text3 = string.Empty;
-		int num = MaxLines_Horizontal;
+		string redRow = string.Empty;
+		string greenRow = string.Empty;
+		string blackRow = string.Empty;
+		int maxEntries = MaxLines_Horizontal;
 		if (m_Type == ViewType.Normal)
 		{
-			string text4 = string.Empty;
+			string numberText = string.Empty;
 			string replacement = " ";
 			string pattern = ".";
-			string text5 = " ";
-			CellColor cellColor = CellColor.Unknown;
-			string empty = string.Empty;
-			string empty2 = string.Empty;
-			for (int i = Mathf.Max(0, m_History.Count - num); i < m_History.Count; i++)
+			string separator = " ";
+			CellColor previousColor = CellColor.Unknown;
+			string padding = string.Empty;
+			string coloredText = string.Empty;
+			for (int i = Mathf.Max(0, m_History.Count - maxEntries); i < m_History.Count; i++)
 			{
-				CellColor cellColor2 = Cell.GetCellColor(m_History[i]);
-				switch (cellColor2)
+				switch (Cell.GetCellColor(m_History[i]))
 				{
 				case CellColor.Red:
-					text4 = Cell.TypeToString(m_History[i]).Replace(" ", string.Empty);
-					empty2 = GetLText(text4).Replace(" ", string.Empty);
-					if (cellColor == CellColor.Red)
+					numberText = Cell.TypeToString(m_History[i]).Replace(" ", string.Empty);
+					coloredText = GetLText(numberText).Replace(" ", string.Empty);
+					if (previousColor == CellColor.Red)
 					{
 						// A leading space separates two numbers of the same colour in a row; after
 						// a colour change the other rows already hold padding.
-						text4 = text5 + text4;
-						empty2 = text5 + empty2;
+						numberText = separator + numberText;
+						coloredText = separator + coloredText;
 					}
-					text += empty2;
+					redRow += coloredText;
 					// Turns every character into a space so the padding width equals the shown
 					// number's width.
-					empty = new Regex(pattern).Replace(text4, replacement);
-					text2 += empty;
-					text3 += empty;
-					cellColor = CellColor.Red;
+					padding = new Regex(pattern).Replace(numberText, replacement);
+					greenRow += padding;
+					blackRow += padding;
+					previousColor = CellColor.Red;
 					break;
 				case CellColor.Green:
-					text4 = Cell.TypeToString(m_History[i]).Replace(" ", string.Empty);
-					empty2 = GetMText(text4).Replace(" ", string.Empty);
-					if (cellColor == CellColor.Green)
+					numberText = Cell.TypeToString(m_History[i]).Replace(" ", string.Empty);
+					coloredText = GetMText(numberText).Replace(" ", string.Empty);
+					if (previousColor == CellColor.Green)
 					{
-						text4 = text5 + text4;
-						empty2 = text5 + empty2;
+						numberText = separator + numberText;
+						coloredText = separator + coloredText;
 					}
-					text2 += empty2;
-					empty = new Regex(pattern).Replace(text4, replacement);
-					text3 += empty;
-					text += empty;
-					cellColor = CellColor.Green;
+					greenRow += coloredText;
+					padding = new Regex(pattern).Replace(numberText, replacement);
+					blackRow += padding;
+					redRow += padding;
+					previousColor = CellColor.Green;
 					break;
 				case CellColor.Black:
-					text4 = Cell.TypeToString(m_History[i]).Replace(" ", string.Empty);
-					empty2 = GetRText(text4).Replace(" ", string.Empty);
-					if (cellColor == CellColor.Black)
+					numberText = Cell.TypeToString(m_History[i]).Replace(" ", string.Empty);
+					coloredText = GetRText(numberText).Replace(" ", string.Empty);
+					if (previousColor == CellColor.Black)
 					{
-						text4 = text5 + text4;
-						empty2 = text5 + empty2;
+						numberText = separator + numberText;
+						coloredText = separator + coloredText;
 					}
-					text3 += empty2;
-					empty = new Regex(pattern).Replace(text4, replacement);
-					text += empty;
-					text2 += empty;
-					cellColor = CellColor.Black;
+					blackRow += coloredText;
+					padding = new Regex(pattern).Replace(numberText, replacement);
+					redRow += padding;
+					greenRow += padding;
+					previousColor = CellColor.Black;
 					break;
 				}
 			}
-			LinesHorizontal.text = text + "\n" + text2 + "\n" + text3;
+			LinesHorizontal.text = redRow + "\n" + greenRow + "\n" + blackRow;
 		}
 		else if (m_Type == ViewType.Total)
 		{
 			if (m_History.Count > 0)
 			{
-				List<CellType> _RedCells = new List<CellType>();
-				List<CellType> _BlkCells = new List<CellType>();
-				RetriveRedAndBlackForTotalMode(ref _RedCells, ref _BlkCells);
-				string empty3 = string.Empty;
-				for (int j = 0; j < _RedCells.Count; j++)
+				List<CellType> redCells = new List<CellType>();
+				List<CellType> blackCells = new List<CellType>();
+				RetriveRedAndBlackForTotalMode(ref redCells, ref blackCells);
+				string redTotals = string.Empty;
+				for (int j = 0; j < redCells.Count; j++)
 				{
-					bool flag = _RedCells.Count <= j || (_RedCells.Count > j && _RedCells[j] >= CellType.Number1 && _RedCells[j] <= CellType.Number10);
-					bool flag2 = _BlkCells.Count <= j || (_BlkCells.Count > j && _BlkCells[j] >= CellType.Number1 && _BlkCells[j] <= CellType.Number10);
+					bool redIsNarrow = redCells.Count <= j || (redCells.Count > j && redCells[j] >= CellType.Number1 && redCells[j] <= CellType.Number10);
+					bool blackIsNarrow = blackCells.Count <= j || (blackCells.Count > j && blackCells[j] >= CellType.Number1 && blackCells[j] <= CellType.Number10);
 					// Strings are prepended, so the newest number ends at the right edge.
-					empty3 = Cell.TypeToString(_RedCells[j]).PadRight(flag && flag2 ? 2 : 3) + empty3;
+					redTotals = Cell.TypeToString(redCells[j]).PadRight(redIsNarrow && blackIsNarrow ? 2 : 3) + redTotals;
 				}
-				string text6 = string.Empty;
-				for (int k = 0; k < _BlkCells.Count; k++)
+				string blackTotals = string.Empty;
+				for (int k = 0; k < blackCells.Count; k++)
 				{
-					bool flag3 = _RedCells.Count <= k || (_RedCells.Count > k && _RedCells[k] >= CellType.Number1 && _RedCells[k] <= CellType.Number10);
-					bool flag4 = _BlkCells.Count <= k || (_BlkCells.Count > k && _BlkCells[k] >= CellType.Number1 && _BlkCells[k] <= CellType.Number10);
-					text6 = Cell.TypeToString(_BlkCells[k]).PadRight(flag3 && flag4 ? 2 : 3) + text6;
+					bool redIsNarrow = redCells.Count <= k || (redCells.Count > k && redCells[k] >= CellType.Number1 && redCells[k] <= CellType.Number10);
+					bool blackIsNarrow = blackCells.Count <= k || (blackCells.Count > k && blackCells[k] >= CellType.Number1 && blackCells[k] <= CellType.Number10);
+					blackTotals = Cell.TypeToString(blackCells[k]).PadRight(redIsNarrow && blackIsNarrow ? 2 : 3) + blackTotals;
 				}
-				empty3 = empty3.PadLeft(MinHorizontalChars);
-				text6 = text6.PadLeft(MinHorizontalChars);
-				LinesHorizontal.text = GetLText(empty3) + "\n\n" + GetRText(text6);
+				redTotals = redTotals.PadLeft(MinHorizontalChars);
+				blackTotals = blackTotals.PadLeft(MinHorizontalChars);
+				LinesHorizontal.text = GetLText(redTotals) + "\n\n" + GetRText(blackTotals);
 			}
 		}
 		else if (m_Type == ViewType.Percentage)
 		{
 			// Cell width per statistic; American tables use wider cells to hold the extra DZERO
 			// entry.
-			int num2 = (((m_Roulette.Session.Table as RouletteTableInfo).Type != RouletteType.American) ? 16 : 25);
-			int num3 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_BlacksQty / (float)m_Total * 100f) : 0);
-			int num4 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_RedsQty / (float)m_Total * 100f) : 0);
-			int num5 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_EvensQty / (float)m_Total * 100f) : 0);
-			int num6 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_OddsQty / (float)m_Total * 100f) : 0);
-			int num7 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_HighQty / (float)m_Total * 100f) : 0);
-			int num8 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_LowQty / (float)m_Total * 100f) : 0);
-			int num9 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_ZerosQty / (float)m_Total * 100f) : 0);
-			PutString(LinesHorizontal, "BLACK " + num3 + "%", TextAlignment.Left, num2, false);
-			PutString(LinesHorizontal, "ODD " + num6 + "%", TextAlignment.Left, num2, false);
+			int cellWidth = (((m_Roulette.Session.Table as RouletteTableInfo).Type != RouletteType.American) ? 16 : 25);
+			int blackPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_BlacksQty / (float)m_Total * 100f) : 0);
+			int redPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_RedsQty / (float)m_Total * 100f) : 0);
+			int evenPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_EvensQty / (float)m_Total * 100f) : 0);
+			int oddPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_OddsQty / (float)m_Total * 100f) : 0);
+			int highPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_HighQty / (float)m_Total * 100f) : 0);
+			int lowPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_LowQty / (float)m_Total * 100f) : 0);
+			int zeroPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_ZerosQty / (float)m_Total * 100f) : 0);
+			PutString(LinesHorizontal, "BLACK " + blackPercent + "%", TextAlignment.Left, cellWidth, false);
+			PutString(LinesHorizontal, "ODD " + oddPercent + "%", TextAlignment.Left, cellWidth, false);
 			// Writes three cells per line (left to right), so the order of these calls sets the
 			// grid layout.
-			PutString(LinesHorizontal, "ZERO " + num9 + "%", TextAlignment.Left, num2);
-			PutString(LinesHorizontal, "RED " + num4 + "%", TextAlignment.Left, num2, false);
-			PutString(LinesHorizontal, "BIG " + num7 + "%", TextAlignment.Left, num2, false);
+			PutString(LinesHorizontal, "ZERO " + zeroPercent + "%", TextAlignment.Left, cellWidth);
+			PutString(LinesHorizontal, "RED " + redPercent + "%", TextAlignment.Left, cellWidth, false);
+			PutString(LinesHorizontal, "BIG " + highPercent + "%", TextAlignment.Left, cellWidth, false);
 			if ((m_Roulette.Session.Table as RouletteTableInfo).Type == RouletteType.American)
 			{
-				int num10 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_DZerosQty / (float)m_Total * 100f) : 0);
-				PutString(LinesHorizontal, "DZERO " + num10 + "%", TextAlignment.Left, num2);
+				int doubleZeroPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_DZerosQty / (float)m_Total * 100f) : 0);
+				PutString(LinesHorizontal, "DZERO " + doubleZeroPercent + "%", TextAlignment.Left, cellWidth);
 			}
 			else
 			{
 				// An empty cell keeps the grid shape on European tables.
-				PutString(LinesHorizontal, string.Empty, TextAlignment.Left, num2);
+				PutString(LinesHorizontal, string.Empty, TextAlignment.Left, cellWidth);
 			}
-			PutString(LinesHorizontal, "EVEN " + num5 + "%", TextAlignment.Left, num2, false);
-			PutString(LinesHorizontal, "SMALL " + num8 + "%", TextAlignment.Left, num2, false);
+			PutString(LinesHorizontal, "EVEN " + evenPercent + "%", TextAlignment.Left, cellWidth, false);
+			PutString(LinesHorizontal, "SMALL " + lowPercent + "%", TextAlignment.Left, cellWidth, false);
 		}
 	}
 
@@ -746,24 +741,24 @@ public class GUIHistory : MonoBehaviour
 		m_Lines.text = string.Empty;
 		if (m_Type == ViewType.Roulettist)
 		{
-			string[] array = m_RoulettistText.Split('\n');
+			string[] wordLines = m_RoulettistText.Split('\n');
 			// Reveals the word one line at a time over 2.5 s, starting 1 s after Init; e.g. 11
 			// lines show one every ~0.23 s.
-			float num = 2.5f / (float)array.Length;
-			float num2 = m_StartTime + 1f;
-			float num3 = Time.time - num2;
-			if (num3 >= 0f)
+			float secondsPerLine = ROULETTIST_SHOW_TIME / (float)wordLines.Length;
+			float revealStartTime = m_StartTime + 1f;
+			float elapsed = Time.time - revealStartTime;
+			if (elapsed >= 0f)
 			{
-				int num4 = Mathf.Min(array.Length, Mathf.FloorToInt(num3 / num));
+				int visibleLines = Mathf.Min(wordLines.Length, Mathf.FloorToInt(elapsed / secondsPerLine));
 				StringBuilder stringBuilder = new StringBuilder();
-				for (int num5 = num4 - 1; num5 >= 0; num5--)
+				for (int lineFromEnd = visibleLines - 1; lineFromEnd >= 0; lineFromEnd--)
 				{
 					// Takes the last lines of the array, so the word grows upward from the bottom.
-					stringBuilder.Append(string.Format("{0}\n", array[array.Length - 1 - num5]));
+					stringBuilder.Append(string.Format("{0}\n", wordLines[wordLines.Length - 1 - lineFromEnd]));
 				}
 				m_Roulettist.text = stringBuilder.ToString();
 				m_Roulettist2.text = m_Roulettist.text;
-				if (num4 != array.Length)
+				if (visibleLines != wordLines.Length)
 				{
 					// Keeps the view dirty so each frame redraws until the word is fully shown.
 					m_Update = true;
@@ -793,50 +788,50 @@ public class GUIHistory : MonoBehaviour
 		{
 			if (m_History.Count > 0)
 			{
-				List<CellType> _RedCells = new List<CellType>();
-				List<CellType> _BlkCells = new List<CellType>();
-				RetriveRedAndBlackForTotalMode(ref _RedCells, ref _BlkCells);
+				List<CellType> redCells = new List<CellType>();
+				List<CellType> blackCells = new List<CellType>();
+				RetriveRedAndBlackForTotalMode(ref redCells, ref blackCells);
 				// Pads to 13 rows so the shortest list still lines up at the bottom.
-				for (int k = 0; k < Mathf.Max(0, MinLines_Vertical - Mathf.Max(_RedCells.Count, _BlkCells.Count)); k++)
+				for (int k = 0; k < Mathf.Max(0, MinLines_Vertical - Mathf.Max(redCells.Count, blackCells.Count)); k++)
 				{
 					m_Lines.text += "\n";
 				}
-				for (int num6 = Mathf.Max(_RedCells.Count, _BlkCells.Count) - 1; num6 >= 0; num6--)
+				for (int row = Mathf.Max(redCells.Count, blackCells.Count) - 1; row >= 0; row--)
 				{
-					m_Lines.text = m_Lines.text + ((num6 >= _RedCells.Count) ? "  " : GetLText(Cell.TypeToString(_RedCells[num6]))) + " " + ((num6 >= _BlkCells.Count) ? "  " : GetRText(Cell.TypeToString(_BlkCells[num6]))) + "\n";
+					m_Lines.text = m_Lines.text + ((row >= redCells.Count) ? "  " : GetLText(Cell.TypeToString(redCells[row]))) + " " + ((row >= blackCells.Count) ? "  " : GetRText(Cell.TypeToString(blackCells[row]))) + "\n";
 				}
 			}
 		}
 		else if (m_Type == ViewType.Percentage)
 		{
-			int num7 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_BlacksQty / (float)m_Total * 100f) : 0);
-			int num8 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_RedsQty / (float)m_Total * 100f) : 0);
-			int num9 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_EvensQty / (float)m_Total * 100f) : 0);
-			int num10 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_OddsQty / (float)m_Total * 100f) : 0);
-			int num11 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_HighQty / (float)m_Total * 100f) : 0);
-			int num12 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_LowQty / (float)m_Total * 100f) : 0);
-			int num13 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_ZerosQty / (float)m_Total * 100f) : 0);
+			int blackPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_BlacksQty / (float)m_Total * 100f) : 0);
+			int redPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_RedsQty / (float)m_Total * 100f) : 0);
+			int evenPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_EvensQty / (float)m_Total * 100f) : 0);
+			int oddPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_OddsQty / (float)m_Total * 100f) : 0);
+			int highPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_HighQty / (float)m_Total * 100f) : 0);
+			int lowPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_LowQty / (float)m_Total * 100f) : 0);
+			int zeroPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_ZerosQty / (float)m_Total * 100f) : 0);
 			string format = "%";
 			PutString(m_Lines, "BLACK", TextAlignment.Left, 5);
-			PutString(m_Lines, num7 + format, TextAlignment.Right, 4);
+			PutString(m_Lines, blackPercent + format, TextAlignment.Right, 4);
 			PutString(m_Lines, "RED", TextAlignment.Left, 5);
-			PutString(m_Lines, num8 + format, TextAlignment.Right, 4);
+			PutString(m_Lines, redPercent + format, TextAlignment.Right, 4);
 			// Each label takes 5 characters and each value 4, so every statistic uses two lines.
 			PutString(m_Lines, "EVEN", TextAlignment.Left, 5);
-			PutString(m_Lines, num9 + format, TextAlignment.Right, 4);
+			PutString(m_Lines, evenPercent + format, TextAlignment.Right, 4);
 			PutString(m_Lines, "ODD", TextAlignment.Left, 5);
-			PutString(m_Lines, num10 + format, TextAlignment.Right, 4);
+			PutString(m_Lines, oddPercent + format, TextAlignment.Right, 4);
 			PutString(m_Lines, "BIG", TextAlignment.Left, 5);
-			PutString(m_Lines, num11 + format, TextAlignment.Right, 4);
+			PutString(m_Lines, highPercent + format, TextAlignment.Right, 4);
 			PutString(m_Lines, "SMALL", TextAlignment.Left, 5);
-			PutString(m_Lines, num12 + format, TextAlignment.Right, 4);
+			PutString(m_Lines, lowPercent + format, TextAlignment.Right, 4);
 			PutString(m_Lines, "ZERO", TextAlignment.Left, 5);
-			PutString(m_Lines, num13 + format, TextAlignment.Right, 4);
+			PutString(m_Lines, zeroPercent + format, TextAlignment.Right, 4);
 			if ((m_Roulette.Session.Table as RouletteTableInfo).Type == RouletteType.American)
 			{
-				int num14 = ((m_Total != 0) ? Mathf.FloorToInt((float)m_DZerosQty / (float)m_Total * 100f) : 0);
+				int doubleZeroPercent = ((m_Total != 0) ? Mathf.FloorToInt((float)m_DZerosQty / (float)m_Total * 100f) : 0);
 				PutString(m_Lines, "DZERO", TextAlignment.Left, 5);
-				PutString(m_Lines, num14 + format, TextAlignment.Right, 4);
+				PutString(m_Lines, doubleZeroPercent + format, TextAlignment.Right, 4);
 			}
 			else
 			{
@@ -896,22 +891,22 @@ public class GUIHistory : MonoBehaviour
 
 	private string ExpandStringToLength(string _Text, int _Length, TextAlignment _Align)
 	{
-		string text = _Text;
+		string paddedText = _Text;
 		if (_Align == TextAlignment.Left)
 		{
-			for (int num = text.Replace("\t", string.Empty).Length; num < _Length; num++)
+			for (int currentLength = paddedText.Replace("\t", string.Empty).Length; currentLength < _Length; currentLength++)
 			{
-				text += " ";
+				paddedText += " ";
 			}
 		}
 		else
 		{
-			for (int num2 = text.Replace("\t", string.Empty).Length; num2 < _Length; num2++)
+			for (int currentLength = paddedText.Replace("\t", string.Empty).Length; currentLength < _Length; currentLength++)
 			{
-				text = " " + text;
+				paddedText = " " + paddedText;
 			}
 		}
-		return text;
+		return paddedText;
 	}
 
 	private void PutString(TextMesh _Mesh, int _Number, TextAlignment _Align, int _AreaLength = 5, bool newLine = true)
@@ -925,11 +920,10 @@ public class GUIHistory : MonoBehaviour
 		// Splits the padded text into 2 red, 1 green and the rest in yellow, so the colours line
 		// up with the history columns; text must be at least 3 characters after padding or
 		// Substring throws.
-		string text = _Text.Substring(0, 2);
-		string text2 = _Text.Substring(2, 1);
-		string text3 = _Text.Substring(3, _Text.Length - 3);
-		TextMesh textMesh = _Mesh;
-		textMesh.text = textMesh.text + GetLText(text) + GetMText(text2) + GetRText(text3) + ((!newLine) ? string.Empty : "\n");
+		string redPart = _Text.Substring(0, 2);
+		string greenPart = _Text.Substring(2, 1);
+		string yellowPart = _Text.Substring(3, _Text.Length - 3);
+		_Mesh.text = _Mesh.text + GetLText(redPart) + GetMText(greenPart) + GetRText(yellowPart) + ((!newLine) ? string.Empty : "\n");
 	}
 
 	/// <summary>
@@ -954,11 +948,11 @@ public class GUIHistory : MonoBehaviour
 		{
 		case ViewType.Percentage:
 		{
-			float time2 = ((!_ManualSwitch) ? 3f : 10f);
+			float delay = ((!_ManualSwitch) ? CHANGE_2_REPEAT_RATE : RESTORE_TIME);
 			StartCoroutine("RestoreStatistic", new SwitchState
 			{
 				Type = ((!_ManualSwitch) ? ViewType.Total : ViewType.Normal),
-				Time = time2,
+				Time = delay,
 				AutoSwitchType = false,
 				Manual = _ManualSwitch
 			});
@@ -966,11 +960,11 @@ public class GUIHistory : MonoBehaviour
 		}
 		case ViewType.Total:
 		{
-			float time = ((!_ManualSwitch) ? 2f : 10f);
+			float delay = ((!_ManualSwitch) ? REPEAT_2_DEFAULT_RATE : RESTORE_TIME);
 			StartCoroutine("RestoreStatistic", new SwitchState
 			{
 				Type = ViewType.Normal,
-				Time = time,
+				Time = delay,
 				AutoSwitchType = true,
 				Manual = true
 			});
@@ -982,7 +976,7 @@ public class GUIHistory : MonoBehaviour
 				StartCoroutine("RestoreStatistic", new SwitchState
 				{
 					Type = ViewType.Percentage,
-					Time = 15f,
+					Time = DEFAULT_2_CHANCE_RATE,
 					AutoSwitchType = false,
 					Manual = _ManualSwitch
 				});
