@@ -153,8 +153,7 @@ public abstract class MenuMainHD : MenuMain
 		{
 			// Tooltip points a quarter of the mini-button container's height above its origin,
 			// less its margin.
-			Vector2 result = new Vector2(this.m_MiniButtonsContainer.transform.localPosition.x, this.m_MiniButtonsContainer.transform.localPosition.y + this.m_MiniButtonsContainer.RectInLCS.height * 0.25f - this.m_MiniButtonsContainer.Margin);
-			return result;
+			return new Vector2(this.m_MiniButtonsContainer.transform.localPosition.x, this.m_MiniButtonsContainer.transform.localPosition.y + this.m_MiniButtonsContainer.RectInLCS.height * 0.25f - this.m_MiniButtonsContainer.Margin);
 		}
 	}
 
@@ -256,15 +255,14 @@ public abstract class MenuMainHD : MenuMain
 
 	protected virtual void CreateLobbyNodes()
 	{
-		float num = this.MenuOffset - UIMenuBarHD.ViewHeight;
-		float num2 = UICamera.width - this.LeftColumnWidth - this.RightColumnWidth - 4f * this.ColumnMargin;
-		Rect rectInLCS = new Rect(0f, UIMenuBarHD.ViewHeight, UICamera.width, num);
-		this.m_TableListPlaceholder = UINode.Create(this.m_UnderAdNode, "table_list", rectInLCS, false);
+		float tableListHeight = this.MenuOffset - UIMenuBarHD.ViewHeight;
+		float availableTableWidth = UICamera.width - this.LeftColumnWidth - this.RightColumnWidth - 4f * this.ColumnMargin;
+		this.m_TableListPlaceholder = UINode.Create(this.m_UnderAdNode, "table_list", new Rect(0f, UIMenuBarHD.ViewHeight, UICamera.width, tableListHeight), false);
 		this.m_TableLoaderPlaceholder = UINode.Create(this, "loader_placeholder", base.RectInLCS, false);
 		this.m_TableLoader = UITablesLoader.Create(this.m_TableLoaderPlaceholder, "loader", this.m_TableLoaderPlaceholder.RectInLCS, this.m_TableListPlaceholder, this.LobbyController, new Action<bool>(this.ChangeCategoryType));
 		this.m_TableLoader.Initialize();
 		// Table width is the space between columns capped at 500.
-		this.m_TableList = UITableList.Create(this.m_TableListPlaceholder, "table_list", this.m_TableListPlaceholder.RectInLCS, this.LobbyController, Mathf.Min(num2, this.MaxTableWidth), num, 30f);
+		this.m_TableList = UITableList.Create(this.m_TableListPlaceholder, "table_list", this.m_TableListPlaceholder.RectInLCS, this.LobbyController, Mathf.Min(availableTableWidth, this.MaxTableWidth), tableListHeight, 30f);
 		this.m_CenterNode = UITableGridTabs.Create(this.m_UnderAdNode, "table_grid", this.CentralDockRect, this.LobbyController);
 		this.LobbyController.Init(this.m_LastSelected, delegate
 		{
