@@ -83,37 +83,37 @@ public abstract class UIItemBase : UINode
         // A description widens the panel to 600 (360 otherwise); both size floors can be raised by
         // the caller.
         this.RectInLCS = new Rect(0.0f, 0.0f, Mathf.Max(this.HasDescription ? 600f : 360f, _MinWidth), Mathf.Max(312f, _MinHeight));
-        UIText uiText = UIText.Create(this, "title", new Rect(0.0f, 0.0f, this.RectInLCS.width, 45f), this.TextToUpper ? this.m_Item.Name.ToUpperInvariant() : this.m_Item.Name, this.DialogTitleStyle, false, new int?());
+        UIText uiText = UIText.Create(this, "title", new Rect(0.0f, 0.0f, this.RectInLCS.width, TITLE_HEIGHT), this.TextToUpper ? this.m_Item.Name.ToUpperInvariant() : this.m_Item.Name, this.DialogTitleStyle, false, new int?());
     }
 
     private void ParseToTableIfNeeded(string _Desc)
     {
-        char ch1 = '|';
-        char ch2 = ':';
+        char rowSeparator = '|';
+        char keySeparator = ':';
         // Descriptions without '|' stay plain text; m_GiftDesc null selects CreateItemDescr.
-        if (!_Desc.Contains(string.Empty + (object)ch1))
+        if (!_Desc.Contains(string.Empty + rowSeparator))
         {
-            this.m_GiftDesc = (KeyValuePair<string, string>[])null;
+            this.m_GiftDesc = null;
         }
         else
         {
-            string[] strArray = _Desc.Split(ch1);
-            List<KeyValuePair<string, string>> keyValuePairList = new List<KeyValuePair<string, string>>(strArray.Length);
-            foreach (string str2 in strArray)
+            string[] segments = _Desc.Split(rowSeparator);
+            List<KeyValuePair<string, string>> keyValuePairList = new List<KeyValuePair<string, string>>(segments.Length);
+            foreach (string segment in segments)
             {
-                int num = str2.IndexOf(ch2);
+                int colonIndex = segment.IndexOf(keySeparator);
                 // The key keeps its ':' ("Bonus: 5" gives "Bonus:" and " 5"). A colon at index 0,
                 // or none, puts the whole segment in the key with an empty value.
-                if (num > 0)
+                if (colonIndex > 0)
                 {
-                    string key = str2.Substring(0, num + 1).Trim();
-                    string str3 = str2.Substring(num + 1, str2.Length - num - 1).Trim();
+                    string key = segment.Substring(0, colonIndex + 1).Trim();
+                    string value = segment.Substring(colonIndex + 1, segment.Length - colonIndex - 1).Trim();
                     // The leading space separates the value from the key column.
-                    keyValuePairList.Add(new KeyValuePair<string, string>(key, " " + str3));
+                    keyValuePairList.Add(new KeyValuePair<string, string>(key, " " + value));
                 }
                 else
                 {
-                    keyValuePairList.Add(new KeyValuePair<string, string>(str2, string.Empty));
+                    keyValuePairList.Add(new KeyValuePair<string, string>(segment, string.Empty));
                 }
             }
             this.m_GiftDesc = keyValuePairList.ToArray();
@@ -122,8 +122,7 @@ public abstract class UIItemBase : UINode
 
     protected virtual UINode CreateImage(Rect _Rect)
     {
-        UIWebImage uiWebImage1 = UIWebImage.Create(this, "image", _Rect, AtlasManager.instance.PrefetchStoreItemIcon(this.m_Item.Icon), false, true, UIScaleMode.ScaleToFit, UIReflectType.None);
-        return (UINode)uiWebImage1;
+        return UIWebImage.Create(this, "image", _Rect, AtlasManager.instance.PrefetchStoreItemIcon(this.m_Item.Icon), false, true, UIScaleMode.ScaleToFit, UIReflectType.None);
     }
 
     protected void CreateDescription(Rect _Rect, bool _Recenter)
@@ -145,67 +144,67 @@ public abstract class UIItemBase : UINode
     private void CreateItemDescr(Rect _Rect)
     {
         UIStyle descriptionTextStyle = this.DescriptionTextStyle;
-        float num = descriptionTextStyle.CalcHeight(this.m_Descr, _Rect.width, true);
-        Rect _Rect1 = new Rect(_Rect.x, _Rect.y + (_Rect.height - num) * 0.5f, _Rect.width, num);
-        UIText uiText = UIText.Create(this, "descr", _Rect1, this.m_Descr, descriptionTextStyle, false, new int?());
+        float textHeight = descriptionTextStyle.CalcHeight(this.m_Descr, _Rect.width, true);
+        Rect textRect = new Rect(_Rect.x, _Rect.y + (_Rect.height - textHeight) * 0.5f, _Rect.width, textHeight);
+        UIText uiText = UIText.Create(this, "descr", textRect, this.m_Descr, descriptionTextStyle, false, new int?());
     }
 
     private void CreateItemTable(Rect _Rect, bool _Recenter)
     {
         UIStyle descriptionTitleStyle = this.DescriptionTitleStyle;
         UIStyle descriptionLabelStyle = this.DescriptionLabelStyle;
-        float num1 = 0.0f;
-        float num2 = 0.0f;
+        float keyWidth = 0.0f;
+        float valueWidth = 0.0f;
         foreach (KeyValuePair<string, string> keyValuePair in this.m_GiftDesc)
         {
-            Vector2 vector2_1 = descriptionTitleStyle.CalcSize(keyValuePair.Key, 0.0f, true);
-            Vector2 vector2_2 = descriptionLabelStyle.CalcSize(keyValuePair.Value, 0.0f, true);
-            num1 = Mathf.Max(num1, vector2_1.x);
-            num2 = Mathf.Max(num2, vector2_2.x);
+            Vector2 keySize = descriptionTitleStyle.CalcSize(keyValuePair.Key, 0.0f, true);
+            Vector2 valueSize = descriptionLabelStyle.CalcSize(keyValuePair.Value, 0.0f, true);
+            keyWidth = Mathf.Max(keyWidth, keySize.x);
+            valueWidth = Mathf.Max(valueWidth, valueSize.x);
         }
         // Leaves a 20-unit margin inside the area.
-        float num3 = _Rect.width - 20f;
-        float a = num1 + num2;
-        if ((double)a > (double)num3)
+        float availableWidth = _Rect.width - 20f;
+        float tableWidth = keyWidth + valueWidth;
+        if (tableWidth > availableWidth)
         {
             // Columns that are too wide shrink in proportion. Widths 300+200 into 480 give 288 and
             // 192.
-            float num4 = num1 / a;
-            num1 = num3 * num4;
-            num2 = num3 * (1f - num4);
-            a = num3;
+            float keyShare = keyWidth / tableWidth;
+            keyWidth = availableWidth * keyShare;
+            valueWidth = availableWidth * (1f - keyShare);
+            tableWidth = availableWidth;
         }
         else
         {
             float descriptionTitleWidth = this.DefaultDescriptionTitleWidth;
-            if ((double)num1 < (double)descriptionTitleWidth)
+            if (keyWidth < descriptionTitleWidth)
             {
                 // Widens the key column toward the default width only as far as the space left
                 // beside the value column.
-                num1 = Mathf.Min(num3 - num2, descriptionTitleWidth);
+                keyWidth = Mathf.Min(availableWidth - valueWidth, descriptionTitleWidth);
             }
-            a = num1 + num2;
+            tableWidth = keyWidth + valueWidth;
         }
         // Row height is the largest measured height over all cells plus the larger vertical
         // padding, so every row has the same height.
-        float num5 = 0.0f;
+        float maxCellHeight = 0.0f;
         foreach (KeyValuePair<string, string> keyValuePair in this.m_GiftDesc)
         {
-            float val1_1 = descriptionTitleStyle.CalcHeight(keyValuePair.Key, num1, true);
-            float val1_2 = descriptionLabelStyle.CalcHeight(keyValuePair.Value, num2, true);
-            num5 = Mathf.Max(new float[3] { val1_1, val1_2, num5 });
+            float keyHeight = descriptionTitleStyle.CalcHeight(keyValuePair.Key, keyWidth, true);
+            float valueHeight = descriptionLabelStyle.CalcHeight(keyValuePair.Value, valueWidth, true);
+            maxCellHeight = Mathf.Max(new float[3] { keyHeight, valueHeight, maxCellHeight });
         }
-        float num6 = num5 + Mathf.Max(descriptionTitleStyle.Padding.vertical, descriptionLabelStyle.Padding.vertical);
-        float _X = _Recenter ? _Rect.x + (_Rect.width - a) * 0.5f : _Rect.x;
+        float rowHeight = maxCellHeight + Mathf.Max(descriptionTitleStyle.Padding.vertical, descriptionLabelStyle.Padding.vertical);
+        float tableX = _Recenter ? _Rect.x + (_Rect.width - tableWidth) * 0.5f : _Rect.x;
         // Centers all rows vertically; more rows than fit start above the area.
-        float num7 = _Rect.y + (_Rect.height - num6 * (float)this.m_GiftDesc.Length) * 0.5f;
-        int num8 = 0;
+        float rowY = _Rect.y + (_Rect.height - rowHeight * this.m_GiftDesc.Length) * 0.5f;
+        int rowIndex = 0;
         foreach (KeyValuePair<string, string> keyValuePair in this.m_GiftDesc)
         {
-            UIText uiText1 = UIText.Create(this, string.Format(".title_{0}", (object)num8), new Rect(_X, num7, num1, num6), keyValuePair.Key, descriptionTitleStyle, false, new int?());
-            UIText uiText2 = UIText.Create(this, string.Format(".label_{0}", (object)num8), new Rect(_X + num1, num7, num2, num6), keyValuePair.Value, descriptionLabelStyle, false, new int?());
-            num7 += num6;
-            ++num8;
+            UIText keyText = UIText.Create(this, string.Format(".title_{0}", rowIndex), new Rect(tableX, rowY, keyWidth, rowHeight), keyValuePair.Key, descriptionTitleStyle, false, new int?());
+            UIText valueText = UIText.Create(this, string.Format(".label_{0}", rowIndex), new Rect(tableX + keyWidth, rowY, valueWidth, rowHeight), keyValuePair.Value, descriptionLabelStyle, false, new int?());
+            rowY += rowHeight;
+            ++rowIndex;
         }
     }
 }
