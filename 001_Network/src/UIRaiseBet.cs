@@ -144,7 +144,7 @@ public abstract class UIRaiseBet : UINode
 				ShowUnpressValue();
 				// Deadline is absolute game time: releasing at Time.time = 10 confirms at 13
 				// unless the value changes first, because UpdateVal clears the deadline.
-				m_DeadlineTime = 3f + Time.time;
+				m_DeadlineTime = DEADLINE + Time.time;
 				if (m_ConfirmButton.IsNotNULL())
 				{
 					m_ConfirmButton.Text = (ConfirmButtonUpperCase ? Language.Get("POKER_PANEL_RAISE_CONFIRM").ToUpperInvariant() : Language.Get("POKER_PANEL_RAISE_CONFIRM"));
@@ -268,16 +268,16 @@ public abstract class UIRaiseBet : UINode
 	/// </summary>
 	public static UIRaiseBet Create(UINode _Group, string _ID, Rect _Rect, System.Action<double> _Confirm, System.Action _Hide, GameID _GameID, UIButton _ConfirmButton = null)
 	{
-		UIRaiseBet uIRaiseBet = null;
+		UIRaiseBet raiseBet = null;
 		if (AppConfig.IS_HD)
 		{
 			switch (_GameID)
 			{
 			case GameID.BLACKJACK:
-				uIRaiseBet = UITools.CreateObject<UIRaiseBetHDBlackjack>(_Group, _ID);
+				raiseBet = UITools.CreateObject<UIRaiseBetHDBlackjack>(_Group, _ID);
 				break;
 			case GameID.POKER:
-				uIRaiseBet = UITools.CreateObject<UIRaiseBetHD>(_Group, _ID);
+				raiseBet = UITools.CreateObject<UIRaiseBetHD>(_Group, _ID);
 				break;
 			}
 		}
@@ -286,18 +286,18 @@ public abstract class UIRaiseBet : UINode
 			switch (_GameID)
 			{
 			case GameID.BLACKJACK:
-				uIRaiseBet = UITools.CreateObject<UIRaiseBetSDBlackjack>(_Group, _ID);
+				raiseBet = UITools.CreateObject<UIRaiseBetSDBlackjack>(_Group, _ID);
 				break;
 			case GameID.POKER:
-				uIRaiseBet = UITools.CreateObject<UIRaiseBetSD>(_Group, _ID);
+				raiseBet = UITools.CreateObject<UIRaiseBetSD>(_Group, _ID);
 				break;
 			}
 		}
-		if (uIRaiseBet.IsNotNULL())
+		if (raiseBet.IsNotNULL())
 		{
-			uIRaiseBet.Create(_Rect, _Confirm, _Hide, _ConfirmButton);
+			raiseBet.Create(_Rect, _Confirm, _Hide, _ConfirmButton);
 		}
-		return uIRaiseBet;
+		return raiseBet;
 	}
 
 	public virtual void Create(Rect _Rect, System.Action<double> _Confirm, System.Action _Hide, UIButton _ConfirmButton)
@@ -313,19 +313,19 @@ public abstract class UIRaiseBet : UINode
 		{
 			if (_Amount == Min)
 			{
-				return (double)Min;
+				return Min;
 			}
 			if (_Amount == Max)
 			{
-				return (double)Max;
+				return Max;
 			}
 			// Log10 of zero or a negative amount is not finite, so amounts of 0 or less rely on
 			// the Min and Max checks before this line.
-			double num = Math.Floor(Math.Log10(_Amount)) - 1.0;
-			double num2 = Math.Pow(10.0, num);
-			_Amount /= num2;
+			double exponent = Math.Floor(Math.Log10(_Amount)) - 1.0;
+			double roundingStep = Math.Pow(10.0, exponent);
+			_Amount /= roundingStep;
 			_Amount = Math.Round(_Amount);
-			_Amount *= num2;
+			_Amount *= roundingStep;
 			return Math.Round(Math.Min(Max, Math.Max(Min, _Amount)));
 		};
 		m_Background = UIImage.Create(this, "raise_background", BackgroundRect, RaiseBackgroundStyle);
@@ -347,7 +347,7 @@ public abstract class UIRaiseBet : UINode
 		Slider.OnChangeCompleted += delegate
 		{
 			ShowUnpressValue();
-			m_DeadlineTime = 3f + Time.time;
+			m_DeadlineTime = DEADLINE + Time.time;
 		};
 		// Shared by the all-in balloon and the unpressed balloon: hide first, then confirm with
 		// the rounded amount.
@@ -580,17 +580,16 @@ public abstract class UIRaiseBet : UINode
 	{
 		if (m_DeadlineTime.HasValue && m_State == State.Normal)
 		{
-			float num = m_DeadlineTime.Value - Time.time;
-			float num2 = 2f;
-			if (num <= 0f)
+			float timeLeft = m_DeadlineTime.Value - Time.time;
+			float pulseDuration = 2f;
+			if (timeLeft <= 0f)
 			{
 				Confirm();
 				return;
 			}
-			if (num < num2)
+			if (timeLeft < pulseDuration)
 			{
-				float num3 = 1f + Mathf.Cos(20f * Mathf.Pow(num2 - num, 2f));
-				Color textColor = new Color(1f, 1f, 1f, num3);
+				Color textColor = new Color(1f, 1f, 1f, 1f + Mathf.Cos(20f * Mathf.Pow(pulseDuration - timeLeft, 2f)));
 				if (m_ConfirmButton.IsNotNULL())
 				{
 					m_ConfirmButton.TextColor = textColor;
@@ -641,7 +640,7 @@ public abstract class UIRaiseBet : UINode
 	private bool IsPositionAcceptable(Vector2 _Position)
 	{
 		Rect rectInWCS = RectInWCS;
-		return new Rect(rectInWCS.x, rectInWCS.y - rectInWCS.height, rectInWCS.width, rectInWCS.height * 3f).Contains(_Position) || new Rect((rectInWCS.x > (float)UICamera.width - rectInWCS.xMax) ? rectInWCS.x : (rectInWCS.x - rectInWCS.width), rectInWCS.y, rectInWCS.width * 2f, rectInWCS.height).Contains(_Position);
+		return new Rect(rectInWCS.x, rectInWCS.y - rectInWCS.height, rectInWCS.width, rectInWCS.height * 3f).Contains(_Position) || new Rect((rectInWCS.x > UICamera.width - rectInWCS.xMax) ? rectInWCS.x : (rectInWCS.x - rectInWCS.width), rectInWCS.y, rectInWCS.width * 2f, rectInWCS.height).Contains(_Position);
 	}
 
 	/// <summary>
@@ -650,7 +649,7 @@ public abstract class UIRaiseBet : UINode
 	private double PercentToVal(double _Percent)
 	{
 		_Percent = Math.Pow(_Percent, 2.0);
-		return (double)Min * (1.0 - _Percent) + (double)Max * _Percent;
+		return Min * (1.0 - _Percent) + Max * _Percent;
 	}
 
 	/// <summary>
@@ -659,9 +658,9 @@ public abstract class UIRaiseBet : UINode
 	/// </summary>
 	private double ValToPercent(double _Val)
 	{
-		double num = (double)Max - (double)Min;
-		double num2 = Mathf.Approximately(0f, (float)num) ? 1.0 : ((_Val - (double)Min) / num);
-		return Math.Pow(num2, 0.5);
+		double range = Max - Min;
+		double fraction = Mathf.Approximately(0f, (float)range) ? 1.0 : ((_Val - Min) / range);
+		return Math.Pow(fraction, 0.5);
 	}
 
 	/// <summary>
@@ -752,7 +751,7 @@ public abstract class UIRaiseBet : UINode
 			string text = Utility.StringFormat(Language.Get(RaiseValueKey), Utility.ToDisplayCurrencyString(RoundedAmount, _ShortenedM: true));
 			// The tick plays only when the displayed text changes, and at most once per
 			// CLICK_SOUND_DELAY, so a fast drag does not stack sounds.
-			if (!_MuteSound && TransferPressedLabel.Text != text && Time.time > m_LastClickSound + 0.05f)
+			if (!_MuteSound && TransferPressedLabel.Text != text && Time.time > m_LastClickSound + CLICK_SOUND_DELAY)
 			{
 				SoundManager.instance.PlaySfx2D("RaiseControlTick", -1f);
 				m_LastClickSound = Time.time;
@@ -781,11 +780,11 @@ public abstract class UIRaiseBet : UINode
 	private IEnumerator ProduceGlow()
 	{
 		float startTime = Time.time;
-		while (Time.time < startTime + 1f)
+		while (Time.time < startTime + ALLIN_GLOWING_FRAME_DURATION)
 		{
-			Rect opprect = new RectOffset(6, 10, 4, 25).Remove(TransferAllIn.RectInLCS);
-			UIWinStar.Create(m_AllinStars, "star", opprect, UIRender.GetStyle("game_opponent_start").SpriteSize).StartAnimation(0f);
-			yield return new WaitForSeconds(0.05f);
+			Rect starRect = new RectOffset(6, 10, 4, 25).Remove(TransferAllIn.RectInLCS);
+			UIWinStar.Create(m_AllinStars, "star", starRect, UIRender.GetStyle("game_opponent_start").SpriteSize).StartAnimation(0f);
+			yield return new WaitForSeconds(ALLIN_GLOWING_FRAME_STAR_APPEARING_DELAY);
 		}
 	}
 }
