@@ -10,8 +10,8 @@ using UnityEngine;
 public class UISitnGo : UIDialogNotificationContent
 {
 	/// <summary>
-	/// The *_WEEK constants describe the three-column layout and the others the two-column one. The
-	/// properties below repeat these numbers as literals, so a change here must be copied there.
+	/// The *_WEEK constants describe the three-column layout and the others the two-column one; the
+	/// properties below pick between them.
 	/// </summary>
 	private const float COL1_POS_X_WEEK = 35f;
 	private const float COL2_POS_X_WEEK = 182f;
@@ -82,35 +82,35 @@ public class UISitnGo : UIDialogNotificationContent
 		{
 			// Each layout getter depends on m_Tournament, which is set only in Create, so the
 			// layout is fixed for the dialog's lifetime.
-			return IsWeeklyTnNow ? 35f : 40f;
+			return IsWeeklyTnNow ? COL1_POS_X_WEEK : COL1_POS_X;
 		}
 	}
 	private float Col2PosX
 	{
 		get
 		{
-			return IsWeeklyTnNow ? 182f : 295f;
+			return IsWeeklyTnNow ? COL2_POS_X_WEEK : COL2_POS_X;
 		}
 	}
 	private float Col1Width
 	{
 		get
 		{
-			return IsWeeklyTnNow ? 105f : 175f;
+			return IsWeeklyTnNow ? COL1_WIDTH_WEEK : COL1_WIDTH;
 		}
 	}
 	private float Col2Width
 	{
 		get
 		{
-			return IsWeeklyTnNow ? 130f : 155f;
+			return IsWeeklyTnNow ? COL2_WIDTH_WEEK : COL2_WIDTH;
 		}
 	}
 	private float Sep1PosX
 	{
 		get
 		{
-			return IsWeeklyTnNow ? 152f : 247f;
+			return IsWeeklyTnNow ? SEP1_POS_X_WEEK : SEP1_POS_X;
 		}
 	}
 	private bool IsWeeklyTnNow
@@ -206,113 +206,77 @@ public class UISitnGo : UIDialogNotificationContent
 	private Rect CreateInnerFrameContent(Rect _Rect)
 	{
 		_Rect.height = 362f;
-		UINode uINode = UINode.Create(this, "inner_frame", _Rect);
-		UIUtils.CreateInnerFrame(uINode, uINode.RectInLCS, null);
-		float x = uINode.RectInLCS.center.x - 252.5f;
-		float yIn = 50f;
-		float width = 505f;
-		float height = 52f;
-		Rect rect = new Rect(x, yIn, width, height);
-		UIImage.Create(uINode, "top", rect, UIRender.GetStyle("background_transparent_top"));
-		float yIn2 = 104f;
-		float width2 = 505f;
-		float height2 = 30f;
-		Rect rect2 = new Rect(x, yIn2, width2, height2);
-		UIImage.Create(uINode, "middle", rect2, UIRender.GetStyle("background_transparent_middle"));
-		float yIn3 = 136f;
-		float width3 = 505f;
-		float height3 = 130f;
-		Rect rect3 = new Rect(x, yIn3, width3, height3);
-		UIImage.Create(uINode, "bottom", rect3, UIRender.GetStyle("background_transparent_bottom"));
-		float yIn4 = 266f;
-		float width4 = 24f;
-		float height4 = 16f;
-		Rect rect4 = new Rect(uINode.RectInLCS.center.x - 12f, yIn4, width4, height4);
-		UIImage.Create(uINode, "triangle", rect4, UIRender.GetStyle("background_transparent_triangle"));
-		CreateContentTop(uINode, rect);
-		CreateContentMiddle(uINode, rect2);
-		CreateContentBottom(uINode, rect3);
-		Rect rect5 = new Rect(uINode.RectInLCS.center.x - 275f, 288f, 550f, 50f);
+		UINode innerFrame = UINode.Create(this, "inner_frame", _Rect);
+		UIUtils.CreateInnerFrame(innerFrame, innerFrame.RectInLCS, null);
+		float panelX = innerFrame.RectInLCS.center.x - 252.5f;
+		Rect topRect = new Rect(panelX, 50f, 505f, 52f);
+		UIImage.Create(innerFrame, "top", topRect, UIRender.GetStyle("background_transparent_top"));
+		Rect middleRect = new Rect(panelX, 104f, 505f, 30f);
+		UIImage.Create(innerFrame, "middle", middleRect, UIRender.GetStyle("background_transparent_middle"));
+		Rect bottomRect = new Rect(panelX, 136f, 505f, 130f);
+		UIImage.Create(innerFrame, "bottom", bottomRect, UIRender.GetStyle("background_transparent_bottom"));
+		UIImage.Create(innerFrame, "triangle", new Rect(innerFrame.RectInLCS.center.x - 12f, 266f, 24f, 16f), UIRender.GetStyle("background_transparent_triangle"));
+		CreateContentTop(innerFrame, topRect);
+		CreateContentMiddle(innerFrame, middleRect);
+		CreateContentBottom(innerFrame, bottomRect);
 		// The wheel is created last, after the labels it updates through OnUpdateCategory exist.
-		UIBuyInWheelTournaments.Create(uINode, rect5, OnUpdateCategory, AppConfig.IS_HD);
+		UIBuyInWheelTournaments.Create(innerFrame, new Rect(innerFrame.RectInLCS.center.x - 275f, 288f, 550f, 50f), OnUpdateCategory, AppConfig.IS_HD);
 		return _Rect;
 	}
 	private void CreateContentTop(UINode _Parent, Rect _Rect)
 	{
-		UINode uINode = UINode.Create(_Parent, "top", _Rect);
-		Rect rect = default(Rect);
-		rect.x = uINode.RectInLCS.center.x - 225f;
-		rect.y = uINode.RectInLCS.center.y - 20f;
-		rect.width = 450f;
-		rect.height = 40f;
-		Rect rSizeInWcs = rect;
+		UINode topNode = UINode.Create(_Parent, "top", _Rect);
+		Rect titleRect = default(Rect);
+		titleRect.x = topNode.RectInLCS.center.x - 225f;
+		titleRect.y = topNode.RectInLCS.center.y - 20f;
+		titleRect.width = 450f;
+		titleRect.height = 40f;
 		// Empty buy-in and fee give a placeholder title until the wheel reports a stake.
-		string text = GetTitleBuyIn(string.Empty, string.Empty);
-		UIStyle style = UIRender.GetStyle("sitngo_buyin_title");
-		m_TitleBuyIn = UIText.Create(uINode, "title", rSizeInWcs, text, style);
+		m_TitleBuyIn = UIText.Create(topNode, "title", titleRect, GetTitleBuyIn(string.Empty, string.Empty), UIRender.GetStyle("sitngo_buyin_title"));
 	}
 	private void CreateContentMiddle(UINode _Parent, Rect _Rect)
 	{
-		UINode uINode = UINode.Create(_Parent, "middle", _Rect);
-		uINode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
-		UIStyle style = IsWeeklyTnNow ? UIRender.GetStyle("sitngo_buyin_column_title_left") : UIRender.GetStyle("sitngo_buyin_column_title_center");
-		Rect rSizeInWcs = new Rect(Col1PosX, 0f, Col1Width, uINode.RectInLCS.height);
-		string text = Language.Get("TOURNAMENTS_SITNGO_COLUMN_PLACE").ToUpperInvariant();
-		UIText.Create(uINode, "column_place", rSizeInWcs, text, style);
+		UINode middleNode = UINode.Create(_Parent, "middle", _Rect);
+		middleNode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
+		UIStyle placeTitleStyle = IsWeeklyTnNow ? UIRender.GetStyle("sitngo_buyin_column_title_left") : UIRender.GetStyle("sitngo_buyin_column_title_center");
+		UIText.Create(middleNode, "column_place", new Rect(Col1PosX, 0f, Col1Width, middleNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_PLACE").ToUpperInvariant(), placeTitleStyle);
 		// The header is 20 units wider on each side than the chip column below it, so a longer
 		// localized title can still fit centred.
-		Rect rSizeInWcs2 = new Rect(Col2PosX - 20f, 0f, Col2Width + 40f, uINode.RectInLCS.height);
-		string text2 = Language.Get("TOURNAMENTS_SITNGO_COLUMN_CHIPS").ToUpperInvariant();
-		UIText.Create(uINode, "column_chips", rSizeInWcs2, text2, UIRender.GetStyle("sitngo_buyin_column_title_center"));
+		UIText.Create(middleNode, "column_chips", new Rect(Col2PosX - 20f, 0f, Col2Width + 40f, middleNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_CHIPS").ToUpperInvariant(), UIRender.GetStyle("sitngo_buyin_column_title_center"));
 		if (IsWeeklyTnNow)
 		{
-			// Same values as COL3_POS_X_WEEK and COL3_WIDTH_WEEK.
-			Rect rSizeInWcs3 = new Rect(347f, 0f, 150f, uINode.RectInLCS.height);
-			string text3 = Language.Get("TOURNAMENTS_SITNGO_COLUMN_POINTS").ToUpperInvariant();
-			UIText.Create(uINode, "column_points", rSizeInWcs3, text3, UIRender.GetStyle("sitngo_buyin_column_title_center"));
+			UIText.Create(middleNode, "column_points", new Rect(COL3_POS_X_WEEK, 0f, COL3_WIDTH_WEEK, middleNode.RectInLCS.height), Language.Get("TOURNAMENTS_SITNGO_COLUMN_POINTS").ToUpperInvariant(), UIRender.GetStyle("sitngo_buyin_column_title_center"));
 		}
 	}
 	private void CreateContentBottom(UINode _Parent, Rect _Rect)
 	{
-		UINode uINode = UINode.Create(_Parent, "bottom", _Rect);
-		uINode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
-		UIStyle style = IsWeeklyTnNow ? UIRender.GetStyle("sitngo_buyin_column_place_left") : UIRender.GetStyle("sitngo_buyin_column_place_center");
-		UIStyle style2 = UIRender.GetStyle("sitngo_buyin_separator");
+		UINode bottomNode = UINode.Create(_Parent, "bottom", _Rect);
+		bottomNode.OptimizeStrategy = UIOptimizeStrategy.Parallel;
+		UIStyle placeStyle = IsWeeklyTnNow ? UIRender.GetStyle("sitngo_buyin_column_place_left") : UIRender.GetStyle("sitngo_buyin_column_place_center");
+		UIStyle separatorStyle = UIRender.GetStyle("sitngo_buyin_separator");
 		// Rows sit at y 7, 46 and 85 with height 38, a 39-unit pitch inside the 130-high bottom
 		// panel.
-		Rect rSizeInWcs = new Rect(Col1PosX, 7f, Col1Width, 38f);
-		string text = Language.Get("TOURNAMENTS_SITNGO_FIRST_PLACE").ToUpperInvariant();
-		UIText.Create(uINode, "column_place_1", rSizeInWcs, text, style);
-		Rect rSizeInWcs2 = new Rect(Col1PosX, 46f, Col1Width, 38f);
-		string text2 = Language.Get("TOURNAMENTS_SITNGO_SECOND_PLACE").ToUpperInvariant();
-		UIText.Create(uINode, "column_place_2", rSizeInWcs2, text2, style);
-		Rect rSizeInWcs3 = new Rect(Col1PosX, 85f, Col1Width, 38f);
-		string text3 = Language.Get("TOURNAMENTS_SITNGO_THIRD_PLACE").ToUpperInvariant();
-		UIText.Create(uINode, "column_place_3", rSizeInWcs3, text3, style);
-		Rect rSizeInWcs4 = new Rect(Sep1PosX, 7f, 20f, 38f);
-		UIText.Create(uINode, "separator_1_1", rSizeInWcs4, "•", style2);
-		Rect rSizeInWcs5 = new Rect(Sep1PosX, 46f, 20f, 38f);
-		UIText.Create(uINode, "separator_1_2", rSizeInWcs5, "•", style2);
-		Rect rSizeInWcs6 = new Rect(Sep1PosX, 85f, 20f, 38f);
-		UIText.Create(uINode, "separator_1_3", rSizeInWcs6, "•", style2);
-		UIStyle style3 = UIRender.GetStyle("sitngo_buyin_column_chips");
-		m_FirstPlaceChips = UIText.Create(uINode, "column_chips_1", new Rect(Col2PosX, 7f, Col2Width, 38f), string.Empty, style3);
-		m_SecondPlaceChips = UIText.Create(uINode, "column_chips_2", new Rect(Col2PosX, 46f, Col2Width, 38f), string.Empty, style3);
-		m_ThirdPlaceChips = UIText.Create(uINode, "column_chips_3", new Rect(Col2PosX, 85f, Col2Width, 38f), string.Empty, style3);
+		UIText.Create(bottomNode, "column_place_1", new Rect(Col1PosX, 7f, Col1Width, 38f), Language.Get("TOURNAMENTS_SITNGO_FIRST_PLACE").ToUpperInvariant(), placeStyle);
+		UIText.Create(bottomNode, "column_place_2", new Rect(Col1PosX, 46f, Col1Width, 38f), Language.Get("TOURNAMENTS_SITNGO_SECOND_PLACE").ToUpperInvariant(), placeStyle);
+		UIText.Create(bottomNode, "column_place_3", new Rect(Col1PosX, 85f, Col1Width, 38f), Language.Get("TOURNAMENTS_SITNGO_THIRD_PLACE").ToUpperInvariant(), placeStyle);
+		UIText.Create(bottomNode, "separator_1_1", new Rect(Sep1PosX, 7f, SEP_WIDTH, 38f), "•", separatorStyle);
+		UIText.Create(bottomNode, "separator_1_2", new Rect(Sep1PosX, 46f, SEP_WIDTH, 38f), "•", separatorStyle);
+		UIText.Create(bottomNode, "separator_1_3", new Rect(Sep1PosX, 85f, SEP_WIDTH, 38f), "•", separatorStyle);
+		UIStyle chipsStyle = UIRender.GetStyle("sitngo_buyin_column_chips");
+		m_FirstPlaceChips = UIText.Create(bottomNode, "column_chips_1", new Rect(Col2PosX, 7f, Col2Width, 38f), string.Empty, chipsStyle);
+		m_SecondPlaceChips = UIText.Create(bottomNode, "column_chips_2", new Rect(Col2PosX, 46f, Col2Width, 38f), string.Empty, chipsStyle);
+		m_ThirdPlaceChips = UIText.Create(bottomNode, "column_chips_3", new Rect(Col2PosX, 85f, Col2Width, 38f), string.Empty, chipsStyle);
 		if (IsWeeklyTnNow)
 		{
 			// Same x as SEP2_POS_X_WEEK. The points labels at 372 start just after the 20-wide
 			// separator.
-			Rect rSizeInWcs7 = new Rect(332f, 7f, 20f, 38f);
-			UIText.Create(uINode, "separator_2_1", rSizeInWcs7, "•", style2);
-			Rect rSizeInWcs8 = new Rect(332f, 46f, 20f, 38f);
-			UIText.Create(uINode, "separator_2_2", rSizeInWcs8, "•", style2);
-			Rect rSizeInWcs9 = new Rect(332f, 85f, 20f, 38f);
-			UIText.Create(uINode, "separator_2_3", rSizeInWcs9, "•", style2);
-			UIStyle style4 = UIRender.GetStyle("sitngo_buyin_column_points");
-			m_FirstPlacePoints = UILabel.Create(uINode, "column_points_1", new Rect(372f, 7f, 125f, 38f), string.Empty, style4);
-			m_SecondPlacePoints = UILabel.Create(uINode, "column_points_2", new Rect(372f, 46f, 125f, 38f), string.Empty, style4);
-			m_ThirdPlacePoints = UILabel.Create(uINode, "column_points_3", new Rect(372f, 85f, 125f, 38f), string.Empty, style4);
+			UIText.Create(bottomNode, "separator_2_1", new Rect(SEP2_POS_X_WEEK, 7f, SEP_WIDTH, 38f), "•", separatorStyle);
+			UIText.Create(bottomNode, "separator_2_2", new Rect(SEP2_POS_X_WEEK, 46f, SEP_WIDTH, 38f), "•", separatorStyle);
+			UIText.Create(bottomNode, "separator_2_3", new Rect(SEP2_POS_X_WEEK, 85f, SEP_WIDTH, 38f), "•", separatorStyle);
+			UIStyle pointsStyle = UIRender.GetStyle("sitngo_buyin_column_points");
+			m_FirstPlacePoints = UILabel.Create(bottomNode, "column_points_1", new Rect(372f, 7f, 125f, 38f), string.Empty, pointsStyle);
+			m_SecondPlacePoints = UILabel.Create(bottomNode, "column_points_2", new Rect(372f, 46f, 125f, 38f), string.Empty, pointsStyle);
+			m_ThirdPlacePoints = UILabel.Create(bottomNode, "column_points_3", new Rect(372f, 85f, 125f, 38f), string.Empty, pointsStyle);
 		}
 	}
 	private Rect CreateTexts(Rect _Rect)
@@ -320,17 +284,15 @@ public class UISitnGo : UIDialogNotificationContent
 		_Rect.height = 45f;
 		// Remove a 15-unit margin on the left and right of the 45-high text strip.
 		_Rect = new RectOffset(15, 15, 0, 0).Remove(_Rect);
-		List<string> list = new List<string>
+		List<string> texts = new List<string>
 		{
 			Utility.StringFormat(Language.Get("DIALOG_CHIPS_BALANCE"), Utility.ToDisplayCurrencyString(Account.instance.Info.RealAmount, false, false, true, true)).ToUpperInvariant()
 		};
 		if (IsWeeklyTnNow)
 		{
-			list.Add(Utility.StringFormat(Language.Get("TOURNAMENTS_WEEKLY_POINTS_LONG_TEXT"), Account.instance.Info.WeeklyTnPoints).ToUpperInvariant());
+			texts.Add(Utility.StringFormat(Language.Get("TOURNAMENTS_WEEKLY_POINTS_LONG_TEXT"), Account.instance.Info.WeeklyTnPoints).ToUpperInvariant());
 		}
-		string[] texts = list.ToArray();
-		UIStyle optionAlign = UIRender.GetStyle("sitngo_buyin_comment");
-		UITournamentRewardString.Create(this, "tournament_reward_string", _Rect, texts, optionAlign, true);
+		UITournamentRewardString.Create(this, "tournament_reward_string", _Rect, texts.ToArray(), UIRender.GetStyle("sitngo_buyin_comment"), true);
 		return _Rect;
 	}
 	/// <summary>
