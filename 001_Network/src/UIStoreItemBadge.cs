@@ -50,16 +50,16 @@ public class UIStoreItemBadge : UINode
         }
         else if (tTexts.Length == 2)
         {
-            var tStyle0 = tTextStyle.GetFitStyle(tTexts[0], 43 - tTextStyle.Padding.horizontal, 14 - tTextStyle.Padding.vertical);
-            tStyle0.Alignment = TextAnchor.LowerCenter;
-            var tStyle1 = tTextStyle.GetFitStyle(tTexts[1], 72 - tTextStyle.Padding.horizontal, 14 - tTextStyle.Padding.vertical);
-            tStyle1.Alignment = TextAnchor.UpperCenter;
+            var tFirstLineStyle = tTextStyle.GetFitStyle(tTexts[0], 43 - tTextStyle.Padding.horizontal, 14 - tTextStyle.Padding.vertical);
+            tFirstLineStyle.Alignment = TextAnchor.LowerCenter;
+            var tSecondLineStyle = tTextStyle.GetFitStyle(tTexts[1], 72 - tTextStyle.Padding.horizontal, 14 - tTextStyle.Padding.vertical);
+            tSecondLineStyle.Alignment = TextAnchor.UpperCenter;
             // Both lines use the smaller of the two fitted sizes plus 2, so they match in size.
-            tStyle0.FontSize = tStyle1.FontSize = Math.Min(tStyle0.FontSize, tStyle1.FontSize) + 2;
+            tFirstLineStyle.FontSize = tSecondLineStyle.FontSize = Math.Min(tFirstLineStyle.FontSize, tSecondLineStyle.FontSize) + 2;
 
-            UIText.Create(tPivot, "text0", new Rect(-21, -12, 43, 14), tTexts[0], tStyle0)
+            UIText.Create(tPivot, "text0", new Rect(-21, -12, 43, 14), tTexts[0], tFirstLineStyle)
                 .DisablePixelPerfect();
-            UIText.Create(tPivot, "text1", new Rect(-36, 2, 72, 14), tTexts[1], tStyle1)
+            UIText.Create(tPivot, "text1", new Rect(-36, 2, 72, 14), tTexts[1], tSecondLineStyle)
                 .DisablePixelPerfect();
         }
         else
