@@ -15,9 +15,9 @@ public class UITournamentButtonSmall : UINode
 
 	public static UITournamentButtonSmall Create(UINode _Group, string _ID, Rect _Rect)
 	{
-		UITournamentButtonSmall uITournamentButtonSmall = UITools.CreateObject<UITournamentButtonSmall>(_Group, _ID);
-		uITournamentButtonSmall.Create(_Rect);
-		return uITournamentButtonSmall;
+		UITournamentButtonSmall tournamentButton = UITools.CreateObject<UITournamentButtonSmall>(_Group, _ID);
+		tournamentButton.Create(_Rect);
+		return tournamentButton;
 	}
 
 	public override void Create(Rect _Rect)
@@ -49,27 +49,27 @@ public class UITournamentButtonSmall : UINode
 		m_Next = TournamentManager.instance.NextWeeklyTournament;
 		// An active tournament takes priority over the upcoming one.
 		WeeklyTournamentInfo curr = m_Current ?? m_Next;
-		int num;
+		int showPlainButton;
 		if (curr != null && RemoteConfig.ShowTournamentBanner)
 		{
 			if (curr == m_Next)
 			{
 				TimeSpan timeToStart = m_Next.TimeToStart;
-				// num 1 selects the plain button. An upcoming tournament gets the banner only
-				// inside its StartShowBannerTimeMs window; without a tournament, or with the
-				// remote flag off, the button stays plain.
-				num = ((timeToStart.TotalMilliseconds > (double)curr.StartShowBannerTimeMs) ? 1 : 0);
+				// showPlainButton 1 selects the plain button. An upcoming tournament gets the
+				// banner only inside its StartShowBannerTimeMs window; without a tournament, or
+				// with the remote flag off, the button stays plain.
+				showPlainButton = ((timeToStart.TotalMilliseconds > curr.StartShowBannerTimeMs) ? 1 : 0);
 			}
 			else
 			{
-				num = 0;
+				showPlainButton = 0;
 			}
 		}
 		else
 		{
-			num = 1;
+			showPlainButton = 1;
 		}
-		if (num != 0)
+		if (showPlainButton != 0)
 		{
 			m_Button = UIButton.Create(this, "button_tournament", RectInLCS, true, true, true, Language.Get("MAIN_TOURNAMENTS"), delegate(UINode _GroupNode)
 			{
@@ -106,32 +106,26 @@ public class UITournamentButtonSmall : UINode
 		// The icon starts at 64% of the width and is half as wide, so about 14% is cut off by the
 		// clipping enabled above.
 		UIWebImage.Create(_Root, "icon", new Rect(0.64f * _Root.RectInLCS.width, 0f, 0.5f * _Root.RectInLCS.width, _Root.RectInLCS.height), cupIcon);
-		UINode uINode = UINode.Create(_Root, "info_block", new Rect(1f, 0f, _Root.RectInLCS.width * 0.7f, _Root.RectInLCS.height));
-		Rect rSizeInWcs = new Rect(0f, 4f, uINode.RectInLCS.width, 32f);
-		UIText.Create(uINode, "titile", rSizeInWcs, _Current.Title.ToUpperInvariant(), UIRender.GetStyle("tournaments_weekly_title_hd"));
-		Rect rSizeInWcs2 = new Rect(0f, rSizeInWcs.yMax, uINode.RectInLCS.width, 16f);
-		string text = Language.Get("TOURNAMENTS_WEEKLY_TITLE").ToUpperInvariant();
-		UIStyle style2 = UIRender.GetStyle("tournaments_weekly_short_descr_hd");
-		UIText.Create(uINode, "desc", rSizeInWcs2, text, style2);
+		UINode infoBlock = UINode.Create(_Root, "info_block", new Rect(1f, 0f, _Root.RectInLCS.width * 0.7f, _Root.RectInLCS.height));
+		Rect titleRect = new Rect(0f, 4f, infoBlock.RectInLCS.width, 32f);
+		UIText.Create(infoBlock, "titile", titleRect, _Current.Title.ToUpperInvariant(), UIRender.GetStyle("tournaments_weekly_title_hd"));
+		UIText.Create(infoBlock, "desc", new Rect(0f, titleRect.yMax, infoBlock.RectInLCS.width, 16f), Language.Get("TOURNAMENTS_WEEKLY_TITLE").ToUpperInvariant(), UIRender.GetStyle("tournaments_weekly_short_descr_hd"));
 		// More than two days before the start, show a day count instead of a running timer.
 		if (_Current == m_Next && m_Next.TimeToStart.TotalDays > 2.0)
 		{
-			string text2 = Language.Format("TOURNAMENTS_WEEKLY_TIME_START_LONG", _Current.TimeToStart.Days);
-			Rect rect = new Rect(0f, 62f, uINode.RectInLCS.width, 50f);
-			text2 = text2.ToUpperInvariant();
-			string key = "tournaments_weekly_time_start_long_hd";
-			UIText.Create(uINode, "timer_info", rect, text2, UIRender.GetStyle(key));
+			string timerInfoText = Language.Format("TOURNAMENTS_WEEKLY_TIME_START_LONG", _Current.TimeToStart.Days);
+			Rect timerInfoRect = new Rect(0f, 62f, infoBlock.RectInLCS.width, 50f);
+			timerInfoText = timerInfoText.ToUpperInvariant();
+			UIText.Create(infoBlock, "timer_info", timerInfoRect, timerInfoText, UIRender.GetStyle("tournaments_weekly_time_start_long_hd"));
 		}
 		else
 		{
-			string text3 = (_Current != m_Current) ? Language.Get("TOURNAMENTS_WEEKLY_TIME_START_SHORT") : Language.Get("TOURNAMENTS_WEEKLY_TIME_REMAINS");
-			Rect rect2 = new Rect(0f, 62f, uINode.RectInLCS.width, 12f);
-			string text4 = text3.ToUpperInvariant();
-			string key2 = "tournaments_weekly_time_remains_hd";
-			UIText.Create(uINode, "timer_info", rect2, text4, UIRender.GetStyle(key2));
+			string timerInfoText = (_Current != m_Current) ? Language.Get("TOURNAMENTS_WEEKLY_TIME_START_SHORT") : Language.Get("TOURNAMENTS_WEEKLY_TIME_REMAINS");
+			Rect timerInfoRect = new Rect(0f, 62f, infoBlock.RectInLCS.width, 12f);
+			UIText.Create(infoBlock, "timer_info", timerInfoRect, timerInfoText.ToUpperInvariant(), UIRender.GetStyle("tournaments_weekly_time_remains_hd"));
 			// The lambda evaluates on every tick: an upcoming tournament counts down to its start,
 			// the current one to its finish, and only the current one uses the green digits.
-			UITimer.Create(uINode, "timer", new Rect(0f, 76f, uINode.RectInLCS.width, 38f), new UISize(20f, 38f), () => (_Current != m_Current) ? _Current.TimeToStart : _Current.TimeToFinish, true, (_Current != m_Current) ? null : UIRender.GetStyle("timer_dots_green"), (_Current != m_Current) ? null : UIRender.GetStyle("timer_digits_green"));
+			UITimer.Create(infoBlock, "timer", new Rect(0f, 76f, infoBlock.RectInLCS.width, 38f), new UISize(20f, 38f), () => (_Current != m_Current) ? _Current.TimeToStart : _Current.TimeToFinish, true, (_Current != m_Current) ? null : UIRender.GetStyle("timer_dots_green"), (_Current != m_Current) ? null : UIRender.GetStyle("timer_digits_green"));
 		}
 	}
 }
