@@ -8,20 +8,20 @@ public class UIWeeklyTournamentPersonalInfo : UINode
 {
 	public static UIWeeklyTournamentPersonalInfo Create(UINode _Group, string _ID, Rect _Rect, ulong _WeeklyPoints, int _WeeklyRank, int _WeeklyPlace)
 	{
-		UIWeeklyTournamentPersonalInfo uIWeeklyTournamentPersonalInfo = UITools.CreateObject<UIWeeklyTournamentPersonalInfo>(_Group, _ID);
-		uIWeeklyTournamentPersonalInfo.Create(_Rect, _WeeklyPoints, _WeeklyRank, _WeeklyPlace);
-		return uIWeeklyTournamentPersonalInfo;
+		UIWeeklyTournamentPersonalInfo personalInfo = UITools.CreateObject<UIWeeklyTournamentPersonalInfo>(_Group, _ID);
+		personalInfo.Create(_Rect, _WeeklyPoints, _WeeklyRank, _WeeklyPlace);
+		return personalInfo;
 	}
 
 	private void Create(Rect _Rect, ulong _WeeklyPoints, int _WeeklyRank, int _WeeklyPlace)
 	{
 		Create(_Rect);
-		float num = RectInLCS.height / 2f;
+		float rowHeight = RectInLCS.height / 2f;
 		UIImage.Create(this, "background", RectInLCS, UIRender.GetStyle("blank_image")).SetAlpha(0.5f);
 		// Avatar is 55 square, vertically centred, with the same gap on its left; text starts
 		// after it with that gap again.
-		float num2 = (RectInLCS.height - 55f) / 2f;
-		UINode avatarNode = UIPlayerAvatar.Create(this, "avatar", new Rect(num2, num2, 55f, 55f), Account.instance.Info);
+		float avatarMargin = (RectInLCS.height - 55f) / 2f;
+		UINode avatarNode = UIPlayerAvatar.Create(this, "avatar", new Rect(avatarMargin, avatarMargin, 55f, 55f), Account.instance.Info);
 		UIStyle frameStyle = UIRender.GetStyle("avatar_white_frame");
 		// The frame is rebuilt through UIResizableNode so it follows the avatar's rect when it
 		// changes size.
@@ -29,12 +29,12 @@ public class UIWeeklyTournamentPersonalInfo : UINode
 		{
 			UIFrame.Create(_Node, "icon_boder", frameStyle.AddPaddingToRect(_Node.RectInLCS), frameStyle);
 		});
-		float num3 = num2 * 2f + 55f;
-		UIText.Create(this, "nick", new Rect(num3, 0f, 120f, num), Account.instance.Info.Nick, UIRender.GetStyle("notification_weeklytn_left_block_text"));
-		UILabel.Create(this, "points", new Rect(num3, num - 2f, 120f, num), _WeeklyPoints.ToString(), UIRender.GetStyle("notification_weeklytn_left_block_points"));
+		float textX = avatarMargin * 2f + 55f;
+		UIText.Create(this, "nick", new Rect(textX, 0f, 120f, rowHeight), Account.instance.Info.Nick, UIRender.GetStyle("notification_weeklytn_left_block_text"));
+		UILabel.Create(this, "points", new Rect(textX, rowHeight - 2f, 120f, rowHeight), _WeeklyPoints.ToString(), UIRender.GetStyle("notification_weeklytn_left_block_points"));
 		// Right block is 180 wide with a 10 margin from the right edge.
-		float num4 = RectInLCS.xMax - 180f - 10f;
-		UIText.Create(this, "rank", new Rect(num4, 0f, 180f, num), Utility.StringFormat(Language.Get("TOURNAMENTS_WEEKLY_RANK_NUMBER_TEXT"), Utility.ToRoman(_WeeklyRank)).ToUpperInvariant(), UIRender.GetStyle("notification_weeklytn_right_block_text"));
-		UIText.Create(this, "place", new Rect(num4, num - 2f, 180f, num), Utility.StringFormat(Language.Get("TOURNAMENTS_PLACE"), _WeeklyPlace).ToUpperInvariant(), UIRender.GetStyle("notification_weeklytn_right_block_text"));
+		float rightBlockX = RectInLCS.xMax - 180f - 10f;
+		UIText.Create(this, "rank", new Rect(rightBlockX, 0f, 180f, rowHeight), Utility.StringFormat(Language.Get("TOURNAMENTS_WEEKLY_RANK_NUMBER_TEXT"), Utility.ToRoman(_WeeklyRank)).ToUpperInvariant(), UIRender.GetStyle("notification_weeklytn_right_block_text"));
+		UIText.Create(this, "place", new Rect(rightBlockX, rowHeight - 2f, 180f, rowHeight), Utility.StringFormat(Language.Get("TOURNAMENTS_PLACE"), _WeeklyPlace).ToUpperInvariant(), UIRender.GetStyle("notification_weeklytn_right_block_text"));
 	}
 }
