@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using AltLinq;
+using System.Linq;
 
 public class UITabbedWindow : UINode {
 	public enum ViewMode {
@@ -184,6 +184,9 @@ public class UITabbedWindow : UINode {
 		
 		if(OnPageChanged != null)
 			OnPageChanged(m_Inactive, m_Active);
+
+		if(m_Inactive == m_Active)
+			m_Inactive = null;
 	}
 
 	private IEnumerator SwitchToPageCoroutine() {

@@ -28,6 +28,12 @@ namespace UnityEngine {
 		}
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static float Max(params float[] values) {
+			if (values.Length == 0) return 0f;
+			float m = values[0];
+			for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
+			return m;
+		}
 
 		/// <summary>1 for zero and positive values, -1 for negative ones.</summary>
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
@@ -76,6 +82,11 @@ namespace UnityEngine {
 
 		/// <summary>Loops t into [0, length].</summary>
 		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
+		/// <summary>The shortest signed difference from current to target, in degrees (-180..180).</summary>
+		public static float DeltaAngle(float current, float target) {
+			float delta = Repeat(target - current, 360f);
+			return delta > 180f ? delta - 360f : delta;
+		}
 		/// <summary>Moves t back and forth between 0 and length.</summary>
 		public static float PingPong(float t, float length) {
 			t = Repeat(t, length * 2f);
