@@ -37,20 +37,20 @@ public class GUIPlayersAnimatorBlackjack : UINode
 		m_ViewRoot = UINode.Create(this, "root", RectInLCS, false);
 		m_ViewRoot.OptimizeStrategy = UIOptimizeStrategy.Parallel;
 
+		// Assumes the table setup has at least three places, each avatar with at least one
+		// child.
+		for (int count = 0; count < 3; ++count)
+		{
+			m_Avatars[count, 0] = m_Blackjack.TableSetup.PlayerPlaces[count].AvatarPlace;
+			m_Avatars[count, 1] = m_Blackjack.TableSetup.PlayerPlaces[count].AvatarPlace.GetChild(0);
+		}
+
 		// Chair buttons exist only at multiplayer tables; in single sessions the lists stay null
 		// and UpdateChairsView does nothing.
 		if (!m_Blackjack.Session.IsSingle)
 		{
 			m_ChairsSit = new List<UINode>();
 			m_ChairsInv = new List<UINode>();
-
-			// Assumes the table setup has at least three places, each avatar with at least one
-			// child.
-			for (int count = 0; count < 3; ++count)
-			{
-				m_Avatars[count, 0] = m_Blackjack.TableSetup.PlayerPlaces[count].AvatarPlace;
-				m_Avatars[count, 1] = m_Blackjack.TableSetup.PlayerPlaces[count].AvatarPlace.GetChild(0);
-			}
 
 			//Control view
 			for (int count = 0; count < 3; ++count)
