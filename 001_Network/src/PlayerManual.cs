@@ -170,7 +170,6 @@ public class PlayerManual : PlayerRoulette, IControl
                 // A dragged chip keeps its own type, which may differ from the chip selected in
                 // the control bar.
                 var type = ExtensionUINode.IsNotNULL(GUIDraggedChip.instance) ? GUIDraggedChip.instance.ChipType : m_ControlBar.SelectedChipType;
-                double Available = IsBetWithCurrentChipAvaibleForTheCell(CellTarget, type, out Error);
                 // A chip dragged off an existing bet is refunded and removed from history before
                 // the new bet is checked, so the limits and balance checks below see the cell and
                 // money without it.
@@ -188,6 +187,7 @@ public class PlayerManual : PlayerRoulette, IControl
                         Money -= GUIDraggedChip.instance.Bet.Amount;
                     }
                 }
+                double Available = IsBetWithCurrentChipAvaibleForTheCell(CellTarget, type, out Error);
                 if (Error == Roulette.BetErrorCode.NONE)
                 {
                     Cell _FromCell = null;
